@@ -1,0 +1,23 @@
+namespace TalmeRen.Entity.RegisterLogin
+{
+    /// <summary>
+    /// 注册流程类型
+    /// </summary>
+    public enum EnumRegisterProcessType
+    {
+        /// <summary>
+        /// 注册类型
+        /// </summary>
+        RegisterType,
+
+        /// <summary>
+        /// 学校审核
+        /// </summary>
+        SchoolCheck,
+
+        /// <summary>
+        /// 注册审核
+        /// </summary>
+        RegisterCheck
+    }
+}

@@ -1,0 +1,10 @@
+namespace TalmeRen.Animation.Entity.Effects
+{
+    /// <summary>
+    /// 进入动画
+    /// </summary>
+    public class AppearsAnimation : ItemAnimation
+    {
+
+    }
+}

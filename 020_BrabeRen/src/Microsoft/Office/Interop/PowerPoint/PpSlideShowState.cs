@@ -1,0 +1,24 @@
+using Microsoft.Office.Interop.PowerPoint;
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Security.Permissions;
+
+namespace Microsoft.Office.Interop.PowerPoint
+{
+	[Guid("FB066093-3DFF-4C61-9AE6-6C76C635FD55")]
+	[TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpSlideShowState")]
+	public enum PpSlideShowState
+	{
+		/// <summary>
+		/// The numbering starts at 1, so the members after it take the values 2 through 5.
+		/// </summary>
+		ppSlideShowRunning = 1,
+		ppSlideShowPaused,
+		ppSlideShowBlackScreen,
+		ppSlideShowWhiteScreen,
+		ppSlideShowDone
+	}
+
+}

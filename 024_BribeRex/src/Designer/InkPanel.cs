@@ -1,0 +1,24 @@
+using BribeRex.Common;
+using BribeRex.Controller;
+using BribeRex.Designer.DataTransfer;
+using BribeRex.HistoryCenter.OperaterParameter.Stroke;
+using BribeRex.UI.Helper;
+using BribeRex.UserControls.ToolBars;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+
+namespace BribeRex.Designer
+{
+    /// <summary>
+    /// Transparent background lets the empty panel still receive hit tests.
+    /// </summary>
+    public class InkPanel : Grid
+    {
+        public InkPanel() : base()
+        {
+            this.Background = Brushes.Transparent;
+        }
+        
+    }
+}

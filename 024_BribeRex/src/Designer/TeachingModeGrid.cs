@@ -1,0 +1,26 @@
+using BribeRex.Controller;
+using BribeRex.Designer.DataTransfer;
+using BribeRex.Designer.EditHelper;
+using BribeRex.Designer.EditHelper.Conditions;
+using BribeRex.Helper;
+using TalmeRen.Entity.Attributes;
+using TalmeRen.Entity.Attributes.Animation;
+using TalmeRen.Enumerates;
+using TalmeRen.Utilities;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace BribeRex.Designer
+{
+    /// <summary>
+    /// Grid with only an empty constructor; it adds no behaviour.
+    /// </summary>
+    public class TeachingModeGrid : Grid
+    {
+        public TeachingModeGrid()
+        {
+
+        }
+        
+    }
+}

@@ -1,0 +1,23 @@
+using TalmeRen.Enumerates;
+
+namespace BribeRex.HistoryCenter.OperaterParameter.Game
+{
+    /// <summary>
+    /// No fields of its own; the caller supplies OldAttribute and NewAttribute directly.
+    /// </summary>
+    public class ChangeGameDIContentOperaterParam : OperaterParamBase
+    {
+        public ChangeGameDIContentOperaterParam()
+        {
+            this.Action = SWOperationAction.ChangeGameDIContent;
+        }
+
+        /// <summary>
+        /// A change counts only when the two strings differ by value.
+        /// </summary>
+        public override bool CheckHasChanged()
+        {
+            return this.OldAttribute != this.NewAttribute;
+        }
+    }
+}

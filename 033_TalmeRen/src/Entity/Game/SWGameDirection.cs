@@ -1,0 +1,14 @@
+namespace TalmeRen.Entity.Game
+{
+    /// <summary>
+    /// Four directions only; SWDirection also carries the diagonals.
+    /// </summary>
+    public enum SWGameDirection
+    {
+        Left,
+        Right,
+        Up,
+        Down
+    }
+
+}

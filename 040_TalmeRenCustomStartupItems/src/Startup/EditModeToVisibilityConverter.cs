@@ -1,0 +1,41 @@
+using System;
+using System.Windows;
+using System.Windows.Data;
+
+namespace TalmeRen.CustomStartupItems.Startup
+{
+    /// <summary>
+    /// Shows the remove button only in edit mode and only when IsEditable is false.
+    /// </summary>
+    public class EditModeToVisibilityConverter : IMultiValueConverter
+    {
+        public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // Both values are parsed from their string form, so a value that is not a bool, such
+            // as an unset binding, throws.
+            var IsInEditMode = bool.Parse(values[0].ToString());
+            // IsEditable holds the item's IsFixed flag, so fixed items never show the remove
+            // button.
+            if (bool.Parse(values[1].ToString()))
+            {
+                return Visibility.Collapsed;
+            }
+            else
+            {
+                if (IsInEditMode)
+                {
+                    return Visibility.Visible;
+                }
+                else
+                {
+                    return Visibility.Collapsed;
+                }
+            }
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace GarsaVel.UpdateBAL
+{
+    public delegate void DownloadFileEventHandler(object sender, DownloadFileEventArgs e);
+}
