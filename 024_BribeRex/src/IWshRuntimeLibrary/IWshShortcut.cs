@@ -10,7 +10,6 @@ namespace IWshRuntimeLibrary {
     [Guid("F935DC23-1CF0-11D0-ADB9-00C04FD58A0B")]
     [ComImport()]
     [DefaultMember("FullName")]
-    [TypeIdentifier()]
     public interface IWshShortcut {
         
         /// <summary>
@@ -47,5 +46,10 @@ namespace IWshRuntimeLibrary {
             [param: In()]
             set;
         }
+
+        /// <summary>
+        /// Writes the shortcut to its file; called after TargetPath is changed.
+        /// </summary>
+        void Save();
     }
 }
