@@ -83,7 +83,7 @@ namespace TalmeRen.Utilities
             for (int i = 0; i < charbuffers.Length; i++)
             {
                 buffer = System.Text.Encoding.Unicode.GetBytes(charbuffers[i].ToString());
-                sb.Append(String.Format("{0:X2}{1:X2}", buffer[1], buffer[0]));
+                sb.Append(String.Format("\\u{0:X2}{1:X2}", buffer[1], buffer[0]));
             }
             return sb.ToString().ToLower();
         }

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Markup;
 using System.Windows.Media;
-using TalmeRen.Helper;
 
 namespace TalmeRen.Utilities
 {

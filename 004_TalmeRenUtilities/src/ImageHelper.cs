@@ -1398,7 +1398,12 @@ namespace TalmeRen.Utilities
             /// <summary>
             /// These are the output formats accepted by GenerateImage and SaveVisualToImage.
             /// </summary>
-            JPG, BMP, PNG, GIF, TIF
+            JPG, BMP, PNG, GIF, TIF,
+            // Names other parts use for the members above.
+            Jpeg = JPG,
+            Jpg = JPG,
+            Png = PNG,
+            png = PNG,
         }
     }
 }

@@ -57,6 +57,10 @@ namespace TalmeRen.Utilities.CommandBehaviorEx
                 eventIL.Emit(OpCodes.Ldloc, local);
                 eventIL.Emit(OpCodes.Ldc_I4, i);
                 eventIL.Emit(OpCodes.Ldarg, i);
+                if (generatedParameters[i].IsValueType)
+                {
+                    eventIL.Emit(OpCodes.Box, generatedParameters[i]);
+                }
                 eventIL.Emit(OpCodes.Stelem_Ref);
 
             }

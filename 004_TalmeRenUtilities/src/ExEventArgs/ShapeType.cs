@@ -18,6 +18,17 @@ namespace TalmeRen.Utilities.ExEventArgs
         /// <summary>正方形</summary>
         Square = 5,
         /// <summary>矩形</summary>
-        Rectangle = 6
+        Rectangle = 6,
+        Other = 7,
+        Right = 8,
+        Loop = 9,
+        Close = 10,
+        Open = 11,
+        WriteDeleted = 12,
+        Loscillation = 13,
+        Rscillation = 14,
+        // Names other parts use for the members above.
+        Arrow = ArrowLine,
+        Left = ArrowLine,
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using System.Windows.Input.Stylus;
 using System.Windows.Input.StylusPlugIns;
 using System.Windows.Ink;
 using System.Windows.Media;

@@ -33,6 +33,22 @@ namespace TalmeRen.Utilities.Cloud.Enums
         /// <summary>
         /// 错误
         /// </summary>
-        Error
+        Error,
+        // Names other parts use for the members above; a task not yet started is None.
+        Waiting = None,
+        Prepared = None,
+        Ready = None,
+        Stopped = Stop,
+        Executeing = Running,
+        RUNNING = Running,
+        Processing = Running,
+        Complete = Success,
+        Successed = Success,
+        Finished = Success,
+        FINISHED = Success,
+        Paused = Pausing,
+        PAUSED = Pausing,
+        ERROR = Error,
+        Failed = Error,
     }
 }
