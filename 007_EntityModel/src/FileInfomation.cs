@@ -60,6 +60,9 @@ namespace Entity.Model
         /// </summary>
         Waiting = 0,
         Downloading,
-        Completed
+        Completed,
+        // Names other parts use for the members above.
+        Pending = Downloading,
+        Finish = Completed,
     }
 }

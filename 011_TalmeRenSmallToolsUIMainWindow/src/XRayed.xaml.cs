@@ -251,7 +251,7 @@ namespace TalmeRen.SmallTools.UI.MainWindow
 
             SetViewBox();
 
-            InvokeToolbarVMEvent("XRayedMoveThumbEvent", new Rect(XRayedModel.Left, XRayedModel.Top, XRayedModel.Width, XRayedModel.Height));
+            InvokeToolbarVMEvent("XRayedResizeThumbEvent", new Rect(XRayedModel.Left, XRayedModel.Top, XRayedModel.Width, XRayedModel.Height));
         }
 
         /// <summary>
@@ -289,7 +289,7 @@ namespace TalmeRen.SmallTools.UI.MainWindow
             XRayedModel.Top += dragDeltaVertical;
             SetViewBox();
 
-            InvokeToolbarVMEvent("XRayedMoveThumbEvent", new Rect(XRayedModel.Left, XRayedModel.Top, XRayedModel.Width, XRayedModel.Height));
+            InvokeToolbarVMEvent("XRayedResizeThumbEvent", new Rect(XRayedModel.Left, XRayedModel.Top, XRayedModel.Width, XRayedModel.Height));
         }
 
 

@@ -17,7 +17,7 @@ namespace TalmeRen.Ink
     /// <summary>
     /// 画笔处理基类2.0基础上实现设备原生橡皮的处理
     /// </summary>
-    public class PenAndEraserRenderer : PenRendererBase, IEraserEvent
+    public partial class PenAndEraserRenderer : PenRendererBase, IEraserEvent
     {
         public EraserHelper EraserHelper { get; set; }
 

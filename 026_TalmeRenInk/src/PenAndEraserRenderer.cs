@@ -14,8 +14,11 @@ namespace TalmeRen.Ink
     /// Stylus plug-in renderer for a pen tool that can switch the same stylus to erasing on the
     /// first contact.
     /// </summary>
-    public class PenAndEraserRenderer : PenRendererBase
+    public partial class PenAndEraserRenderer : PenRendererBase
     {
+        // PenAndEraserRenderer.2.cs holds these two members too, with the distance filter on
+        // moves; they are built from there, once.
+#if false
         protected override void OnStylusDown(RawStylusInput rawStylusInput)
         {
             try
@@ -110,5 +113,6 @@ namespace TalmeRen.Ink
                 ExMessageBox.ShowMessageBox.ShowError(ex.Message, ex);
             }
         }
+#endif
     }
 }

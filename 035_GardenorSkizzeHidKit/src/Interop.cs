@@ -12,6 +12,9 @@ namespace Gardenor.SkizzeHidKit
     {
         Window = Interop.APPLICATION_TYPE_WINDOW,
         Service = Interop.APPLICATION_TYPE_SERVICE,
+        // Names other parts use for the members above.
+        PowerPoint = Window,
+        FetchFiles = Window,
     }
     /// <summary>
     /// Passed to native code by numeric value 0, 1, 2, so reordering members changes what is sent.

@@ -50,6 +50,11 @@ namespace Brasator.Controls.CustomButton
             set { SetValue(DisableImageProperty, value); }
         }
 
+        static ImageButton()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ImageButton), new FrameworkPropertyMetadata(typeof(ImageButton)));
+        }
+
         public ImageButton()
         {
             Loaded += ImageButton_Loaded;

@@ -60,6 +60,11 @@ namespace Brasator.Controls.CustomButton
             set { SetValue(CheckBoxDisableImageProperty, value); }
         }
 
+        static ImageCheckBox()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ImageCheckBox), new FrameworkPropertyMetadata(typeof(ImageCheckBox)));
+        }
+
         public ImageCheckBox() : base()
         {
             Loaded += ImageCheckBox_Loaded;

@@ -51,6 +51,11 @@ namespace Brasator.Controls.CustomButton
             set { SetValue(DisableImageProperty, value); }
         }
 
+        static ImageFileButton()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ImageFileButton), new FrameworkPropertyMetadata(typeof(ImageFileButton)));
+        }
+
         public ImageFileButton()
         {
             Loaded += ImageButton_Loaded;

@@ -60,6 +60,11 @@ namespace Brasator.Controls.CustomButton
             set { SetValue(CheckBoxDisableImageProperty, value); }
         }
 
+        static ImageFileCheckBox()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ImageFileCheckBox), new FrameworkPropertyMetadata(typeof(ImageFileCheckBox)));
+        }
+
         public ImageFileCheckBox() : base()
         {
             Loaded += ImageFileCheckBox_Loaded;

@@ -50,6 +50,11 @@ namespace Brasator.Controls.CustomButton
             set { SetValue(RadioButtonDisableImageProperty, value); }
         }
 
+        static ImageRadioButton()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ImageRadioButton), new FrameworkPropertyMetadata(typeof(ImageRadioButton)));
+        }
+
         public ImageRadioButton() : base()
         {
             Loaded += ImageRadioButton_Loaded;

@@ -50,6 +50,11 @@ namespace Brasator.Controls.CustomButton
             set { SetValue(ToggleButtonDisableImageProperty, value); }
         }
 
+        static ImageToggleButton()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ImageToggleButton), new FrameworkPropertyMetadata(typeof(ImageToggleButton)));
+        }
+
         public ImageToggleButton() : base()
         {
             Loaded += ImageToggleButton_Loaded;

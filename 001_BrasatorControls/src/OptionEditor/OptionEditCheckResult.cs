@@ -17,6 +17,9 @@ namespace Brasator.Controls.OptionEditor
         [Description("词组数超出限制")]ItemCountWrong = 1,
         [Description("字符数超出限制")]CharLengthWrong=2,
         [Description("词组数达到最大限制")]ItemCountReachMaxLimit=3,
-        [Description("字符数低于最小限制")]ItemLengthTooMini = 4
+        [Description("字符数低于最小限制")]ItemLengthTooMini = 4,
+        // Names other parts use for the members above.
+        [Description("")]
+        None = Success,
     }
 }

@@ -48,10 +48,9 @@ namespace TalmeRen.Handwriting.Adapter
                     {
                         return null;
                     }
-                    // The query is returned unevaluated while the analyzer is disposed on leaving
-                    // using. Enumerating it later runs against a disposed analyzer, and that
-                    // happens outside this try/catch.
-                    return analyzer.GetAlternates().OfType<AnalysisAlternate>().Select(x => x.RecognizedString);
+                    // Alternates are copied with ToList before the analyzer is disposed on leaving
+                    // using.
+                    return analyzer.GetAlternates().OfType<AnalysisAlternate>().Select(x => x.RecognizedString).ToList();
                 }
             }
             catch

@@ -37,6 +37,8 @@ namespace TalmeRen.Handwriting.UserControls
             this.inkHandWriting.DefaultDrawingAttributes.Height = 3;
             this.inkHandWriting.DefaultDrawingAttributes.StylusTip = System.Windows.Ink.StylusTip.Rectangle;
             this.owner = owner;
+            // The table item finds the cell of a handwriting canvas through its Tag.
+            this.inkHandWriting.Tag = this;
             this.txtCharacter.LostFocus += TxtCharacter_LostFocus;
             this.txtCharacter.PreviewKeyDown += TxtCharacter_PreviewKeyDown;
             this.lblCharacter.Opacity = 1;
@@ -166,10 +168,10 @@ namespace TalmeRen.Handwriting.UserControls
                     }
                 }
 
-                // The shown data is copied into the first entry of the table's character list, not
-                // into this cell's own DataContext object. The radical, stroke-count and pinyin
-                // labels below are then filled from that entry.
-                SWChsCharacter newChar = (this.owner.DataContext as SWChsTable).LstChsCharacter[0];
+                // The shown data is copied into this cell's entry of the table's character list
+                // (entry i belongs to child i). The radical, stroke-count and pinyin labels below
+                // are then filled from that entry.
+                SWChsCharacter newChar = (this.owner.DataContext as SWChsTable).LstChsCharacter[this.owner.plCharacters.Children.IndexOf(this)];
                 newChar.StrCharacter = this.currentChsCharacter.StrCharacter;
                 newChar.StrDetailed = this.currentChsCharacter.StrDetailed;
                 newChar.StrFivePen = this.currentChsCharacter.StrFivePen;
@@ -412,9 +414,7 @@ namespace TalmeRen.Handwriting.UserControls
             object obStyle = this.txtCharacter.GetValue(Control.FontStyleProperty);
             if (obStyle != DependencyProperty.UnsetValue)
             {
-                // This assigns the italic result to IsBold, which overwrites the weight result
-                // computed just above.
-                format.IsBold = (FontStyle)obStyle == FontStyles.Italic;
+                format.IsItalic = (FontStyle)obStyle == FontStyles.Italic;
             }
 
             ob = this.txtCharacter.GetValue(Inline.TextDecorationsProperty);

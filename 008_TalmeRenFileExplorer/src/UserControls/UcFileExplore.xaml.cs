@@ -158,6 +158,22 @@ namespace TalmeRen.FileExplorer.UserControls
             FileExplorerVM.DelSingleFileCommand.Execute(fileItemVM.StrPath);
         }
 
+        /// <summary>
+        /// A click on a drive opens it as a new root; a click on a folder of the path goes back to it.
+        /// </summary>
+        private void LsbNav_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            var listBox = (ListBox)sender;
+            var item = ItemsControl.ContainerFromElement(listBox, e.OriginalSource as DependencyObject) as ListBoxItem;
+            if (item?.DataContext is NavigationItemVM navItem)
+            {
+                if (listBox == lsbNavDisk)
+                    FileExplorerVM.NavigateDiskCommand.Execute(navItem);
+                else
+                    FileExplorerVM.NavigateFolderCommand.Execute(navItem);
+            }
+        }
+
         public void CloseHandle()
         {
             // Only raises the stop flag; the view model decides when its work ends.

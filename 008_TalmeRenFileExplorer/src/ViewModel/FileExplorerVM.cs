@@ -402,7 +402,7 @@ namespace TalmeRen.FileExplorer.ViewModel
                     }
                     catch (Exception exp)
                     {
-                        ShowMessageBox.ShowError(exp.Message);
+                        ShowMessageBox.ShowError(exp.Message, exp);
                     }
                 }
                 else
@@ -440,7 +440,7 @@ namespace TalmeRen.FileExplorer.ViewModel
             }
             catch (Exception exp)
             {
-                ShowMessageBox.ShowError(exp.ToString());
+                ShowMessageBox.ShowError(exp.ToString(), exp);
             }
         }
         #endregion
@@ -636,11 +636,11 @@ namespace TalmeRen.FileExplorer.ViewModel
                         }
                         catch (Exception ex)
                         {
-                            ShowMessageBox.ShowError(ex.Message);
+                            ShowMessageBox.ShowError(ex.Message, ex);
                         }
                     }
                 }
-                catch (Exception exm) { ShowMessageBox.ShowError(exm.Message); }
+                catch (Exception exm) { ShowMessageBox.ShowError(exm.Message, exm); }
             }).ContinueWith(t =>
             {
                 // Runs even if the task faulted, so the next loader is never left blocked.
@@ -880,7 +880,7 @@ namespace TalmeRen.FileExplorer.ViewModel
                     }
                     catch (Exception exp)
                     {
-                        ShowMessageBox.ShowError(exp.Message);
+                        ShowMessageBox.ShowError(exp.Message, exp);
                     }
                 }
                 foreach (FileInfo file in di.GetFiles())
@@ -915,7 +915,7 @@ namespace TalmeRen.FileExplorer.ViewModel
                     }
                     catch (Exception exp)
                     {
-                        ShowMessageBox.ShowError(exp.Message);
+                        ShowMessageBox.ShowError(exp.Message, exp);
                     }
                 }
                 // Back depends on the history length, which the callers change before calling this
@@ -924,7 +924,7 @@ namespace TalmeRen.FileExplorer.ViewModel
             }
             catch (Exception exp)
             {
-                ShowMessageBox.ShowError(exp.Message);
+                ShowMessageBox.ShowError(exp.Message, exp);
             }
             finally
             {
@@ -934,7 +934,7 @@ namespace TalmeRen.FileExplorer.ViewModel
                 }
                 catch (Exception exp)
                 {
-                    ShowMessageBox.ShowError(exp.Message);
+                    ShowMessageBox.ShowError(exp.Message, exp);
                 }
             }
         }

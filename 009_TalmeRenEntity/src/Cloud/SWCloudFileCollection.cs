@@ -21,7 +21,7 @@ namespace TalmeRen.Entity.Cloud
             // A missing or null "result" still yields an empty list on read. In-place filling
             // during deserialization skips the setter's notification.
             get { return lstSwCloudFiles == null ? lstSwCloudFiles = new List<SWCloudFile>() : lstSwCloudFiles; }
-            set { lstSwCloudFiles = value; RaisePropertyChanged("LstCloudFiles"); }
+            set { lstSwCloudFiles = value; RaisePropertyChanged("LstSwCloudFiles"); }
         }
     }
 }

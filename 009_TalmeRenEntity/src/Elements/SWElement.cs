@@ -324,6 +324,16 @@ namespace TalmeRen.Entity.Elements
             }
         }
 
+        /// <summary>
+        /// True for an element outside any group. Spacing works on these; the children of a
+        /// group move with it.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public bool BlSelectedValue
+        {
+            get { return ParentID == Guid.Empty; }
+        }
+
         private bool isMoved;
         /// <summary>
         /// 是否移动过（用于出右键上下文菜单）

@@ -89,10 +89,9 @@ namespace TalmeRen.Entity.Elements
             {
                 if (newEle.IntZIndex > currentEle.IntZIndex)
                 {
-                    // The group's children are filtered by ParentID and sorted by level. This
-                    // query is lazy and re-evaluated on every ElementAt and Count call, while the
-                    // loop below changes the very levels it sorts by.
-                    var newIndexes = this.Where(item => item.ParentID == newEle.ID).OrderByDescending(item => item.IntZIndex);
+                    // The group's children, sorted by level once, before the loop below changes
+                    // the levels.
+                    var newIndexes = this.Where(item => item.ParentID == newEle.ID).OrderByDescending(item => item.IntZIndex).ToList();
                     var lastIndex = newEle.IntZIndex;
                     // Moving up, the group takes its top child's level, and each child takes the
                     // next lower child's level.
@@ -113,7 +112,7 @@ namespace TalmeRen.Entity.Elements
                     // Moving down, the children shift up one slot in ascending order. The highest
                     // child takes the group's old level, the group takes currentEle's level, and
                     // currentEle takes the lowest child's old level.
-                    var newIndexes = this.Where(item => item.ParentID == newEle.ID).OrderBy(item => item.IntZIndex);
+                    var newIndexes = this.Where(item => item.ParentID == newEle.ID).OrderBy(item => item.IntZIndex).ToList();
                     var lastIndex = newIndexes.ElementAt(0).IntZIndex;
 
                     int i = 0;

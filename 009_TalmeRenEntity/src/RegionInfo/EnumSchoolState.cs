@@ -15,7 +15,12 @@ namespace TalmeRen.Entity.RegionInfo
         /// <summary>
         /// 未上架
         /// </summary>
-        No
+        No,
+
+        // The cloud screens' names for the same states; a school that is not listed is barred.
+        Opened = Yes,
+        Closed = No,
+        Ban = No
     }
 
 }

@@ -35,9 +35,7 @@ namespace TalmeRen.Entity.RegionInfo
         public EnumSchoolState EnumState
         {
             get { return enumState; }
-            // The change notice says "IntState", not "EnumState", so bindings to EnumState are not
-            // refreshed.
-            set { enumState = value; RaisePropertyChanged("IntState"); }
+            set { enumState = value; RaisePropertyChanged("EnumState"); }
         }
     }
 }

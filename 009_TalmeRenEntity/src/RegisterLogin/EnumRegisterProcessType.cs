@@ -18,6 +18,11 @@ namespace TalmeRen.Entity.RegisterLogin
         /// <summary>
         /// 注册审核
         /// </summary>
-        RegisterCheck
+        RegisterCheck,
+
+        // After registering: a new school waits for its review, a user joining a school for
+        // theirs.
+        CreateSchoolSuccess = SchoolCheck,
+        JoinSchoolSuccess = RegisterCheck
     }
 }

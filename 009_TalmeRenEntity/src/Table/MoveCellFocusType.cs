@@ -23,6 +23,12 @@ namespace TalmeRen.Entity.Table
         /// <summary>
         /// 向下
         /// </summary>
-        Down
+        Down,
+
+        // The names the table cell passes for its arrow keys.
+        MoveForwards = Left,
+        MoveBehind = Right,
+        MoveUp = Up,
+        MoveDown = Down
     }
 }

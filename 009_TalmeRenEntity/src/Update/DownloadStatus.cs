@@ -16,6 +16,10 @@ namespace TalmeRen.Entity.Update
         /// <summary>
         /// 下载完成
         /// </summary>
-        Completed
+        Completed,
+        // Names other parts use for the members above.
+        准备 = Waiting,
+        下载中 = Downloading,
+        下载成功 = Completed,
     }
 }

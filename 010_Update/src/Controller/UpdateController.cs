@@ -9,6 +9,7 @@ using Update.Enumerates;
 using Update.Utility;
 using Update.View;
 using Utility;
+using JsonHelper = TalmeRen.Utilities.JsonHelper;
 
 namespace Update.Controller
 {

@@ -3,6 +3,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
@@ -14,6 +15,7 @@ using Update.Enumerates;
 using Update.Utility;
 using Update.View;
 using Utility;
+using DTHasher = TalmeRen.Utilities.DTHasher;
 
 namespace Update.ViewModel
 {
@@ -92,7 +94,7 @@ namespace Update.ViewModel
                         try
                         {
                             Ping ping = new Ping();
-                            if (ping.Send("www.update-portal.example", 1000).Status == IPStatus.Success)
+                            if (ping.Send(ConfigurationManager.AppSettings["PingHost"], 1000).Status == IPStatus.Success)
                             {
                                 result = true;
                             }

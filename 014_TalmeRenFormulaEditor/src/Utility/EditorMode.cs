@@ -6,6 +6,11 @@ namespace TalmeRen.FormulaEditor.Utility {
     prepare,
     teaching,
     Edit,
-    Preview
+    Preview,
+    // Names other parts use for the members above.
+    FormulaEditor = teaching,
+    ChemicalEquationEditor = prepare,
+    Flowchart = teaching,
+    StuWrite = prepare,
   }
 }

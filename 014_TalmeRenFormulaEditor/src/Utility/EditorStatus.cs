@@ -22,6 +22,9 @@ namespace TalmeRen.FormulaEditor.Utility {
     /// <summary>
     /// 渲染逻辑公式报错针对逻辑公式
     /// </summary>
-    Error
+    Error,
+    // Names other parts use for the members above.
+    Edit = Editing,
+    Focus = PreEdit,
   }
 }

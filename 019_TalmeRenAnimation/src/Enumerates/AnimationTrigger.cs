@@ -13,6 +13,12 @@ namespace TalmeRen.Animation.Enumerates
         /// <summary>
         /// 换页
         /// </summary>
-        TurnPage
+        TurnPage,
+        // Names other parts use for the members above.
+        OneClick = ClickItem,
+        OnClickItem = ClickItem,
+        WhenClick = ClickItem,
+        Instance = ClickItem,
+        OnMouseClick = TurnPage,
     }
 }

@@ -18,6 +18,11 @@ namespace TalmeRen.Animation.Enumerates
         /// <summary>
         /// 之后
         /// </summary>
-        After
+        After,
+        // Names other parts use for the members above.
+        Start = Default,
+        AsBefore = Default,
+        WithLast = SameTime,
+        AfterLast = After,
     }
 }

@@ -24,5 +24,13 @@ namespace TalmeRen.Animation.Enumerates
         /// 退出
         /// </summary>
         Disappear,
+        Page = 3,
+        // Names other parts use for the members above.
+        Entrance = Appear,
+        EntranceAnimation = Appear,
+        Exit = Disappear,
+        DISAPPEAR = Disappear,
+        ACTION = Action,
+        Emphasis = Action,
     }
 }

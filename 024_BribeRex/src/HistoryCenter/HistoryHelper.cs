@@ -331,7 +331,6 @@ namespace BribeRex.HistoryCenter
                 // Page add and page delete share one operator and one parameter type. The
                 // parameter carries which of the two happened.
                 case SWOperationAction.PageAdd:
-                case SWOperationAction.PageDelete:
                     return new PageUpdateOperater();
                 case SWOperationAction.PageSort:
                     return new PageSortOperater();
@@ -638,7 +637,6 @@ namespace BribeRex.HistoryCenter
                 // ExcuteHistoryRecordCommand checks for this type to skip navigating to the
                 // recorded page.
                 case SWOperationAction.PageAdd:
-                case SWOperationAction.PageDelete:
                     return Mapper.Map<PageUpdateOperaterParam>(record);
                 case SWOperationAction.PageSort:
                     return Mapper.Map<PageSortOperaterParam>(record);

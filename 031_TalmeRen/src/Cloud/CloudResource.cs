@@ -13,10 +13,17 @@ namespace TalmeRen.Cloud
 {
     public class CloudResource
     {
-        private string ResourcePlatformUrl = "http://203.0.113.10:8080/erms/";
-        private string resourceLoginUrl = "http://203.0.113.10:8080/erms/servlet/erms.Api?type=login";
-        private string LibPlatformUrl = "http://203.0.113.10:82/erms/lab_index.html";
-        private string libLoginUrl = "http://203.0.113.10:82/erms/servlet/erms.Api?type=login";
+        /// <summary>
+        /// Host of the resource and lab platforms: the ResourceHost value under HKCU\Software\TalmeRen,
+        /// or this machine when it is missing or empty.
+        /// </summary>
+        private static readonly string ResourceHost = RegistHelper.GetRegistData(Microsoft.Win32.Registry.CurrentUser, "Software\\TalmeRen", "ResourceHost") is var host
+            && !string.IsNullOrEmpty(host) ? host : "127.0.0.1";
+
+        private string ResourcePlatformUrl = "http://" + ResourceHost + ":8080/erms/";
+        private string resourceLoginUrl = "http://" + ResourceHost + ":8080/erms/servlet/erms.Api?type=login";
+        private string LibPlatformUrl = "http://" + ResourceHost + ":82/erms/lab_index.html";
+        private string libLoginUrl = "http://" + ResourceHost + ":82/erms/servlet/erms.Api?type=login";
 
         public EventHandler<ProgressHandleEventArgs> OnProgressStarted = null;
         public EventHandler<ProgressHandleEventArgs> OnProgressEnd = null;
@@ -78,7 +85,7 @@ namespace TalmeRen.Cloud
                         OnProgressEnd(null, null);
                     }
 
-                    strResourceHome = "http://203.0.113.10:8080/erms/servlet/erms.Server?func=resource&act=ViewIndexHtml&urltoken=" + strToken;
+                    strResourceHome = "http://" + ResourceHost + ":8080/erms/servlet/erms.Server?func=resource&act=ViewIndexHtml&urltoken=" + strToken;
 
                     ProcessStartInfo startInfo = new ProcessStartInfo(strResourceHome);
                     startInfo.UseShellExecute = true;
@@ -112,7 +119,7 @@ namespace TalmeRen.Cloud
                         OnProgressEnd(null, null);
                     }
 
-                    LibPlatformHome = "http://203.0.113.10:82/erms/lab_index.html?urltoken=" + strToken;
+                    LibPlatformHome = "http://" + ResourceHost + ":82/erms/lab_index.html?urltoken=" + strToken;
 
                     ProcessStartInfo startInfo = new ProcessStartInfo(LibPlatformHome);
                     startInfo.UseShellExecute = true;

@@ -18,6 +18,12 @@ namespace TalmeRen.CameraLib.Enumerates
         /// <summary>
         /// 摄像头被占用
         /// </summary>
-        Occupied
+        Occupied,
+        // Names other parts use for the members above.
+        Start = initialize,
+        Playing = Normal,
+        Available = Normal,
+        CanWork = Normal,
+        Failed = Occupied,
     }
 }

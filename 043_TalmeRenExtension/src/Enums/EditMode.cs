@@ -7,5 +7,7 @@ namespace TalmeRen.Extension.Enums
     {
         Default = 0,
         Preview = 1,
+        // Names other parts use for the members above.
+        Read = Preview,
     }
 }

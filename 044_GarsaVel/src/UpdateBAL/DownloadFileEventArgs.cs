@@ -9,6 +9,7 @@ namespace GarsaVel.UpdateBAL
         public string FileNames;
         public string Md5;
         public string[] Arcgs;
+        public string Msg;
         public class FileInformation
         {
             public string FilePathUrl;

@@ -158,9 +158,7 @@ namespace TalmeRen.Entity.Elements.Cloud
             {
                 imageSource = value;
 
-                // The event name is the lower-case field name, not "ImageSource", so bindings to
-                // ImageSource do not refresh from this event.
-                RaisePropertyChanged("imageSource");
+                RaisePropertyChanged("ImageSource");
 
             }
         }

@@ -1,6 +1,5 @@
 namespace TalmeRen.Entity.Elements.Media
 {
-    using EnumerateSource;
     using TalmeRen.Enumerates;
 
     /// <summary>

@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
-using TalmeRen.Entity.Attributes;
 using TalmeRen.Enumerates;
-using TalmeRen.Utilities.Media.Image;
 using System.Drawing.Imaging;
 using System.Windows.Media.Imaging;
 

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using TalmeRen.Entity.Attributes;
 using System.Collections.ObjectModel;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using TalmeRen.Entity.Attributes;
 using TalmeRen.Enumerates;
 
 namespace TalmeRen.Entity.Elements.Media

@@ -3,6 +3,8 @@ using System.Windows;
 
 namespace TalmeRen.Entity.Elements.NodeTree
 {
+    using Point = System.Windows.Point;
+
     public class SWRelationNode : SWNodeBase
     {
         private string strContent;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using TalmeRen.Entity.Elements.Animation;
 using TalmeRen.Enumerates;
 using System.Windows;
 using System.Windows.Input;

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
-using TalmeRen.Entity.Elements.Animation;
 using TalmeRen.Enumerates;
 using System.Windows;
 using System.Windows.Ink;

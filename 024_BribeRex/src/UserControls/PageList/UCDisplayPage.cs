@@ -217,7 +217,6 @@ namespace BribeRex.UserControls.PageList
 
             switch (designer.SwPage.SwBackground.SwBackgroundType)
             {
-                case SWBackgroundType.Color:
                 case SWBackgroundType.Image:
                     ServiceRegistry.DesignerVM.ImageBackground =
                         (designer?.SwPage?.SwBackground) as TalmeRen.Entity.Pages.Background.SWImageBackground;

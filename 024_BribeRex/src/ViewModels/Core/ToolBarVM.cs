@@ -717,7 +717,6 @@ namespace BribeRex.ViewModels.Core
             switch (item.SwElement.SwElementType)
             {
                 case SWElementType.Video:
-                case SWElementType.Audio:
                 case SWElementType.Flash:
                     {
                         var media = item.SwElement as SWMedia;

@@ -2,7 +2,6 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
 using TalmeRen.Entity;
 using TalmeRen.UI.BrasatorCloud;
-using TalmeRen.Upload;
 using TalmeRen.Utilities;
 using BrasatorLog;
 using System;
@@ -19,11 +18,11 @@ namespace TalmeRen.ViewModels.Cloud
         /// Held weakly so this view model does not keep a closed window alive; callers must handle
         /// a null result.
         /// </summary>
-        public WinCloudCoursewareRef WRMainWindow
+        public WinCloudCourseware WRMainWindow
         {
             get
             {
-                WinCloudCoursewareRef win = null;
+                WinCloudCourseware win = null;
                 // TryGetTarget leaves win null once the window has been collected, so the getter
                 // then returns null.
                 wrMainWindow.TryGetTarget(out win);

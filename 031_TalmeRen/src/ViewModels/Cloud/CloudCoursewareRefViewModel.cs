@@ -2,7 +2,6 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using TalmeRen.Entity.ModelEx;
 using TalmeRen.Utilities;
 using TalmeRen.UI.BrasatorCloud;
 using System;
@@ -25,7 +24,7 @@ namespace TalmeRen.ViewModels.Cloud
         private string json;
         #region 属性
         IList<FileItem> fileItems = new ObservableCollection<FileItem>();
-        WeakReference<WinCloudCoursewareRef> wrMainWindow = new WeakReference<WinCloudCoursewareRef>(null);
+        WeakReference<WinCloudCourseware> wrMainWindow = new WeakReference<WinCloudCourseware>(null);
         #endregion
 
         #region 构造函数
@@ -40,7 +39,7 @@ namespace TalmeRen.ViewModels.Cloud
             }
         }
 
-        public CloudCoursewareRefViewModel(WinCloudCoursewareRef w)
+        public CloudCoursewareRefViewModel(WinCloudCourseware w)
         {
             WRMainWindow = w;
             this.DownloadCommand = new DelegateCommand<FileItem>(this.DownloadCommandExecuted);
@@ -104,6 +103,16 @@ namespace TalmeRen.ViewModels.Cloud
             }
         }
         #endregion
+
+        /// <summary>
+        /// Designer sample data: json, when set, holds a courseware list; every item goes into
+        /// Cache and the root items are shown.
+        /// </summary>
+        private void InitData()
+        {
+            Cache = string.IsNullOrEmpty(json) ? new List<FileItem>() : JsonConvert.DeserializeObject<List<FileItem>>(json);
+            this.FileItems = new ObservableCollection<FileItem>(Cache.Where(x => x.ParentId == "00000000000000000000"));
+        }
 
         public DataGridCell GetCell(DataGrid grid, DataGridRow row, int column)
         {

@@ -737,8 +737,8 @@ namespace TalmeRen.ViewModels.Cloud
                     {
                         var aliYunFileManageService = new AliYunFileManageService(
                             "http://oss-cn-beijing.aliyuncs.com",
-                            "YOUR_ACCESS_KEY_ID",
-                            "YOUR_ACCESS_KEY_SECRET");
+                            AliCloudConfigData.AccessKeyId,
+                            AliCloudConfigData.AccessKeySecret);
 
                         var result = false;
 
@@ -907,8 +907,8 @@ namespace TalmeRen.ViewModels.Cloud
                         {
                             var aliYunFileManageService = new AliYunFileManageService(
                                 "http://oss-cn-beijing.aliyuncs.com",
-                                "YOUR_ACCESS_KEY_ID",
-                                "YOUR_ACCESS_KEY_SECRET");
+                                AliCloudConfigData.AccessKeyId,
+                                AliCloudConfigData.AccessKeySecret);
 
                             // The storage object is deleted first. The record is deleted only if
                             // that succeeds.

@@ -145,15 +145,15 @@ namespace TalmeRen.ViewModels.Cloud
             System.Threading.Thread th1 = new System.Threading.Thread(() =>
             {
                 AliYunDownloadTask BatchDownloadService = new AliYunDownloadTask(Guid.NewGuid().ToString(),
-                   "http://oss-cn-beijing.aliyuncs.com", "YOUR_ACCESS_KEY_ID", "YOUR_ACCESS_KEY_SECRET");
-
-                // Web files live in a different bucket, under a fixed key prefix plus File_code.
-                BatchDownloadService.NormalDownloadAsyn("brasator-cloud-sys", "brasator-cloud-cour/" + sWWebCloudFile.File_code, StrDownLoadPath);
+                   "http://oss-cn-beijing.aliyuncs.com", AliCloudConfigData.AccessKeyId, AliCloudConfigData.AccessKeySecret);
 
                 //监听下载事件
                 BatchDownloadService.ProgressChanged += new EventHandler<TransmissionEventArgs>(AliYunDownloadService_ProgressChanged);
                 BatchDownloadService.DownloadFinish += new EventHandler<TransmissionEventArgs>(AliYunDownloadService_DownloadFinish);
                 BatchDownloadService.DownloadError += new EventHandler<TransmissionEventArgs>(AliYunDownloadService_DownloadError);
+
+                // Web files live in a different bucket, under a fixed key prefix plus File_code.
+                BatchDownloadService.NormalDownloadAsyn("brasator-cloud-sys", "brasator-cloud-cour/" + sWWebCloudFile.File_code, StrDownLoadPath);
             });
 
             // Background, so the thread does not keep the process alive after the dialog closes.
@@ -167,14 +167,14 @@ namespace TalmeRen.ViewModels.Cloud
             {
                 //创建阿里云下载实例
                 AliYunDownloadTask BatchDownloadService = new AliYunDownloadTask(Guid.NewGuid().ToString(),
-                    "http://oss-cn-beijing.aliyuncs.com", "YOUR_ACCESS_KEY_ID", "YOUR_ACCESS_KEY_SECRET");
-
-                BatchDownloadService.NormalDownloadAsyn("brasator-cloud-cour", SwCloudFile.StrFileCode, StrDownLoadPath);
+                    "http://oss-cn-beijing.aliyuncs.com", AliCloudConfigData.AccessKeyId, AliCloudConfigData.AccessKeySecret);
 
                 //监听下载事件
                 BatchDownloadService.ProgressChanged += new EventHandler<TransmissionEventArgs>(AliYunDownloadService_ProgressChanged);
                 BatchDownloadService.DownloadFinish += new EventHandler<TransmissionEventArgs>(AliYunDownloadService_DownloadFinish);
                 BatchDownloadService.DownloadError += new EventHandler<TransmissionEventArgs>(AliYunDownloadService_DownloadError);
+
+                BatchDownloadService.NormalDownloadAsyn("brasator-cloud-cour", SwCloudFile.StrFileCode, StrDownLoadPath);
             });
 
             th1.IsBackground = true;

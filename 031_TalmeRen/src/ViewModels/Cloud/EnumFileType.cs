@@ -12,5 +12,14 @@ namespace TalmeRen.ViewModels.Cloud
         Media = 3, //视频文件
         Xbdx = 4,  //新版课件
         NewFolder = 5,  //新文件夹
+        SubjectTestPaper = 6,
+        TextBook = 7,
+        OnlineCourses = 8,
+        Zip = 9,
+        // Names other parts use for the members above.
+        Document = Doc,
+        Image = Pic,
+        H5Courseware = Xbdx,
+        VedioAudio = Media,
     }
 }

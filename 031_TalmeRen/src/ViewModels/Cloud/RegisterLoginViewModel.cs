@@ -3,7 +3,6 @@ using Microsoft.Practices.Prism.ViewModel;
 using TalmeRen.Entity;
 using TalmeRen.Entity.Cloud;
 using TalmeRen.Entity.Cloud.Results;
-using TalmeRen.Entity.Cloud.Sources;
 using TalmeRen.Entity.RegionInfo;
 using TalmeRen.Entity.RegisterLogin;
 using TalmeRen.Enumerates;

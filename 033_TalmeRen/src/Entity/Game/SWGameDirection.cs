@@ -8,7 +8,20 @@ namespace TalmeRen.Entity.Game
         Left,
         Right,
         Up,
-        Down
+        Down,
+        Center,
+        // Names other parts use for the members above.
+        SW_LEFT = Left,
+        左 = Left,
+        SW_RIGHT = Right,
+        右 = Right,
+        Top = Up,
+        SW_TOP = Up,
+        上 = Up,
+        Under = Up,
+        Bottom = Down,
+        SW_BOTTOM = Down,
+        下 = Down,
     }
 
 }

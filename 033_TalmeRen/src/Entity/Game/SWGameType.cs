@@ -42,5 +42,24 @@ namespace TalmeRen.Entity.Game
         /// 消消乐游戏
         /// </summary>
         XiaoXiaoLe,
+        // Names other parts use for the members above.
+        无 = None,
+        Other = None,
+        PAGEGAME = None,
+        CLASSIFY = Classify,
+        趣味 = Classify,
+        趣味分类 = Classify,
+        FILLBLANK = FillBlank,
+        SW_FillBlank = FillBlank,
+        趣味填空 = FillBlank,
+        PAIR = Pair,
+        趣味配对 = Pair,
+        GROUP = Group,
+        王者竞答 = Group,
+        CHOICE = Choice,
+        狙击选择 = Choice,
+        XiaoXiaole = XiaoXiaoLe,
+        TILEGAME = XiaoXiaoLe,
+        词语消消乐 = XiaoXiaoLe,
     }
 }

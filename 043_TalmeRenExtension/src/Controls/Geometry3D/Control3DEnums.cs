@@ -17,5 +17,11 @@ namespace TalmeRen.Extension.Controls.Geometry3D
         Type_Cylinder = 2,
         Type_Cone = 3,
         Type_Round = 4,
+        TruncatedCone = 5,
+        // Names other parts use for the members above.
+        Cube = Type_Cube,
+        Cylinder = Type_Cylinder,
+        Cone = Type_Cone,
+        Round = Type_Round,
     }
 }

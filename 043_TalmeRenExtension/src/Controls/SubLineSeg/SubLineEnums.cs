@@ -29,6 +29,12 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
         /// -1 marks a style that is not set.
         /// </summary>
         StyleInvalid = -1,
+        // Names other parts use for the members above.
+        Style1 = StyleSolid,
+        Style2 = StyleDot,
+        Style3 = StyleDash,
+        Style4 = StyleDashDot,
+        StyleNone = StyleInvalid,
     }
 
     public enum LineType
@@ -42,6 +48,13 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
         /// -1 marks a type that is not set.
         /// </summary>
         TypeInvalid = -1,
+        // Names other parts use for the members above.
+        JianTouBlackBegin = TypeFirst,
+        JianTouBlackEnd = TypeSecond,
+        Line = TypeThird,
+        NotJianTouEnd = TypeForth,
+        NotJianTouStart = TypeFifth,
+        TuiHuaNotJianTouStart = TypeInvalid,
     }
 
     public enum PointType

@@ -6,10 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using System.Windows.Input;
-using TalmeRen.Cloud.Resource;
 using TalmeRen.Utilities;
-using TalmeRen.Entity.Exam;
-using LogHelper = TalmeRen.Utilities.LogHelper;
 
 namespace TalmeRen.Cloud.UI.BrasatorExperiment
 {

@@ -13,7 +13,6 @@ using System.IO;
 using System.Xml.Linq;
 using TalmeRen.Entity.ToolBar;
 using TalmeRen.Enumerates;
-using TalmeRen.Entity.System;
 
 namespace TalmeRen.Cloud.ViewModels.Cloud
 {
