@@ -32,10 +32,10 @@ namespace TalmeRen.Animation
                     instance.CustomAudioPath = IOHelper.Instance.CombinePath(instance.AudioPath, "Audio");
                     // Holds the user-added (custom) entries; Init keeps only entries flagged
                     // IsCustom from it.
-                    instance.AudioConfigPath = IOHelper.Instance.CombinePath(GlobalVariables.SWAppPath.SystemDocumentPath, "Animation\\Config");
+                    instance.AudioConfigPath = IOHelper.Instance.CombinePath(GlobalVariables.SWAppPath.SystemDocumentPath, "Animation\\CustomConfig");
                     // Holds the built-in entries. Init refreshes it from the shipped Config file
                     // before reading it.
-                    instance.SystemAudioConfigPath = IOHelper.Instance.CombinePath(GlobalVariables.SWAppPath.SystemDocumentPath, "Animation\\CustomConfig");
+                    instance.SystemAudioConfigPath = IOHelper.Instance.CombinePath(GlobalVariables.SWAppPath.SystemDocumentPath, "Animation\\Config");
                     // Both folders must exist before Init copies the config and before
                     // AddCustomAudio copies sound files in.
                     IOHelper.Instance.CreateDir(instance.AudioPath);

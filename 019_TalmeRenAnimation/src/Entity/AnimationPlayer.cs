@@ -90,7 +90,7 @@ namespace TalmeRen.Animation.Entity
                 }
                 else
                 {
-                    this.Items.Remove(animation);
+                    this.Items.Remove(animationFirstOrDefault);
                     this.Items.Insert(index, animation);
                 }
             }

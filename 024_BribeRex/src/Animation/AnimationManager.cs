@@ -14,7 +14,6 @@ using TalmeRen.Animation.Enumerates;
 using TalmeRen.Utilities;
 using TalmeRen.Animation;
 using System.Windows.Threading;
-using BribeRex.Page;
 using BribeRex.HistoryCenter.OperaterParameter.Animations;
 
 namespace BribeRex.Animation

@@ -1,5 +1,4 @@
 using BribeRex.Common.Game;
-using BribeRex.Common.Utility;
 using BribeRex.Designer.DesignerItems;
 using BribeRex.UI.MainWindows;
 using BribeRex.ViewModels.Core;

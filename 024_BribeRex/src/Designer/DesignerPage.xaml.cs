@@ -56,6 +56,7 @@ using Point = System.Windows.Point;
 using System.Collections.ObjectModel;
 using TalmeRen.Tree;
 using TalmeRen.ExMessageBox;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 namespace BribeRex.Designer
 {
     /// <summary>

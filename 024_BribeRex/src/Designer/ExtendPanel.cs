@@ -8,7 +8,6 @@ using BribeRex.HistoryCenter;
 using TalmeRen.Animation;
 using BribeRex.HistoryCenter.OperaterParameter;
 using TalmeRen.Enumerates;
-using BribeRex.Designer.DesignerItems.Others;
 using TalmeRen.Common;
 
 namespace BribeRex.Designer

@@ -1,9 +1,5 @@
 using BribeRex.Common;
-using BribeRex.Controller;
-using BribeRex.Designer.DataTransfer;
 using BribeRex.HistoryCenter.OperaterParameter.Stroke;
-using BribeRex.UI.Helper;
-using BribeRex.UserControls.ToolBars;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

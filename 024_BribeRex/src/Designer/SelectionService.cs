@@ -4,7 +4,6 @@ using System.Linq;
 using BribeRex.Common;
 using BribeRex.Designer.DesignerItems;
 using BribeRex.Designer.DesignerItems.Game;
-using BribeRex.Designer.DesignerItems.Others;
 using BribeRex.Designer.SelectorDecorator;
 using TalmeRen.Enumerates;
 

@@ -1,10 +1,3 @@
-using BribeRex.Controller;
-using BribeRex.Designer.DataTransfer;
-using BribeRex.Designer.EditHelper;
-using BribeRex.Designer.EditHelper.Conditions;
-using BribeRex.Helper;
-using TalmeRen.Entity.Attributes;
-using TalmeRen.Entity.Attributes.Animation;
 using TalmeRen.Enumerates;
 using TalmeRen.Utilities;
 using System.Windows;

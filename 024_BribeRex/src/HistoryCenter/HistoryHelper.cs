@@ -3,8 +3,6 @@ using BribeRex.Common;
 using BribeRex.HistoryCenter.OperaterParameter;
 using BribeRex.HistoryCenter.Operaters;
 using BribeRex.HistoryCenter.OperaterParameter.Animations;
-using BribeRex.VM.Component.Canvas.Base;
-using BribeRex.VM.Component.PPT;
 using BribeRex.HistoryCenter.OperaterParameter.Shape;
 using BribeRex.HistoryCenter.OperaterParameter.Stroke;
 using BribeRex.HistoryCenter.OperaterParameter.Text;

@@ -20,6 +20,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Interop;
 using Point = System.Windows.Point;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.Common.Clipboard
 {

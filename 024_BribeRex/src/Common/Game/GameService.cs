@@ -1,4 +1,3 @@
-using BribeRex.ViewModels.PagePartModel;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,18 +10,7 @@ using TalmeRen.Entity.Pages;
 using TalmeRen.Game.Common;
 using BribeRex.Designer.DesignerItems;
 using TalmeRen.Enumerates;
-using BribeRex.Command;
 using TalmeRen.ExMessageBox;
-using BribeRex.Common.GCommand;
-using BribeRex.Common.Command.UndoRedoAction;
-using BribeRex.Common.Command;
-using BribeRex.UserControls.Notebook;
-using BribeRex.Common.TransferData;
-using BribeRex.Models.Cloud;
-using BribeRex.IPlayerController.HB_Proxy;
-using BribeRex.WindowCore;
-using BribeRex.ViewModels.MainPage;
-using BribeRex.Common.Command.GameCommon;
 
 namespace BribeRex.Common.Game
 {

@@ -1,6 +1,4 @@
 using BribeRex.Designer;
-using BribeRex.Properties;
-using BribeRex.ViewModels.Application;
 using TalmeRen.ExMessageBox;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Interface;

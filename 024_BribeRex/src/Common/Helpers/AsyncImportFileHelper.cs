@@ -13,6 +13,7 @@ using BribeRex.HistoryCenter.OperaterParameter;
 using TalmeRen.ExMessageBox;
 using System.Windows.Threading;
 using TalmeRen.Utilities;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.Common.Helpers
 {

@@ -1,24 +1,12 @@
 using BribeRex.Designer.DesignerItems;
-using BribeRex.Designer.DesignerItems.ViewModel;
-using BribeRex.Designer.DesignerItems.ViewModel.PenPPtBrushModel;
-using BribeRex.EventAggregatorModels.SWPopUpWindow;
-using BribeRex.Properties;
 using BribeRex.UI.MainWindows;
-using BribeRex.ViewModels.Document;
 using BribeRex.ViewModels.Page;
-using BribeRex.ViewModels.PenTools;
 using TalmeRen.Entity;
-using TalmeRen.Entity.Drawing;
-using TalmeRen.Entity.File;
-using TalmeRen.Entity.History;
-using TalmeRen.Entity.ResourceLibrary;
 using TalmeRen.Enumerates;
 using TalmeRen.ExMessageBox;
 using TalmeRen.FileExplorer;
-using TalmeRen.MediaPlayer;
 using TalmeRen.Office;
 using TalmeRen.Utilities;
-using TalmeRen.Utilities.ClipImage;
 using TalmeRen.Utilities.ExEventArgs;
 using Microsoft.Practices.Prism.Commands;
 using BrasatorLog;
@@ -27,6 +15,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using TalmeRen.Extension;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.Common.Helpers
 {

@@ -1,16 +1,14 @@
 using BribeRex.Designer.DesignerItems;
-using BribeRex.Designer.DesignerItems.ViewModel;
 using BribeRex.ViewModels.Page;
 using TalmeRen.Entity;
 using TalmeRen.Entity.Annotation;
-using TalmeRen.Entity.PPT;
 using TalmeRen.Utilities;
-using TalmeRen.Utilities.ClipImage;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.Common.Helpers
 {

@@ -14,6 +14,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.Common.Helpers
 {

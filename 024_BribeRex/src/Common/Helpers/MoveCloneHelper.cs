@@ -1,8 +1,5 @@
 using BribeRex.Designer.DesignerItems;
-using BribeRex.Designer.DesignerItems.ViewModel;
-using BribeRex.DesignerContainer.PreviewMode.Model;
 using BribeRex.UI.MainWindows;
-using TalmeRen.Entity.SWElement;
 using TalmeRen.Utilities.ExEventArgs;
 using Microsoft.Practices.Prism.Commands;
 using System;
@@ -12,21 +9,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using BribeRex.ContextMenus;
-using BribeRex.ContextMenus.DesignerItemMenu;
-using TalmeRen.Entity.Drawing;
-using BribeRex.Enums;
-using BribeRex.EventAggregatorModels.SWPopUpWindow;
-using BribeRex.ExtendMethods;
 using BribeRex.HistoryCenter.OperaterParameter;
-using BribeRex.Media.TriggerAction;
 using TalmeRen.Entity;
-using TalmeRen.Entity.Animation;
-using TalmeRen.Entity.FileSystem;
-using TalmeRen.Properties;
 using TalmeRen.Enumerates;
-using TalmeRen.Enumerates.Drawing;
-using TalmeRen.Utilities.ClipImage;
 using Newtonsoft.Json;
 
 namespace BribeRex.Common.Helpers

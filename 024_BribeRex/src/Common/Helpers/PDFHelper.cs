@@ -1,7 +1,6 @@
 using BribeRex.UI.MainWindows;
 using TalmeRen.Entity;
 using TalmeRen.Entity.Elements;
-using TalmeRen.Entity.Elements.Loader.Media;
 using TalmeRen.Enumerates;
 using TalmeRen.ExMessageBox;
 using TalmeRen.FileExplorer;
@@ -19,6 +18,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.Common.Helpers
 {

@@ -13,6 +13,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 using Application = System.Windows.Application;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.Common.Helpers
 {

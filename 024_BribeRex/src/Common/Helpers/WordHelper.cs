@@ -11,6 +11,7 @@ using TalmeRen.Utilities.ExEventArgs;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.Common.Helpers
 {

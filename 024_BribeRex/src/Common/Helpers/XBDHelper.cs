@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using BribeRex.Common.Game;
-using BribeRex.ViewModels.Document;
 using BribeRex.ViewModels.Page;
 using TalmeRen.Animation;
 using TalmeRen.Animation.Entity;
@@ -26,7 +25,7 @@ using TalmeRen.Extension.Entity.Models3D;
 using TalmeRen.Interface.Progress;
 using TalmeRen.Utilities;
 using TalmeRen.Utilities.ExEventArgs;
-using BribeRex.ViewModels.Helper;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.Common.Helpers {
     public class XBDHelper : IProgressEvent {

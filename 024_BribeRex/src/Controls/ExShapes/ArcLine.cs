@@ -1,6 +1,4 @@
 using BribeRex.Designer;
-using BribeRex.Designer.DesignerControls;
-using BribeRex.Special;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

@@ -1,6 +1,4 @@
 using BribeRex.Designer;
-using BribeRex.Designer.DesignerControls;
-using BribeRex.Special;
 using TalmeRen.Utilities;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,6 @@ using TalmeRen.Utilities;
 using TalmeRen.ExMessageBox;
 using System.Windows.Shapes;
 using System.Windows.Ink;
-using BribeRex.Designer.DesignerModes;
 using BribeRex.Designer;
 using BribeRex.Designer.DesignerItems;
 using BribeRex.Common;

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using BribeRex.Common;
-using BribeRex.Controls.Pages;
 using BribeRex.Designer.Adorners;
 using BribeRex.Designer.DesignerItems;
 using BribeRex.HistoryCenter.OperaterParameter;

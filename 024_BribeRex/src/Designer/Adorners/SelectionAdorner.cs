@@ -1,9 +1,7 @@
 using TalmeRen.Entity.Elements;
-using TalmeRen.Entity.Elements.Handwriting;
 using TalmeRen.Extension.Entity.Geometry3D;
 using TalmeRen.Extension.Entity.MathFunction;
 using TalmeRen.Extension.Entity.SubLineSeg;
-using TalmeRen.Logic;
 using System;
 using System.Windows;
 using System.Windows.Documents;

@@ -1,5 +1,4 @@
 using BribeRex.Common;
-using BribeRex.Controls.WebViewItem;
 using TalmeRen.Entity.Elements.Geometry;
 using System.Windows;
 using System.Windows.Controls;

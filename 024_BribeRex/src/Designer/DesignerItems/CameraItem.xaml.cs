@@ -1,7 +1,4 @@
 using BribeRex.Common;
-using BribeRex.Controls.WebViewItem;
-using BribeRex.HttpIndividualProcess;
-using BribeRex.Interface;
 using TalmeRen.CameraLib;
 using TalmeRen.CameraLib.Enumerates;
 using TalmeRen.CameraLib.Interface;

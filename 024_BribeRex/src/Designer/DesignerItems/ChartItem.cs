@@ -1,18 +1,14 @@
 using System.Data;
 using System.Windows;
 using System.Windows.Controls;
-using BribeRex.Common.ServiceRegistry;
+using static BribeRex.Common.ServiceRegistry;
 using BribeRex.HistoryCenter.OperaterParameter;
 using TalmeRen.Entity.Elements.Extension;
 using TalmeRen.Entity.GlobalVariables;
-using TalmeRen.Entity.Page.ExtraAttributes.Extension;
 using TalmeRen.Enumerates;
-using TalmeRen.Extension.Colors;
 using TalmeRen.Extension.Entity.Chart;
 using TalmeRen.Extension.Enums;
-using TalmeRen.Extension.Extensions;
 using TalmeRen.PDF;
-using TalmeRen.PreviewMedia;
 
 namespace BribeRex.Designer.DesignerItems
 {

@@ -1,9 +1,5 @@
-using Brasator.Print;
 using BribeRex.Common;
 using BribeRex.Converters;
-using BribeRex.Core.SPA;
-using BribeRex.Designer.Events;
-using BribeRex.Designer.UndoHistory;
 using BribeRex.HistoryCenter.OperaterParameter;
 using BribeRex.UI.ChsCharacters;
 using TalmeRen.Entity.Elements.Tables;
@@ -25,7 +21,6 @@ using System.Windows.Media;
 using BribeRex.Designer.Thumbs;
 using TalmeRen.Entity.Font;
 using TalmeRen.Interface.Text;
-using BribeRex.UI.Elements;
 
 namespace BribeRex.Designer.DesignerItems
 {

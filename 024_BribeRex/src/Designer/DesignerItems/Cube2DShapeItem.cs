@@ -1,6 +1,5 @@
 using BribeRex.Common;
 using BribeRex.Controls.ExShapes;
-using BribeRex.Controls.WebViewItem;
 using TalmeRen.Entity.Elements.Shape;
 using System.Windows;
 using System.Windows.Controls;

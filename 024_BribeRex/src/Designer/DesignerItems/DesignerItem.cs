@@ -6,12 +6,8 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using BribeRex.Common;
-using BribeRex.Designer.Page;
 using BribeRex.Designer.SelectorDecorator;
-using BribeRex.Designer.Table;
 using BribeRex.Designer.Thumbs;
-using BribeRex.Designer.Visual;
-using BribeRex.Utility;
 using TalmeRen.Utilities;
 using TalmeRen.Enumerates;
 using System.Windows.Input;
@@ -22,8 +18,8 @@ using TalmeRen.HyperLinkExplorer;
 using BribeRex.HistoryCenter.OperaterParameter;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
-using BribeRex.Designer.Interface;
 using TalmeRen.Entity.ObjectLinks.Model;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.Designer.DesignerItems
 {

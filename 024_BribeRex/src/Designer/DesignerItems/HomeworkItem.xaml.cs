@@ -3,7 +3,6 @@ namespace BribeRex.Designer.DesignerItems;
 using TalmeRen.Common;
 using TalmeRen.Entity.Elements.Cloud;
 using TalmeRen.Enumerates;
-using TalmeRen.Tree.TreeUtility;
 using TalmeRen.Utilities;
 using System;
 using System.IO;

@@ -1,15 +1,12 @@
 using BribeRex.Common;
 using BribeRex.Controls.Inverted;
 using BribeRex.Controls.Mask;
-using BribeRex.DesignerCanvas;
 using TalmeRen.Common;
 using TalmeRen.Entity;
-using TalmeRen.Entity.Elements.Data;
 using TalmeRen.Entity.Elements.Media;
 using TalmeRen.Enumerates;
 using TalmeRen.ExMessageBox;
 using TalmeRen.ImageEditor;
-using TalmeRen.Interface.Component;
 using TalmeRen.Utilities;
 using System;
 using System.ComponentModel;
@@ -23,6 +20,7 @@ using Path = System.IO.Path;
 using BrasatorLog;
 using BribeRex.Controls.ExShapes;
 using WpfAnimatedGif;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.Designer.DesignerItems
 {

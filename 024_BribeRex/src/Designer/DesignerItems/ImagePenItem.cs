@@ -1,8 +1,6 @@
 using BribeRex.Common;
-using BribeRex.Studio.ToolBars;
 using TalmeRen.Common;
 using TalmeRen.Entity.Common;
-using TalmeRen.Entity.Elements.Page;
 using TalmeRen.Entity.Elements.Pen;
 using TalmeRen.Enumerates;
 using TalmeRen.Ink;

@@ -1,5 +1,4 @@
 using BribeRex.Common;
-using BribeRex.Helpers;
 using TalmeRen.Common;
 using TalmeRen.Entity.Elements.Pen;
 using TalmeRen.Ink;

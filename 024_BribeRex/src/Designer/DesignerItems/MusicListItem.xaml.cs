@@ -5,8 +5,6 @@ using NAudio.Wave;
 using BribeRex.Common;
 using BribeRex.Common.MusicDecode;
 using BribeRex.HistoryCenter.OperaterParameter;
-using BribeRex.Layout;
-using BribeRex.Utils;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.Media;
 using TalmeRen.Enumerates;

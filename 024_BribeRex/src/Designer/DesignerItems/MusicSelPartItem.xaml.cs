@@ -1,16 +1,12 @@
-using Dragablz;
 using GalaSoft.MvvmLight.CommandWpf;
-using Brasator.MahApps.Controls;
 using BribeRex.Common;
 using BribeRex.Common.MusicDrop;
-using TalmeRen.Cloud.UIResources.Tools;
 using TalmeRen.Entity.Elements.Media;
 using TalmeRen.Enumerates;
 using TalmeRen.ExMessageBox;
 using TalmeRen.Extension;
 using BribeRex.HistoryCenter.OperaterParameter;
 using BribeRex.HistoryCenter.OperaterParameter.MusicSelPart;
-using TalmeRen.Utilities.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,11 +23,7 @@ using System.Windows.Shapes;
 using TalmeRen.PreviewMedia;
 using TalmeRen.PreviewMedia.UI;
 using TalmeRen.Entity.Elements;
-using TalmeRen.Entity.Elements.Core;
-using TalmeRen.Entity.Elements.Shapes;
-using TalmeRen.Enumerates.Tree;
 using TalmeRen.Utilities;
-using TalmeRen.Enumerates.Core;
 
 namespace BribeRex.Designer.DesignerItems
 {

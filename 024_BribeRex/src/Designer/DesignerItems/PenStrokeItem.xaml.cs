@@ -1,5 +1,3 @@
-using Brasator.Library.BrasatorLog;
-using BribeRex.Canvas;
 using BribeRex.Common;
 using TalmeRen.Entity.Elements.Pen;
 using TalmeRen.Enumerates;

@@ -25,6 +25,7 @@ using TalmeRen.Utilities.Cloud;
 using TalmeRen.Utilities.Cloud.Downloader;
 using TalmeRen.Utilities.Cloud.Enums;
 using NAudio.Wave;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.Designer.DesignerItems
 {

@@ -1,4 +1,4 @@
-using BribeRex.Common.ServiceRegistry;
+using static BribeRex.Common.ServiceRegistry;
 using BribeRex.Controls.ExShapes;
 using BribeRex.Designer.DesignerItems.Interface;
 using BribeRex.HistoryCenter.OperaterParameter;

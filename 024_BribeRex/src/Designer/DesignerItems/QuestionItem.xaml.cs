@@ -1,4 +1,4 @@
-using BribeRex.Common.ServiceRegistry;
+using static BribeRex.Common.ServiceRegistry;
 using BribeRex.HistoryCenter.OperaterParameter;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.Extension;

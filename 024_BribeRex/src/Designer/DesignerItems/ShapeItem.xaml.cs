@@ -1,10 +1,8 @@
 using Microsoft.Expression.Shapes;
 using BribeRex.Common;
-using BribeRex.Controls.ExRichTextBox;
 using BribeRex.Controls.ExShapes;
 using BribeRex.Converters;
 using BribeRex.Converters.ShapeItem;
-using BribeRex.DesignerCanvas;
 using BribeRex.HistoryCenter.OperaterParameter;
 using BribeRex.HistoryCenter.OperaterParameter.Text;
 using TalmeRen.Entity.Elements.Shape;

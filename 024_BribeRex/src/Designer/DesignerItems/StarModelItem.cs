@@ -1,12 +1,11 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using BribeRex.Common.ServiceRegistry;
+using static BribeRex.Common.ServiceRegistry;
 using BribeRex.HistoryCenter.OperaterParameter;
 using TalmeRen.Entity.Elements.Extension;
 using TalmeRen.Enumerates;
 using TalmeRen.Extension.Enums;
-using TalmeRen.Extension.Extensions;
 
 namespace BribeRex.Designer.DesignerItems
 {

@@ -3,20 +3,15 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
-using BribeRex.Common.ServiceRegistry;
-using TalmeRen.Controls.Adorner;
-using TalmeRen.Entity.Ink;
-using TalmeRen.Entity.Media;
+using static BribeRex.Common.ServiceRegistry;
 using TalmeRen.Enumerates;
 using TalmeRen.Utilities;
-using TalmeRen.Ink.ExStrokes;
 using TalmeRen.History;
 using TalmeRen.Extension.Enums;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.GlobalVariables;
 using TalmeRen.Entity.Elements.Subject;
 using TalmeRen.Entity.Elements.Media;
-using BribeRex.Designer.DesignerItems.DesignerSubs.DesignerSubEditors;
 #endregion
 namespace BribeRex.Designer.DesignerItems
 {

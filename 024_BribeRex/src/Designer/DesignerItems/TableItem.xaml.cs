@@ -9,23 +9,15 @@ using System.Windows.Media;
 using TalmeRen.Extension;
 using System.Windows.Input;
 using TalmeRen.Entity.Elements.Tables;
-using BribeRex.Helper;
-using BribeRex.Designer.Visitor;
-using TalmeRen.Table.Structs;
+using TalmeRen.Entity.Table.Structs;
 using TalmeRen.Entity.Table;
 using TalmeRen.ExRichTextBox.UserControls;
 using GalaSoft.MvvmLight.CommandWpf;
-using BribeRex.Enumerates;
 using BribeRex.HistoryCenter.OperaterParameter.Table;
-using BribeRex.Utility;
-using TalmeRen.Utilities.UI;
-using TalmeRen.Utilities.EX.Text;
 using TalmeRen.Enumerates;
 using TalmeRen.Entity.Elements;
-using BribeRex.Enums;
 using BribeRex.HistoryCenter.OperaterParameter;
 
-using WPFMediaKit.DirectShow.Controls;
 using BribeRex.Common;
 
 namespace BribeRex.Designer.DesignerItems

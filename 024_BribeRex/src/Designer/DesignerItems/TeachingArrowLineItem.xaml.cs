@@ -11,7 +11,7 @@ using TalmeRen.Enumerates;
 using TalmeRen.Interface.Paint;
 using TalmeRen.Utilities;
 using TalmeRen.Utilities.ExEventArgs;
-using BribeRex.Common.ServiceRegistry;
+using static BribeRex.Common.ServiceRegistry;
 using BribeRex.HistoryCenter.OperaterParameter.Shape;
 
 namespace BribeRex.Designer.DesignerItems

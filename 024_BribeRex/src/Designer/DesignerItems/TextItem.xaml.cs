@@ -1,5 +1,4 @@
 using BribeRex.Common;
-using BribeRex.Designer.Common;
 using BribeRex.HistoryCenter.OperaterParameter;
 using BribeRex.HistoryCenter.OperaterParameter.Text;
 using System;
@@ -22,6 +21,7 @@ using TalmeRen.Entity.Font;
 using TalmeRen.Utilities;
 using System.IO;
 using Microsoft.Win32;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.Designer.DesignerItems
 {

@@ -21,15 +21,12 @@ using TalmeRen.Entity.GlobalVariables;
 using Size = System.Windows.Size;
 using System.ComponentModel.Design;
 using System.Windows.Threading;
-using WPFMediaKit.DirectShow.Controls;
-using WPFMediaKit.DirectShow.MediaPlayers;
 using System.IO;
 using BribeRex.Common;
 using BribeRex.HistoryCenter.OperaterParameter;
 using TalmeRen.Enumerates;
 using TalmeRen.PreviewMedia.VideoPlayer;
 using TalmeRen.PreviewMedia.UI;
-using BribeRex.ICEWare;
 
 
 namespace BribeRex.Designer.DesignerItems

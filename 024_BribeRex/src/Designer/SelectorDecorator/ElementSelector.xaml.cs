@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using BribeRex.Designer;
 using BribeRex.Designer.DesignerItems;
 using TalmeRen.Entity.Elements.Line;
-using TalmeRen.Entity.ConstVariable;
 
 namespace BribeRex.Designer.SelectorDecorator
 {

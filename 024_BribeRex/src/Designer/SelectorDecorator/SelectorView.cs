@@ -3,7 +3,6 @@ using BribeRex.Common.Helpers;
 using BribeRex.Converters;
 using BribeRex.Designer.DesignerItems;
 using BribeRex.Designer.DesignerItems.Game;
-using BribeRex.HistoryCenter.OperaterManager;
 using BribeRex.ViewModels.Core;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.Geometry;

@@ -2,7 +2,6 @@ using System;
 using TalmeRen.Enumerates;
 using TalmeRen.Utilities;
 using TalmeRen.ExMessageBox;
-using TalmeRen.Utilities.Service;
 
 namespace BribeRex.HistoryCenter.OperaterParameter
 {

@@ -7,6 +7,7 @@ namespace BribeRex.UI.Capture
     using BribeRex.Common;
     using TalmeRen.Entity;
     using TalmeRen.Utilities;
+    using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
     /// <summary>
     /// WinChooseCapture.xaml 的交互逻辑

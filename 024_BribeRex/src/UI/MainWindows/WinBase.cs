@@ -8,7 +8,6 @@ namespace BribeRex.UI.MainWindows
     using global::BribeRex.Common.Helpers;
     using global::BribeRex.Designer;
     using global::BribeRex.HistoryCenter;
-    using global::BribeRex.UI.MainWindows.Secondary;
     using global::BribeRex.ViewModels.Core;
     using global::BribeRex.ViewModels.Page;
     using MahApps.Metro.Controls;
@@ -28,8 +27,6 @@ namespace BribeRex.UI.MainWindows
 
     using global::BribeRex.Common.Clipboard;
     using TalmeRen.Enumerates;
-    using global::BribeRex.Common.Handler;
-    using global::BribeRex.UI.Views.OtherViews;
 
     #endregion
 

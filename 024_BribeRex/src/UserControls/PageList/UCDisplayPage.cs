@@ -1,9 +1,6 @@
 using BribeRex.Common;
 using BribeRex.Designer;
-using BribeRex.Designer.Page.Manager;
-using BribeRex.UI.Edit;
 using BribeRex.UI.MainWindows;
-using BribeRex.UI.Selector;
 using BribeRex.ViewModels.Core;
 using BribeRex.ViewModels.Page;
 using TalmeRen.Enumerates;
@@ -15,7 +12,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using StartupManager = BribeRex.Common.StartupManager;
+using StartupManager = BribeRex.StartupManager;
 
 namespace BribeRex.UserControls.PageList
 {

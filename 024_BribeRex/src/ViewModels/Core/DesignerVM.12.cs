@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.ViewModels.Core
 {

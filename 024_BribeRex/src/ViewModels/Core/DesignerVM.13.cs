@@ -14,12 +14,9 @@ using TalmeRen.Entity.Pages.Background;
 using System.Windows.Media;
 using BribeRex.Designer.DesignerItems;
 using TalmeRen.Entity.Pages;
-using Brasator.Controls.Components;
 using TalmeRen.Entity.Elements.Media;
 using TalmeRen.Entity.Elements.Text;
 using TalmeRen.Entity.Elements.Geometry;
-using BribeRex.HistoryCenter.OperaterParameter.Geometry;
-using BribeRex.HistoryCenter.OperaterParameter.Media;
 using BribeRex.HistoryCenter.OperaterParameter.Text;
 using TalmeRen.Entity.AppData;
 using TalmeRen.Extension;
@@ -27,18 +24,12 @@ using TalmeRen.Utilities;
 using TalmeRen.Entity.Elements.Shape;
 using TalmeRen.Common;
 using BribeRex.HistoryCenter.OperaterParameter.Shape;
-using TalmeRen.Entity.Elements.Table;
 using TalmeRen.Animation;
 using TalmeRen.Entity.Elements;
-using BribeRex.UI.MusicSelect;
-using BribeRex.HistoryCenter.OperaterParameter.Page;
 using BribeRex.UI.PolygonAngle;
 using BribeRex.Common.Helpers;
 using TalmeRen.ExMessageBox;
 using TalmeRen.FileExplorer;
-using BribeRex.UI.MusicEdit;
-using Brasator.Controls.CustomTipMessages;
-using BribeRex.UI.LetterSelect;
 
 namespace BribeRex.ViewModels.Core
 {

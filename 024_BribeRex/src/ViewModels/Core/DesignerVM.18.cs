@@ -7,7 +7,6 @@ using System.Windows.Media;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
-using BribeRex.Mode;
 using BribeRex.Common;
 using BribeRex.Designer.DesignerItems;
 using BribeRex.HistoryCenter;

@@ -6,18 +6,12 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
 using BribeRex.Common;
 using TalmeRen.Enumerates;
-using BribeRex.DataManager;
 using BribeRex.Designer.DesignerItems;
 using BribeRex.Common.Structs;
-using BribeRex.Common.Interface;
 using System.Collections.ObjectModel;
-using BribeRex.ViewModels.OperaterPanel;
-using BribeRex.Common.Helper;
 using BribeRex.HistoryCenter.OperaterParameter;
-using TalmeRen.Entity.Core;
 using TalmeRen.Entity.Font;
 using System.Windows.Media;
-using BribeRex.Common.Utility;
 using System.Runtime.Serialization.Json;
 
 namespace BribeRex.ViewModels.Core

@@ -3,16 +3,7 @@ using Microsoft.Practices.Prism.ViewModel;
 using BribeRex.Common;
 using BribeRex.Designer;
 using BribeRex.Designer.DesignerItems;
-using BribeRex.Designer.DesignerItems.Configs;
 using BribeRex.Designer.DesignerItems.Game;
-using BribeRex.Designer.Models;
-using BribeRex.Helper;
-using BribeRex.Ink;
-using BribeRex.LogCenter;
-using BribeRex.Mapping;
-using BribeRex.Models;
-using BribeRex.Service.ImageProtect;
-using BribeRex.ViewModels.ColorViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,9 +17,6 @@ using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.Tables;
 using TalmeRen.Entity.Pages;
 using TalmeRen.Enumerates;
-using BribeRex.Appl1cations.Algorithms;
-using BribeRex.Common.Helper;
-using BribeRex.Configuration;
 
 namespace BribeRex.ViewModels.Core
 {

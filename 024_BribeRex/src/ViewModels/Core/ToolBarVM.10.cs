@@ -6,7 +6,6 @@ using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Media;
-using WpfAnimatedGif;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
 
@@ -22,16 +21,12 @@ using TalmeRen.Entity.GlobalVariables;
 using TalmeRen.ExMessageBox;
 using TalmeRen.Cloud.AliYun;
 using BrasatorLog;
-using TalmeRen.Utilities.ExceptionHelper;
 using System.Windows.Controls;
 using TalmeRen.PDF;
 
 using BribeRex.Common;
 using BribeRex.ViewModels.Page;
-using BribeRex.ViewModels.Documents;
-using BribeRex.Common.Data;
 using BribeRex.Common.Helpers;
-using BribeRex.UI.Windows;
 using BribeRex.UI.MainWindows;
 using System.Runtime.InteropServices;
 using TalmeRen.FormulaEditor.View;

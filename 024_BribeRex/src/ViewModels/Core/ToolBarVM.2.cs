@@ -2,11 +2,6 @@ using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
 using BribeRex.Common;
-using BribeRex.DataService;
-using BribeRex.DataService.Cloud;
-using BribeRex.FileExplorer;
-using BribeRex.Shell;
-using BribeRex.ViewModels.Pages;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -21,6 +16,7 @@ using TalmeRen.Entity;
 using TalmeRen.Entity.ToolBar;
 using TalmeRen.Entity.Pages;
 using TalmeRen.Utilities;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.ViewModels.Core
 {

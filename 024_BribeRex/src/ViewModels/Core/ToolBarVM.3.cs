@@ -2,32 +2,20 @@
 using BribeRex.Common;
 using BribeRex.Common.Helpers;
 using BribeRex.ViewModels.Core;
-using BribeRex.ViewModels.Document;
-using BribeRex.ViewModels.MainBase;
 using BribeRex.ViewModels.Page;
 using TalmeRen.Cloud;
 using TalmeRen.Cloud.AliYun;
 using TalmeRen.Entity;
-using TalmeRen.Entity.Actions;
 using TalmeRen.Entity.Cloud;
 using TalmeRen.Entity.Document;
 using TalmeRen.Entity.Pages;
-using TalmeRen.Entity.PPT;
-using TalmeRen.Entity.System;
 using TalmeRen.Entity.ToolBar;
-using TalmeRen.Entity.WritingPaper;
 using TalmeRen.Enumerates;
-using TalmeRen.Extension.Canvas;
 using TalmeRen.ExMessageBox;
 using TalmeRen.FileExplorer;
-using TalmeRen.Store;
-using TalmeRen.Store.Core.Brasator;
-using TalmeRen.Snap;
 using TalmeRen.Utilities;
 using TalmeRen.Utilities.ExEventArgs;
 using TalmeRen.WritingPaper;
-using TalmeRen.WritingPaper.Extension;
-using TalmeRen.WritingPaper.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,12 +27,8 @@ using System.Windows.Media;
 using TalmeRen.Ink;
 using TalmeRen.Extension;
 using System.Windows.Shapes;
-using TalmeRen.Entity.Shapes.Lines;
 using Microsoft.Practices.Prism.ViewModel;
-using TalmeRen.UI.EduWindow;
 using TalmeRen.UI.BrasatorCloud;
-using TalmeRen.Entity.DragSource;
-using TalmeRen.ExRichTextBox.Base;
 
 using System.IO;
 using TalmeRen.SmallTools;
@@ -52,13 +36,11 @@ using TalmeRen.SmallTools;
 
 using HtmlAgilityPack; 
 
-using TalmeRen.CameraLib.ViewModels;
 
 using System.Windows.Threading;
-using TalmeRen.Common.Controls.Helper;
-using TalmeRen.Store.Brasator;
 using TalmeRen.ExRichTextBox;
 using System.Drawing.Printing;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 #endregion
 namespace BribeRex.ViewModels.Core
 {

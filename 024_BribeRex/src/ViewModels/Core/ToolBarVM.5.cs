@@ -25,6 +25,7 @@ using TalmeRen.Snap;
 using TalmeRen.Utilities;
 using TalmeRen.Utilities.ExEventArgs;
 using BrasatorLog;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.ViewModels.Core
 {

@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using Microsoft.Practices.Prism.ViewModel;
 using Microsoft.Practices.Prism.Commands;
 
-using BribeRex.CommandBases;
 using BribeRex.Common;
 using BribeRex.Common.Helpers;
 using BribeRex.ViewModels.Page;
@@ -16,7 +15,6 @@ using BribeRex.ViewModels.Page;
 using TalmeRen.Enumerates;
 using TalmeRen.Utilities;
 using TalmeRen.Animation;
-using TalmeRen.Entity.Team;
 using TalmeRen.Entity.Pages;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.Pen;
@@ -28,7 +26,6 @@ using TalmeRen.Entity.Elements.NodeTree;
 using TalmeRen.Entity.Elements.NodeTree.MindMap;
 using TalmeRen.Entity.Elements.Media;
 using TalmeRen.Entity.ObjectLinks;
-using TrackEvent = TalmeRen.Entity.Models.TrackEvent;
 
 using Entity = TalmeRen.Entity;
 using Enumerates = TalmeRen.Enumerates;
@@ -37,7 +34,7 @@ using Utilities = TalmeRen.Utilities;
 using TalmeRen.Entity.Elements.Game;
 using TalmeRen.Animation.Entity;
 using TalmeRen.Entity;
-using BribeRex.Commands;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace BribeRex.ViewModels.Core
 {

@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Core
 {
-	[TypeIdentifier("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoTriState")]
 	public enum MsoTriState
 	{
 		/// <summary>

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using BribeRex.Designer.DesignerItems;
-using BribeRex.DataManager;
-using TalmeRen.Utilities.Extensions;
 using TalmeRen.Entity.Node;
 using System.Windows;
 using TalmeRen.Entity.Elements.NodeTree;
-using TalmeRen.Entity.Interface;
 
 namespace BribeRex.Common.Clipboard.Data
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BribeRex.Designer.DesignerItems;
-using BribeRex.DataManager;
 
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.NodeTree;
@@ -11,7 +10,6 @@ using TalmeRen.Enumerates;
 using TalmeRen.Tree;
 using TalmeRen.Tree.Interface;
 using TalmeRen.Entity.Node;
-using TalmeRen.Entity.Interface;
 
 namespace BribeRex.Common.Clipboard.Data
 {

@@ -1,12 +1,9 @@
 #region 命名空间
 
-using BribeRex.Common.Game.View;
 using BribeRex.HistoryCenter;
 using BribeRex.HistoryCenter.OperaterParameter;
 using BribeRex.HistoryCenter.OperaterParameter.Game;
-using BribeRex.HistoryCenter.OperaterParameter.Style.BackgroundParams;
 using TalmeRen.Common;
-using BribeRex.Layout;
 using TalmeRen.Entity.Elements.Game;
 using TalmeRen.Entity.Elements.Game.InterFace;
 using TalmeRen.Entity.Game;
@@ -21,15 +18,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
-using TalmeRen.Entity.Elements.Game.Choice;
-using Application = TalmeRen.Entity.Page.Application;
-using BribeRex.Common.ExtractApp;
 using BribeRex.Common.Game;
 using BribeRex.Designer;
 using static BribeRex.HistoryCenter.HistoryHelper;
-using BribeRex.Common.Companent.Pager;
-using TalmeRen.Tree.View.Model;
-using BribeRex.Model;
 
 #endregion
 

@@ -7,37 +7,15 @@ using System.Windows.Media.Animation;
 using TalmeRen.Common;
 using TalmeRen.Entity;
 using TalmeRen.Entity.Elements.Game;
-using TalmeRen.Entity.Enums;
 using TalmeRen.Entity.Game;
 using TalmeRen.Entity.Pages;
 using TalmeRen.Enumerates;
-using TalmeRen.Event;
-using TalmeRen.Event.ViewModel;
-using TalmeRen.Event.ViewModel.EditorViewModel;
-using TalmeRen.Event.ViewModel.PageViewModel;
-using TalmeRen.Event.ViewModel.ResourceCenterViewModel;
-using TalmeRen.Eventing.ElementOperate;
 using TalmeRen.Game.BAL.Helper;
-using TalmeRen.Localization.ResCommon;
-using BribeRex.Common.Dialog.Content;
-using BribeRex.Common.Language;
-using BribeRex.Common.Page;
-using BribeRex.Common.TemplateManager;
 using BribeRex.Designer;
 using BribeRex.Designer.DesignerItems;
-using BribeRex.Designer.TextElement;
 using BribeRex.HistoryCenter;
 using BribeRex.HistoryCenter.OperaterParameter;
-using TalmeRen.Exame.BusinessLayer.Common;
-using TalmeRen.Game.BAL.Action.RM;
-using TalmeRen.Game.BAL.Action.RN;
-using TalmeRen.Game.BAL.Action.WM;
-using TalmeRen.Game.BAL.Action.WN;
-using TalmeRen.Game.BAL.Common.Resource;
-using TalmeRen.Game.BAL.Common.Resource.Img;
-using TalmeRen.PreviewMedia;
 using TalmeRen.Utilities;
-using ScaleTemplate = TalmeRen.WritingPaper.Common.ScaleTemplate;
 
 namespace BribeRex.Common.Game.Manager
 {

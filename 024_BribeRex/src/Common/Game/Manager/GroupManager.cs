@@ -1,7 +1,6 @@
 using BribeRex.Designer;
 using BribeRex.Designer.DesignerItems.Game;
 using BribeRex.HistoryCenter.OperaterParameter.Game;
-using BribeRex.Utils;
 using TalmeRen.Common;
 using TalmeRen.Entity.Elements.Game;
 using TalmeRen.Entity.Game;

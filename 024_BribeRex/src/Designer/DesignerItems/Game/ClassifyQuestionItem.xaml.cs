@@ -4,8 +4,6 @@ using BribeRex.HistoryCenter.OperaterParameter.Game;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.Game;
 using TalmeRen.Entity.Game;
-using TalmeRen.Extension.Tool;
-using TalmeRen.Game.Utilities;
 using System;
 using System.Windows;
 using System.Windows.Input;

@@ -1,4 +1,4 @@
-using BribeRex.Common.ServiceRegistry;
+using static BribeRex.Common.ServiceRegistry;
 using BribeRex.HistoryCenter.OperaterParameter;
 using BribeRex.HistoryCenter.OperaterParameter.Game;
 using TalmeRen.Entity.Elements.Game;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using TalmeRen.Entity.Elements.Game;
-using TalmeRen.Entity.Frame;
 using TalmeRen.Entity.Game;
 using BribeRex.Common;
 using TalmeRen.Entity.Game.Group;

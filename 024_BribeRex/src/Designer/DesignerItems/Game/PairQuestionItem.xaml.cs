@@ -2,15 +2,10 @@ using System;
 using System.Windows.Controls;
 using TalmeRen.Entity.Elements.Game;
 using BribeRex.Common;
-using TalmeRen.Entity.Frame;
 using System.Windows;
 using System.Windows.Input;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Game;
-using TalmeRen.Utilities.Media.ImageHandling;
-using TalmeRen.Entity.Interface;
-using BribeRex.Controls.DesignControls;
-using TalmeRen.Entity.Game.CloudGame;
 
 namespace BribeRex.Designer.DesignerItems.Game
 {

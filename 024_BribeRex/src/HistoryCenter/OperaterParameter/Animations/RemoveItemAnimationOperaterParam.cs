@@ -1,6 +1,5 @@
 using System;
 using TalmeRen.Animation.Entity;
-using TalmeRen.Entity.Elements.Base;
 using TalmeRen.Enumerates;
 using TalmeRen.Utilities;
 

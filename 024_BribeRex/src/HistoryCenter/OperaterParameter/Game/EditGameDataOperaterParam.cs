@@ -1,16 +1,10 @@
-using BribeRex.Controller;
-using BribeRex.Designer.DataTransfer;
 using BribeRex.Designer.DesignerItems;
 using BribeRex.Designer.DesignerItems.Game;
-using BribeRex.Helper;
-using TalmeRen.Entity.Attributes;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.Game;
-using TalmeRen.Entity.Elements.Widget;
 using TalmeRen.Entity.Game;
 using TalmeRen.Enumerates;
 using TalmeRen.Utilities;
-using TalmeRen.Utilities.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -68,15 +68,15 @@ namespace BribeRex.HistoryCenter.OperaterParameter.LineSegment
         public bool IsMoved
         {
             // Uses a tight 0.001 tolerance, much finer than the 5 used by CheckHasChanged.
-            get { return !Equal(DblLocationXOld, DblLocationXNew, 0.001) || !Equal(DblLocationYOld, DblLocationYNew, 0.001); }
+            get { return !DblLocationXOld.Equal(DblLocationXNew, 0.001) || !DblLocationYOld.Equal(DblLocationYNew, 0.001); }
         }
 
         public override bool CheckHasChanged()
         {
             // Position changes below 5 and size changes below 1 are ignored. A change in the moved
             // flag alone still creates an entry.
-            return !Equal(DblLocationXOld, DblLocationXNew, 5) || !Equal(DblLocationYOld, DblLocationYNew, 5)
-                   || !Equal(DblWidthOld, DblWidthNew, 1) || !Equal(DblHeightOld, DblHeightNew, 1)
+            return !DblLocationXOld.Equal(DblLocationXNew, 5) || !DblLocationYOld.Equal(DblLocationYNew, 5)
+                   || !DblWidthOld.Equal(DblWidthNew, 1) || !DblHeightOld.Equal(DblHeightNew, 1)
                    || IsMovedOld != IsMovedNew;
         }
 

@@ -111,10 +111,10 @@ namespace BribeRex.HistoryCenter.OperaterParameter.LineSegment
             return StrStrokeColorOld != StrStrokeColorNew || IntStrokeThicknessOld != IntStrokeThicknessNew
                                                           || SwArrowStyleOld != SwArrowStyleNew ||
                                                           SwDottedStyleOld != SwDottedStyleNew
-                                                          || !Equal(OldX, NewX, 1) || !Equal(OldY, NewY, 1)
-                                                          || !Equal(OldWidth, NewWidth, 1) || !Equal(OldHeight, NewHeight, 1)
-                                                          || !Equal(OldEndPointX, NewEndPointX, 1) ||
-                                                          !Equal(OldEndPointY, NewEndPointY, 1);
+                                                          || !OldX.Equal(NewX, 1) || !OldY.Equal(NewY, 1)
+                                                          || !OldWidth.Equal(NewWidth, 1) || !OldHeight.Equal(NewHeight, 1)
+                                                          || !OldEndPointX.Equal(NewEndPointX, 1) ||
+                                                          !OldEndPointY.Equal(NewEndPointY, 1);
         }
 
         public override void ConvertToHistoryInfo()

@@ -1,6 +1,4 @@
-using TalmeRen.Entity.Elements.TextImage;
 using TalmeRen.Entity.Elements.WritingPaper;
-using TalmeRen.Extension.FlowDoc;
 using TalmeRen.Utilities;
 using System;
 using System.Windows;

@@ -7,7 +7,6 @@ using BribeRex.Common;
 using TalmeRen.Animation.Enumerates;
 using TalmeRen.Utilities;
 using BribeRex.ViewModels.Page;
-using TalmeRen.PreviewMedia.Entity;
 
 namespace BribeRex.HistoryCenter.Operaters.Animations
 {

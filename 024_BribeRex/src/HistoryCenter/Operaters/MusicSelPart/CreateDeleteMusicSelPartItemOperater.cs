@@ -1,9 +1,7 @@
 using BribeRex.Common;
-using BribeRex.Controls.WriteModel;
 using BribeRex.HistoryCenter.OperaterParameter;
 using BribeRex.HistoryCenter.OperaterParameter.MusicSelPart;
 using BribeRex.HistoryCenter.OperaterParameter.Shape;
-using BribeRex.Managers;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.Media;
 using System.Windows;

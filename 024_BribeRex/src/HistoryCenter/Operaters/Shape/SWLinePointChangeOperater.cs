@@ -1,9 +1,7 @@
 using BribeRex.Common;
 using BribeRex.Designer.DesignerItems;
-using BribeRex.HistoryCenter.OperaterException;
 using BribeRex.HistoryCenter.OperaterParameter;
 using BribeRex.HistoryCenter.OperaterParameter.Shape;
-using BribeRex.Managers;
 using TalmeRen.Entity.Elements.Line;
 using TalmeRen.Utilities;
 

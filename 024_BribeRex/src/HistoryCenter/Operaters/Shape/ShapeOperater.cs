@@ -1,8 +1,6 @@
 using BribeRex.Common;
-using BribeRex.HistoryCenter.OperaterException;
 using BribeRex.HistoryCenter.OperaterParameter;
 using BribeRex.HistoryCenter.OperaterParameter.Shape;
-using BribeRex.Managers;
 using TalmeRen.Entity.Elements.Shape;
 using TalmeRen.Utilities;
 

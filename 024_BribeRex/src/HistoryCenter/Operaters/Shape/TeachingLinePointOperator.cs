@@ -2,7 +2,6 @@ using BribeRex.Common;
 using BribeRex.Designer.DesignerItems;
 using BribeRex.HistoryCenter.OperaterParameter;
 using BribeRex.HistoryCenter.OperaterParameter.Shape;
-using BribeRex.Managers;
 using TalmeRen.Entity.Elements.Line;
 using TalmeRen.Utilities;
 

@@ -3,7 +3,6 @@ using BribeRex.HistoryCenter.OperaterParameter.Table;
 using BribeRex.Common;
 using BribeRex.Designer.DesignerItems;
 using TalmeRen.Entity.Elements;
-using TalmeRen.Entity.Elements.Table;
 
 namespace BribeRex.HistoryCenter.Operaters.Table
 {

@@ -7,7 +7,6 @@ using System.Security.Permissions;
 namespace Microsoft.Office.Interop.PowerPoint
 {
 	[Guid("91493466-5A91-11CF-8700-00AA0060263B")]
-	[TypeIdentifier]
 	[ComImport]
 	public interface PageSetup
 	{

@@ -8,7 +8,6 @@ using System.Security.Permissions;
 namespace Microsoft.Office.Interop.PowerPoint
 {
 	[Guid("FB066093-3DFF-4C61-9AE6-6C76C635FD55")]
-	[TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpSlideShowState")]
 	public enum PpSlideShowState
 	{
 		/// <summary>

@@ -8,7 +8,6 @@ using System.Security.Permissions;
 
 namespace Microsoft.Office.Interop.PowerPoint
 {
-	[TypeIdentifier]
 	[ComImport]
 	[DefaultMember("Item")]
 	[Guid("91493475-5A91-11CF-8700-00AA0060263B")]

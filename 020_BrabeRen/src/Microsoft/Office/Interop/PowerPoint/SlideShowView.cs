@@ -9,7 +9,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
 	[ComImport]
 	[Guid("91493459-5A91-11CF-8700-00AA0060263B")]
-	[TypeIdentifier]
 	public interface SlideShowView
 	{
 		/// <summary>

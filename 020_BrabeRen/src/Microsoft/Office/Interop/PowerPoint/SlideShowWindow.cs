@@ -8,7 +8,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
 	[Guid("91493453-5A91-11CF-8700-00AA0060263B")]
 	[ComImport]
-	[TypeIdentifier]
 	public interface SlideShowWindow
 	{
 		/// <summary>

@@ -11,7 +11,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 	/// Count is redeclared with new to bind it to DispId 11 on this interface.
 	/// </summary>
 	[ComImport]
-	[TypeIdentifier]
 	[DefaultMember("Item")]
 	[Guid("91493456-5A91-11CF-8700-00AA0060263B")]
 	public interface SlideShowWindows : Collection

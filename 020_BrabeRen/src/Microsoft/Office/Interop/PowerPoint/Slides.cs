@@ -6,7 +6,6 @@ using System.Security.Permissions;
 
 namespace Microsoft.Office.Interop.PowerPoint
 {
-	[TypeIdentifier]
 	[Guid("91493469-5A91-11CF-8700-00AA0060263B")]
 	[ComImport]
 	public interface Slides : Collection
