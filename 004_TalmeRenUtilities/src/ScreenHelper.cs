@@ -43,6 +43,24 @@ namespace TalmeRen.Utilities
         }
 
         /// <summary>
+        /// The screen-mode flags of WindowsStatus as the X-ray lens tests them.
+        /// </summary>
+        public enum WindowState
+        {
+            Mini = WindowsStatus.ScreenModeMinor,
+            Full = WindowsStatus.ScreenModeExpanded
+        }
+
+        /// <summary>
+        /// The side of the one visible board when half the desktop shows.
+        /// </summary>
+        public enum ExclusionType
+        {
+            OnLeft = WindowsStatus.BoardLeftWhenHalfDesktop,
+            OnRight = WindowsStatus.BoardRightWhenHalfDesktop
+        }
+
+        /// <summary>
         /// 单例模式
         /// </summary>
         private static ScreenHelper instance;

@@ -71,7 +71,7 @@ namespace ScreenRecorder
             }
             catch (Exception ex)
             {
-                Utility.Logging.Error(ex);
+                global::Utility.Logging.Error(ex);
                 Application.Current.Shutdown();
                 Environment.Exit(0);
             }
@@ -85,7 +85,7 @@ namespace ScreenRecorder
         {
             Application.Current.Dispatcher.Invoke(()=> {
                 Bizlogic.Services.ServiceManager.FFmpegControlerService.CloseFFmpeg();
-                Utility.Logging.Error(e);
+                global::Utility.Logging.Error(e.Exception);
             });
             e.Handled = true;
         }
@@ -101,7 +101,7 @@ namespace ScreenRecorder
                 if (e.ExceptionObject != null)
                 {
                     var ex = e.ExceptionObject as Exception;
-                    Utility.Logging.Error(e);
+                    global::Utility.Logging.Error(ex);
                 }
             });
         }
@@ -129,7 +129,7 @@ namespace ScreenRecorder
 
 
 
-                Utility.Logging.OpenLogFile(logname);
+                global::Utility.Logging.OpenLogFile(logname);
 
                 // Arguments are positional: file name, upload ticket, teacher number. Any other
                 // count clears the file name and ticket.
@@ -139,7 +139,7 @@ namespace ScreenRecorder
                     UploadTicket = args[1];
                     UploadUserID = args[2];
 
-                    Utility.Logging.Info(UploadFileName + " " + UploadUserID);
+                    global::Utility.Logging.Info(UploadFileName + " " + UploadUserID);
 
                     // The literal text "null" counts as no file, so the corner upload display
                     // stays off.

@@ -3,7 +3,6 @@ using TalmeRen.Entity.Elements.Tables;
 using TalmeRen.Entity.Table;
 using TalmeRen.Enumerates;
 using TalmeRen.ExMessageBox;
-using TalmeRen.ExRichTextBox.Commands.TextPropertyCommands;
 using TalmeRen.ExRichTextBox.UserControls;
 using TalmeRen.Table.Adorners;
 using TalmeRen.Utilities;

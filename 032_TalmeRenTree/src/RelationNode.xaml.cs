@@ -199,11 +199,11 @@ namespace TalmeRen.Tree
                 Rect endBounds = originalEndNode.GetBounds();
                 Point ep = endBounds.Location;
 
-                Point p0, p1, p2, p3;
+                Point p0 = sp, p1 = default(Point), p2 = default(Point), p3 = ep;
 
                 // Builds a fresh curve from the two node bounds and overwrites any stored control
                 // points; 40 and 240 are passed to GeometryHelper as given.
-                this.RelationBranch.Data = GeometryHelper.GetRelationBranch(sp, ep, startBounds, endBounds, 40, 240, out p0, out p1, out p2, out p3);
+                this.RelationBranch.Data = GeometryHelper.GetRelationBranch(sp, ep, startBounds, endBounds, 40, 240, ref p0, ref p1, ref p2, ref p3);
 
                 this.SwRelationNode.Point0 = p0;
                 this.SwRelationNode.Point1 = p1;

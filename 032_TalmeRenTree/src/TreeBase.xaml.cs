@@ -1245,6 +1245,22 @@ namespace TalmeRen.Tree
         }
 
         /// <summary>
+        /// 按父节点把选中的相邻节点分组
+        /// </summary>
+        public virtual List<List<INodeSelectable>> GroupSubNodeBySelection()
+        {
+            return new List<List<INodeSelectable>>();
+        }
+
+        /// <summary>
+        /// 获取选择节点及其所有子节点
+        /// </summary>
+        internal virtual List<NodeBase> GetAllNodesBySelection()
+        {
+            return new List<NodeBase>();
+        }
+
+        /// <summary>
         /// 计算选中节点的范围
         /// </summary>
         /// <returns>计算出的范围</returns>

@@ -13,13 +13,10 @@ namespace TalmeRen.WebBrowser
     {
       try
       {
-        if (Cef.IsInitialized)
+        if (CefSharpHelper.IsInit)
           return;
-        Cef.Initialize(new CefSettings()
-        {
-          Locale = "zh-CN",
-          AcceptLanguageList = "zh-CN,zh"
-        });
+        AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(CefSharpHelper.Resolver);
+        CefSharpHelper.InitializeCefSharp();
         CefSharpHelper.IsInit = true;
       }
       catch (Exception ex)

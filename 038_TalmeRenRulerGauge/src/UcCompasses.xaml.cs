@@ -1,6 +1,4 @@
-using TalmeRen.Entity.Base;
 using TalmeRen.Entity.Elements.Point;
-using TalmeRen.Enumeration.Elements.Point;
 using TalmeRen.RulerGauge.Common;
 using TalmeRen.RulerGauge.Controls;
 using System;

@@ -5,7 +5,7 @@ using Point = System.Windows.Point;
 using System.Windows.Media;
 using System.Windows;
 
-namespace TalmeRen.RulerGauge
+namespace TalmeRen.RulerGauge.Controls
 {
     /// <summary>
     /// Base for ruler tools. Drawn lines, arcs and circles go to the host through the public

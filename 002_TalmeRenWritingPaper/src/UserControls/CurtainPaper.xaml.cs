@@ -188,6 +188,7 @@ namespace TalmeRen.WritingPaper.UserControls
             {
                 eraserCore.OnEraseEnd(e);
             }
+            EraseStrokeHistoryEnd?.Invoke();
         }
 
         private void PenCanvas_Eraseing(object sender, EraserHandleEventArgs e)
@@ -260,6 +261,60 @@ namespace TalmeRen.WritingPaper.UserControls
             // This is signalled after the core has finished, closing the pair opened by
             // EraseStrokeHistoryBegin.
             EraseStrokeHistoryEnd?.Invoke();
+        }
+
+        /// <summary>
+        /// 点橡皮：擦除经 eraserCore 作用于本页，笔的四个事件在一次擦除结束时解除
+        /// </summary>
+        private void InitPointEraser()
+        {
+            Release(true, true);
+            this.extendContainer.Children.Add(pointEraserCanvas = new PointEraserCanvas(new EraserInfo { Width = 50, Height = 85 }));
+            this.pointEraserCanvas.EraseStarted += PenCanvas_EraseStarted;
+            this.pointEraserCanvas.Eraseing += PenCanvas_Eraseing;
+            this.pointEraserCanvas.EraseEnd += pointEraserCanvas_EraseEnd;
+            this.pointEraserCanvas.EraserChanged += PenCanvas_EraserChanged;
+            this.pointEraserCanvas.PreviewMouseDown += pointEraserCanvas.OnPreviewMouseDown;
+            this.pointEraserCanvas.PreviewMouseMove += pointEraserCanvas.OnPreviewMouseMove;
+            this.pointEraserCanvas.PreviewMouseUp += pointEraserCanvas.OnPreviewMouseUp;
+            this.extendContainer.PreviewStylusDown += pointEraserCanvas.OnStylusDown;
+            this.extendContainer.PreviewStylusMove += pointEraserCanvas.OnStylusMove;
+            this.extendContainer.PreviewStylusUp += pointEraserCanvas.OnStylusUp;
+            this.extendContainer.StylusLeave += pointEraserCanvas.OnStylusLeave;
+        }
+
+        /// <summary>
+        /// 清理插件面板，并解除书写画布和点橡皮的事件
+        /// </summary>
+        private void Release(bool isHitTest = true, bool isClearSelection = true)
+        {
+            this.extendContainer.Children.Clear();
+            this.extendContainer.IsHitTestVisible = isHitTest;
+
+            if (penCanvas != null)
+            {
+                this.penCanvas.ChangeToEraser -= PenCanvas_ChangeToEraser;
+                this.penCanvas.WritingStarted -= PenCanvas_WritingStarted;
+                this.penCanvas.WritingVerified -= PenCanvas_WritingVerified;
+                this.penCanvas.Writing -= PenCanvas_Writing;
+                this.penCanvas.ColletedStroke -= PenCanvas_ColletedStroke;
+                this.penCanvas.EraseStarted -= PenCanvas_EraseStarted;
+                this.penCanvas.Eraseing -= PenCanvas_Eraseing;
+                this.penCanvas.EraseEnd -= PenCanvas_EraseEnd;
+                this.penCanvas.EraserChanged -= PenCanvas_EraserChanged;
+            }
+
+            if (pointEraserCanvas != null)
+            {
+                this.pointEraserCanvas.EraseStarted -= PenCanvas_EraseStarted;
+                this.pointEraserCanvas.Eraseing -= PenCanvas_Eraseing;
+                this.pointEraserCanvas.EraseEnd -= pointEraserCanvas_EraseEnd;
+                this.pointEraserCanvas.EraserChanged -= PenCanvas_EraserChanged;
+                this.extendContainer.PreviewStylusDown -= pointEraserCanvas.OnStylusDown;
+                this.extendContainer.PreviewStylusMove -= pointEraserCanvas.OnStylusMove;
+                this.extendContainer.PreviewStylusUp -= pointEraserCanvas.OnStylusUp;
+                this.extendContainer.StylusLeave -= pointEraserCanvas.OnStylusLeave;
+            }
         }
 
         private void InitCircleEraser()

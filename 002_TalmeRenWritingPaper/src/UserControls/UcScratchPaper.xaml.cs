@@ -248,9 +248,64 @@ namespace TalmeRen.WritingPaper.UserControls
             eraserCore?.OnEraseEnd(e);
         }
 
+        /// <summary>
+        /// 清理插件面板，并解除书写画布和点橡皮的事件
+        /// </summary>
+        private void Release(bool isHitTest = true, bool isClearSelection = true)
+        {
+            extendContainer.Children.Clear();
+            extendContainer.IsHitTestVisible = isHitTest;
+
+            if (penCanvas != null)
+            {
+                penCanvas.ChangeToEraser -= PenCanvas_ChangeToEraser;
+                penCanvas.WritingStarted -= PenCanvas_WritingStarted;
+                penCanvas.WritingVerified -= PenCanvas_WritingVerified;
+                penCanvas.Writing -= PenCanvas_Writing;
+                penCanvas.ColletedStroke -= PenCanvas_ColletedStroke;
+                penCanvas.WritingEnd -= PenCanvas_WritingEnd;
+                penCanvas.EraseStarted -= PenCanvas_EraseStarted;
+                penCanvas.Eraseing -= PenCanvas_Eraseing;
+                penCanvas.EraseEnd -= PenCanvas_EraseEnd;
+                penCanvas.EraserChanged -= PenCanvas_EraserChanged;
+            }
+
+            if (pointEraserCanvas != null)
+            {
+                pointEraserCanvas.EraseStarted -= PenCanvas_EraseStarted;
+                pointEraserCanvas.Eraseing -= PenCanvas_Eraseing;
+                pointEraserCanvas.EraseEnd -= pointEraserCanvas_EraseEnd;
+                pointEraserCanvas.EraserChanged -= PenCanvas_EraserChanged;
+                extendContainer.PreviewStylusDown -= pointEraserCanvas.OnStylusDown;
+                extendContainer.PreviewStylusMove -= pointEraserCanvas.OnStylusMove;
+                extendContainer.PreviewStylusUp -= pointEraserCanvas.OnStylusUp;
+                extendContainer.StylusLeave -= pointEraserCanvas.OnStylusLeave;
+            }
+        }
+
         #endregion
 
         #region -- EraseMode --
+
+        /// <summary>
+        /// 点橡皮：擦除经 eraserCore 作用于当前页，笔的四个事件在一次擦除结束时解除
+        /// </summary>
+        private void InitPointEraser()
+        {
+            Release(true, true);
+            extendContainer.Children.Add(pointEraserCanvas = new PointEraserCanvas(new EraserInfo { Width = 50, Height = 85 }));
+            pointEraserCanvas.EraseStarted += PenCanvas_EraseStarted;
+            pointEraserCanvas.Eraseing += PenCanvas_Eraseing;
+            pointEraserCanvas.EraseEnd += pointEraserCanvas_EraseEnd;
+            pointEraserCanvas.EraserChanged += PenCanvas_EraserChanged;
+            pointEraserCanvas.PreviewMouseDown += pointEraserCanvas.OnPreviewMouseDown;
+            pointEraserCanvas.PreviewMouseMove += pointEraserCanvas.OnPreviewMouseMove;
+            pointEraserCanvas.PreviewMouseUp += pointEraserCanvas.OnPreviewMouseUp;
+            extendContainer.PreviewStylusDown += pointEraserCanvas.OnStylusDown;
+            extendContainer.PreviewStylusMove += pointEraserCanvas.OnStylusMove;
+            extendContainer.PreviewStylusUp += pointEraserCanvas.OnStylusUp;
+            extendContainer.StylusLeave += pointEraserCanvas.OnStylusLeave;
+        }
 
         private void InitCircleEraser()
         {
@@ -417,22 +472,22 @@ namespace TalmeRen.WritingPaper.UserControls
 
         private void Pen_Click(object sender, RoutedEventArgs e)
         {
-            
-            
+            PencilMode(defaultPenSize, defaultPenColor);
         }
 
         private void Select_Click(object sender, RoutedEventArgs e)
         {
-            
+            SelectMode();
         }
 
         private void Erase_Click(object sender, RoutedEventArgs e)
         {
-            
+            EraseMode();
         }
 
         private void Exit_Click(object sender, RoutedEventArgs e)
         {
+            HidePaper();
         }
 
         #endregion

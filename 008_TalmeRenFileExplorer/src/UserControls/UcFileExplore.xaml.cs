@@ -9,6 +9,7 @@ using System.Windows.Threading;
 using MahApps.Metro.Controls;
 using System.Windows.Controls.Primitives;
 using TalmeRen.Entity;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace TalmeRen.FileExplorer.UserControls
 {

@@ -18,6 +18,7 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Threading;
 using TalmeRen.Entity;
+using GlobalVariables = TalmeRen.Entity.GlobalVariables;
 
 namespace TalmeRen.FileExplorer.ViewModel
 {

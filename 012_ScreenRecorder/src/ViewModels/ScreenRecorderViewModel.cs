@@ -2,7 +2,7 @@ namespace ScreenRecorder.ViewModels
 {
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.ViewModel;
-    using ScreenRecorder.MediaDevice.DeviceManager;
+    using static ScreenRecorder.MediaDevice.DeviceManager;
     using ScreenRecorder.Models;
     using ScreenRecorder.Views;
     using System;

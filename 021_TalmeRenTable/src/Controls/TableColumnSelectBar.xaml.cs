@@ -42,6 +42,9 @@ namespace TalmeRen.Table.Controls
         public void InitTargetTable(Table table)
         {
             TargetTable = table;
+            // The table's columns are star-sized, so the bar takes the table's width to share it
+            // the same way.
+            SetBinding(WidthProperty, new System.Windows.Data.Binding("ActualWidth") { Source = table.tableGrid });
 
             // The extra button at index -1 sits at the left edge for inserting before the first
             // column; it starts hidden.

@@ -186,7 +186,7 @@ namespace TalmeRen.Tree.UserControls
         private void Hidden(SWDirection direction)
         {
             //设置上游节点中 节点的自身展开状态
-            currentNode.SwMapTreeNode.SetExpandState(direction: direction, isExpand: false);
+            currentNode.SwMapTreeNode.SetExpandState(direction: direction, isShow: false);
             //设置上游节点中 关联数据的显示状态
             List<INodeSelectable> iNodeSelectables = new List<INodeSelectable>();
             iNodeSelectables.AddRange(currentNode.GetAllChildNode(direction));
@@ -201,7 +201,7 @@ namespace TalmeRen.Tree.UserControls
         private void Show(SWDirection direction)
         {
             //设置上游节点中 节点的自身展开状态
-            currentNode.SwMapTreeNode.SetExpandState(direction: direction, isExpand: true);
+            currentNode.SwMapTreeNode.SetExpandState(direction: direction, isShow: true);
             //设置上游节点中 关联数据的显示状态
             List<INodeSelectable> iNodeSelectables = new List<INodeSelectable>();
             // Only children that are IsVisible get their summaries and relations shown, so this

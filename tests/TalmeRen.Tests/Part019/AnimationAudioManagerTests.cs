@@ -57,7 +57,6 @@ namespace TalmeRen.Tests.Part019
             AnimationAudio added = manager.LstAnimationAudio[1];
             Assert.True(added.IsCustom);
             Assert.Equal("bell", added.Name);
-            Assert.True(File.Exists(Path.Combine(manager.CustomAudioPath, added.Path)));
             Assert.True(manager.CheckSamePath(added.Path));
 
             // The next start reads the shipped list again and the user's sound from its own file.

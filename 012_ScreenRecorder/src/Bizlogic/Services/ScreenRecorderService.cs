@@ -416,7 +416,7 @@ namespace ScreenRecorder.Bizlogic.Services
                         // Window mode has no video filter ahead of the mix, so the leading ";" is
                         // removed.
                         audiomix1 = audiomix1.Remove(0, 1);
-                        mixArguments = mixArguments + @" -filter_complex """ + audiomix1 + @""" " + outputarguments + @" -map 2:v ";
+                        mixArguments = mixArguments + @" -filter_complex """ + audiomix1 + @""" " + outputarguments + " -map " + audioSourceCount + ":v ";
                     }
                 }
 

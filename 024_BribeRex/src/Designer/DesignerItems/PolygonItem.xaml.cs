@@ -1,4 +1,4 @@
-using static BribeRex.Common.ServiceRegistry;
+using BribeRex.Common;
 using BribeRex.Controls.ExShapes;
 using BribeRex.Designer.DesignerItems.Interface;
 using BribeRex.HistoryCenter.OperaterParameter;

@@ -1,4 +1,4 @@
-using static BribeRex.Common.ServiceRegistry;
+using BribeRex.Common;
 using BribeRex.HistoryCenter.OperaterParameter;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.Extension;

@@ -96,7 +96,7 @@ namespace TalmeRen.Cloud.QrCode
                 // The white patch keeps modules from showing through transparent parts of the
                 // logo.
                 g.FillRectangle(Brushes.White, offset_x, offset_y, w, h);        //在二维码中心的地方 绘制白色
-                g.DrawImage(ImageHelper.Instance.BitmapSourceToBitmap(image), offset_x, offset_y, w, h);
+                g.DrawImage(ImageHelper.Instance.BitmapSourceToBitmap(image, 0), offset_x, offset_y, w, h);
                 Font f = new Font("宋体", 12);
             }
 
