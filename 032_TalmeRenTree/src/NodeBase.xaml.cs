@@ -19,7 +19,6 @@ using System.Windows.Media.Animation;
 using TalmeRen.Tree.Controls;
 using TalmeRen.ExMessageBox;
 using TalmeRen.Enumerates;
-using TalmeRen.Entity.Elements.NodeTree.Connection;
 
 using TalmeRen.Tree.Interface;
 using TalmeRen.ExRichTextBox.UserControls;

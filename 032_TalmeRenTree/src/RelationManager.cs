@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.NodeTree;
-using TalmeRen.Entity.Elements.NodeTree.Push;
 using TalmeRen.Entity.Node;
 using TalmeRen.Enumerates;
 using TalmeRen.Tree.Interface;

@@ -1,5 +1,4 @@
 using TalmeRen.Entity.Elements.NodeTree;
-using TalmeRen.Entity.General;
 using TalmeRen.Entity.Node;
 using TalmeRen.Enumerates;
 using TalmeRen.ExMessageBox;

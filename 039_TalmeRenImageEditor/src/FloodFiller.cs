@@ -18,6 +18,7 @@ namespace TalmeRen.ImageEditor
     {
         private byte tolerance;
         private byte oldtolerance;
+        private Point oldPoint;
         private readonly double DpiX;
         private readonly double DpiY;
         private readonly int pixelWidth;
@@ -100,8 +101,9 @@ namespace TalmeRen.ImageEditor
             int y = pt.Y;
             this.tolerance = tolerance;
 
-            // 需要判断原来的颜色变化容差和新变化措施是否一致
-            if (!IsChangeTolerance()) { return floodFillBitmap; }
+            // 需要判断原来的颜色变化容差和新变化措施是否一致; the last bitmap is only reused for
+            // the same seed.
+            if (!IsChangeTolerance() && pt == this.oldPoint && this.floodFillBitmap != null) { return floodFillBitmap; }
 
             // Fresh buffers so the overlay and visited flags from an earlier fill do not leak into
             // this one.
@@ -146,6 +148,7 @@ namespace TalmeRen.ImageEditor
 
             // Saved only after a completed fill, so the next call can compare against it.
             this.oldtolerance = tolerance;
+            this.oldPoint = pt;
 
             // The overlay has full alpha only on selected pixels and zero elsewhere, so it can be
             // drawn over the image.
@@ -238,15 +241,15 @@ namespace TalmeRen.ImageEditor
 
         #region 坐标点坐标和位图坐标转化
         /// <summary>
-        /// Clamps x and y into [0, pixelWidth] and [0, pixelHeight] and writes the clamped values
-        /// back through ref, so callers see the adjusted coordinates.
+        /// Clamps x and y into [0, pixelWidth - 1] and [0, pixelHeight - 1] and writes the clamped
+        /// values back through ref, so callers see the adjusted coordinates.
         /// </summary>
         protected int PointToByteIndex(ref int x, ref int y)
         {
             if (x < 0) { x = 0; }
-            if (x > pixelWidth) { x = pixelWidth; }
+            if (x > pixelWidth - 1) { x = pixelWidth - 1; }
             if (y < 0) { y = 0; }
-            if (y > pixelHeight) { y = pixelHeight; }
+            if (y > pixelHeight - 1) { y = pixelHeight - 1; }
 
             return (this.bytesPerLine * y) + (x * this.bytesPerPixel);
         }

@@ -9,11 +9,6 @@ namespace CefSharp
     {
         public static bool IsInitialized { get; private set; }
 
-        public static bool Initialize(CefSettings cefSettings)
-        {
-            return Initialize(cefSettings, true, null);
-        }
-
         public static bool Initialize(CefSettings cefSettings, bool performDependencyCheck, IBrowserProcessHandler browserProcessHandler)
         {
             IsInitialized = true;

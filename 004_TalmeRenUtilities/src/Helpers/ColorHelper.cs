@@ -16,7 +16,7 @@ namespace TalmeRen.Utilities
         /// <summary>
         /// "#AARRGGBB"、"#RRGGBB" 或颜色名转为颜色
         /// </summary>
-        public static Color ConvertToColor(string color)
+        public static Color ConvertToColor(this string color)
         {
             return (Color)ColorConverter.ConvertFromString(color);
         }

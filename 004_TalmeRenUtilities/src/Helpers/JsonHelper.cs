@@ -23,7 +23,8 @@ namespace TalmeRen.Utilities
         }
 
         /// <summary>
-        /// 将Json字符串转换为对象；空字符串得到 default(T)
+        /// 将Json字符串转换为对象；空字符串或非 Json 文本得到 default(T)
+        /// (undo records first try their whole text as Json, then its parts).
         /// </summary>
         public static T ToObject<T>(this string json)
         {
@@ -31,7 +32,14 @@ namespace TalmeRen.Utilities
             {
                 return default(T);
             }
-            return JsonConvert.DeserializeObject<T>(json, Settings);
+            try
+            {
+                return JsonConvert.DeserializeObject<T>(json, Settings);
+            }
+            catch (JsonReaderException)
+            {
+                return default(T);
+            }
         }
     }
 }

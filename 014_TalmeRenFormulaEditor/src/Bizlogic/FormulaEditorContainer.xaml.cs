@@ -31,6 +31,7 @@ namespace TalmeRen.FormulaEditor.Bizlogic
             // The view owns the formula data; Data is taken from it so both always refer to the
             // same model object.
             FormulaView = new EditorView();
+            AddVisualChild(FormulaView);
             this.Data = this.FormulaView.Data;
             this.FormulaCursor = new PositionCursor(this);
             new CommandHandler(this);
@@ -58,6 +59,22 @@ namespace TalmeRen.FormulaEditor.Bizlogic
         /// 公式编辑器视图
         /// </summary>
         public EditorView FormulaView { get; private set; }
+
+        protected override int VisualChildrenCount => 1;
+
+        protected override Visual GetVisualChild(int index) => FormulaView;
+
+        protected override Size MeasureOverride(Size constraint)
+        {
+            FormulaView.Measure(constraint);
+            return FormulaView.DesiredSize;
+        }
+
+        protected override Size ArrangeOverride(Size arrangeBounds)
+        {
+            FormulaView.Arrange(new Rect(arrangeBounds));
+            return arrangeBounds;
+        }
 
         #endregion
 

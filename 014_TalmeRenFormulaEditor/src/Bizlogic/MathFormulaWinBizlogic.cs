@@ -1,5 +1,4 @@
 using TalmeRen.FormulaEditor.Model;
-using TalmeRen.FormulaEditor.Tools;
 using TalmeRen.FormulaEditor.View;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using TalmeRen.FormulaEditor.Model;
 using TalmeRen.FormulaEditor.Utility;
-using TalmeRen.FormulaEditor.ViewModel;
 using TalmeRen.FormulaEditor.Bizlogic;
 
 namespace TalmeRen.FormulaEditor.View

@@ -2,12 +2,7 @@ using TalmeRen.Enumerates;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.NodeTree;
 using TalmeRen.Entity.Elements.NodeTree.MindMap;
-using TalmeRen.Entity.Extensions;
-using TalmeRen.Tree.Command;
 using TalmeRen.Tree.Drag;
-using TalmeRen.Tree.PropertySet;
-using TalmeRen.Tree.Style;
-using TalmeRen.Tree.TreeArgs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,6 +46,8 @@ namespace TalmeRen.Tree.MindMap
 
         public MindMapSubNode(SWMapTreeNode swNode, NodeBase parentNode, TreeBase owner) : base(swNode, parentNode, owner)
         {
+            // The template comes from the map's MindMapTree.xaml; the node is not in the tree yet.
+            this.Style = (System.Windows.Style)owner.FindResource(typeof(MindMapSubNode));
             this.ApplyTemplate();
             DragNodeHandler = new DragNodeHandler(this);
             InitEvent();

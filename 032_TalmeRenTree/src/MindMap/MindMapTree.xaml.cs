@@ -84,6 +84,9 @@ namespace TalmeRen.Tree.MindMap
         public MindMapTree()
         {
             InitializeComponent();
+            // MindMapTree.xaml holds the templates of the map and of its sub nodes.
+            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("/TalmeRen.Tree;component/MindMap/MindMapTree.xaml", UriKind.Relative) });
+            Style = (Style)FindResource(typeof(MindMapTree));
             TreeLayout = new MindMapLayout(this);
             ApplyTemplate();
         }

@@ -109,7 +109,7 @@ namespace BribeRex.HistoryCenter.OperaterParameter.LineSegment
                 DblHeightNew = strNewArr[1].ToDouble();
                 DblLocationXNew = strNewArr[2].ToDouble();
                 DblLocationYNew = strNewArr[3].ToDouble();
-                IsMovedNew = strNewArr[4].ToBool();
+                IsMovedNew = strNewArr[5].ToBool();
                 DblWidthOld = strOldArr[0].ToDouble();
                 DblHeightOld = strOldArr[1].ToDouble();
                 DblLocationXOld = strOldArr[2].ToDouble();
