@@ -453,7 +453,7 @@ namespace TalmeRen.TestQuestion.ViewModels
             {
                 // The first page loads two pages at once (pagesize*2 rows, 20 by default), so the
                 // list already starts with enough items to scroll before the next fetch.
-                sql = "select top " + (this.pagesize * 2).ToString() + " * from t_data_question_info where ps_rel_id = " + currentPsRelID.ToString() + typequery + complexityquery + knowledgequery + " order by id desc;";
+                sql = "select top " + (this.pagesize * 2).ToString() + " * from t_data_question_info where ps_rel_id = " + psRelId.ToString() + typequery + complexityquery + knowledgequery + " order by id desc;";
             }
             else
             {
@@ -461,7 +461,7 @@ namespace TalmeRen.TestQuestion.ViewModels
                 // the newest pagesize*pagenum rows, keep the oldest pagesize of those, then
                 // re-sort descending. Example with pagesize 10 and pagenum 3: top 30 by id desc,
                 // then top 10 by id asc (ranks 21 to 30), then shown newest first.
-                sql = "select * from (select top " + this.pagesize.ToString() + " * from (select top " + (this.pagesize * pagenum).ToString() + " * from t_data_question_info where ps_rel_id = " + currentPsRelID.ToString() + typequery + complexityquery + knowledgequery + " order by id desc) order by id) order by id desc";
+                sql = "select * from (select top " + this.pagesize.ToString() + " * from (select top " + (this.pagesize * pagenum).ToString() + " * from t_data_question_info where ps_rel_id = " + psRelId.ToString() + typequery + complexityquery + knowledgequery + " order by id desc) order by id) order by id desc";
             }
 
             return sql;

@@ -5,8 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-using Brasator.Controls.Images;
-using Brasator.Controls.MediaPlayers;
 using TalmeRen.Enumerates;
 using TalmeRen.Entity.Game;
 using TalmeRen.Utilities;

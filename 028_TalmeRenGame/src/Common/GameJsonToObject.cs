@@ -1,4 +1,3 @@
-using Brasator.Controls.Labels;
 using TalmeRen.Entity.Game;
 using TalmeRen.Entity.Game.Choice;
 using TalmeRen.Entity.Game.Classify;

@@ -1,4 +1,3 @@
-using Brasator.Controls.Images;
 using System;
 using System.Collections.Generic;
 using System.Linq;

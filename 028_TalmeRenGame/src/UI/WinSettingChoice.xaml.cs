@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using TalmeRen.Game.Common;
-using Brasator.Controls.Tree;
 using TalmeRen.PreviewMedia;
 
 namespace TalmeRen.Game.UI

@@ -1,4 +1,3 @@
-using Brasator.Controls.MessageBox;
 using TalmeRen.Enumerates;
 using TalmeRen.ExMessageBox;
 using TalmeRen.Game.BAL;

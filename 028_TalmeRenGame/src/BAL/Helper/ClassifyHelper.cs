@@ -5,7 +5,6 @@ using TalmeRen.Entity.Game.Classify;
 using TalmeRen.Enumerates;
 using TalmeRen.Game.Common;
 using TalmeRen.Game.Controls;
-using TalmeRen.Game.Controls.Answers;
 using TalmeRen.Game.Entitys;
 using TalmeRen.Game.UI;
 using TalmeRen.Game.UserControls;

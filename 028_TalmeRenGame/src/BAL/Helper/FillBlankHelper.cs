@@ -6,19 +6,13 @@ using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.Game;
 using TalmeRen.Entity.Game;
 using TalmeRen.Entity.Game.FillBlank;
-using TalmeRen.Game.BAL.Factory;
-using TalmeRen.Entity.Game.Animation;
 using TalmeRen.Game.Controls;
 using TalmeRen.Game.UserControls;
 using System.Windows.Controls;
-using TalmeRen.Common.Helper;
 using System.Windows.Resources;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using TalmeRen.Entity.Elements.Property;
 using TalmeRen.Enumerates;
-using TalmeRen.Game.Animation;
-using TalmeRen.Game.BAL.Provider;
 using TalmeRen.Game.Common;
 using TalmeRen.Game.Entitys;
 using TalmeRen.Utilities;
@@ -29,6 +23,13 @@ namespace TalmeRen.Game.BAL.Helper
 {
     public class FillBlankHelper : GameHelper
     {
+        /// <summary>
+        /// 填空游戏在备课时没有另外的布局
+        /// </summary>
+        public override void CreatePrepareLayout(SWGameData gameData, GameCanvas canvas)
+        {
+        }
+
         public override void CreateTeachingLayout(SWGameData gameData, GameCanvas canvas)
         {
             //创建复位按钮
@@ -182,7 +183,7 @@ namespace TalmeRen.Game.BAL.Helper
             }
         }
 
-        public override (SWGameData gameData, List<SWGameItemBase> lstEntity) EditGameWithDI(SWGameData gameData, List<SWGameItemBase> lstEntity, Size pageSize,Window owner)
+        public override (SWGameData, List<SWGameItemBase>) EditGameWithDI(SWGameData gameData, List<SWGameItemBase> lstEntity, Size pageSize,Window owner)
         {
             SWFillBlankEdit edit = new SWFillBlankEdit();
             // showData keeps copies of the ids that existed before the dialog. After the dialog,

@@ -18,6 +18,13 @@ namespace TalmeRen.Game.BAL.Helper
     /// </summary>
     public class PairHelper : GameHelper
     {
+        /// <summary>
+        /// 配对游戏在备课时没有另外的布局
+        /// </summary>
+        public override void CreatePrepareLayout(SWGameData gameData, GameCanvas canvas)
+        {
+        }
+
         public override void CreateTeachingLayout(SWGameData gameData, GameCanvas canvas)
         {
             UCReset ucReset = new UCReset();

@@ -1,4 +1,3 @@
-using Brasator.Controls.MessageBox;
 using TalmeRen.Entity.Game;
 using TalmeRen.Entity.Game.Choice;
 using TalmeRen.Enumerates;

@@ -10,7 +10,6 @@ using Point3DCollection = System.Windows.Media.Media3D.Point3DCollection;
 using Int32Collection = System.Windows.Media.Int32Collection;
 using System.Windows;
 using System.Windows.Controls;
-using TalmeRen.Extension.Controls.Interface;
 using TalmeRen.Extension.Controls.Base;
 using System.Collections.Concurrent;
 using TalmeRenEntity;

@@ -34,7 +34,7 @@ namespace TalmeRen.Game.UserControls.GameContentArea.Choice
 		internal void Init(bool isEnabled)
 		{
 			this.ucQuestions.SetQuestions();
-			this.imgBullet.Source = ImageResourceManager.Instance.GetImageSource(this.gameData.BulletInfo.StrImagePath);
+			this.imgBullet.Source = TalmeRen.Common.ImageResourceManager.Instance.GetImageSource(this.gameData.BulletInfo.StrImagePath);
 			this.ucMachine.Init(isEnabled);
 			this.ucMachine.LaunchComplete = this.OnLaunchComplete;
 			this.ucProgress.Init(gameData.TitleInfo.LstChildren.Count);
@@ -47,7 +47,7 @@ namespace TalmeRen.Game.UserControls.GameContentArea.Choice
 		internal void ResetStyle()
 		{
 			this.ucQuestions.SetQuestions();
-			this.imgBullet.Source = ImageResourceManager.Instance.GetImageSource(this.gameData.BulletInfo.StrImagePath);
+			this.imgBullet.Source = TalmeRen.Common.ImageResourceManager.Instance.GetImageSource(this.gameData.BulletInfo.StrImagePath);
 			this.ucMachine.Init(false);
 			this.InitOptions(false);
 		}

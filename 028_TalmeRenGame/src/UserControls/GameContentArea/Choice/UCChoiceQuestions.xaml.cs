@@ -24,7 +24,7 @@ namespace TalmeRen.Game.UserControls.GameContentArea.Choice
 		/// </summary>
 		internal void SetQuestions()
 		{
-			this.Background = new ImageBrush(ImageResourceManager.Instance.GetImageSource(this.gameData.TitleInfo.StrImagePath));
+			this.Background = new ImageBrush(TalmeRen.Common.ImageResourceManager.Instance.GetImageSource(this.gameData.TitleInfo.StrImagePath));
 			this.AnswerIndex = -1;
 			this.lblQuestions.Text = this.gameData.TitleInfo.LstChildren[gameData.QuestionIndex].StrQuestion;
 			this.ucOptionA.SetContent(this.gameData.TitleInfo.LstChildren[gameData.QuestionIndex].LstOptions[0]);
