@@ -88,7 +88,7 @@ namespace TalmeRen.Utilities
         /// </summary>
         /// <param name="source"></param>
         /// <returns></returns>
-        public Bitmap BitmapSourceToBitmap(BitmapSource source, double dbl_Angle)
+        public Bitmap BitmapSourceToBitmap(BitmapSource source, double dbl_Angle = 0)
         {
             // The source is round-tripped through PNG in memory so that GDI+ can read WPF pixels
             // in any format.

@@ -32,6 +32,15 @@ namespace TalmeRen.Utilities
             }
         }
 
+        /// <summary>
+        /// 32 gives the whole hex digest, 16 its middle sixteen characters
+        /// </summary>
+        public static string MD5Encrypt(string text, int length)
+        {
+            string hash = MD5Encrypt(text);
+            return length == 16 ? hash.Substring(8, 16) : hash;
+        }
+
         private static string ToHex(byte[] hash)
         {
             var sb = new StringBuilder(hash.Length * 2);

@@ -1,7 +1,6 @@
 namespace TalmeRen.Game.UI
 {
     using Brasator.Controls.OptionEditor;
-    using TalmeRen.Cloud;
     using TalmeRen.Entity.Game.Classify;
     using TalmeRen.Game.ViewModel;
     using System;

@@ -291,8 +291,7 @@ namespace TalmeRen.Game.ViewModel
                     Guid guid = Guid.NewGuid();
                     //设置下载方式，传入文件名与文件保存地址。
                     AliYunDownloadTask task = new AliYunDownloadTask(guid.ToString(), "http://oss-cn-beijing.aliyuncs.com", "YOUR_ACCESS_KEY_ID", "YOUR_ACCESS_KEY_SECRET");
-                    task.NormalDownloadAsyn("brasator-cloud-sys", game.StrPackaged, zipname);
-                    //绑定通知
+                    //绑定通知(在开始下载之前，一开始就出错时也能收到)
                     task.ProgressChanged += (o, e) =>
                     {
                         game.LoadingPercent = e.TransferPercent;
@@ -335,6 +334,7 @@ namespace TalmeRen.Game.ViewModel
 
                         ExMessageBox.ShowMessageBox.ShowError("下载游戏模板出错", new Exception("下载游戏模板出错"));
                     };
+                    task.NormalDownloadAsyn("brasator-cloud-sys", game.StrPackaged, zipname);
                 }
 
 
@@ -475,15 +475,14 @@ namespace TalmeRen.Game.ViewModel
                 using (var stream = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/TalmeRen.Game;component/Resources/GameTeach.xml", UriKind.Absolute)).Stream)
                 {
                     XDocument document = XmlHelper.Instance.Load(stream);
-                    string gameType = StaticCurrentType.ToString();
+                    // 类型有多个名称(别名)，取其声明的第一个名称，与GameTeach.xml的元素名一致
+                    string gameType = typeof(SWGameType).GetFields().First(f => f.IsLiteral && Equals(f.GetValue(null), StaticCurrentType)).Name;
                     var teaches = XmlHelper.Instance.ReadXDocument(document, "GameTeach").Elements(gameType);
                     StrCurrentTeachPath = IOHelper.Instance.CombinePath(AppDomain.CurrentDomain.BaseDirectory, $"Resources/GameTeachGif/{gameType}");
-                    var condition = teaches.FirstOrDefault(p => p.Name == gameType).Elements("StrCurrentTeachGoal");
-                    StrCurrentTeachGoal = ReplaceNewLine(XmlHelper.Instance.XElementToString(condition.FirstOrDefault()));
-                    condition = teaches.FirstOrDefault(p => p.Name == gameType).Elements("StrCurrentTeachRule");
-                    StrCurrentTeachRule = ReplaceNewLine(XmlHelper.Instance.XElementToString(condition.FirstOrDefault()));
-                    condition = teaches.FirstOrDefault(p => p.Name == gameType).Elements("StrCurrentTeachScene");
-                    StrCurrentTeachScene = ReplaceNewLine(XmlHelper.Instance.XElementToString(condition.FirstOrDefault()));
+                    var teach = teaches.FirstOrDefault(p => p.Name == gameType);
+                    StrCurrentTeachGoal = ReplaceNewLine(XmlHelper.Instance.XElementToString(teach, "StrCurrentTeachGoal"));
+                    StrCurrentTeachRule = ReplaceNewLine(XmlHelper.Instance.XElementToString(teach, "StrCurrentTeachRule"));
+                    StrCurrentTeachScene = ReplaceNewLine(XmlHelper.Instance.XElementToString(teach, "StrCurrentTeachScene"));
                 }
             }
             catch (Exception ex)

@@ -33,6 +33,7 @@ namespace TalmeRen.Extension.Controls.Chart
             // A non-chart argument leaves entity null, and the next use of entity.ChartStyle
             // throws.
             var entity = swExtension as SWExtensionChart;
+            this.Data = swExtension;
 
             chart = new C1.WPF.C1Chart.C1Chart();
             chart.Foreground = Application.Current.FindResource("C3_Brush") as System.Windows.Media.Brush;

@@ -7,8 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;
-using Utilities.Extension.Controls.Geometry3D;
-using Utilities.Extension.Controls;
 
 namespace TalmeRen.Extension.Controls.Geometry3D
 {

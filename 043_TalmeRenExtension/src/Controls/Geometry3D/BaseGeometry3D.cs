@@ -1311,7 +1311,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                         dActualDelta /= 2;
                     }
                 }
-                bRet = thisResizeVisual3D.Adjust3DObject(szName, dActualDelta);
+                bRet = thisResizeVisual3D.Adjust3DObject(szName, dActualDelta, xDiv, yDiv);
             }
             return bRet;
         }

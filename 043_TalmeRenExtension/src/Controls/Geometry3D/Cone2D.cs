@@ -6,7 +6,6 @@ using System.Windows.Media.Media3D;
 using HelixToolkit.Wpf;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using TalmeRen.CommonUtil;
 using System.Windows.Input;
 using System.Collections.Generic;
 using System.Linq;

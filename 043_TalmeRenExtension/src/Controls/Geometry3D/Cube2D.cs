@@ -21,7 +21,6 @@ using Quaternion = System.Windows.Media.Media3D.Quaternion;
 using QuaternionRotation3D = System.Windows.Media.Media3D.QuaternionRotation3D;
 using AxisAngleRotation3D = System.Windows.Media.Media3D.AxisAngleRotation3D;
 using Matrix3D = System.Windows.Media.Media3D.Matrix3D;
-using TalmeRen.Extension.Common;
 
 namespace TalmeRen.Extension.Controls.Geometry3D
 {

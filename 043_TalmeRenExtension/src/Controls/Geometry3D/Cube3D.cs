@@ -6,7 +6,6 @@ using System.Windows.Media.Media3D;
 using System.Windows.Controls;
 using System.Windows;
 using HelixToolkit.Wpf;
-using TalmeRen.Utilities.Geometry;
 
 namespace TalmeRen.Extension.Controls.Geometry3D
 {

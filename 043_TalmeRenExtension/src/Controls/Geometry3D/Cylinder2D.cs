@@ -6,11 +6,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using TalmeRen.BaseObject;
-using TalmeRen.Controls.Animation;
 using TalmeRen.Utilities;
 using TalmeRen.Extension;
-using Label = TalmeRen.Controls.Animation.Label;
 
 namespace TalmeRen.Extension.Controls.Geometry3D
 {

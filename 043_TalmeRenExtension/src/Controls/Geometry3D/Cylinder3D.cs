@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media.Media3D;
 using System.Windows;
-using TalmeRen.Extension.Utils;
 using System.Windows.Media;
 using System.Windows.Controls;
 

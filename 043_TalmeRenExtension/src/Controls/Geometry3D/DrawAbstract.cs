@@ -12,7 +12,6 @@ using MahApps.Metro.Controls.Dialogs;
 using HelixToolkit.Wpf;
 using Newtonsoft.Json;
 using C1.WPF.C1Chart;
-using TalmeRen.Extension.FormulaEditor;
 using TalmeRen.Extension.Entity;
 using System.Windows.Controls.Primitives;
 using TalmeRen.Utilities;

@@ -847,11 +847,11 @@ namespace TalmeRen.Extension.Controls.Geometry3D
         public event Action<string> ErrorTipChanged;
 
         /// <summary>
-        /// This overload does nothing; initialisation happens only in Init(SWExtensionBase).
+        /// Callers through IExtension get the same initialisation as Init(SWExtensionBase).
         /// </summary>
         public void Init(SWExtensionBase swExtension, EditMode mode = EditMode.Default)
         {
-            // stay empty...
+            Init(swExtension);
         }
 
         public void Release()

@@ -1,5 +1,3 @@
-using TalmeRen.Extension.Public;
-using TalmeRen.Extension.QuestionViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,9 +8,7 @@ using Point3DCollection = System.Windows.Media.Media3D.Point3DCollection;
 using Int32Collection = System.Windows.Media.Int32Collection;
 using System.Windows;
 using System.Windows.Controls;
-using TalmeRen.Extension.Controls.Base;
 using System.Collections.Concurrent;
-using TalmeRenEntity;
 using MappingTable = System.Collections.Generic.Dictionary<System.Windows.Media.Media3D.MeshGeometry3D, System.Collections.Generic.List<int>>;
 
 namespace TalmeRen.Extension.Controls.Geometry3D

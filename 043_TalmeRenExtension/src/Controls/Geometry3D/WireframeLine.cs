@@ -59,7 +59,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
         /// Either point set may be null or empty; that polyline is then not created and its canvas
         /// is not touched.
         /// </summary>
-        public WireframeLine(string szName, PointCollection visiblePoints, PointCollection invisiblePoints, Canvas visibleCanvas, Canvas invisibleCanvas, double wireframeThickness, Brush wireframeBrush, Point3DCollection point3Ds)
+        public WireframeLine(string szName, PointCollection visiblePoints, PointCollection invisiblePoints, Canvas visibleCanvas, Canvas invisibleCanvas, double wireframeThickness, Brush wireframeBrush, Point3DCollection point3Ds = null)
         {
             WireframeName = szName;
             WireframeBrush = wireframeBrush;

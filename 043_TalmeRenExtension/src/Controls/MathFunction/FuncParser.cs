@@ -88,7 +88,7 @@ namespace TalmeRen.Extension.Controls.MathFunction
             }
             CompilerParameters param = new CompilerParameters();
             // Only System is referenced; the generated class needs nothing beyond Math.
-            param.ReferencedAssemblies.Add("system.dll");
+            param.ReferencedAssemblies.Add("System.dll");
             param.GenerateExecutable = false;
             param.GenerateInMemory = true;
             CompilerResults compileResult = provider.CompileAssemblyFromSource(param,functionContent);

@@ -1,11 +1,8 @@
-using TalmeRen.Extension.Controls.CanvasScope;
-using TalmeRen.Extension.Controls.Draw;
 using TalmeRen.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using static TalmeRen.Extension.Controls.CanvasScope.ClickablePoly;
 
 namespace TalmeRen.Extension.Controls.SubLineSeg
 {
