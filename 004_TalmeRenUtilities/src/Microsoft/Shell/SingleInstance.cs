@@ -21,7 +21,7 @@ namespace Microsoft.Shell
         private static Thread listenThread;
 
         /// <summary>
-        /// 本次启动的命令行参数（不含程序路径）
+        /// 本次启动的命令行参数（[0] 为程序路径，SignalExternalCommandLineArgs 从 [1] 读命令）
         /// </summary>
         public static IList<string> CommandLineArgs { get; private set; }
 
@@ -30,7 +30,7 @@ namespace Microsoft.Shell
         /// </summary>
         public static bool InitializeAsFirstInstance(string uniqueName)
         {
-            CommandLineArgs = Environment.GetCommandLineArgs().Skip(1).ToList();
+            CommandLineArgs = Environment.GetCommandLineArgs().ToList();
             string name = uniqueName + Environment.UserName;
             pipeName = "SingleInstance_" + name;
 
