@@ -35,7 +35,7 @@ namespace Update
 
         private void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
-            Logging.Error(e);
+            Logging.Error(e.Exception);
             // Marks UI-thread exceptions as handled so the updater logs them and keeps running
             // instead of terminating.
             e.Handled = true;

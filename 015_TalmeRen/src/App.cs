@@ -1,7 +1,5 @@
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Shell;
-using Brasator.Controls.PenCursor;
-using Brasator.Extension;
 using BribeRex;
 using BribeRex.Common;
 using BribeRex.Common.Helpers;
@@ -12,7 +10,6 @@ using BribeRex.ViewModels.Page;
 using TalmeRen.Animation.Entity;
 using TalmeRen.Cloud;
 using TalmeRen.Comment.UI;
-using TalmeRen.Component;
 using TalmeRen.Enumerates;
 using TalmeRen.Entity;
 using TalmeRen.Entity.AppCommunication;
@@ -695,7 +692,7 @@ namespace TalmeRen
                             string strParam = args[4];
                             bool isDettachOnExit = (args[5]).ToBool();
 
-                            StartupManager.AddApps(strNotifyName, strPath, strParam, isDettachOnExit);
+                            StartupManager.AddApps(strNotifyName, strNotifyName, strPath, isDettachOnExit);
                             return true;
                         }
                     }

@@ -14,9 +14,9 @@ using Microsoft.Shell;
 using Microsoft.Win32;
 using TalmeRen.ExMessageBox;
 using TalmeRen.Utilities;
-using GarsaVel.Common;
 using GarsaVel.TransportLayer;
 using SolviVo.Common;
+using SolviVo.Server.SocketMsgServer;
 using SolviVo.Service;
 using SolviVo.Utils;
 using SolviVo.Windows;
@@ -90,11 +90,13 @@ namespace SolviVo
             TransportManager.Instance.SendToBoard = ServerBizlogic.Instance.SendToBoard;
             TransportManager.Instance.Start();
 
+            // Created here, on the UI thread, where its dispatcher timers run.
+            var pptComService = PPTComService.Instance;
             Task.Factory.StartNew(() =>
             {
                 try
                 {
-                    PPTComService.Instance.Scan();
+                    pptComService.Scan();
                 }
                 catch (Exception ex)
                 {
@@ -226,12 +228,13 @@ namespace SolviVo
                     });
 
                     RemoveReg();
-                    StartupEntrance();
 
                     if (args.Length != 0 && args[0] == "SwitchUser" && args.Length >= 3)
                     {
-                        RestartExe(args);
+                        // Runs once the application below has started.
+                        Dispatcher.CurrentDispatcher.BeginInvoke(new Action(() => RestartExe(args)));
                     }
+                    StartupEntrance();
                 }
             }
             catch (Exception ex)
@@ -354,7 +357,7 @@ namespace SolviVo
                     double? positionY = null;
                     double? width = null;
                     double? height = null;
-                    if (par.Length > 2)
+                    if (par.Length > 5)
                     {
                         double x;
                         if (double.TryParse(par[2], out x))

@@ -88,7 +88,7 @@ namespace BrilaTo
                        
                         BribeRex.StartupManager.AppConfig.Caller = args[0];
                         BribeRex.StartupManager.AppConfig.CallerPath = args[1];
-                        var StartupSource = args[2];
+                        StartupSource = args[2];
                         // The comparison ignores case and surrounding spaces, so " TRUE " counts.
                         // Any value other than true or false leaves showScreen at its default of
                         // false, which means the secondary screen.

@@ -42,6 +42,30 @@ namespace Gardenor.SkizzeHidKit
 
         public IntPtr NativeHandle { get { return _NativeHidDeviceHandle; } }
         public string NativeHidDevicePath { get { return _NativeHidDevicePath; } }
+        public string ManufacturerName { get { return ReadHidString(HidD_GetManufacturerString); } }
+        public string ProductName { get { return ReadHidString(HidD_GetProductString); } }
+
+        /// <summary>
+        /// Reads one of the device's HID strings through Windows' hid.dll, on the device path;
+        /// empty when the device cannot be opened or has no such string.
+        /// </summary>
+        private string ReadHidString(Func<IntPtr, byte[], int, bool> getString)
+        {
+            IntPtr file = CreateFile(_NativeHidDevicePath, 0, FILE_SHARE_READ | FILE_SHARE_WRITE, IntPtr.Zero, OPEN_EXISTING, 0, IntPtr.Zero);
+            if (file == INVALID_HANDLE_VALUE)
+            {
+                return string.Empty;
+            }
+            try
+            {
+                byte[] buffer = new byte[256];
+                return getString(file, buffer, buffer.Length) ? Encoding.Unicode.GetString(buffer).TrimEnd('\0') : string.Empty;
+            }
+            finally
+            {
+                CloseHandle(file);
+            }
+        }
 
         public bool EnableHidRawData(RawDataType rawDataType, bool enabled)
         {

@@ -65,6 +65,22 @@ namespace Gardenor.SkizzeHidKit
         [DllImport("SkizzeHidKit", CallingConvention = CallingConvention.Cdecl)]
         internal static extern bool EnableHidRawData(IntPtr handle, RawDataType rawDataType, bool enabled);
 
+        // Windows' own HID strings, read on a handle opened on the device path (HidDevice's
+        // ManufacturerName and ProductName).
+        internal const uint FILE_SHARE_READ = 1;
+        internal const uint FILE_SHARE_WRITE = 2;
+        internal const uint OPEN_EXISTING = 3;
+        internal static readonly IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+        internal static extern IntPtr CreateFile(string fileName, uint desiredAccess, uint shareMode, IntPtr securityAttributes, uint creationDisposition, uint flagsAndAttributes, IntPtr templateFile);
+        [DllImport("kernel32.dll")]
+        internal static extern bool CloseHandle(IntPtr handle);
+        [DllImport("hid.dll")]
+        internal static extern bool HidD_GetManufacturerString(IntPtr hidDeviceObject, byte[] buffer, int bufferLength);
+        [DllImport("hid.dll")]
+        internal static extern bool HidD_GetProductString(IntPtr hidDeviceObject, byte[] buffer, int bufferLength);
+
         /// <summary>
         /// Native code keeps pointers to these delegates, so every instance passed in must stay
         /// referenced until it is unregistered or the kit is cleaned up.

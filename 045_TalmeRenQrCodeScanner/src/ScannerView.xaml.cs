@@ -145,8 +145,8 @@ public partial class ScannerView : UserControl
 
     public void StartScanning(int period)
     {
-        // The period is in 100-nanosecond ticks, so 1,000,000 gives a scan every 100 ms.
-        timer = new DispatcherTimer { Interval = TimeSpan.FromTicks(period) };
+        // The period is in milliseconds, so 200 gives a scan every 200 ms.
+        timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(period) };
         timer.Tick += ScanQrCode;
         timer.Start();
     }

@@ -171,12 +171,19 @@ namespace CloudServer
             {
                 reply = Json(new JObject { ["code"] = 500, ["msg"] = ex.Message }, 500);
             }
-            byte[] bytes = Encoding.UTF8.GetBytes(reply.Body);
-            context.Response.StatusCode = reply.Status;
-            context.Response.ContentType = reply.ContentType;
-            context.Response.ContentLength64 = bytes.Length;
-            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            context.Response.Close();
+            try
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes(reply.Body);
+                context.Response.StatusCode = reply.Status;
+                context.Response.ContentType = reply.ContentType;
+                context.Response.ContentLength64 = bytes.Length;
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+            catch (Exception)
+            {
+                // The client has gone, or the listener has already answered (e.g. 411 to a POST without a length).
+            }
         }
 
         #region 数据文件

@@ -1,6 +1,6 @@
 // Stand-in for PowerPoint (Microsoft.Office.Interop.PowerPoint), a host program reached over COM that is not
-// present here: the PowerPoint types that 020's interop files and 036 name and 020's folder does not hold, with
-// the members called. PowerPoint is not started: creating an Application throws the COMException of a COM
+// present here: the PowerPoint types that 020's interop files, 016, 020 and 036 name and 020's folder does not
+// hold, with the members called (the slide-show events included, which nothing raises here). PowerPoint is not started: creating an Application throws the COMException of a COM
 // class that is not registered (REGDB_E_CLASSNOTREG), as on a machine without Office, and a running PowerPoint
 // is not seen through these interfaces (their IIDs are this stand-in's own).
 // Compiled into the interop project in 020_BrabeRen/src/Microsoft/.
@@ -17,8 +17,24 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         Presentations Presentations { get; }
 
+        Presentation ActivePresentation { get; }
+
+        SlideShowWindows SlideShowWindows { get; }
+
+        event EApplication_SlideShowBeginEventHandler SlideShowBegin;
+
+        event EApplication_SlideShowEndEventHandler SlideShowEnd;
+
+        event EApplication_SlideShowNextSlideEventHandler SlideShowNextSlide;
+
+        event EApplication_SlideShowNextClickEventHandler SlideShowNextClick;
+
         void Quit();
     }
+
+    public delegate void EApplication_SlideShowBeginEventHandler(SlideShowWindow Wn);
+
+    public delegate void EApplication_SlideShowNextClickEventHandler(SlideShowWindow Wn, Effect nEffect);
 
     public class ApplicationClass
     {
@@ -48,6 +64,22 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         Slides Slides { get; }
 
+        string Name { get; }
+
+        string FullName { get; }
+
+        string Path { get; }
+
+        SlideShowWindow SlideShowWindow { get; }
+
+        SlideShowSettings SlideShowSettings { get; }
+
+        PageSetup PageSetup { get; }
+
+        Master SlideMaster { get; }
+
+        void Save();
+
         void Close();
     }
 
@@ -55,12 +87,31 @@ namespace Microsoft.Office.Interop.PowerPoint
     [Guid("6C1D2E0A-3A57-4F0B-9C51-0B7E6A1F2005")]
     public interface Slide
     {
+        int SlideIndex { get; }
+
+        Shapes Shapes { get; }
+
         void Export(string FileName, string FilterName, int ScaleWidth = 0, int ScaleHeight = 0);
     }
 
     [ComImport]
     [Guid("6C1D2E0A-3A57-4F0B-9C51-0B7E6A1F2006")]
     public interface Shape
+    {
+    }
+
+    [ComImport]
+    [Guid("6C1D2E0A-3A57-4F0B-9C51-0B7E6A1F2007")]
+    public interface Master
+    {
+        float Width { get; }
+
+        float Height { get; }
+    }
+
+    [ComImport]
+    [Guid("6C1D2E0A-3A57-4F0B-9C51-0B7E6A1F2008")]
+    public interface Effect
     {
     }
 }

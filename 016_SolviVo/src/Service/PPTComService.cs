@@ -1,7 +1,6 @@
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Win32;
-using TalmeRen.ExProgressBars.Common;
 using TalmeRen.ExProgressBars.UserControls;
 using TalmeRen.Utilities;
 using SolviVo.Common;

@@ -688,6 +688,38 @@ namespace BrilaTo.ViewModel
             }
         }
 
+        /// <summary>
+        /// 导出选定的页到白板：每页存为PNG，再把文件交给启动本程序的白板（"ExportPageToWhiteBoard&amp;文件&amp;文件…"）
+        /// </summary>
+        private void ExprotExecuted()
+        {
+            try
+            {
+                var fileNames = new List<string>();
+                foreach (var item in multiSelectedPage)
+                {
+                    if (item != null)
+                    {
+                        var fileName = System.IO.Path.Combine(GlobalVariables.SWAppPath.TempFilesPath, item.SwPage.Guid + ".png");
+                        ImageHelper.Instance.SaveVisualToImage(item.PageVisual,
+                            (int)item.PageContent.Width,
+                            (int)item.PageContent.Height,
+                            fileName,
+                            ImageHelper.ImageFormat.Png);
+                        fileNames.Add(fileName);
+                    }
+                }
+                if (!(Application.Current as App).SendMessageToCaller("\"ExportPageToWhiteBoard&" + string.Join("&", fileNames) + "\""))
+                {
+                    ShowMessageBox.Show("导出失败，未能找到正在运行的白板软件！");
+                }
+            }
+            catch (Exception)
+            {
+                ShowMessageBox.Show("导出失败");
+            }
+        }
+
         public void SingleMultiTypeExecuted()
         {
             if (IsMultiType) //单页模式,即变成非连页状态

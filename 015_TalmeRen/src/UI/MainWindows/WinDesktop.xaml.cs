@@ -14,7 +14,6 @@ using ComboBox = System.Windows.Controls.ComboBox;
 using ScreenHelper = TalmeRen.Utilities.ScreenHelper;
 using TalmeRen.UserControls.ToolBar;
 using BribeRex.Common;
-using BribeRex.Layers;
 using BribeRex;
 using BribeRex.ViewModels.Core;
 using BribeRex.UI.MainWindows;

@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using TalmeRen.Enumerates;
-using TalmeRen.Skins;
 using BribeRex;
 using BribeRex.Designer;
 using BribeRex.Designer.DesignerItems;

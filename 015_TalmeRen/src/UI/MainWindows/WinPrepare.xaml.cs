@@ -24,6 +24,7 @@ using TalmeRen.Utilities;
 using TalmeRen.WebBrowser.UI;
 using TalmeRen.WebBrowser.UI.ResourceCenter;
 using MessageBox = TalmeRen.ExMessageBox.ShowMessageBox;
+using ExEventArgs = TalmeRen.Utilities.ExEventArgs;
 
 namespace TalmeRen.UI.MainWindows
 {
@@ -535,7 +536,7 @@ namespace TalmeRen.UI.MainWindows
                 element = (e.OriginalSource as FrameworkElement);
             }
 
-            var btn = element.FindParent<System.Windows.Controls.Button>();
+            var btn = VisualHelper.FindParent<System.Windows.Controls.Button>(element);
             if (btn != null)
             {
                 // Undo and Redo clicks leave the current edit open. Any other toolbar click ends

@@ -5,14 +5,8 @@ using BribeRex.Common;
 using BribeRex.Designer;
 using BribeRex.Designer.ReferenceLine;
 using BribeRex.Designer.SelectorDecorator;
-using BribeRex.Interface;
-using BribeRex.NetMessages;
-using BribeRex.Resources;
 using BribeRex.UI.MainWindows;
-using BribeRex.Utilities.Extensions;
-using BribeRex.UserControls.Expression.Drawing;
 using BribeRex.UserControls.PageList;
-using BribeRex.Utilities;
 using BribeRex.ViewModels.Core;
 using BribeRex.ViewModels.Page;
 using TalmeRen.Cloud;
@@ -23,7 +17,6 @@ using TalmeRen.PreviewMedia;
 using TalmeRen.UserControls.ToolBar;
 using TalmeRen.Utilities;
 using TalmeRen.WebBrowser.UI;
-using TalmeRen.WebBrowser.UI.Extend;
 using TalmeRen.WebBrowser.UI.HomeworkCompare;
 using TalmeRen.WebBrowser.UI.ResourceCenter;
 using System;
@@ -43,7 +36,6 @@ using TalmeRen.FlashPlayer;
 using BrasatorLog;
 using System.Windows.Forms;
 using TalmeRen.UI.MainWindows;
-using TalmeRen.Utilities.TipMsgManag;
 
 namespace TalmeRen.UI.MainWindows
 {

@@ -1,11 +1,10 @@
 using Microsoft.Practices.Prism.Commands;
 using BribeRex;
 using BribeRex.Common;
-using BribeRex.Defines;
 using BribeRex.Designer;
 using BribeRex.UI.MainWindows;
 using BribeRex.ViewModels.Core;
-using BribeRex.ViewModels.DesignerItems;
+using BribeRex.Designer.DesignerItems;
 using BribeRex.ViewModels.Page;
 using TalmeRen.Cloud;
 using TalmeRen.Entity.Cloud.Users;

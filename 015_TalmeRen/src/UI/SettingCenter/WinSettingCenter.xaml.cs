@@ -73,7 +73,7 @@ namespace TalmeRen.UI.SettingCenter
             iniFiles.IniWriteValue("Screenshot", "ClassID", txtClassID.Text);
 
             // The window closes only when the message box returns OK.
-            if (ShowMessageBox.Show("配置保存成功") == ExMessageBoxResult.OK)
+            if (ShowMessageBox.Show("配置保存成功", ExMessageBoxButton.OK) == ExMessageBoxResult.OK)
             {
                 Close();
             }

@@ -2,7 +2,6 @@ using BribeRex.Common;
 using BribeRex.ViewModels.Core;
 using TalmeRen.Entity.ToolBar;
 using TalmeRen.ExMessageBox;
-using TalmeRen.Extension.Windows;
 using TalmeRen.Utilities;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
 using BribeRex.Common;
-using BribeRex.HelperAssist;
-using BribeRex.StartupManager;
 using TalmeRen.ExMessageBox;
 using TalmeRen.Extension;
 using TalmeRen.Utilities;
@@ -391,7 +389,7 @@ namespace TalmeRen.UserControls.ToolBar
             // A running BrilaTo is sent a close command by starting it with arguments.
             if (ProcessHelper.Instance.Check("BrilaTo"))
             {
-                ProcessHelper.Instance.Start(AppConfig.BrilaTo, AppConfig.Unique + " close false");
+                ProcessHelper.Instance.Start(BribeRex.StartupManager.AppConfig.BrilaTo, BribeRex.StartupManager.AppConfig.Unique + " close false");
             }
 
             // 如果不是在同一个屏幕，需要回收ScreenPaintWindow中的UCToolbarBoard控件到MainWindow
@@ -413,7 +411,7 @@ namespace TalmeRen.UserControls.ToolBar
         {
             if (ProcessHelper.Instance.Check("BrilaTo"))
             {
-                ProcessHelper.Instance.Start(AppConfig.BrilaTo, AppConfig.Unique + " close false");
+                ProcessHelper.Instance.Start(BribeRex.StartupManager.AppConfig.BrilaTo, BribeRex.StartupManager.AppConfig.Unique + " close false");
             }
             // 如果不是在同一个屏幕，需要回收ScreenPaintWindow中的UCToolbarBoard控件到MainWindow
             if (ScreenHelper.Instance.WinBaseSecondary != null)

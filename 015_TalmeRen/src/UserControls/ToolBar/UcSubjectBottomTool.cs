@@ -102,9 +102,9 @@ namespace TalmeRen.UserControls.ToolBar
             return true;
         }
 
-        public void Initial(Dictionary<int, TeachingToolBar> dicPrepareTool,
+        public void Initial<T>(Dictionary<int, T> dicPrepareTool,
             Dictionary<int, ToolBarPicEntity> dicPreparePic
-            , Action clickCallBack)
+            , Action clickCallBack) where T : TeachingToolBar
         {
             try
             {

@@ -1,8 +1,6 @@
 using BribeRex.Common;
 using TalmeRen.UI.MainWindows;
 using TalmeRen.UI.ToolBar;
-using TalmeRen.UI.Vote;
-using TalmeRen.UI.WritingPaper;
 using TalmeRen.Utilities;
 using System;
 using System.Collections.Generic;
@@ -11,11 +9,8 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using BrasatorLog;
 using TalmeRen.Cloud;
-using TalmeRen.Cloud.Services;
 using TalmeRen.Entity.Cloud.School;
 using Newtonsoft.Json;
-using TalmeRen.Entity.View.UploadCloud;
-using TalmeRen.Entity.Enums;
 
 namespace TalmeRen.UserControls.ToolBar
 {

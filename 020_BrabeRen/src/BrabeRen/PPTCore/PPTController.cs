@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Office.Core;
@@ -71,6 +72,17 @@ namespace BrabeRen.PPTCore
             LogManager.WriteLog("PPTController initialed");
             _stopwatch = new Stopwatch();
             _stopwatch.Start();
+        }
+
+        /// <summary>
+        /// Attaches to the running PowerPoint whose slide show started this helper, and follows
+        /// that show's slide changes from then on.
+        /// </summary>
+        public void InitCOM()
+        {
+            PPTApplication = (Microsoft.Office.Interop.PowerPoint.Application)Marshal.GetActiveObject("PowerPoint.Application");
+            PPTApplication.SlideShowNextSlide += PPTApplication_SlideShowNextSlide;
+            PPTApplication.SlideShowNextClick += PPTApplication_SlideShowNextClick;
         }
 
         #region PPA Events

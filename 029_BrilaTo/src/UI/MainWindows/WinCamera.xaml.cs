@@ -4,17 +4,14 @@ using BrilaTo.ViewModel;
 using BribeRex;
 using BribeRex.Common;
 using BribeRex.Designer;
-using BribeRex.Designer.ExtendDisplayBar;
 using BribeRex.UI.MainWindows;
 using BribeRex.ViewModels.Core;
 using BribeRex.ViewModels.Page;
 using TalmeRen.CameraLib;
 using TalmeRen.Entity;
-using TalmeRen.Entity.Elements.Base;
 using TalmeRen.Entity.Elements.Media;
 using TalmeRen.Entity.Update;
 using TalmeRen.Enumerates;
-using TalmeRen.Enumerates.Base;
 using TalmeRen.PageCompare;
 using TalmeRen.QrCodeScanner;
 using TalmeRen.Update;
@@ -133,11 +130,8 @@ namespace BrilaTo.UI.MainWindows
                 if (source != null)
                 {
                     source.AddHook(WndProc);
+                    UsbNotification.RegisterUsbDeviceNotification(source.Handle);
                 }
-
-                // source.Handle is read even when source is null, so this call assumes the window
-                // already has an HwndSource by the time Loaded fires.
-                UsbNotification.RegisterUsbDeviceNotification(source.Handle);
 
                 // The update configuration is fetched on a worker thread so startup is not
                 // blocked; the result is handled on the dispatcher because it touches app state

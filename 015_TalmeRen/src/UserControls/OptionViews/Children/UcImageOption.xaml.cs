@@ -1,10 +1,7 @@
 using MahApps.Metro.Controls;
-using BribeRex.Classes;
 using BribeRex.Common;
 using BribeRex.Designer;
 using BribeRex.Designer.DesignerItems;
-using BribeRex.Designer.Interface;
-using BribeRex.Designer.Tools;
 using BribeRex.HistoryCenter.OperaterParameter;
 using BribeRex.ViewModels.Core;
 using TalmeRen.Entity.Elements;

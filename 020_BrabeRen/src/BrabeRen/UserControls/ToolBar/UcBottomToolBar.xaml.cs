@@ -386,6 +386,16 @@ namespace BrabeRen.UserControls.ToolBar
             Exit();
         }
 
+        private void btnScratchPaper_Click(object sender, RoutedEventArgs e)
+        {
+            toolBarVM.ScratchCommand.Execute();
+        }
+
+        private void btnOpenMagnifier_Click(object sender, RoutedEventArgs e)
+        {
+            toolBarVM.OpenPPTHelperMagnifierCommand.Execute(null);
+        }
+
         #endregion
         public void SwitchPenAndSelectionMode(bool isPen)
         {

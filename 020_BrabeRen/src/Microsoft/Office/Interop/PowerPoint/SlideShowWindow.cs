@@ -22,6 +22,11 @@ namespace Microsoft.Office.Interop.PowerPoint
 			get;
 		}
 
+		/// <summary>
+		/// msoTrue while this show window is the active window.
+		/// </summary>
+		Microsoft.Office.Core.MsoTriState Active { get; }
+
 		[DispId(2004)]
 		Presentation Presentation
 		{

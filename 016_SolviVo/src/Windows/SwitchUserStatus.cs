@@ -1,0 +1,12 @@
+namespace SolviVo.Windows
+{
+    /// <summary>
+    /// What WinSwitchUserTip shows while TalmeRen restarts for another user.
+    /// </summary>
+    public enum SwitchUserStatus
+    {
+        Switching,
+        Success,
+        Failed
+    }
+}
