@@ -14,6 +14,7 @@ using TalmeRen.Animation.Enumerates;
 using TalmeRen.Utilities;
 using TalmeRen.Animation;
 using System.Windows.Threading;
+using BribeRex.HistoryCenter.OperaterParameter;
 using BribeRex.HistoryCenter.OperaterParameter.Animations;
 
 namespace BribeRex.Animation

@@ -206,6 +206,91 @@ namespace BribeRex.Designer
         {
             Release();
         }
+
+        /// <summary>
+        /// 释放当前工具：移除书写层和扩展层上的画布并解除它们的事件，白板恢复可点选
+        /// </summary>
+        /// <param name="isHitTest">扩展层之后是否接收输入（接着要放上新的工具画布时为true）</param>
+        /// <param name="isClearSelection">是否清除当前选中</param>
+        public void Release(bool isHitTest = false, bool isClearSelection = false)
+        {
+            if (penCanvas != null)
+            {
+                penCanvas.WritingStarted -= PenCanvas_WritingStarted;
+                penCanvas.WritingVerified -= PenCanvas_WritingVerified;
+                penCanvas.Writing -= PenCanvas_Writing;
+                penCanvas.ColletedStroke -= PenCanvas_ColletedStroke;
+                penCanvas.WritingEnd -= PenCanvas_WritingEnd;
+                penCanvas.ChangeToEraser -= PenCanvas_ChangeToEraser;
+                penCanvas.EraseStarted -= PenCanvas_EraseStarted;
+                penCanvas.Eraseing -= PenCanvas_Eraseing;
+                penCanvas.EraseEnd -= PenCanvas_EraseEnd;
+                penCanvas.EraserChanged -= PenCanvas_EraserChanged;
+                penCanvas = null;
+            }
+            if (penAndEraserCanvas != null)
+            {
+                penAndEraserCanvas.WritingStarted -= PenCanvas_WritingStarted;
+                penAndEraserCanvas.WritingVerified -= PenCanvas_WritingVerified;
+                penAndEraserCanvas.Writing -= PenCanvas_Writing;
+                penAndEraserCanvas.ColletedStroke -= PenCanvas_ColletedStroke;
+                penAndEraserCanvas.WritingEnd -= PenCanvas_WritingEnd;
+                penAndEraserCanvas.EraseStarted -= PenAndEraserCanvas_EraseStarted;
+                penAndEraserCanvas.Eraseing -= PenAndEraserCanvas_Eraseing;
+                penAndEraserCanvas.EraseEnd -= PenAndEraserCanvas_EraseEnd;
+                penAndEraserCanvas.EraserChanged -= PenAndEraserCanvas_EraserChanged;
+                penAndEraserCanvas = null;
+            }
+            if (pointEraserCanvas != null)
+            {
+                pointEraserCanvas.EraseStarted -= PenCanvas_EraseStarted;
+                pointEraserCanvas.Eraseing -= PenCanvas_Eraseing;
+                pointEraserCanvas.EraseEnd -= pointEraserCanvas_EraseEnd;
+                pointEraserCanvas.EraserChanged -= PenCanvas_EraserChanged;
+                extendPanel.PreviewStylusDown -= pointEraserCanvas.OnStylusDown;
+                extendPanel.PreviewStylusMove -= pointEraserCanvas.OnStylusMove;
+                extendPanel.PreviewStylusUp -= pointEraserCanvas.OnStylusUp;
+                extendPanel.StylusLeave -= pointEraserCanvas.OnStylusLeave;
+                pointEraserCanvas = null;
+            }
+            if (shapeRecognitionCanvas != null)
+            {
+                shapeRecognitionCanvas.WritingVerified -= PenCanvas_WritingVerified;
+                shapeRecognitionCanvas.WritingEnd -= PenCanvas_WritingEnd;
+                shapeRecognitionCanvas.ShapeRecognition -= ShapeRecognitionCanvas_ShapeRecognition;
+                shapeRecognitionCanvas.ShapeRecognition -= ShapeRecognitionControlCanvas_ShapeRecognition;
+                shapeRecognitionCanvas = null;
+            }
+            // Each drawing or editing canvas writes back or unhooks itself; the field is cleared
+            // first, since releasing a canvas can set the operation type again and so re-enter here.
+            var rainbowCanvas = drawRainbowCanvas; drawRainbowCanvas = null; rainbowCanvas?.Release();
+            var curveCanvas = drawCurveShapeCanvas; drawCurveShapeCanvas = null; curveCanvas?.Release();
+            var curveEditCanvas = editCurveShapeCanvas; editCurveShapeCanvas = null; curveEditCanvas?.Release();
+            var polygonEditCanvas = editPolygonCanvas; editPolygonCanvas = null; polygonEditCanvas?.Release();
+            var polygonCanvas = drawPolygonCanvas; drawPolygonCanvas = null; polygonCanvas?.Release();
+            var circleCanvas = geometryCircleCanvas; geometryCircleCanvas = null; circleCanvas?.Release();
+            var erasableShapeCanvas = drawErasableShapeCanvas; drawErasableShapeCanvas = null; erasableShapeCanvas?.Dispose();
+            var lineSegmentCanvas = drawLineSegmentCanvas; drawLineSegmentCanvas = null; lineSegmentCanvas?.Dispose();
+            var areaCanvas = editAreaCanvas; editAreaCanvas = null; areaCanvas?.Dispose();
+            Gestureboard?.Release();
+            Gestureboard = null;
+            circleEraserCanvas = null;
+            customAnimationCanvas = null;
+            clippingEditor = null;
+            floodFillerArea = null;
+            extensionCanvas = null;
+            zoomCore = null;
+
+            inkPanel.Children.Clear();
+            inkPanel.IsHitTestVisible = false;
+            extendPanel.Children.Clear();
+            extendPanel.IsHitTestVisible = isHitTest;
+            ServiceRegistry.DesignerCanvas.IsHitTestVisible = true;
+            if (isClearSelection)
+            {
+                ServiceRegistry.SelectionService?.ClearAndCallSelectionChanged();
+            }
+        }
         /// <summary>
         /// 设置画笔
         /// </summary>
@@ -488,7 +573,7 @@ namespace BribeRex.Designer
             // The eraser ring attaches to window-level preview stylus events so it keeps tracking
             // the stylus across the whole window; PenCanvas_EraseEnd detaches the same four
             // handlers.
-            var eraserRing = e.Obj as EraserRing;
+            var eraserRing = e.Obj as EraserCanvas;
             ServiceRegistry.WinBase.PreviewStylusDown += eraserRing.OnStylusDown;
             ServiceRegistry.WinBase.PreviewStylusMove += eraserRing.OnStylusMove;
             ServiceRegistry.WinBase.PreviewStylusUp += eraserRing.OnStylusUp;
@@ -534,9 +619,9 @@ namespace BribeRex.Designer
         /// <param name="e"></param>
         private void PenCanvas_EraseEnd(object sender, EraserHandleEventArgs e)
         {
-            // The sender must be the EraserRing attached in PenCanvas_ChangeToEraser, since its
+            // The sender must be the eraser canvas attached in PenCanvas_ChangeToEraser, since its
             // four handlers are removed here.
-            var eraserRing = sender as EraserRing;
+            var eraserRing = sender as EraserCanvas;
             ServiceRegistry.WinBase.PreviewStylusDown -= eraserRing.OnStylusDown;
             ServiceRegistry.WinBase.PreviewStylusMove -= eraserRing.OnStylusMove;
             ServiceRegistry.WinBase.PreviewStylusUp -= eraserRing.OnStylusUp;
@@ -634,6 +719,26 @@ namespace BribeRex.Designer
         {
             Release(true);
             extendPanel.Children.Add(circleEraserCanvas = new CircleEraserCanvas());
+        }
+
+        /// <summary>
+        /// 设置白板点橡皮擦工作模式
+        /// </summary>
+        public void OnPointEraser()
+        {
+            Release(true);
+            extendPanel.Children.Add(pointEraserCanvas = new PointEraserCanvas(new EraserInfo { Width = 50, Height = 85 }));
+            pointEraserCanvas.EraseStarted += PenCanvas_EraseStarted;
+            pointEraserCanvas.Eraseing += PenCanvas_Eraseing;
+            pointEraserCanvas.EraseEnd += pointEraserCanvas_EraseEnd;
+            pointEraserCanvas.EraserChanged += PenCanvas_EraserChanged;
+            pointEraserCanvas.PreviewMouseDown += pointEraserCanvas.OnPreviewMouseDown;
+            pointEraserCanvas.PreviewMouseMove += pointEraserCanvas.OnPreviewMouseMove;
+            pointEraserCanvas.PreviewMouseUp += pointEraserCanvas.OnPreviewMouseUp;
+            extendPanel.PreviewStylusDown += pointEraserCanvas.OnStylusDown;
+            extendPanel.PreviewStylusMove += pointEraserCanvas.OnStylusMove;
+            extendPanel.PreviewStylusUp += pointEraserCanvas.OnStylusUp;
+            extendPanel.StylusLeave += pointEraserCanvas.OnStylusLeave;
         }
 
         /// <summary>

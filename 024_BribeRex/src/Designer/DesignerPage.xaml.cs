@@ -963,7 +963,7 @@ namespace BribeRex.Designer
             }
         }
 
-        public void ResetBackgroundImage(bool isPreview)
+        public void ResetBackgroundImage(bool isPreview = false)
         {
             if(SwPage.SwBackground.SwBackgroundType == SWBackgroundType.Picture)
             {
@@ -2297,7 +2297,7 @@ namespace BribeRex.Designer
             swEntity.StrStrokeColor = defaultColor.ToString();
             DrawingImage drawingImage = Application.Current.FindResource(icon.Replace("_min", "_max")) as DrawingImage;
             this.AddDesignerItem(shapeItem);
-            Size sizePage = drawingImage.GetRealSizeByDrawingImage();
+            Size sizePage = GeometryHelper.GetRealSizeByDrawingImage(drawingImage);
             // The longer side is scaled to 300 px and the other side keeps the aspect ratio.
             // Example: 600x400 becomes 300x200.
             if(sizePage.Width > sizePage.Height)
@@ -2544,7 +2544,7 @@ namespace BribeRex.Designer
             // them.
             moveResizeCurtainOperaterParam = new MoveResizeCurtainOperaterParam()
             {
-                Action = SWOperationAction.MoveResize,
+                Action = SWOperationAction.MoveResizeCurtain,
                 ID = CurtainPaperTool?.SWCurtainModel?.ID ?? Guid.Empty,
                 DblLocationXOld = CurtainPaperTool?.X ?? 0,
                 DblLocationYOld = CurtainPaperTool?.Y ?? 0,

@@ -68,6 +68,10 @@ namespace BribeRex.HistoryCenter
 		/// </summary>
 		public void InitHistoryHelper()
         {
+            // The static Mapper takes its maps in one Initialize call: inside it, Mapper names the
+            // configuration the CreateMap calls below go to. Reset lets a second call replace them.
+            Mapper.Reset();
+            Mapper.Initialize(Mapper => {
             // These two base maps work in both directions. The first serves AddHistory, and the
             // second is the fallback used by the default branch of MapOperaterParam.
             Mapper.CreateMap<OperaterParamBase, ElementRecord>();
@@ -214,6 +218,7 @@ namespace BribeRex.HistoryCenter
             Mapper.CreateMap<ElementRecord, FloodFillerOperaterParam>();
             Mapper.CreateMap<ElementRecord, ChangeGameTitleOperaterParam>();
             Mapper.CreateMap<ElementRecord, QuestionOperaterParam>();
+            });
 
             // The store raises undo/redo requests and enable-state changes through the four events
             // subscribed below. Those subscriptions must be in place before any history is added.

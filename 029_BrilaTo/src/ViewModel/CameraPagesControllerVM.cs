@@ -636,6 +636,39 @@ namespace BrilaTo.ViewModel
             }
         }
 
+        /// <summary>
+        /// 放大一级：当前页第一个摄像头或图片元素以中心为基准放大 ZoomStep 倍
+        /// </summary>
+        private void ZoomIn()
+        {
+            ScaleElement(ZoomStep);
+        }
+
+        /// <summary>
+        /// 缩小一级，与 ZoomIn 互逆
+        /// </summary>
+        private void ZoomOut()
+        {
+            ScaleElement(1 / ZoomStep);
+        }
+
+        private const double ZoomStep = 1.1;
+
+        private void ScaleElement(double scale)
+        {
+            var element = SelectedPageVM.PageContent.SwPage.LstSwElement.FirstOrDefault(p => p is SWCamera || p is SWImage);
+            if (element == null)
+            {
+                return;
+            }
+            double width = element.DblWidth * scale;
+            double height = element.DblHeight * scale;
+            element.DblX -= (width - element.DblWidth) / 2;
+            element.DblY -= (height - element.DblHeight) / 2;
+            element.DblWidth = width;
+            element.DblHeight = height;
+        }
+
         private void SavePageAsPictureExecuted()
         {
             IsMultiType = true;

@@ -240,6 +240,17 @@ namespace TalmeRen.UI.MainWindows
         {
             RegisterLoginLoad();
             EntranceLogoSetting();
+            CustomStartupSetting();
+        }
+
+        /// <summary>
+        /// 首页启动项：分组点评打开组评窗口，视频白板进入轻板模式，自定义程序保存在用户目录
+        /// </summary>
+        private void CustomStartupSetting()
+        {
+            this.ucCustomStartup.OpenGroupCommentAction = App.OpenGroupComment;
+            this.ucCustomStartup.OpenEasyBoardAction = () => App.ShowEntranceMode(this, AppStartupMode.EasyBoard);
+            this.ucCustomStartup.LoadCustomStartupInfo(Path.Combine(GlobalVariables.SWAppPath.DocumentUserPath, "CustomStartup.xml"));
         }
 
         private void InitEvent()

@@ -923,7 +923,9 @@ namespace TalmeRen.UI.MainWindows
                 return;
             }
             string arrayChosedFile = fileExploreWindow.ArrayChosedFiles[0];
-            ProcessHelper.Instance.Start(@"C:\Users\admin\Documents\WeChat Files\user01\FileStorage\File\2021-02\BrasatorOfficeApp\BrasatorOfficeApp.exe", arrayChosedFile);
+            // The Office helper is installed beside the program, in the folder the EDU install path
+            // (registry) gives.
+            ProcessHelper.Instance.Start(System.IO.Path.Combine(GlobalVariables.SWAppPath.AppDoaminPath, "BrasatorOfficeApp", "BrasatorOfficeApp.exe"), arrayChosedFile);
         }
     }
 }

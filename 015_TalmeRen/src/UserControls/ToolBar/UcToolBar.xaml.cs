@@ -272,6 +272,10 @@ namespace TalmeRen.UserControls.ToolBar
                         default:
                             break;
                     }
+                    if (control is ButtonBase)
+                    {
+                        TalmeRen.Converters.ToolBarCommandConverter.SetCommand((ButtonBase)control);
+                    }
                     // Custom tools go in just before the last two children of splTools, so the
                     // table and subject toggles always stay at the end. The first tool lands at
                     // index 2 and later ones follow it in order.

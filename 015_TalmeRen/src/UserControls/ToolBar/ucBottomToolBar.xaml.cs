@@ -758,6 +758,7 @@ namespace TalmeRen.UserControls.ToolBar
                         Style style = (Style)this.TryFindResource("ButtonChildToolStyle");
                         bt.Style = style;
                         bt.DataContext = dic.Value;
+                        TalmeRen.Converters.ToolBarCommandConverter.SetCommand(bt);
                         WinChildToolPanel.UniformGridChildToolPanel.Children.Add(bt);
                     }
                     //设置标题
@@ -966,6 +967,10 @@ namespace TalmeRen.UserControls.ToolBar
                         default:
                             break;
                     }
+                    if (buttonCustomized is ButtonBase)
+                    {
+                        TalmeRen.Converters.ToolBarCommandConverter.SetCommand((ButtonBase)buttonCustomized);
+                    }
                     Binding binding = new Binding();
                     //绑定可用属性
                     switch (item.Value.Command)
@@ -1132,6 +1137,7 @@ namespace TalmeRen.UserControls.ToolBar
                         Style style = (Style)this.TryFindResource("ButtonChildToolStyle");
                         bt.Style = style;
                         bt.DataContext = dic.Value;
+                        TalmeRen.Converters.ToolBarCommandConverter.SetCommand(bt);
                         UniformGridChildToolPanel.Children.Add(bt);
                     }
                     //设置标题

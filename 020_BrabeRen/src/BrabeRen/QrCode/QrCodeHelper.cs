@@ -4,7 +4,6 @@ using BribeRex.ViewModels.Core;
 using BribeRex.ViewModels.Page;
 using TalmeRen.Entity.Annotation;
 using TalmeRen.Utilities;
-using BrabeRen.Common;
 using BrabeRen.Model;
 using BrabeRen.ViewModel;
 using System.Collections.Generic;

@@ -172,7 +172,7 @@ namespace BribeRex.Animation.AnimationMirrors
             // The arrow is size 10 and sits exactly on the end point, since the direction is
             // scaled by 0.
             pathArrow.Data = GeometryHelper.GetRelationArrow(direction, 10, customAnimation.OffsetPoint.ToPoint() - 0 * direction);
-            pathView.Data = SWCurveShape.ToGeometry(customAnimation.LstPoint);
+            pathView.Data = SWCurveShape.ToGeometry(customAnimation.LstPoint, false);
         }
 
         public override void ReDraw()

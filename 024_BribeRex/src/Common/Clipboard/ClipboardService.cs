@@ -286,7 +286,7 @@ namespace BribeRex.Common.Clipboard
                         // The bitmap is saved to a temporary file because CreateImageItem works
                         // from a file path.
                         string filePath = IOHelper.Instance.CreateFilePathByDirectory(GlobalVariables.SWAppPath.TempFilesPath, ".jpg");
-                        var bitmap = ImageHelper.Instance.BitmapSourceToBitmap(source);
+                        var bitmap = ImageHelper.Instance.BitmapSourceToBitmap(source, 0);
 
                         bitmap.Save(filePath);
 

@@ -63,7 +63,7 @@ namespace BribeRex.Common.Helpers
                 // The order documentID, pageID, args is read back by index in the completion
                 // handler.
                 copyFile.TaskParam = new object[] { documentID, pageID, args };
-                string relativeFilePath = ServiceRegistry.SwDocument.StrFolderName;
+                Guid relativeFilePath = ServiceRegistry.SwDocument.StrFolderName;
                 var suffix = IOHelper.Instance.GetExtension(sourceFile);
 
                 // A fresh Guid name keeps imports of the same file from overwriting each other;
@@ -231,7 +231,7 @@ namespace BribeRex.Common.Helpers
         {
             // Only the swi check is case-insensitive. The other checks are substring tests on the
             // extension as given, so "pptx" and "docx" already match "ppt" and "doc".
-            return fileType.ToUpper().Contains(SWFileType.swi.ToString()) ||
+            return fileType.ToUpper().Contains(SWFileType.swi.ToString().ToUpper()) ||
                     fileType.Contains("ppt") || fileType.Contains("pptx") ||
                     fileType.Contains("doc") || fileType.Contains("docx") ||
                     fileType.Contains("xls") || fileType.Contains("xlsx") ||

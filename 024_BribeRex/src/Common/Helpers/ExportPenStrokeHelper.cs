@@ -40,7 +40,7 @@ namespace BribeRex.Common.Helpers
                     // coordinates in the crop match page coordinates.
                     ImageHelper.Instance.SaveVisualToImage(designerCanvas, 
                         page.PageContent.Width.ToInt32(), 
-                        page.PageContent.Height.ToInt32(), filePath);
+                        page.PageContent.Height.ToInt32(), filePath, ImageHelper.ImageFormat.PNG);
                     //获取笔迹容器的范围
                     var renderRect = ServiceRegistry.DesignerCanvas.GetBoundingRectangle(penStrokes);
 
@@ -96,7 +96,7 @@ namespace BribeRex.Common.Helpers
                         ImageHelper.Instance.SaveVisualToImage(
                             ServiceRegistry.DocumentVM.PageControllerVM.SelectedPageVM.PageContent.DesignerCanvas,
                             ServiceRegistry.DocumentVM.PageControllerVM.SelectedPageVM.PageContent.Width.ToInt32(),
-                            ServiceRegistry.DocumentVM.PageControllerVM.SelectedPageVM.PageContent.Height.ToInt32(), filePath);
+                            ServiceRegistry.DocumentVM.PageControllerVM.SelectedPageVM.PageContent.Height.ToInt32(), filePath, ImageHelper.ImageFormat.PNG);
                         penRenderRect = ServiceRegistry.DesignerCanvas.GetBoundingRectangle(ServiceRegistry.DocumentVM.PageControllerVM.SelectedPageVM.PageContent.DesignerCanvas.Children.OfType<PenStrokeItem>(), renderRect);
                     }
                     else
@@ -105,7 +105,7 @@ namespace BribeRex.Common.Helpers
                         var _designerCanvas = page.PageContent.DesignerCanvas;
                         //获取这一页中的笔迹元素
                         var _penStrokes = _designerCanvas.Children.OfType<PenStrokeItem>();
-                        ImageHelper.Instance.SaveVisualToImage(_designerCanvas, page.PageContent.Width.ToInt32(), page.PageContent.Height.ToInt32(), filePath);
+                        ImageHelper.Instance.SaveVisualToImage(_designerCanvas, page.PageContent.Width.ToInt32(), page.PageContent.Height.ToInt32(), filePath, ImageHelper.ImageFormat.PNG);
                         //获取笔迹容器的范围
                         penRenderRect = ServiceRegistry.DesignerCanvas.GetBoundingRectangle(_penStrokes, renderRect);
                     }

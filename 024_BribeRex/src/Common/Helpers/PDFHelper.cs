@@ -156,7 +156,7 @@ namespace BribeRex.Common.Helpers
                         // were.
                         page.PageContent.ResetBackgroundImage();
                         page.PageContent.UpdateLayout();
-                        ImageHelper.Instance.SaveVisualToImage(page.PageContent.plRoot, page.PageContent.Width.ToInt32(), page.PageContent.Height.ToInt32(), tempPath);
+                        ImageHelper.Instance.SaveVisualToImage(page.PageContent.plRoot, page.PageContent.Width.ToInt32(), page.PageContent.Height.ToInt32(), tempPath, ImageHelper.ImageFormat.JPG);
                         if (!ServiceRegistry.DesignerPage.Equals(page.PageContent))
                         {
                             page.PageContent.ResetBackgroundImage(true);

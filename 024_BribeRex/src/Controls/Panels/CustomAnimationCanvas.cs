@@ -103,7 +103,7 @@ namespace BribeRex.Controls.Panels
                 lastPoint.DblY = p.Y;
                 UpdateControlPoint(middleEllipse, p);
             }
-            bezierPath.Data = SWCurveShape.ToGeometry(lstPoint);
+            bezierPath.Data = SWCurveShape.ToGeometry(lstPoint, false);
         }
 
         protected override void DrawCanvas_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)

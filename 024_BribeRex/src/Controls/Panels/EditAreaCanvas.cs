@@ -123,7 +123,7 @@ namespace BribeRex.Controls.Panels
                     designerItem.Focusable = false;
                     designerItem.IsEnabled = false;
 
-                    if (designerItem is TeachingShapeItem || designerItem is DesignerItems.ShapeItem)
+                    if (designerItem is TeachingShapeItem || designerItem is ShapeItem)
                     {
                         // Snapping starts only once the item is wider and taller than 20. This
                         // keeps tiny drags from jumping to a square.
@@ -220,7 +220,7 @@ namespace BribeRex.Controls.Panels
                     designerItem.Focusable = true;
                     designerItem.IsEnabled = true;
                     this.RemoveEqualLengthAdorner();
-                    if (designerItem is TeachingShapeItem || designerItem is DesignerItems.TeachingArrowLineItem)
+                    if (designerItem is TeachingShapeItem || designerItem is TeachingArrowLineItem)
                     {
                         // A press that moved less than 10 in both directions counts as a click.
                         // The item gets its default size instead.

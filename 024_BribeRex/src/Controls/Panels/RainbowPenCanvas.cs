@@ -192,9 +192,9 @@ namespace BribeRex.Controls.Panels
                 {
                     // If the background string does not parse, the error is shown and the toolbar
                     // pen colour is kept.
-                    color = ((Color)System.Windows.Media.ColorConverter.
+                    color = ColorHelper.CheckColorAndReturn((Color)System.Windows.Media.ColorConverter.
                          ConvertFromString(ServiceRegistry.DocumentVM.PageControllerVM.
-                             SelectedPageVM.SwPage.SwBackground.StrSourceOrKey)).CheckColorAndReturn(color);
+                             SelectedPageVM.SwPage.SwBackground.StrSourceOrKey), color);
                 }
                 catch (Exception exception)
                 {

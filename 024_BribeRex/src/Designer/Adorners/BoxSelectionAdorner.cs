@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using TalmeRen.Enumerates;
+using Enumerates = TalmeRen.Enumerates;
 using BribeRex.Designer.DesignerItems;
 
 namespace BribeRex.Designer.Adorners

@@ -10,7 +10,6 @@ using System.Windows.Media;
 
 namespace BribeRex.Designer.Adorners
 {
-    public delegate void OnCompleteSelection(bool isShow);
     /// <summary>
     /// Base for the drag-selection overlays on a DesignerCanvas; subclasses draw the shape and
     /// implement UpdateSelection.

@@ -56,7 +56,7 @@ namespace BribeRex.Designer.DesignerItems
         {
             // The chart opens in read mode inside the designer and shows the element's stored
             // data.
-            chart.Init(swChart.Data, EditMode.Read);
+            chart.Init(swChart.Data, TalmeRen.Extension.Enums.EditMode.Read);
         }
 
         /// <summary>

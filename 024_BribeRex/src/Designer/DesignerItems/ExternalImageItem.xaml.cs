@@ -59,7 +59,7 @@ namespace BribeRex.Designer.DesignerItems
             // converting the path to an image source.
             Binding bind = new Binding
             {
-                Path = new PropertyPath(nameof(((SWImage)this.SwElement).StrPath)),
+                Path = new PropertyPath(nameof(SWImage.StrPath)),
                 Mode = BindingMode.TwoWay
             };
 

@@ -1,6 +1,5 @@
 using BribeRex.Common;
 using BribeRex.Controls.Inverted;
-using BribeRex.Controls.Mask;
 using TalmeRen.Common;
 using TalmeRen.Entity;
 using TalmeRen.Entity.Elements.Media;

@@ -86,7 +86,7 @@ namespace BribeRex.Designer.DesignerItems
                 //由于笔划的数据库的Format和对象的Foarm有区别,这里转换成对象进行处理
                 SWStroke swStroke = SwElement as SWStroke;
                 InnerStroke = new Stroke(swStroke.StylusPoints, swStroke.DrawingAttributes);
-                swStroke.DrawingAttributes.Color = (Color)new ColorConverter().ConvertFromString(swStroke.StrStrokeColor);
+                swStroke.DrawingAttributes.Color = (Color)ColorConverter.ConvertFromString(swStroke.StrStrokeColor);
                 visual.Strokes = new StrokeCollection();
                 visual.Strokes.Add(InnerStroke);
             }

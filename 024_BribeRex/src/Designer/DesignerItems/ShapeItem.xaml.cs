@@ -359,7 +359,7 @@ namespace BribeRex.Designer.DesignerItems
             transformGroup.Children.Add(new RotateTransform(this.SwElement.DblRotate, this.SwElement.DblWidth/2, this.SwElement.DblHeight/2));
             transformGroup.Children.Add(new TranslateTransform(this.SwElement.DblX, this.SwElement.DblY));
             geo.Transform = transformGroup;
-            var bounds = geo.GetRenderBounds(new Pen(this.SwElement.StrStrokeColor.ConvertToSolidColorBrush(), this.SwElement.IntStrokeThickness));
+            var bounds = geo.GetRenderBounds(new Pen(ColorHelper.ConvertToSolidColorBrush(this.SwElement.StrStrokeColor), this.SwElement.IntStrokeThickness));
             // A shape with no geometry (for example a Cube2D, which DrawShape leaves without a new
             // shape) falls back to the base bounds at zero offset.
             if (bounds.IsEmpty)

@@ -50,7 +50,7 @@ namespace BribeRex.Designer.DesignerItems
         private void InitData()
         {
             // The model is loaded from the element's data in read mode.
-            StarModel.Init(swStarModel.Data, EditMode.Read);
+            StarModel.Init(swStarModel.Data, TalmeRen.Extension.Enums.EditMode.Read);
         }
 
         #endregion
@@ -153,7 +153,7 @@ namespace BribeRex.Designer.DesignerItems
         public override Size GetDefaultSize()
         {
             // Defaults to the full page size, so the model fills the page.
-            return new Size(DesignerPage.SwPage.DblWidth, DesignerPage.SwPage.DblHeight);
+            return new Size(Common.ServiceRegistry.DesignerPage.SwPage.DblWidth, Common.ServiceRegistry.DesignerPage.SwPage.DblHeight);
         }
 
         #endregion

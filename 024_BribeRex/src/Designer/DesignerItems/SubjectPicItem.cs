@@ -88,7 +88,7 @@ namespace BribeRex.Designer.DesignerItems
         {
             // 克隆图片元素
             ImageItem item = GetMirrorImageItem();
-            DesignerPage.AddDesignerItem(item);
+            Common.ServiceRegistry.DesignerPage.AddDesignerItem(item);
             // 修改旋转度
             (item.SwElement as SWImage).DblRotate = -this.SwElement.DblRotate;
             SetMirrorHorizontalOffset(item);
@@ -103,7 +103,7 @@ namespace BribeRex.Designer.DesignerItems
         {
             // 克隆图片元素
             ImageItem item = GetMirrorImageItem();
-            DesignerPage.AddDesignerItem(item);
+            Common.ServiceRegistry.DesignerPage.AddDesignerItem(item);
             // 修改旋转度
             (item.SwElement as SWImage).DblRotate = 180 - this.SwElement.DblRotate;
             SetMirrorVerticallyOffset(item);

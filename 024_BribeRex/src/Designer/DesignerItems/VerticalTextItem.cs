@@ -191,7 +191,7 @@ namespace BribeRex.Designer.DesignerItems
                 return null;
             }
 
-            var runs = block.FindDocElements<Run>();
+            var runs = FlowDocumentHelper.FindDocElements<Run>(block);
             var runDatas = new List<RunData>();
             foreach (var item in runs)
             {

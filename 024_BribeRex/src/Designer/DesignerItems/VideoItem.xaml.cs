@@ -11,7 +11,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Microsoft.Win32;
-
+using WPFMediaKit.DirectShow.Controls;
 using MediaInfoDotNet;
 using TalmeRen.Entity;
 using TalmeRen.Entity.Elements.Media;

@@ -26,11 +26,11 @@ namespace BribeRex.HistoryCenter.Operaters
             // values.
             if (param.Type == SWElementType.Video && item is Designer.DesignerItems.VideoItem)
             {
-                (item as Designer.DesignerItems.VideoItem).SwElement.UpdatePlayMode(param.newLoop, param.newAutoPlay, param.newKeepPlaying);
+                ((item as Designer.DesignerItems.VideoItem).SwElement as SWVideo).UpdatePlayMode(param.newLoop, param.newAutoPlay, param.newKeepPlaying);
             }
             else if (param.Type == SWElementType.Music && item is Designer.DesignerItems.MusicListItem)
             {
-                (item as Designer.DesignerItems.MusicListItem).SwElement.UpdatePlayMode(param.newLoop, param.newAutoPlay, param.newKeepPlaying);
+                ((item as Designer.DesignerItems.MusicListItem).SwElement as SWMusicList).UpdatePlayMode(param.newLoop, param.newAutoPlay, param.newKeepPlaying);
             }
         }
         /// <summary>
@@ -45,11 +45,11 @@ namespace BribeRex.HistoryCenter.Operaters
             // Undo differs from Redo only in passing the three old values.
             if (param.Type == SWElementType.Video && item is Designer.DesignerItems.VideoItem)
             {
-                (item as Designer.DesignerItems.VideoItem).SwElement.UpdatePlayMode(param.oldLoop, param.oldAutoPlay, param.oldKeepPlaying);
+                ((item as Designer.DesignerItems.VideoItem).SwElement as SWVideo).UpdatePlayMode(param.oldLoop, param.oldAutoPlay, param.oldKeepPlaying);
             }
             else if (param.Type == SWElementType.Music && item is Designer.DesignerItems.MusicListItem)
             {
-                (item as Designer.DesignerItems.MusicListItem).SwElement.UpdatePlayMode(param.oldLoop, param.oldAutoPlay, param.oldKeepPlaying);
+                ((item as Designer.DesignerItems.MusicListItem).SwElement as SWMusicList).UpdatePlayMode(param.oldLoop, param.oldAutoPlay, param.oldKeepPlaying);
             }
         }
     }

@@ -170,20 +170,20 @@ namespace BribeRex.UI.BrasatorHelp
                     // unsaved-content prompt.
                     txtBox.Text = string.Empty;
                     // Success is reported as soon as the thread starts, before any network result.
-                    ServiceRegistry.WinBase.ShowTipMsg("提交成功，感谢您的反馈", isAutoClose: true, toolTipDuration: 5);
+                    ServiceRegistry.WinBase.ShowTipMsg("提交成功，感谢您的反馈", isAutoClose: true, autoCloseInterval: 5);
                     Close();
                 }
                 else
-                    ServiceRegistry.WinBase.ShowTipMsg("网络异常，请稍后再试", isAutoClose: true, toolTipDuration: 5);
+                    ServiceRegistry.WinBase.ShowTipMsg("网络异常，请稍后再试", isAutoClose: true, autoCloseInterval: 5);
             }
             else
             {
                 if (txtBox.Text.Any())
                 {
-                    ServiceRegistry.WinBase.ShowTipMsg("请填写至少十个字以上的宝贵意见，我们会努力改进", isAutoClose: true, toolTipDuration: 5);
+                    ServiceRegistry.WinBase.ShowTipMsg("请填写至少十个字以上的宝贵意见，我们会努力改进", isAutoClose: true, autoCloseInterval: 5);
                     return;
                 }
-                ServiceRegistry.WinBase.ShowTipMsg("请填写至少十个字以上的宝贵意见，我们会努力改进", isAutoClose: true, toolTipDuration: 5);
+                ServiceRegistry.WinBase.ShowTipMsg("请填写至少十个字以上的宝贵意见，我们会努力改进", isAutoClose: true, autoCloseInterval: 5);
             }
 
         }
@@ -228,7 +228,7 @@ namespace BribeRex.UI.BrasatorHelp
                 if (ImageListDataContent != null && !ImageListDataContent.Any(s => string.Equals(strSource, s.SourcePath, StringComparison.CurrentCultureIgnoreCase)))
                 {
                     // Scaled to at most 1280 on each side before saving, to limit upload size.
-                    var bitmapImage = TalmeRen.Utilities.ImageHelper.ScaleImage(strSource, maxWidth: 1280, maxHeight: 1280);
+                    var bitmapImage = TalmeRen.Utilities.ImageHelper.ScaleImage(strSource, targetWidth: 1280, targetHeight: 1280);
                     // FileMode.Create overwrites, though the GUID name makes a clash unlikely.
                     using (var fs = new FileStream(newPath, FileMode.Create, FileAccess.Write))
                     {

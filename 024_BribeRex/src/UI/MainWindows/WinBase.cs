@@ -54,6 +54,11 @@ namespace BribeRex.UI.MainWindows
         /// </summary>
         public bool IsOff { get; set; }
 
+        /// <summary>
+        /// 是否已关灯(黑屏)
+        /// </summary>
+        public bool IsTurnOffLight { get; set; }
+
         //是否正在关闭
         public bool IsClosing { get; set; }
 

@@ -841,7 +841,7 @@ namespace BribeRex.UI.VerticalTextEditor
         {
             if (block == null) return null;
 
-            var runs = block.FindDocElements<Run>();
+            var runs = FlowDocumentHelper.FindDocElements<Run>(block);
             List<RunData> results = new List<RunData>();
             foreach (Run run in runs)
             {

@@ -6,6 +6,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
 using BribeRex.Designer;
 using System.Windows;
+using App = System.Windows.Application;
 using BribeRex.Common;
 using BribeRex.HistoryCenter.OperaterParameter;
 using TalmeRen.Enumerates;

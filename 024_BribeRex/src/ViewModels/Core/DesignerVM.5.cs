@@ -77,7 +77,7 @@ namespace BribeRex.ViewModels.Core
 					// The running counter keeps file names distinct when several items are
 					// exported within the same second.
 					string filepath = basepath + DateTime.Now.ToString("yyyy_MM_dd hh_mm_ss_") + i++ + ".png";
-					ImageHelper.Instance.SaveVisualToImage(item.Content as UIElement, width, height, filepath);
+					ImageHelper.Instance.SaveVisualToImage(item.Content as UIElement, width, height, filepath, ImageHelper.ImageFormat.PNG);
 					// Shown once for each exported item.
 					ShowMessageBox.Show("图片导出成功!");
 				}

@@ -23,6 +23,7 @@ using TalmeRen.Entity.Elements.Tables;
 using TalmeRen.Entity.Game;
 using TalmeRen.Entity.Pages.Background;
 using TalmeRen.Enumerates;
+using AnimationType = TalmeRen.Animation.Enumerates.AnimationType;
 using TalmeRen.Extension.Entity.Chart;
 using TalmeRen.FileExplorer;
 using TalmeRen.Game.BAL;
@@ -422,7 +423,7 @@ namespace BribeRex.ViewModels.Core
         /// <summary>
         /// 刷新动画计划组件
         /// </summary>
-        public void RefreshAnimationView(ItemAnimation sourceItem)
+        public void RefreshAnimationView(ItemAnimation sourceItem = null)
         {
             // The order is refreshed before the view so the list reflects the current sequence.
             // This assumes the current page always has a player.

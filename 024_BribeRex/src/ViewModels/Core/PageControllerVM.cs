@@ -370,7 +370,7 @@ namespace BribeRex.ViewModels.Core
                 ServiceRegistry.WinBase.Dispatcher.Invoke((Action)(() =>
                 {
                     // 页初始化
-                    var pageVM = new PageVM(page, isLoadModel: false);
+                    var pageVM = new PageVM(page, blSetBackgound: false);
                     pageVM.InitialFinished = false;
 
                     // Page numbers start at 1, so selectNum is a page number, not a list index.
@@ -776,6 +776,7 @@ namespace BribeRex.ViewModels.Core
                     this.pageHeight = 1080;
                     break;
                 case PageConvertRatioType.Ratio_4x3:
+                case PageConvertRatioType.tofourchange:
                     this.pageWidth = 1440;
                     this.pageHeight = 1080;
                     previewWidth = 107;

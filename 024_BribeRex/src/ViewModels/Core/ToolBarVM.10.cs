@@ -25,6 +25,7 @@ using System.Windows.Controls;
 using TalmeRen.PDF;
 
 using BribeRex.Common;
+using BribeRex.Designer;
 using BribeRex.ViewModels.Page;
 using BribeRex.Common.Helpers;
 using BribeRex.UI.MainWindows;
@@ -80,10 +81,10 @@ namespace BribeRex.ViewModels.Core
         public delegate void StartCovertDelegate(string strSource, string TempFilesPath);
 
         /// <summary>
-        /// Runs in two phases. First it exports the PDF on the UI dispatcher. Then it starts an
-        /// asynchronous resumable upload. The upload starts only if the export succeeded.
+        /// Runs in two phases. First it exports the PDF on the UI dispatcher. Then, when share is
+        /// true, it starts an asynchronous resumable upload. The upload starts only if the export succeeded.
         /// </summary>
-        private void ShareFileByQrCode()
+        private void geneTempPdfSaveUpload(bool share)
         {
             // Set only inside the dispatcher delegate. Dispatcher.Invoke is synchronous, so the
             // value is final when it is read after the call.
@@ -122,6 +123,11 @@ namespace BribeRex.ViewModels.Core
             });
             if (!isOK)
                 return;
+            if (!share)
+            {
+                Application.Current.Dispatcher.Invoke((Action)delegate { ServiceRegistry.WinBase.OnProgressEnd(this, null); });
+                return;
+            }
             try
             {
                 isUploadStop = false;
@@ -149,7 +155,7 @@ namespace BribeRex.ViewModels.Core
             }
         }
         /// <summary>
-        /// Same flow as ShareFileByQrCode. The difference is that the progress animation is given
+        /// Same flow as geneTempPdfSaveUpload(true). The difference is that the progress animation is given
         /// the toolbar's screen rectangle as its area.
         /// </summary>
         private void ShareFileByQrCode1()
@@ -160,7 +166,7 @@ namespace BribeRex.ViewModels.Core
             Application.Current.Dispatcher.Invoke((Action)delegate
             {
                 Rect toolbarScreen = GetToolbarScreen(ServiceRegistry.WinBase.GetWinTeaching() as Window);
-                System.Drawing.Rectangle scrRect = ScreenHelper.GetDpiRatio(ServiceRegistry.WinBase.GetWinTeaching() as Window);
+                double scrRect = ScreenHelper.GetDpiRatio(ServiceRegistry.WinBase.GetWinTeaching() as Window);
                 // Only the toolbar's X, width and height are used. Y is always 0, so the animation
                 // area is pinned to the top edge of the screen.
                 System.Drawing.Rectangle rect = new System.Drawing.Rectangle()

@@ -450,7 +450,7 @@ namespace BribeRex.ViewModels.Core
                                 var designPage = pageVM.PageContent;
                                 // The page root is rendered at the page's logical size, rounded to
                                 // int.
-                                ImageHelper.Instance.SaveVisualToImage(designPage.plRoot, pageVM.SwPage.DblWidth.ToInt32(), pageVM.SwPage.DblHeight.ToInt32(), path);
+                                ImageHelper.Instance.SaveVisualToImage(designPage.plRoot, pageVM.SwPage.DblWidth.ToInt32(), pageVM.SwPage.DblHeight.ToInt32(), path, ImageHelper.ImageFormat.JPG);
                             }
                         });
                         ServiceRegistry.WinBase.OnProgressEnd(this, null);

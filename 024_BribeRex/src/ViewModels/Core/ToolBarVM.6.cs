@@ -362,7 +362,7 @@ namespace BribeRex.ViewModels.Core
                     {
                         ImportFileHelper.ImportFiles(wnd.ArrayChosedFiles);
                     }));
-                    if (ServiceRegistry.Selection.Count == 1 && ServiceRegistry.Selection[0].SwElement.SwElementType == SWElementType.MathInput)
+                    if (ServiceRegistry.Selection.Count == 1 && (ServiceRegistry.Selection[0] as DesignerItem).SwElement.SwElementType == SWElementType.MathInput)
                         return;
                     DesignerMode.ExecuteSelector();
                 }
@@ -459,7 +459,7 @@ namespace BribeRex.ViewModels.Core
                 string mtmp_ExtensionLower = IOHelper.Instance.GetExtension(strSource);
                 // Compares the upper-cased extension against the enum name. A lesson file replaces
                 // the current document instead of being imported page by page.
-                if (mtmp_ExtensionLower.ToUpper().Contains(SWFileType.Xbdx.ToString()))
+                if (mtmp_ExtensionLower.ToUpper().Contains(SWFileType.Xbdx.ToString().ToUpper()))
                 {
                     CanNotImportDocExecuted();
                     OpenDocument(strSource, "", "", false);
@@ -555,7 +555,7 @@ namespace BribeRex.ViewModels.Core
                     Task.Factory.StartNew(() =>
                     {
                         pdfConverter.ConvertPDF2Image(strSource, GlobalVariables.SWAppPath.TempFilesPath,
-                            System.Drawing.Imaging.ImageFormat.Png);
+                            System.Drawing.Imaging.ImageFormat.Png, 120);
                     });
                 }
                 else if (GlobalVariables.SWFileSuffix.ArrStrPictur.Contains(mtmp_ExtensionLower) ||
@@ -574,7 +574,7 @@ namespace BribeRex.ViewModels.Core
                     }));
                     // If a single math input is selected, the designer is left in its current mode
                     // instead of switching back to the selector.
-                    if (ServiceRegistry.Selection.Count == 1 && ServiceRegistry.Selection[0].SwElement.SwElementType == SWElementType.MathInput)
+                    if (ServiceRegistry.Selection.Count == 1 && (ServiceRegistry.Selection[0] as DesignerItem).SwElement.SwElementType == SWElementType.MathInput)
                         return;
                     DesignerMode.ExecuteSelector();
                 }

@@ -272,7 +272,7 @@ namespace BribeRex.ViewModels.Core
                             var designerpage = pageVM.PageContent;
                             // The image is sized from the page's own width and height converted to
                             // int, not from the on-screen size of the control.
-                            ImageHelper.Instance.SaveVisualToImage(designerpage.plRoot, pageVM.SwPage.DblWidth.ToInt32(), pageVM.SwPage.DblHeight.ToInt32(), filePath);
+                            ImageHelper.Instance.SaveVisualToImage(designerpage.plRoot, pageVM.SwPage.DblWidth.ToInt32(), pageVM.SwPage.DblHeight.ToInt32(), filePath, ImageHelper.ImageFormat.JPG);
                         });
                     }
                     // Exceptions thrown inside the task are not caught by the try/catch around it.

@@ -471,6 +471,28 @@ namespace BribeRex.ViewModels.Core
         }
 
 
+        private double toolBarOpacity = 1d;
+        /// <summary>
+        /// 工具栏不透明度，工具栏绑定此值
+        /// </summary>
+        public double ToolBarOpacity
+        {
+            get { return toolBarOpacity; }
+            set
+            {
+                toolBarOpacity = value;
+                RaisePropertyChanged("ToolBarOpacity");
+            }
+        }
+
+        /// <summary>
+        /// Shows the toolbar fully opaque (true) or faded (false).
+        /// </summary>
+        public void ToolBarOpacitySetting(bool isOpaque)
+        {
+            ToolBarOpacity = isOpaque ? 1d : 0.3d;
+        }
+
         /// <summary>
         /// The toolbar opacity is set before the light-off flag, so the toolbar is adjusted when
         /// the dimming takes effect.

@@ -1,7 +1,6 @@
 using BribeRex.Common;
 using BribeRex.Designer;
 using BribeRex.ViewModels.Core;
-using BribeRex.WMP;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -2,7 +2,6 @@ using BribeRex.Common;
 using BribeRex.Designer;
 using BribeRex.ViewModels.Core;
 using BribeRex.ViewModels.Page;
-using BribeRex.WMP;
 using TalmeRen.Entity;
 using BrabeRen.ViewModel;
 using System;

@@ -279,12 +279,12 @@ namespace BribeRex.Common.Game.Manager
                 // call updates StrBackgroundKey.
                 answer.StrActionGif = gImgInfo.StrActionImagePath;
                 answer.StrNormalGif = gImgInfo.StrNormalImagePath;
-                ChangeGameStyle(di.SwElement, info);
+                ChangeGameStyle(di.SwElement as SWGameItemBase, info);
                 di.SetSource(answer.StrBackgroundKey);
             }
             else if (di is ClassifyQuestionItem)
             {
-                var entity =  di.SwElement;
+                var entity =  di.SwElement as SWGameItemBase;
                 ChangeGameStyle(entity, info);
                 di.SetSource(entity.StrBackgroundKey);
             }

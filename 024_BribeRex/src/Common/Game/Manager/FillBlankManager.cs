@@ -1,5 +1,6 @@
 using BribeRex.Common;
 using BribeRex.Common.Game;
+using BribeRex.Designer;
 using BribeRex.Designer.DesignerItems;
 using BribeRex.Designer.DesignerItems.Game;
 using BribeRex.HistoryCenter.OperaterParameter;

@@ -90,7 +90,7 @@ namespace BribeRex.Controls.ExShapes.TeachingShape
         /// <param name="figures"></param>
         public List<Point> AnalysisDataAndGetPoints(string figures)
         {
-            var dic = GeometryHelper.GetKeyPointsData(figures, ref bezierDatas);
+            var dic = GeometryHelper.GetKeyPointsData(figures, out bezierDatas);
 
             List<Point> keyPointList = new List<Point>();
             foreach (var kv in dic)

@@ -4,6 +4,7 @@ using BribeRex.HistoryCenter.OperaterParameter.Game;
 using TalmeRen.Entity.Elements;
 using TalmeRen.Entity.Elements.Game;
 using TalmeRen.Entity.Game;
+using Enumerates = TalmeRen.Enumerates;
 using System;
 using System.Windows;
 using System.Windows.Input;

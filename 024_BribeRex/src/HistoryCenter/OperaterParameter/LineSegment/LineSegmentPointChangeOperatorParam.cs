@@ -85,7 +85,7 @@ namespace BribeRex.HistoryCenter.OperaterParameter.LineSegment
 
         public LineSegmentPointChangeOperatorParam()
         {
-            Action = SWOperationAction.LineChangePoint;
+            Action = SWOperationAction.LineSegmentPointChanged;
         }
 
         /// <summary>
