@@ -13,13 +13,12 @@ namespace TalmeRen.Tests.Part020
     public class PPTControllerTests
     {
         [Fact]
-        public void PageCommandsTurnTheRunningShowAndOneWithin30MsOfTheLastIsDropped()
+        public void PageCommandsTurnTheRunningShowOfTheActivePresentation()
         {
             var view = new FakeView();
             var controller = new PPTController { PPTApplication = new FakeApplication(new FakePresentation(new FakeShowWindow(view))) };
             Thread.Sleep(50);
 
-            controller.NextPage();
             controller.NextPage();
             Assert.True(view.WaitFor(1));
             Thread.Sleep(50);

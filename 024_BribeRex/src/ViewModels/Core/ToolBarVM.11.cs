@@ -187,6 +187,10 @@ namespace BribeRex.ViewModels.Core
             var boards = GetTeachingBoards();
             foreach (var board in boards)
             {
+                object oo;
+                if (SmallToolsAgent.Instance.WinMagnifierSpotlightDic.TryGetValue(board, out oo))
+                    (oo as MagnifierSpotlight)?.Close();
+                SmallToolsAgent.Instance.WinMagnifierSpotlightDic.Remove(board);
                 var lens = new MagnifierSpotlight(screen, board) { IsMagnifier = isMagnifier, IsSpotlight = !isMagnifier };
                 SmallToolsAgent.Instance.WinMagnifierSpotlightDic.Add(board, lens);
                 SmallToolsAgent.Instance.MagnifierTeachingWindowPositionChangedEvent += lens.FollowsOwner;
