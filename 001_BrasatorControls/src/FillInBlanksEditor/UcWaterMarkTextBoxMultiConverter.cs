@@ -1,29 +1,11 @@
-using System;
-using System.Globalization;
-using System.Linq;
-using System.Windows;
-using System.Windows.Data;
+using Brasator.Controls.OptionEditor;
 
 namespace Brasator.Controls.FillInBlanksEditor
 {
     /// <summary>
-    /// "PopupVisibility": the remove button's popup is open while the mouse is over the box or over
-    /// the popup itself.
+    /// The water-mark box's remove popup follows the same rule as the removable box's.
     /// </summary>
-    public class UcWaterMarkTextBoxMultiConverter : IMultiValueConverter
+    public class UcWaterMarkTextBoxMultiConverter : UcRemovableTextBoxMultiConverter
     {
-        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
-        {
-            if ((parameter as string) == "PopupVisibility")
-            {
-                return values.OfType<bool>().Any(v => v);
-            }
-            return DependencyProperty.UnsetValue;
-        }
-
-        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
-        {
-            throw new NotSupportedException();
-        }
     }
 }
