@@ -1,30 +1,15 @@
 using System.Windows;
-using System.Windows.Input;
 using System.Windows.Media;
-using TalmeRen.Entity.Elements.Point;
 using TalmeRen.Utilities;
 using Point = System.Windows.Point;
 
 namespace BribeRex.Controls.ExShapes
 {
     /// <summary>
-    /// 弧：以顶点为圆心，从起点画到终点的圆弧
+    /// 弧：以顶点为圆心，从起点画到终点的圆弧（点的设置与鼠标处理同角度）
     /// </summary>
-    public class Arc : AngularShape
+    public class Arc : Angular
     {
-        /// <summary>
-        /// 设置圆心、起点和终点
-        /// </summary>
-        public void SetAngular(SWPoint swAnglePoint, SWPoint swEdgePoint1, SWPoint swEdgePoint2)
-        {
-            SwAnglePoint = swAnglePoint;
-            SwEdgePoint1 = swEdgePoint1;
-            SwEdgePoint2 = swEdgePoint2;
-
-            SetBinding();
-            this.InvalidateVisual();
-        }
-
         protected override void OnRender(DrawingContext drawingContext)
         {
             BaseOnRender(drawingContext);
@@ -44,14 +29,6 @@ namespace BribeRex.Controls.ExShapes
 
             context.BeginFigure(startPoint, isFilled: false, isClosed: false);
             context.ArcTo(endPoint, new Size(radius, radius), 0, IntAngle > 180, sweepDirection, isStroked: true, isSmoothJoin: true);
-        }
-
-        protected override void OnMouseDown(MouseButtonEventArgs e)
-        {
-        }
-
-        protected override void OnTouchDown(TouchEventArgs e)
-        {
         }
     }
 }
