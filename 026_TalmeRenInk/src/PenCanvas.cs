@@ -728,6 +728,22 @@ namespace TalmeRen.Ink
 
         #endregion 鼠标事件
 
+        protected override void OnTouchDown(TouchEventArgs e)
+        {
+            base.OnTouchDown(e);
+            // A large contact switches to the eraser by its contact size, as
+            // PenAndEraserRenderer.CheckEraser does; while erasing, touches go to the eraser canvas.
+            if (PenRendererBase.CanDraw)
+            {
+                var touchPoint = e.GetTouchPoint(this);
+                var eraserInfo = EraserInfo.CheckEraseDevice(touchPoint.Size, touchPoint.Position.X);
+                if (eraserInfo != null)
+                {
+                    InitEraserCanvas(eraserInfo, e);
+                }
+            }
+        }
+
         protected override void OnPreviewMouseMove(MouseEventArgs e)
         {
             base.OnPreviewMouseMove(e);

@@ -195,7 +195,7 @@ namespace TalmeRen.Game.UI
             }
             if (IsEdit == true)
             {
-                btnClose.Visibility = Visibility.Collapsed;
+                btnBack.Visibility = Visibility.Collapsed;
             }
         }
 

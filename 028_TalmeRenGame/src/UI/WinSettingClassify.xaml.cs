@@ -50,9 +50,9 @@ namespace TalmeRen.Game.UI
         {
             if (this.IsEdit)
             {
-                this.btnClose.Visibility = Visibility.Collapsed;
+                this.btnBack.Visibility = Visibility.Collapsed;
             }
-            // Runs on Loaded rather than in the constructor, so named controls such as btnClose
+            // Runs on Loaded rather than in the constructor, so named controls such as btnBack
             // already exist. ConfigKeys is null when the edit keys passed in were not a
             // SWClassifyEdit.
             this.SettingViewModel.InitData(this.Config, this.ConfigKeys, this.IsEdit);

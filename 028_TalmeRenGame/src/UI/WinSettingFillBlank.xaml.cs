@@ -202,7 +202,7 @@ namespace TalmeRen.Game.UI
 
             if (IsEdit)
             {
-                this.btnClose.Visibility = Visibility.Collapsed;
+                this.btnBack.Visibility = Visibility.Collapsed;
             }
         }
         /// <summary>

@@ -255,7 +255,7 @@ namespace TalmeRen.Game.UI
             }
             if (IsEdit)
             {
-                btnClose.Visibility = Visibility.Hidden;
+                btnBack.Visibility = Visibility.Hidden;
             }
         }
 

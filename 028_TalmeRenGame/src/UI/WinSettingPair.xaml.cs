@@ -136,7 +136,7 @@ namespace TalmeRen.Game.UI
             SettingPairDeta.InitData(Config, ConfigKeys, IsEdit);
             if (IsEdit)
             {
-                btnClose.Visibility = Visibility.Collapsed;
+                btnBack.Visibility = Visibility.Collapsed;
             }
         }
 

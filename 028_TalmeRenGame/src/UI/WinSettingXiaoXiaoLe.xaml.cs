@@ -40,7 +40,7 @@ namespace TalmeRen.Game.UI
             {
                 UcOptionEditor1.GenerateContent((Config.LstWords ?? new List<string>()).ToDictionary(s => Guid.NewGuid(), s => s));
                 cmbLevel.SelectedIndex = (int)Config.Level;
-                btnClose.Visibility = Visibility.Hidden;
+                btnBack.Visibility = Visibility.Hidden;
             }
             RefreshTime();
         }
