@@ -189,7 +189,7 @@ namespace TalmeRen.SmallTools.UI.MainWindow
 			{
 				CanvasBg.Fill = new SolidColorBrush(Colors.Black);
 			}
-			SetVisualBrush();
+			SetVisualBrush(SelectShape);
 			SetViewBox();
 
 			// IsClosed is null until the window loads, false while open, and true after it closes.
@@ -476,7 +476,6 @@ namespace TalmeRen.SmallTools.UI.MainWindow
 				visualBrush = (VisualBrush)MoveThumb.Template.FindName("ellipseVisualBrush", MoveThumb);
 			}
 
-			// Throws if neither shape flag is set and no brush was found before.
 			visualBrush.Visual = VisualContent;
 		}
 

@@ -1061,7 +1061,7 @@ namespace TalmeRen
                 }
                 // Switching user: the login tag file is removed, attached apps are closed and the
                 // remote logout is recorded. Then the original arguments from index 1 are
-                // forwarded. Example: {x, Login, a, T} → "SwitchUser TeltetixEDU <path> Login a T".
+                // forwarded. Example: {x, Login, a, T} → "SwitchUser TalmeRen <path> Login a T".
                 CheckToDeleteLoginedTagFile();
                 CloseAllAttachApp();
                 if (CloudCenter.Instance != null && CloudCenter.Instance.SwUserInfo != null)
@@ -1069,7 +1069,7 @@ namespace TalmeRen
                     CentralizedControlHelper.AddEnd(OperationInteractiveType.RemotelyLogout, CloudCenter.Instance.SwUserInfo.StrPhone, CloudCenter.Instance.SwUserInfo.GradeNames, CloudCenter.Instance.SwUserInfo.SubjectNames);
                 }
                 var edupath = StartupManager.AppConfig.TalmeRen.ReplaceSpaceInPath();
-                var msg = $"SwitchUser TeltetixEDU {edupath}";
+                var msg = $"SwitchUser TalmeRen {edupath}";
                 for (int i = 1; i < args.Count; i++)
                 {
                     msg += $" {args[i]}";

@@ -1026,6 +1026,7 @@ namespace TalmeRen.UI.MainWindows
             ServiceRegistry.Get<ElementManager>().Add(ucReferenceLine);
             ServiceRegistry.Get<ElementManager>().Add(plExtend);
             ServiceRegistry.Get<ElementManager>().Add(InkPanel);
+            ServiceRegistry.Get<ElementManager>().Add(ucScratchPaper);
             ServiceRegistry.Get<ElementManager>().Add(ucBottomToolBar);
             ServiceRegistry.Get<ElementManager>().Add(ucTeachingMenu);
             ServiceRegistry.Get<ElementManager>().Add(plThirdExtend);

@@ -684,6 +684,7 @@ namespace TalmeRen.UI.MainWindows
             ServiceRegistry.Get<ElementManager>().Add(this.ucReferenceLine);
             ServiceRegistry.Get<ElementManager>().Add(this.plExtend);
             ServiceRegistry.Get<ElementManager>().Add(this.InkPanel);
+            ServiceRegistry.Get<ElementManager>().Add(this.ucScratchPaper);
             ServiceRegistry.Get<ElementManager>().Add(this.ucBottomToolBar);
             ServiceRegistry.Get<ElementManager>().Add(this.ucTeachingMenu);
             ServiceRegistry.Get<ElementManager>().Add(this.plThirdExtend);

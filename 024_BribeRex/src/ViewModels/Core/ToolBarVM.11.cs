@@ -191,7 +191,9 @@ namespace BribeRex.ViewModels.Core
                 if (SmallToolsAgent.Instance.WinMagnifierSpotlightDic.TryGetValue(board, out oo))
                     (oo as MagnifierSpotlight)?.Close();
                 SmallToolsAgent.Instance.WinMagnifierSpotlightDic.Remove(board);
-                var lens = new MagnifierSpotlight(screen, board) { IsMagnifier = isMagnifier, IsSpotlight = !isMagnifier };
+                object grid;
+                SmallToolsAgent.Instance.GridTeachingModeGridDic.TryGetValue(board, out grid);
+                var lens = new MagnifierSpotlight(screen, board) { IsMagnifier = isMagnifier, IsSpotlight = !isMagnifier, VisualContent = grid as Visual };
                 SmallToolsAgent.Instance.WinMagnifierSpotlightDic.Add(board, lens);
                 SmallToolsAgent.Instance.MagnifierTeachingWindowPositionChangedEvent += lens.FollowsOwner;
                 lens.Show();
