@@ -44,6 +44,9 @@ namespace TalmeRen.Handwriting.DAL
             SWChsCharacter chsCharacter = new SWChsCharacter();
             try
             {
+                // The dictionary is built from Database\XHZD.txt when its file is missing.
+                AccessDBHelper.Instance.CreateDataBase(@"Database\XHZD.dll", "create table zidian([Character] text(8), FivePen text(16), Radical text(8), " +
+                    "StrokeCount integer, NoRadicalStrokeCount integer, PinYin text(64), Simple memo, Detailed memo)");
                 // Single quotes are doubled so the value stays inside the SQL string literal. Null
                 // is queried as an empty string rather than throwing.
                 String strSql = string.Format("select * from zidian where Character='{0}'", (strCharacter ?? string.Empty).Replace("'", "''"));

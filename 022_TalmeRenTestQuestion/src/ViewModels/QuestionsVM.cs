@@ -114,6 +114,17 @@ namespace TalmeRen.TestQuestion.ViewModels
         {
             Owner = win;
             this.accessDBHelper = new AccessDBHelper();
+            // The question bank is built from TestQuestions\question.txt when its file is missing.
+            accessDBHelper.CreateDataBase(@"TestQuestions\question.mdb",
+                "create table t_data_phase(id integer, phase_name text(32))",
+                "create table t_data_subject(id integer, subject_name text(32))",
+                "create table t_data_phase_subject_rel(id integer, phase_id integer, subject_id integer)",
+                "create table t_data_question_subject_rel(phase_name text(32), subject_name text(32))",
+                "create table t_data_question_type(id integer, type_name text(32), ps_rel_id integer)",
+                "create table t_data_complexity(id integer, complexity_name text(32))",
+                "create table t_data_knowledge(id integer, parent_id integer, know_name text(64), know_level integer, know_order integer, ps_rel_id integer)",
+                "create table t_data_question_info(id integer, stem memo, choice_question bit, options memo, analysis memo, new_answer memo, answer memo, " +
+                    "type_id integer, ps_rel_id integer, complexity_id integer, knowledge_id text(32))");
             LstTypes = new ObservableCollection<string>();
             LstComplexity = new ObservableCollection<string>();
             LstKnowledge = new ObservableCollection<QuestionKnowledge>();
