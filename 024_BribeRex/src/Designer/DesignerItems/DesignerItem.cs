@@ -638,6 +638,14 @@ namespace BribeRex.Designer.DesignerItems
         public readonly double MirrorGap = 20;
 
         /// <summary>
+        /// 每个子类都取Themes/Generic.xaml中DesignerItem的样式和模板
+        /// </summary>
+        static DesignerItem()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(DesignerItem), new FrameworkPropertyMetadata(typeof(DesignerItem)));
+        }
+
+        /// <summary>
         /// 构造
         /// </summary>
         public DesignerItem()
