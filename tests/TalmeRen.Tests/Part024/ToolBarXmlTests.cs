@@ -65,5 +65,20 @@ namespace TalmeRen.Tests.Part024
             Assert.NotEmpty(tools);
             Assert.Equal(count, tools.Count);
         }
+
+        /// <summary>
+        /// The chart tool hands each child's ObjParameter to AddExtendChartExcuted, which parses it as
+        /// an SWChartType; the curtain is a teaching tool.
+        /// </summary>
+        [Theory]
+        [InlineData("PrepareToolBar.xml", "AddExtendChartCommand", "Column,Column,Lines,Pie")]
+        [InlineData("TeachingToolBar.xml", "OpenCurtainCommand", "")]
+        public void ChartAndCurtainToolsAreOnTheirBars(string file, string command, string parameters)
+        {
+            var elements = Load(file).Descendants().Where(e => (string)e.Attribute("Command") == command).ToList();
+            Assert.Equal(parameters, string.Join(",", elements.Select(e => (string)e.Attribute("ObjParameter"))));
+            foreach (var name in parameters.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                Enum.Parse(typeof(TalmeRen.Enumerates.SWChartType), name);
+        }
     }
 }

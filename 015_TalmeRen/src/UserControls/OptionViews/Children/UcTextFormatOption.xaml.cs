@@ -59,6 +59,42 @@ namespace TalmeRen.UserControls.OptionViews.Children
         }
 
         /// <summary>
+        /// Values the view model fills in from the selected text come back here too; the commands
+        /// ignore them while it does so.
+        /// </summary>
+        private void fontFamily_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            DesignerVM.FontFamilyCommand.Execute(fontFamily.SelectedItem as string);
+        }
+
+        private void fontSize_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            DesignerVM.FontSizeCommand.Execute(fontSize.SelectedValue as double?);
+        }
+
+        private void cpForeground_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeTextForegroundCommand.Execute(e.OriginalSource);
+        }
+
+        private void cpFontBackground_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeTextBackgroundCommand.Execute(e.OriginalSource);
+        }
+
+        /// <summary>
+        /// Only a pick from the open list sets the spacing; the index the view model moves to
+        /// follow the text is not applied back to it.
+        /// </summary>
+        private void comboLineSpace_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (comboLineSpace.IsDropDownOpen)
+            {
+                DesignerVM.ChangeLineSpaceCommand.Execute((comboLineSpace.SelectedItem as ComboBoxItem)?.Content);
+            }
+        }
+
+        /// <summary>
         /// 长按格式刷
         /// </summary>
         private void formatBrushButton_PreviewMouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
