@@ -6,7 +6,8 @@
 // students, comment templates, games, grades, subjects, questions, poems) is read from the files placed there.
 // Sign-in is a plain stand-in: any account given (password, SMS code, USB key, QR scan) is accepted, kept in
 // users.json, and gets a user and a ticket; tickets live in memory. Paths under /api/saas/ need a live ticket
-// in the "ticket" header and get 401 with an empty body without one.
+// in the "ticket" header and get 401 with an empty body without one. Verification codes are not sent: each is
+// written to the console and codes.json, and a sign-up or password reset needs the last one sent to its address.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -72,6 +73,25 @@ namespace CloudServer
                 { "GET /api/common/base-server/common/get-timestamp", c => new Reply { Body = Now(), ContentType = "text/plain;charset=UTF-8" } },
                 { "GET /api/saas/resource-server/personal/get-personal", c => Json(Personal(c.Login)) },
                 { "POST /api/saas/resource-server/personal/save-personal", SavePersonal },
+                // 注册、验证码、找回密码
+                { "GET /api/common/base-server/content/get-content-info-by-type-code", c => Find(Read("contents"), "code", c.Query["code"]) },
+                { "GET /api/common/edu-server/knowledge/query-all-phase", c => Json(Read("phases")) },
+                { "GET /api/common/edu-server/region/query-all-region-in-tree-form-for-root-on-second-level", c => Json(Read("regions")) },
+                { "GET /api/common/edu-server/school/select-all-school-by-area", c => Json(new JArray(Matching(Read("schools"), c.Query, "areaId"))) },
+                { "GET /api/common/edu-server/school/get-school-info-by-school-code", c => Json(Read("schools").FirstOrDefault(s => (string)s["schoolCode"] == c.Query["schoolCode"]) ?? "") },
+                { "GET /api/common/edu-server/approve/register-school-auth", c => Json(new JObject { ["msg"] = Matching(Read("schools"), c.Query, "areaId", "schoolName").Any() ? "该学校已存在" : "success" }) },
+                { "POST /api/common/base-server/user/send-auto-phone-code", c => SendCode(Text(c.Body, "phone")) },
+                { "GET /api/common/base-server/user/send-mobile-verification-code", c => SendCode(c.Query["phone"] ?? "") },
+                { "POST /api/common/base-server/user/send-auto-email-code", c => SendCode(Text(c.Body, "email")) },
+                { "POST /api/common/base-server/user/add-teacher-user-approve", Register },
+                { "POST /api/common/base-server/user/register-teacher-user-school-code", Register },
+                { "POST /api/common/base-server/user/user-update-password-by-auto-phone-code", c => ResetPassword(c, "phone") },
+                { "POST /api/common/base-server/user/user-update-password-by-auto-email-code", c => ResetPassword(c, "email") },
+                // 教师信息、意见反馈
+                { "GET /api/saas/edu-server/schoolTeacher/get-subject-list-by-teacher-id", c => Json(new JArray(Owned("teacher-subjects", c.Login))) },
+                { "GET /api/saas/edu-server/schoolTeacher/get-teaching-info-by-id", c => Json(new JArray(Owned("teacher-grades", c.Login))) },
+                { "GET /api/saas/edu-server/assessment-info/get-teacher-assessment-list", c => Json(new JArray(Owned("assessments", c.Login))) },
+                { "POST /api/saas/base-server/requirement/add-question-feedback", c => Json(Keep("feedback", c, (JObject)c.Body)) },
                 // 云课件
                 { "GET /api/saas/resource-server/courseware/query-courseware-page-list", ListCourseware },
                 { "POST /api/saas/resource-server/courseware/add-courseware", AddCourseware },
@@ -80,6 +100,9 @@ namespace CloudServer
                 { "GET /api/saas/resource-server/preparel/select-prepare-lessons", c => Json(new JObject { ["result"] = Page(Owned("prepare-lessons", c.Login), c.Query) }) },
                 { "POST /api/saas/resource-server/preparel/rename-prepare-lessons", RenameLesson },
                 { "POST /api/saas/resource-server/preparel/delete-prepare-lessons", c => Delete("prepare-lessons", c, c.Body["ids"].Select(t => (string)t), "_id") },
+                { "GET /api/saas/resource-server/courseware/get-courseware-group", CoursewareGroups },
+                { "GET /api/saas/resource-server/theme/query-theme-page-list", c => Json(new JObject { ["code"] = 200, ["result"] = Page(Read("themes"), c.Query) }) },
+                { "POST /api/saas/resource-server/recorded/client-save-recorded", c => Json(Keep("recorded", c, (JObject)c.Body)) },
                 // 班级、学生、评价、小组
                 { "GET /api/saas/edu-server/school-class/select-school-teacher-class", c => Json(Read("classes")) },
                 { "GET /api/saas/edu-server/schoolClassStudent/get-cwyk-school-class-student", c => Json(new JObject { ["studentList"] = new JArray(Read("students").Where(s => (string)s["classId"] == c.Query["classId"])) }) },
@@ -89,6 +112,9 @@ namespace CloudServer
                 { "GET /api/saas/edu-server/group/query-group-page-list", c => Json(new JObject { ["result"] = Page(Owned("groups", c.Login), c.Query) }) },
                 { "GET /api/saas/edu-server/group/get-group-info", c => Find(Owned("groups", c.Login), "id", c.Query["id"]) },
                 { "POST /api/saas/edu-server/group/group-detail-score", AddScore },
+                { "DELETE /api/saas/edu-server/group/dismiss-group", c => Delete("groups", c, new[] { Text(c.Body, "id") }) },
+                { "GET /api/saas/edu-server/group/get-group-detail-file", c => Json(Owned("groups", c.Login).SelectMany(g => g["groupDetails"])
+                    .Where(d => (string)d["id"] == c.Query["id"]).Select(d => d["files"]).FirstOrDefault() ?? new JArray()) },
                 // 游戏模板
                 { "GET /api/common/resource-server/classgames/query-page-list", c => Json(new JObject { ["result"] = Page(Read("games").Where(g => (string)g["type"] == c.Query["type"]), c.Query) }) },
                 // 测评题目、资源
@@ -98,6 +124,13 @@ namespace CloudServer
                 { "POST /api/saas/edu-server/courseware/insert-courseware-info-return-id", AddEvaluation },
                 { "GET /api/saas/resource-server/poetry/detail", c => Find(Read("poetry"), "id", c.Query["id"]) },
                 { "GET /api/saas/resource-server/poetry/author-detail", c => Find(Read("poetry-authors"), "id", c.Query["id"]) },
+                // 在线实验室
+                { "GET /api/saas/resource-server/lab-phase/get-lab-phase-list", c => Json(Read("lab-phases")) },
+                { "GET /api/saas/resource-server/lab-subject/get-lab-subject-phase-list", c => Json(new JArray(Matching(Read("lab-subjects"), c.Query, "phaseId"))) },
+                { "GET /api/saas/resource-server/lab-info/get-lab-info-list", c => Json(Labs(c, false)) },
+                { "GET /api/saas/resource-server/lab-info/get-user-lab-info-list", c => Json(Labs(c, true)) },
+                { "GET /api/saas/resource-server/lab-info/add-lab-collect", c => Json(Keep("lab-collects", c, new JObject { ["labId"] = c.Query["id"] })["id"].ToString()) },
+                { "POST /api/saas/resource-server/lab-info/delete-lab-collect", c => { var reply = Delete("lab-collects", c, new[] { Text(c.Body, "id") }); return reply.Status == 200 ? Json("") : reply; } },
             };
         }
 
@@ -249,6 +282,27 @@ namespace CloudServer
             return new JArray(items.Skip((number - 1) * size).Take(size));
         }
 
+        /// <summary>
+        /// The items whose value of each key named equals the query's, where the query gives one.
+        /// </summary>
+        private static IEnumerable<JToken> Matching(IEnumerable<JToken> items, NameValueCollection query, params string[] keys)
+        {
+            return items.Where(item => keys.All(key => string.IsNullOrEmpty(query[key]) || (string)item[key] == query[key]));
+        }
+
+        /// <summary>
+        /// Adds the item, owned by the caller, with the next numeric id.
+        /// </summary>
+        private JObject Keep(string name, Call call, JObject item)
+        {
+            var items = Read(name);
+            item["id"] = items.Select(i => (int?)i["id"] ?? 0).DefaultIfEmpty(0).Max() + 1;
+            item["owner"] = call.Login;
+            items.Add(item);
+            Write(name, items);
+            return item;
+        }
+
         private Reply Delete(string name, Call call, IEnumerable<string> ids, string key = "id")
         {
             var items = Read(name);
@@ -289,26 +343,32 @@ namespace CloudServer
             {
                 return Json(new JObject { ["code"] = 400, ["msg"] = "账号不能为空" }, 400);
             }
-            var user = User(login);
-            if (user == null)
-            {
-                var users = Read("users");
-                var school = School();
-                user = new JObject
-                {
-                    ["Id"] = users.Count + 1,
-                    ["loginName"] = login,
-                    ["UserName"] = login,
-                    ["TeacherId"] = (users.Count + 1).ToString(),
-                    ["SchoolId"] = school["schoolId"],
-                    ["SchoolName"] = school["schoolName"]
-                };
-                users.Add(user);
-                Write("users", users);
-            }
+            var user = User(login) ?? AddUser(login, new JObject());
             string ticket = Guid.NewGuid().ToString("N");
             sessions[ticket] = login;
             return Json(UserReply(user, ticket));
+        }
+
+        /// <summary>
+        /// A new user of the school of school.json, with the fields given (a sign-up's phone, school, password).
+        /// </summary>
+        private JObject AddUser(string login, JObject fields)
+        {
+            var users = Read("users");
+            var school = School();
+            var user = new JObject
+            {
+                ["Id"] = users.Count + 1,
+                ["loginName"] = login,
+                ["UserName"] = login,
+                ["TeacherId"] = (users.Count + 1).ToString(),
+                ["SchoolId"] = school["schoolId"],
+                ["SchoolName"] = school["schoolName"]
+            };
+            user.Merge(fields);
+            users.Add(user);
+            Write("users", users);
+            return user;
         }
 
         /// <summary>
@@ -388,6 +448,73 @@ namespace CloudServer
 
         #endregion
 
+        #region 注册、验证码、找回密码
+
+        /// <summary>
+        /// In place of an SMS or e-mail: a six-digit code for the phone or address, written to the console and kept in
+        /// codes.json; the last code sent to an address is the one that counts.
+        /// </summary>
+        private Reply SendCode(string to)
+        {
+            var codes = Read("codes");
+            string code = new Random().Next(100000, 1000000).ToString();
+            codes.Add(new JObject { ["to"] = to, ["code"] = code, ["time"] = Now() });
+            Write("codes", codes);
+            Console.WriteLine("CloudServer: code " + code + " for " + to);
+            return Json(new JObject());
+        }
+
+        /// <summary>
+        /// The refusal when the code in the body's codeKey is not the last one sent to that address; null when it is.
+        /// </summary>
+        private Reply WrongCode(Call call, string to, string codeKey)
+        {
+            bool wrong = (string)Read("codes").LastOrDefault(c => (string)c["to"] == to)?["code"] != Text(call.Body, codeKey);
+            return wrong ? Json(new JObject { ["code"] = 400, ["msg"] = "验证码错误" }, 400) : null;
+        }
+
+        /// <summary>
+        /// Both sign-ups (joining a school by its code, or asking for a new one) add the user named userName, with the
+        /// phone its code was sent to, the school and phase chosen and the password's digest.
+        /// </summary>
+        private Reply Register(Call call)
+        {
+            string phone = Text(call.Body, "phone");
+            var wrong = WrongCode(call, phone, "phoneCode");
+            if (wrong == null)
+            {
+                AddUser(Text(call.Body, "userName"), new JObject
+                {
+                    ["Phone"] = phone,
+                    ["SchoolId"] = call.Body["schoolId"],
+                    ["SchoolName"] = call.Body["schoolName"],
+                    ["PhaseName"] = call.Body["phaseName"],
+                    ["password"] = call.Body["password"]
+                });
+            }
+            return wrong ?? Json(new JObject());
+        }
+
+        /// <summary>
+        /// {phone or email, phoneCode or emailCode, newPassword}: the user of that phone or e-mail keeps the new digest.
+        /// </summary>
+        private Reply ResetPassword(Call call, string key)
+        {
+            string to = Text(call.Body, key);
+            var users = Read("users");
+            var user = users.FirstOrDefault(u => (string)((JObject)u).GetValue(key, StringComparison.OrdinalIgnoreCase) == to);
+            var wrong = WrongCode(call, to, key + "Code");
+            if (user == null || wrong != null)
+            {
+                return wrong ?? Missing();
+            }
+            user["password"] = Text(call.Body, "newPassword");
+            Write("users", users);
+            return Json(new JObject());
+        }
+
+        #endregion
+
         #region 云课件
 
         /// <summary>
@@ -460,6 +587,23 @@ namespace CloudServer
             item["file_name"] = Text(call.Body, "fileName");
             Write("prepare-lessons", items);
             return Json(new JObject());
+        }
+
+        /// <summary>
+        /// The tree of the user's courseware groups under the top node, leaving out the items being moved (id=a|b).
+        /// </summary>
+        private Reply CoursewareGroups(Call call)
+        {
+            var moving = (call.Query["id"] ?? "").Split('|');
+            var groups = Owned("courseware", call.Login).Where(i => (int)i["coursewareType"] == 1 && !moving.Contains((string)i["id"])).ToList();
+            Func<string, string, JObject> node = null;
+            node = (id, name) => new JObject
+            {
+                ["Id"] = id,
+                ["Name"] = name,
+                ["Children"] = new JArray(groups.Where(g => (string)g["parentId"] == id).Select(g => node((string)g["id"], (string)g["coursewareName"])))
+            };
+            return Json(node("00000000000000000000", "我的课件"));
         }
 
         #endregion
@@ -576,13 +720,32 @@ namespace CloudServer
         /// </summary>
         private Reply AddEvaluation(Call call)
         {
-            var items = Read("evaluations");
-            var item = (JObject)call.Body.DeepClone();
-            item["id"] = items.Count + 1;
-            item["owner"] = call.Login;
-            items.Add(item);
-            Write("evaluations", items);
-            return Json(item["id"]);
+            return Json(Keep("evaluations", call, (JObject)call.Body)["id"]);
+        }
+
+        #endregion
+
+        #region 在线实验室
+
+        /// <summary>
+        /// The labs of labs.json for the phase, subject and keywords (in the name) asked, each with the user's collect
+        /// ("isLabCollect" "1" and its "labCollectId", else "0"); only the collected ones for the user's list.
+        /// </summary>
+        private JArray Labs(Call call, bool collectedOnly)
+        {
+            var collects = Owned("lab-collects", call.Login).ToList();
+            var labs = new JArray();
+            foreach (var lab in Matching(Read("labs"), call.Query, "phaseId", "subjectId").Where(l => ((string)l["labName"] ?? "").Contains(call.Query["keywords"] ?? "")))
+            {
+                var collect = collects.FirstOrDefault(c => (string)c["labId"] == (string)lab["id"]);
+                lab["isLabCollect"] = collect == null ? "0" : "1";
+                lab["labCollectId"] = collect == null ? "0" : collect["id"].ToString();
+                if (collect != null || !collectedOnly)
+                {
+                    labs.Add(lab);
+                }
+            }
+            return labs;
         }
 
         #endregion

@@ -6,9 +6,13 @@ using System.Net;
 using System.Net.Sockets;
 using Aliyun.OSS;
 using Microsoft.Win32;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using TalmeRen.Cloud;
 using TalmeRen.Cloud.AliYun;
+using TalmeRen.Cloud.ViewModels.Cloud;
 using TalmeRen.Entity.Cloud.School;
+using TalmeRen.Utilities;
 using Xunit;
 
 namespace TalmeRen.Tests.CloudServer
@@ -173,6 +177,140 @@ namespace TalmeRen.Tests.CloudServer
             var user = cloud.GetUserInfoByTicket(ticket);
             Assert.Equal("teacher3", user.StrloginName);
             Assert.Equal(ticket, user.StrTicket);
+        }
+
+        private JArray Data(string name)
+        {
+            return JArray.Parse(File.ReadAllText(Path.Combine(dataFolder, name + ".json")));
+        }
+
+        private string CodeSentTo(string to)
+        {
+            return (string)Data("codes").Last(c => (string)c["to"] == to)["code"];
+        }
+
+        private static string Digest(string password)
+        {
+            for (int i = 0; i < 10000; i++)
+            {
+                password = EncryptionHelper.Getmd5(password);
+            }
+            return password;
+        }
+
+        [Fact]
+        public void Groups_WorksListFromItsData_DismissRemovesIt()
+        {
+            File.WriteAllText(Path.Combine(dataFolder, "groups.json"),
+                "[{\"id\":\"g1\",\"groupName\":\"语文组\",\"owner\":\"teacher4\",\"groupDetails\":[{\"id\":\"d1\",\"name\":\"第1组\"," +
+                "\"files\":[{\"id\":\"f1\",\"name\":\"作品一\",\"fileCode\":\"group/f1.png\"}]},{\"id\":\"d2\",\"name\":\"第2组\"}]}," +
+                "{\"id\":\"g2\",\"groupName\":\"数学组\",\"owner\":\"teacher4\",\"groupDetails\":[]}]");
+            var cloud = CloudCenter.Instance;
+            Assert.Equal(200, cloud.Login(new[] { "teacher4", "secret" }, LoginType.PasswordLogin).Code);
+
+            var file = Assert.Single(cloud.GetGroupDetailFile("d1"));
+            Assert.Equal("作品一", file.Name);
+            Assert.Equal("group/f1.png", file.FileCode);
+            Assert.Empty(cloud.GetGroupDetailFile("d2"));
+
+            Assert.True(cloud.DismissGroup("g1"));
+            Assert.Equal("g2", Assert.Single(cloud.GetGroupInfo()).ID);
+            Assert.False(cloud.DismissGroup("g1"));
+        }
+
+        [Fact]
+        public void SignUp_WithTheCodeSent_ThenSignInFindsTheUser()
+        {
+            File.WriteAllText(Path.Combine(dataFolder, "schools.json"),
+                "[{\"id\":\"s1\",\"schoolName\":\"实验小学\",\"state\":\"1\",\"schoolCode\":\"SC01\",\"areaId\":\"a1\"},{\"id\":\"s2\",\"schoolName\":\"二中\",\"areaId\":\"a2\"}]");
+            var cloud = CloudCenter.Instance;
+            Assert.Equal("实验小学", Assert.Single(cloud.GetAllSchoolByArea("a1").LstSwSchoolByArea).StrSchoolName);
+            Assert.Equal("s1", (string)JObject.Parse(cloud.IntfaceGetSchoolInfoBySchoolCode("SC01"))["id"]);
+
+            Assert.Equal(200, cloud.GetVerifyCode(null, strRegisterMobile: "13900000001").Code);
+            var form = new[] { "r1", "华东", "p1", "江苏", "c1", "南京", "a1", "玄武", "s1", "实验小学", "newteacher", Digest("pw1"),
+                "13900000001", CodeSentTo("13900000001"), "ph1", "小学", "SC01" };
+            Assert.Equal(200, cloud.RegisterUser(form).Code);
+
+            Assert.Equal(200, cloud.Login(new[] { "newteacher", "pw1" }, LoginType.PasswordLogin).Code);
+            var user = cloud.SwUserInfo;
+            Assert.Equal("实验小学", user.StrSchoolName);
+            Assert.Equal("13900000001", user.StrPhone);
+            Assert.Single(Data("users"));
+        }
+
+        [Fact]
+        public void PasswordReset_NeedsTheCodeFromTheDataFolder()
+        {
+            File.WriteAllText(Path.Combine(dataFolder, "users.json"), "[{\"Id\":1,\"loginName\":\"teacher6\",\"Phone\":\"13900000002\",\"password\":\"old\"}]");
+            var cloud = CloudCenter.Instance;
+            Assert.Equal(200, cloud.GetVerifyCode(null, strRetrievePasswordMobile: "13900000002").Code);
+
+            var refused = cloud.RetrieveUserPassword(new[] { "13900000002", "wrong", "pw2" });
+            Assert.Equal(400, refused.Code);
+            Assert.Equal("验证码错误", refused.Msg);
+            Assert.Equal("old", (string)Data("users")[0]["password"]);
+
+            Assert.Equal(200, cloud.RetrieveUserPassword(new[] { "13900000002", CodeSentTo("13900000002"), "pw2" }).Code);
+            Assert.Equal(Digest("pw2"), (string)Data("users")[0]["password"]);
+        }
+
+        [Fact]
+        public void VirtualLab_CollectShowsInTheUsersList_UntilRemoved()
+        {
+            File.WriteAllText(Path.Combine(dataFolder, "lab-phases.json"), "[{\"id\":\"ph1\",\"phaseName\":\"初中\"}]");
+            File.WriteAllText(Path.Combine(dataFolder, "lab-subjects.json"),
+                "[{\"id\":\"sub1\",\"subjectName\":\"物理\",\"phaseId\":\"ph1\"},{\"id\":\"sub2\",\"subjectName\":\"科学\",\"phaseId\":\"ph2\"}]");
+            File.WriteAllText(Path.Combine(dataFolder, "labs.json"),
+                "[{\"id\":\"l1\",\"labName\":\"凸透镜成像\",\"phaseId\":\"ph1\",\"subjectId\":\"sub1\"},{\"id\":\"l2\",\"labName\":\"电路\",\"phaseId\":\"ph1\",\"subjectId\":\"sub1\"}]");
+            var cloud = CloudCenter.Instance;
+            Assert.Equal(200, cloud.Login(new[] { "teacher7", "secret" }, LoginType.PasswordLogin).Code);
+            string ticket = cloud.SwUserInfo.StrTicket;
+            var mine = new Dictionary<string, string> { { "keywords", "" }, { "phaseId", "ph1" }, { "subjectId", "sub1" } };
+
+            Assert.Equal("ph1", Assert.Single(JsonConvert.DeserializeObject<List<LabPhaseViewModel>>(cloud.GetLabPhaseList(ticket, new Dictionary<string, string>()))).Id);
+            Assert.Equal("物理", Assert.Single(JsonConvert.DeserializeObject<List<SubjectPhaseItemViewModel>>(
+                cloud.GetLabSubjectPhaseList(ticket, new Dictionary<string, string> { { "phaseId", "ph1" } }))).StrSubjectName);
+            var labs = JsonConvert.DeserializeObject<List<LabInfoItemViewModel>>(cloud.GetLabInfoPage(ticket, "", "ph1", "", "sub1"));
+            Assert.Equal(new[] { "l1", "l2" }, labs.Select(l => l.StrId));
+            Assert.All(labs, l => Assert.False(l.IsLabCollect));
+            Assert.Empty(JsonConvert.DeserializeObject<List<LabInfoItemViewModel>>(cloud.GetUserLabInfoList(ticket, mine)));
+
+            // As the lab window reads them: the collect id as a quoted number, a removal as "".
+            Assert.Equal("\"1\"", cloud.AddLabCollect(ticket, "l2"));
+            var collected = Assert.Single(JsonConvert.DeserializeObject<List<LabInfoItemViewModel>>(cloud.GetUserLabInfoList(ticket, mine)));
+            Assert.Equal("l2", collected.StrId);
+            Assert.True(collected.IsLabCollect);
+            Assert.Equal("1", collected.StrLabCollectId);
+            Assert.True(JsonConvert.DeserializeObject<List<LabInfoItemViewModel>>(cloud.GetLabInfoPage(ticket, "", "ph1", "", "sub1", "", "", "", "电路"))[0].IsLabCollect);
+
+            Assert.Equal("\"\"", cloud.DelLabCollect(ticket, "1"));
+            Assert.Empty(JsonConvert.DeserializeObject<List<LabInfoItemViewModel>>(cloud.GetUserLabInfoList(ticket, mine)));
+        }
+
+        [Fact]
+        public void Themes_ArePaged_AndTheMoveDialogGetsTheGroupTree()
+        {
+            File.WriteAllText(Path.Combine(dataFolder, "themes.json"),
+                "[{\"Id\":\"t1\",\"themeName\":\"春\"},{\"Id\":\"t2\",\"themeName\":\"夏\"},{\"Id\":\"t3\",\"themeName\":\"秋\"}]");
+            var cloud = CloudCenter.Instance;
+            Assert.Equal(200, cloud.Login(new[] { "teacher8", "secret" }, LoginType.PasswordLogin).Code);
+            string ticket = cloud.SwUserInfo.StrTicket;
+            Assert.Equal(new[] { "春", "夏" }, cloud.GetThemeList(ticket, 1, 2).LstSWCloudTheme.Select(t => t.StrThemeName));
+            Assert.Equal("t3", Assert.Single(cloud.GetThemeList(ticket, 2, 2).LstSWCloudTheme).StrThemeId);
+
+            // Groups as the courseware window makes them: type 1 under the top node or another group.
+            const string top = "00000000000000000000";
+            var outer = cloud.AddCloudCourseware(ticket, "第一单元", 0, "", 1, top);
+            cloud.AddCloudCourseware(ticket, "第一课", 0, "", 1, outer.ID);
+            var file = cloud.AddCloudCourseware(ticket, "lesson.xbdx", 10, "courseware/x.xbdx", 0, top);
+            var root = Assert.Single(cloud.GetCloudCoursewareGroup(ticket, file.ID));
+            Assert.Equal(top, root.Id);
+            var unit = Assert.Single(root.Children);
+            Assert.Equal(outer.ID, unit.Id);
+            Assert.Equal("第一课", Assert.Single(unit.Children).Name);
+            // A group being moved is no target for itself.
+            Assert.Empty(Assert.Single(cloud.GetCloudCoursewareGroup(ticket, outer.ID)).Children);
         }
     }
 }
