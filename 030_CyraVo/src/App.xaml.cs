@@ -4,7 +4,6 @@ using CyraVo.ViewModel;
 using Microsoft.Shell;
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Windows;
 using TalmeRen.Utilities;
@@ -64,20 +63,10 @@ namespace CyraVo
         /// </summary>
         private static void CreateHistoryDataBase()
         {
-            string fileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, HistoryDataBase);
-            if (File.Exists(fileName))
-            {
-                return;
-            }
             try
             {
-                string connString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + fileName;
-                var catalogType = Type.GetTypeFromProgID("ADOX.Catalog");
-                var catalog = Activator.CreateInstance(catalogType);
-                var connection = catalogType.InvokeMember("Create", System.Reflection.BindingFlags.InvokeMethod, null, catalog, new object[] { connString });
-                connection.GetType().InvokeMember("Close", System.Reflection.BindingFlags.InvokeMethod, null, connection, null);
-                AccessDBHelper.Instance.ExecuteCommand("create table LessonRecorder(TaskId text(64), BucketName text(255), ObjectKey text(255), " +
-                    "LocalFileName memo, State text(32), UserId text(64), TransferedPercent text(32), TaskName text(255))", connString);
+                AccessDBHelper.Instance.CreateDataBase(HistoryDataBase, "create table LessonRecorder(TaskId text(64), BucketName text(255), ObjectKey text(255), " +
+                    "LocalFileName memo, State text(32), UserId text(64), TransferedPercent text(32), TaskName text(255))");
             }
             catch (Exception ex)
             {

@@ -64,7 +64,7 @@ namespace TalmeRen.Utilities
 
         /// <summary>
         /// 程序目录下（连接字符串的 |DataDirectory|）的库文件不存在时，用 ADOX 建库，执行建表语句，
-        /// 再插入旁边同名 .txt 数据文件的各行：表名和各列的值（按建表的列序），以 Tab 分隔
+        /// 再插入旁边同名 .txt 数据文件（有则插入）的各行：表名和各列的值（按建表的列序），以 Tab 分隔
         /// </summary>
         public void CreateDataBase(string dataBase, params string[] createTableSqls)
         {
@@ -81,7 +81,8 @@ namespace TalmeRen.Utilities
             {
                 ExecuteCommand(sql, connString);
             }
-            foreach (string[] row in File.ReadAllLines(Path.ChangeExtension(fileName, ".txt")).Select(line => line.Split('\t')))
+            string dataFile = Path.ChangeExtension(fileName, ".txt");
+            foreach (string[] row in (File.Exists(dataFile) ? File.ReadAllLines(dataFile) : new string[0]).Select(line => line.Split('\t')))
             {
                 ExecuteCommand("insert into " + row[0] + " values (" + string.Join(",", row.Skip(1).Select(value => "?")) + ")", connString, row.Skip(1).ToArray());
             }
