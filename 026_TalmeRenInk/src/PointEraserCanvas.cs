@@ -12,6 +12,33 @@ namespace TalmeRen.Ink
         public PointEraserCanvas(EraserInfo eraserInfo) : base(eraserInfo) { }
 
         /// <summary>
+        /// 接上输入：鼠标取自本画布，笔取自承载它的面板
+        /// </summary>
+        /// <param name="host">放置本画布的面板</param>
+        public void HookInput(UIElement host)
+        {
+            PreviewMouseDown += OnPreviewMouseDown;
+            PreviewMouseMove += OnPreviewMouseMove;
+            PreviewMouseUp += OnPreviewMouseUp;
+            host.PreviewStylusDown += OnStylusDown;
+            host.PreviewStylusMove += OnStylusMove;
+            host.PreviewStylusUp += OnStylusUp;
+            host.StylusLeave += OnStylusLeave;
+        }
+
+        /// <summary>
+        /// 解除 HookInput 接在面板上的笔事件
+        /// </summary>
+        /// <param name="host">放置本画布的面板</param>
+        public void UnhookStylus(UIElement host)
+        {
+            host.PreviewStylusDown -= OnStylusDown;
+            host.PreviewStylusMove -= OnStylusMove;
+            host.PreviewStylusUp -= OnStylusUp;
+            host.StylusLeave -= OnStylusLeave;
+        }
+
+        /// <summary>
         /// 鼠标按下
         /// </summary>
         /// <param name="sender">对象</param>

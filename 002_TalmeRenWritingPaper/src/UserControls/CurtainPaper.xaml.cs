@@ -274,13 +274,7 @@ namespace TalmeRen.WritingPaper.UserControls
             this.pointEraserCanvas.Eraseing += PenCanvas_Eraseing;
             this.pointEraserCanvas.EraseEnd += pointEraserCanvas_EraseEnd;
             this.pointEraserCanvas.EraserChanged += PenCanvas_EraserChanged;
-            this.pointEraserCanvas.PreviewMouseDown += pointEraserCanvas.OnPreviewMouseDown;
-            this.pointEraserCanvas.PreviewMouseMove += pointEraserCanvas.OnPreviewMouseMove;
-            this.pointEraserCanvas.PreviewMouseUp += pointEraserCanvas.OnPreviewMouseUp;
-            this.extendContainer.PreviewStylusDown += pointEraserCanvas.OnStylusDown;
-            this.extendContainer.PreviewStylusMove += pointEraserCanvas.OnStylusMove;
-            this.extendContainer.PreviewStylusUp += pointEraserCanvas.OnStylusUp;
-            this.extendContainer.StylusLeave += pointEraserCanvas.OnStylusLeave;
+            this.pointEraserCanvas.HookInput(this.extendContainer);
         }
 
         /// <summary>
@@ -310,10 +304,7 @@ namespace TalmeRen.WritingPaper.UserControls
                 this.pointEraserCanvas.Eraseing -= PenCanvas_Eraseing;
                 this.pointEraserCanvas.EraseEnd -= pointEraserCanvas_EraseEnd;
                 this.pointEraserCanvas.EraserChanged -= PenCanvas_EraserChanged;
-                this.extendContainer.PreviewStylusDown -= pointEraserCanvas.OnStylusDown;
-                this.extendContainer.PreviewStylusMove -= pointEraserCanvas.OnStylusMove;
-                this.extendContainer.PreviewStylusUp -= pointEraserCanvas.OnStylusUp;
-                this.extendContainer.StylusLeave -= pointEraserCanvas.OnStylusLeave;
+                this.pointEraserCanvas.UnhookStylus(this.extendContainer);
             }
         }
 

@@ -276,10 +276,7 @@ namespace TalmeRen.WritingPaper.UserControls
                 pointEraserCanvas.Eraseing -= PenCanvas_Eraseing;
                 pointEraserCanvas.EraseEnd -= pointEraserCanvas_EraseEnd;
                 pointEraserCanvas.EraserChanged -= PenCanvas_EraserChanged;
-                extendContainer.PreviewStylusDown -= pointEraserCanvas.OnStylusDown;
-                extendContainer.PreviewStylusMove -= pointEraserCanvas.OnStylusMove;
-                extendContainer.PreviewStylusUp -= pointEraserCanvas.OnStylusUp;
-                extendContainer.StylusLeave -= pointEraserCanvas.OnStylusLeave;
+                pointEraserCanvas.UnhookStylus(extendContainer);
             }
         }
 
@@ -298,13 +295,7 @@ namespace TalmeRen.WritingPaper.UserControls
             pointEraserCanvas.Eraseing += PenCanvas_Eraseing;
             pointEraserCanvas.EraseEnd += pointEraserCanvas_EraseEnd;
             pointEraserCanvas.EraserChanged += PenCanvas_EraserChanged;
-            pointEraserCanvas.PreviewMouseDown += pointEraserCanvas.OnPreviewMouseDown;
-            pointEraserCanvas.PreviewMouseMove += pointEraserCanvas.OnPreviewMouseMove;
-            pointEraserCanvas.PreviewMouseUp += pointEraserCanvas.OnPreviewMouseUp;
-            extendContainer.PreviewStylusDown += pointEraserCanvas.OnStylusDown;
-            extendContainer.PreviewStylusMove += pointEraserCanvas.OnStylusMove;
-            extendContainer.PreviewStylusUp += pointEraserCanvas.OnStylusUp;
-            extendContainer.StylusLeave += pointEraserCanvas.OnStylusLeave;
+            pointEraserCanvas.HookInput(extendContainer);
         }
 
         private void InitCircleEraser()

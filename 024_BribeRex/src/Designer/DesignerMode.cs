@@ -247,10 +247,7 @@ namespace BribeRex.Designer
                 pointEraserCanvas.Eraseing -= PenCanvas_Eraseing;
                 pointEraserCanvas.EraseEnd -= pointEraserCanvas_EraseEnd;
                 pointEraserCanvas.EraserChanged -= PenCanvas_EraserChanged;
-                extendPanel.PreviewStylusDown -= pointEraserCanvas.OnStylusDown;
-                extendPanel.PreviewStylusMove -= pointEraserCanvas.OnStylusMove;
-                extendPanel.PreviewStylusUp -= pointEraserCanvas.OnStylusUp;
-                extendPanel.StylusLeave -= pointEraserCanvas.OnStylusLeave;
+                pointEraserCanvas.UnhookStylus(extendPanel);
                 pointEraserCanvas = null;
             }
             if (shapeRecognitionCanvas != null)
@@ -732,13 +729,7 @@ namespace BribeRex.Designer
             pointEraserCanvas.Eraseing += PenCanvas_Eraseing;
             pointEraserCanvas.EraseEnd += pointEraserCanvas_EraseEnd;
             pointEraserCanvas.EraserChanged += PenCanvas_EraserChanged;
-            pointEraserCanvas.PreviewMouseDown += pointEraserCanvas.OnPreviewMouseDown;
-            pointEraserCanvas.PreviewMouseMove += pointEraserCanvas.OnPreviewMouseMove;
-            pointEraserCanvas.PreviewMouseUp += pointEraserCanvas.OnPreviewMouseUp;
-            extendPanel.PreviewStylusDown += pointEraserCanvas.OnStylusDown;
-            extendPanel.PreviewStylusMove += pointEraserCanvas.OnStylusMove;
-            extendPanel.PreviewStylusUp += pointEraserCanvas.OnStylusUp;
-            extendPanel.StylusLeave += pointEraserCanvas.OnStylusLeave;
+            pointEraserCanvas.HookInput(extendPanel);
         }
 
         /// <summary>
