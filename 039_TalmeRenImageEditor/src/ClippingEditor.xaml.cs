@@ -18,16 +18,16 @@ namespace TalmeRen.ImageEditor
         #region MemberVariable
 
         public static readonly DependencyProperty CanvasLeftProperty =
-            DependencyProperty.Register("CanvasLeft", typeof(double), typeof(ClippingEditor), new PropertyMetadata(double.NaN));
+            FloodFillerArea.CanvasLeftProperty.AddOwner(typeof(ClippingEditor));
 
         public static readonly DependencyProperty CanvasTopProperty =
-            DependencyProperty.Register("CanvasTop", typeof(double), typeof(ClippingEditor), new PropertyMetadata(double.NaN));
+            FloodFillerArea.CanvasTopProperty.AddOwner(typeof(ClippingEditor));
 
         public static readonly DependencyProperty CanvasHeightProperty =
-            DependencyProperty.Register("CanvasHeight", typeof(double), typeof(ClippingEditor), new PropertyMetadata(double.NaN));
+            FloodFillerArea.CanvasHeightProperty.AddOwner(typeof(ClippingEditor));
 
         public static readonly DependencyProperty CanvasWidthProperty =
-            DependencyProperty.Register("CanvasWidth", typeof(double), typeof(ClippingEditor), new PropertyMetadata(double.NaN));
+            FloodFillerArea.CanvasWidthProperty.AddOwner(typeof(ClippingEditor));
 
         #endregion
 
