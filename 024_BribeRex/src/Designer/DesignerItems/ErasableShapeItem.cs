@@ -7,9 +7,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using BribeRex.Converters;
 using TalmeRen.Entity.Elements.Shape.ErasableShape;
-using TalmeRen.Interface.Paint;
 using TalmeRen.Utilities;
-using TalmeRen.Utilities.ExEventArgs;
 
 namespace BribeRex.Designer.DesignerItems
 {
@@ -17,11 +15,9 @@ namespace BribeRex.Designer.DesignerItems
     /// 可擦除图形：学科图标或识别出的图形，以若干几何数据（元件坐标）画出，可被橡皮擦除；
     /// 缩放、旋转结束时把变化转到几何数据上
     /// </summary>
-    public class ErasableShapeItem : DesignerItem, IErasableShape
+    public class ErasableShapeItem : ClipErasableItem
     {
         private readonly SWErasableShape _swErasableShape;
-
-        private readonly ClipEraser _clipEraser = new ClipEraser();
 
         private PathGeometry _clipGeometry;
 
@@ -228,13 +224,13 @@ namespace BribeRex.Designer.DesignerItems
         }
 
         #region IErasableShape
-        public bool IsErased
+        public override bool IsErased
         {
             get => _swErasableShape.IsErased;
             set => _swErasableShape.IsErased = value;
         }
 
-        public PathGeometry ClipGeometry
+        public override PathGeometry ClipGeometry
         {
             get => _clipGeometry;
             set
@@ -246,43 +242,7 @@ namespace BribeRex.Designer.DesignerItems
             }
         }
 
-        public void OnEraseStarted(EraserHandleEventArgs e)
-        {
-            _clipEraser.Start();
-            HandleErasing(e);
-        }
-
-        public void OnErasing(EraserHandleEventArgs e)
-        {
-            HandleErasing(e);
-        }
-
-        public bool OnEraseCompleted(EraserHandleEventArgs e)
-        {
-            return _clipEraser.Complete();
-        }
-
-        public void SetClipGeometry(string gmtryData)
-        {
-            ClipGeometry = IsErased && !string.IsNullOrEmpty(gmtryData) ? GeometryHelper.ParseToPathGeomtry(gmtryData) : null;
-        }
-
-        private void HandleErasing(EraserHandleEventArgs e)
-        {
-            if (CurrentCanvas == null)
-            {
-                return;
-            }
-            Point point = CurrentCanvas.TranslatePoint(e.EraseingPoint, _shapePanel);
-            double margin = SwElement.IntStrokeThickness;
-            PathGeometry whole = new PathGeometry();
-            whole.AddGeometry(new RectangleGeometry(new Rect(-margin, -margin, SwElement.DblWidth + margin * 2, SwElement.DblHeight + margin * 2)));
-            var geometry = _clipEraser.Erase(ClipGeometry ?? whole, point, e.EraseingSize);
-            if (geometry != null)
-            {
-                ClipGeometry = geometry;
-            }
-        }
+        protected override UIElement EraseTarget => _shapePanel;
         #endregion
     }
 }

@@ -1,20 +1,16 @@
 using System.Windows;
 using System.Windows.Media;
 using TalmeRen.Entity.Elements;
-using TalmeRen.Interface.Paint;
 using TalmeRen.Utilities;
-using TalmeRen.Utilities.ExEventArgs;
 
 namespace BribeRex.Designer.DesignerItems
 {
     /// <summary>
     /// 可设为遮罩层的元件：遮罩层可被橡皮擦除，擦去后剩下的区域作为裁剪保存在元素上
     /// </summary>
-    public class MaskableDesignerItem : DesignerItem, IErasableShape
+    public class MaskableDesignerItem : ClipErasableItem
     {
         private PathGeometry _clipGeometry;
-
-        private readonly ClipEraser _clipEraser = new ClipEraser();
 
         private SWMaskableElement SwMaskableElement => SwElement as SWMaskableElement;
 
@@ -36,12 +32,12 @@ namespace BribeRex.Designer.DesignerItems
         /// <summary>
         /// 是否被擦除过
         /// </summary>
-        public bool IsErased { get; set; }
+        public override bool IsErased { get; set; }
 
         /// <summary>
         /// 擦除后剩下的区域（元件坐标）；为 null 时不裁剪
         /// </summary>
-        public PathGeometry ClipGeometry
+        public override PathGeometry ClipGeometry
         {
             get => _clipGeometry;
             set
@@ -67,7 +63,7 @@ namespace BribeRex.Designer.DesignerItems
         /// <summary>
         /// 整个元件的区域（第一次擦除前的裁剪区域）
         /// </summary>
-        public virtual PathGeometry GenerateWholeAreaGeometry()
+        public override PathGeometry GenerateWholeAreaGeometry()
         {
             double width = double.IsNaN(ActualWidth) || ActualWidth == 0 ? SwElement.DblWidth : ActualWidth;
             double height = double.IsNaN(ActualHeight) || ActualHeight == 0 ? SwElement.DblHeight : ActualHeight;
@@ -97,42 +93,7 @@ namespace BribeRex.Designer.DesignerItems
             }
         }
 
-        #region IErasableShape
-        public void OnEraseStarted(EraserHandleEventArgs e)
-        {
-            _clipEraser.Start();
-            HandleErasing(e);
-        }
-
-        public void OnErasing(EraserHandleEventArgs e)
-        {
-            HandleErasing(e);
-        }
-
-        public bool OnEraseCompleted(EraserHandleEventArgs e)
-        {
-            return _clipEraser.Complete();
-        }
-
-        public void SetClipGeometry(string gmtryData)
-        {
-            ClipGeometry = IsErased && !string.IsNullOrEmpty(gmtryData) ? GeometryHelper.ParseToPathGeomtry(gmtryData) : null;
-        }
-
-        private void HandleErasing(EraserHandleEventArgs e)
-        {
-            // Only a mask layer is erased; other items keep their content.
-            if (!IsMasked || !(ControlToClip is UIElement target) || CurrentCanvas == null)
-            {
-                return;
-            }
-            Point point = CurrentCanvas.TranslatePoint(e.EraseingPoint, target);
-            var geometry = _clipEraser.Erase(ClipGeometry ?? GenerateWholeAreaGeometry(), point, e.EraseingSize);
-            if (geometry != null)
-            {
-                ClipGeometry = geometry;
-            }
-        }
-        #endregion
+        // Only a mask layer is erased; other items keep their content.
+        protected override UIElement EraseTarget => IsMasked ? ControlToClip : null;
     }
 }

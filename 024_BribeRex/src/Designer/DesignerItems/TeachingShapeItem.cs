@@ -6,20 +6,16 @@ using System.Windows.Shapes;
 using BribeRex.Controls.ExShapes.TeachingShape;
 using BribeRex.Converters;
 using TalmeRen.Entity.Elements.Shape;
-using TalmeRen.Interface.Paint;
 using TalmeRen.Utilities;
-using TalmeRen.Utilities.ExEventArgs;
 
 namespace BribeRex.Designer.DesignerItems
 {
     /// <summary>
     /// 教学图形：由关键点拟合的形状（模板取自资源 PathGeometry_类型），可被橡皮擦除；旋转结束时把角度转到关键点上
     /// </summary>
-    public class TeachingShapeItem : DesignerItem, IErasableShape
+    public class TeachingShapeItem : ClipErasableItem
     {
         private readonly SWTeachingShape _swTeachingShape;
-
-        private readonly ClipEraser _clipEraser = new ClipEraser();
 
         private PathGeometry _clipGeometry;
 
@@ -140,13 +136,13 @@ namespace BribeRex.Designer.DesignerItems
         }
 
         #region IErasableShape
-        public bool IsErased
+        public override bool IsErased
         {
             get => _swTeachingShape.IsErased;
             set => _swTeachingShape.IsErased = value;
         }
 
-        public PathGeometry ClipGeometry
+        public override PathGeometry ClipGeometry
         {
             get => _clipGeometry;
             set
@@ -158,43 +154,7 @@ namespace BribeRex.Designer.DesignerItems
             }
         }
 
-        public void OnEraseStarted(EraserHandleEventArgs e)
-        {
-            _clipEraser.Start();
-            HandleErasing(e);
-        }
-
-        public void OnErasing(EraserHandleEventArgs e)
-        {
-            HandleErasing(e);
-        }
-
-        public bool OnEraseCompleted(EraserHandleEventArgs e)
-        {
-            return _clipEraser.Complete();
-        }
-
-        public void SetClipGeometry(string gmtryData)
-        {
-            ClipGeometry = IsErased && !string.IsNullOrEmpty(gmtryData) ? GeometryHelper.ParseToPathGeomtry(gmtryData) : null;
-        }
-
-        private void HandleErasing(EraserHandleEventArgs e)
-        {
-            if (CurrentCanvas == null)
-            {
-                return;
-            }
-            Point point = CurrentCanvas.TranslatePoint(e.EraseingPoint, ContentShape);
-            PathGeometry whole = new PathGeometry();
-            whole.AddGeometry(new RectangleGeometry(new Rect(-SwElement.IntStrokeThickness, -SwElement.IntStrokeThickness,
-                SwElement.DblWidth + SwElement.IntStrokeThickness * 2, SwElement.DblHeight + SwElement.IntStrokeThickness * 2)));
-            var geometry = _clipEraser.Erase(ClipGeometry ?? whole, point, e.EraseingSize);
-            if (geometry != null)
-            {
-                ClipGeometry = geometry;
-            }
-        }
+        protected override UIElement EraseTarget => ContentShape;
         #endregion
     }
 }
