@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using Aliyun.OSS;
-using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TalmeRen.Cloud;
@@ -34,45 +32,24 @@ namespace TalmeRen.Tests.CloudServer
     [Collection("CloudServer")]
     public class CloudCenterJobsTests : IDisposable
     {
-        private const string SettingKey = "Software\\TalmeRen";
-
         private readonly string dataFolder = Path.Combine(Path.GetTempPath(), "CloudServerTests-" + Guid.NewGuid().ToString("N"));
-        private readonly object oldDomain;
+        private readonly CloudDomainSetting setting;
         private readonly global::CloudServer.CloudServer server;
 
         public CloudCenterJobsTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = Loopback.FreePort();
             server = new global::CloudServer.CloudServer(port, dataFolder);
             server.Start();
             Environment.SetEnvironmentVariable("ALIYUN_OSS_LOCAL_ROOT", Path.Combine(dataFolder, "oss"));
 
-            using (var key = Registry.CurrentUser.CreateSubKey(SettingKey))
-            {
-                oldDomain = key.GetValue("CloudDomain");
-                key.SetValue("CloudDomain", "http://127.0.0.1:" + port);
-            }
-            CloudCenter.Instance.InitUrl();
+            setting = new CloudDomainSetting("http://127.0.0.1:" + port);
         }
 
         public void Dispose()
         {
             CloudCenter.Instance.SwUserInfo = null;
-            using (var key = Registry.CurrentUser.CreateSubKey(SettingKey))
-            {
-                if (oldDomain == null)
-                {
-                    key.DeleteValue("CloudDomain", false);
-                }
-                else
-                {
-                    key.SetValue("CloudDomain", oldDomain);
-                }
-            }
-            CloudCenter.Instance.InitUrl();
+            setting.Dispose();
             Environment.SetEnvironmentVariable("ALIYUN_OSS_LOCAL_ROOT", null);
             server.Dispose();
             Directory.Delete(dataFolder, true);

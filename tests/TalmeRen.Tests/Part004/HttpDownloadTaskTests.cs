@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using TalmeRen.Utilities.Cloud.Downloader;
 using Xunit;
 
@@ -19,42 +17,23 @@ namespace TalmeRen.Tests.Part004
 
         public HttpDownloadTaskTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            baseUrl = $"http://127.0.0.1:{port}/";
-            listener.Prefixes.Add(baseUrl);
-            listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
+            baseUrl = Loopback.Serve(listener, Answer) + "/";
         }
 
-        private void Serve()
+        private void Answer(HttpListenerContext context)
         {
-            while (listener.IsListening)
+            if (context.Request.Url.AbsolutePath != "/file.bin")
             {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                if (context.Request.Url.AbsolutePath != "/file.bin")
-                {
-                    context.Response.StatusCode = 404;
-                    context.Response.Close();
-                    continue;
-                }
-                context.Response.ContentLength64 = content.Length;
-                if (context.Request.HttpMethod != "HEAD")
-                {
-                    context.Response.OutputStream.Write(content, 0, content.Length);
-                }
+                context.Response.StatusCode = 404;
                 context.Response.Close();
+                return;
             }
+            context.Response.ContentLength64 = content.Length;
+            if (context.Request.HttpMethod != "HEAD")
+            {
+                context.Response.OutputStream.Write(content, 0, content.Length);
+            }
+            context.Response.Close();
         }
 
         [Fact]

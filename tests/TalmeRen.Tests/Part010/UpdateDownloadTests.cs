@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using Entity.Model;
 using DTHasher = TalmeRen.Utilities.DTHasher;
 using Update.Controller;
@@ -20,32 +18,20 @@ namespace TalmeRen.Tests.Part010
         /// <summary>Serves one body at /file (any other path gets 404) on a free loopback port.</summary>
         private static HttpListener Serve(byte[] body, out string baseUrl)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            baseUrl = "http://127.0.0.1:" + port + "/";
             var listener = new HttpListener();
-            listener.Prefixes.Add(baseUrl);
-            listener.Start();
-            new Thread(() =>
+            baseUrl = Loopback.Serve(listener, context =>
             {
-                while (listener.IsListening)
+                if (context.Request.Url.AbsolutePath == "/file")
                 {
-                    HttpListenerContext context;
-                    try { context = listener.GetContext(); } catch { return; }
-                    if (context.Request.Url.AbsolutePath == "/file")
-                    {
-                        context.Response.ContentLength64 = body.Length;
-                        context.Response.OutputStream.Write(body, 0, body.Length);
-                    }
-                    else
-                    {
-                        context.Response.StatusCode = 404;
-                    }
-                    context.Response.Close();
+                    context.Response.ContentLength64 = body.Length;
+                    context.Response.OutputStream.Write(body, 0, body.Length);
                 }
-            }) { IsBackground = true }.Start();
+                else
+                {
+                    context.Response.StatusCode = 404;
+                }
+                context.Response.Close();
+            }) + "/";
             return listener;
         }
 

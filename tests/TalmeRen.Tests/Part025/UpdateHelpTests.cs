@@ -25,10 +25,7 @@ namespace TalmeRen.Tests.Part025
         [Fact]
         public void GetUpdateConfigReadsTheJsonDescriptionAndGivesNullForABadUrl()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = Loopback.FreePort();
             string url = "http://127.0.0.1:" + port + "/update.json";
             const string json = "{\"VersionCode\":\"2.3.1\",\"ChangeLog\":\"fixes\",\"DownloadURL\":\"http://127.0.0.1/files\",\"ForcedUpdate\":true,"
                 + "\"LstFiles\":[{\"Md5\":\"abc\",\"Size\":12.5,\"Name\":\"bin\\\\a.dll\"}]}";

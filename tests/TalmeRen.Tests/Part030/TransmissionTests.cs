@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using CyraVo.Entity;
@@ -32,14 +31,7 @@ namespace TalmeRen.Tests.Part030
             Directory.CreateDirectory(root);
             Environment.SetEnvironmentVariable("ALIYUN_OSS_LOCAL_ROOT", Path.Combine(root, "oss"));
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            domain = "http://127.0.0.1:" + port;
-            listener.Prefixes.Add(domain + "/");
-            listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
+            domain = Loopback.Serve(listener, Answer);
         }
 
         public void Dispose()
@@ -49,23 +41,12 @@ namespace TalmeRen.Tests.Part030
             Directory.Delete(root, true);
         }
 
-        private void Serve()
+        private void Answer(HttpListenerContext context)
         {
-            while (listener.IsListening)
-            {
-                try
-                {
-                    var context = listener.GetContext();
-                    byte[] reply = Encoding.UTF8.GetBytes("题目内容");
-                    context.Response.ContentLength64 = reply.Length;
-                    context.Response.OutputStream.Write(reply, 0, reply.Length);
-                    context.Response.Close();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-            }
+            byte[] reply = Encoding.UTF8.GetBytes("题目内容");
+            context.Response.ContentLength64 = reply.Length;
+            context.Response.OutputStream.Write(reply, 0, reply.Length);
+            context.Response.Close();
         }
 
         // The main program's and the designer's command, "DownloadFileAndInsert <base64 json>": the url is

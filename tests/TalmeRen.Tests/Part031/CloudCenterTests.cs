@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
-using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using TalmeRen.Cloud;
 using Xunit;
@@ -23,7 +20,7 @@ namespace TalmeRen.Tests.Part031
         private readonly HttpListener listener = new HttpListener();
         private readonly List<Received> requests = new List<Received>();
         private readonly Dictionary<string, Tuple<int, string>> replies = new Dictionary<string, Tuple<int, string>>();
-        private readonly string oldDomain;
+        private readonly CloudDomainSetting setting;
         private readonly string domain;
 
         private class Received
@@ -34,65 +31,33 @@ namespace TalmeRen.Tests.Part031
 
         public CloudCenterTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            domain = "http://127.0.0.1:" + port;
-            listener.Prefixes.Add(domain + "/");
-            listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
-
-            using (var key = Registry.CurrentUser.CreateSubKey("Software\\TalmeRen"))
-            {
-                oldDomain = key.GetValue("CloudDomain") as string;
-                key.SetValue("CloudDomain", domain);
-            }
-            CloudCenter.Instance.InitUrl();
+            domain = Loopback.Serve(listener, Answer);
+            setting = new CloudDomainSetting(domain);
             CloudCenter.Instance.SwUserInfo = null;
         }
 
         public void Dispose()
         {
             listener.Close();
-            using (var key = Registry.CurrentUser.CreateSubKey("Software\\TalmeRen"))
-            {
-                if (oldDomain == null)
-                    key.DeleteValue("CloudDomain", false);
-                else
-                    key.SetValue("CloudDomain", oldDomain);
-            }
-            CloudCenter.Instance.InitUrl();
+            setting.Dispose();
             CloudCenter.Instance.SwUserInfo = null;
         }
 
-        private void Serve()
+        private void Answer(HttpListenerContext context)
         {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                string body;
-                using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                    body = reader.ReadToEnd();
-                lock (requests)
-                    requests.Add(new Received { Method = context.Request.HttpMethod, Path = context.Request.Url.AbsolutePath, Query = context.Request.Url.Query, Body = body, Headers = (WebHeaderCollection)context.Request.Headers });
-                Tuple<int, string> reply;
-                if (!replies.TryGetValue(context.Request.Url.AbsolutePath, out reply))
-                    reply = Tuple.Create(404, "{}");
-                context.Response.StatusCode = reply.Item1;
-                byte[] bytes = Encoding.UTF8.GetBytes(reply.Item2);
-                context.Response.ContentType = "application/json";
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
-            }
+            string body;
+            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                body = reader.ReadToEnd();
+            lock (requests)
+                requests.Add(new Received { Method = context.Request.HttpMethod, Path = context.Request.Url.AbsolutePath, Query = context.Request.Url.Query, Body = body, Headers = (WebHeaderCollection)context.Request.Headers });
+            Tuple<int, string> reply;
+            if (!replies.TryGetValue(context.Request.Url.AbsolutePath, out reply))
+                reply = Tuple.Create(404, "{}");
+            context.Response.StatusCode = reply.Item1;
+            byte[] bytes = Encoding.UTF8.GetBytes(reply.Item2);
+            context.Response.ContentType = "application/json";
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
         }
 
         private static string Md5Rounds(string text, int rounds)

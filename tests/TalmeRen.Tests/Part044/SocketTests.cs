@@ -14,10 +14,7 @@ namespace TalmeRen.Tests.Part044
         [Fact]
         public void ListenerDeliversWhatTheClientSendsWithTheMarker()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = Loopback.FreePort();
             var received = new BlockingCollection<string>();
             var listener = new AsynchronousSocketListener(port);
             listener.RecivedData += (sender, message) => received.Add(message);
