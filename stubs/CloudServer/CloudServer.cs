@@ -5,9 +5,10 @@
 // what is written goes into those files, so a list shows what was added; the school's own data (classes,
 // students, comment templates, games, grades, subjects, questions, poems) is read from the files placed there.
 // Sign-in is a plain stand-in: any account given (password, SMS code, USB key, QR scan) is accepted, kept in
-// users.json, and gets a user and a ticket; tickets live in memory. Paths under /api/saas/ need a live ticket
-// in the "ticket" header and get 401 with an empty body without one. Verification codes are not sent: each is
-// written to the console and codes.json, and a sign-up or password reset needs the last one sent to its address.
+// users.json, and gets a user and a ticket (an SMS code signs in the user of that phone); tickets live in memory.
+// Paths under /api/saas/ need a live ticket in the "ticket" header and get 401 with an empty body without one.
+// Verification codes are not sent: each is written to the console and codes.json, and a sign-up or password
+// reset needs the last one sent to its address; a sign-up under a name already taken is refused.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -61,7 +62,7 @@ namespace CloudServer
             {
                 // 登录
                 { "POST /api/saas-auth", c => SignIn(Text(c.Body, "loginName")) },
-                { "POST /api/saas-auth-phone", c => SignIn(Text(c.Body, "phone")) },
+                { "POST /api/saas-auth-phone", SignInByPhone },
                 { "POST /api/saas-ukey-login", SignInByKey },
                 { "GET /api/common/base-server/wechat/get-random-code", NewQrCode },
                 { "GET /webapp/weixinLogin", ScanQrCode },
@@ -381,6 +382,16 @@ namespace CloudServer
             return SignIn(user != null ? (string)user["loginName"] : key);
         }
 
+        /// <summary>
+        /// The user whose phone it is; a phone nobody has is taken as the account, like a password login.
+        /// </summary>
+        private Reply SignInByPhone(Call call)
+        {
+            string phone = Text(call.Body, "phone");
+            var user = Read("users").FirstOrDefault(u => (string)((JObject)u).GetValue("phone", StringComparison.OrdinalIgnoreCase) == phone && phone != "");
+            return SignIn(user != null ? (string)user["loginName"] : phone);
+        }
+
         private Reply ObtainKey(Call call)
         {
             var users = Read("users");
@@ -480,7 +491,8 @@ namespace CloudServer
         private Reply Register(Call call)
         {
             string phone = Text(call.Body, "phone");
-            var wrong = WrongCode(call, phone, "phoneCode");
+            var wrong = User(Text(call.Body, "userName")) != null
+                ? Json(new JObject { ["code"] = 400, ["msg"] = "该用户名已存在" }, 400) : WrongCode(call, phone, "phoneCode");
             if (wrong == null)
             {
                 AddUser(Text(call.Body, "userName"), new JObject

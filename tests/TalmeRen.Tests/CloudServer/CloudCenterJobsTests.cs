@@ -217,6 +217,32 @@ namespace TalmeRen.Tests.CloudServer
         }
 
         [Fact]
+        public void PhoneCodeSignIn_GivesTheSignedUpUser_AndTheSameNameCannotSignUpAgain()
+        {
+            var cloud = CloudCenter.Instance;
+            cloud.GetVerifyCode(null, strRegisterMobile: "13911110001");
+            var form = new[] { "r1", "华东", "p1", "江苏", "c1", "南京", "a1", "玄武", "s1", "实验小学", "xinlaoshi", Digest("pw1"),
+                "13911110001", CodeSentTo("13911110001"), "ph1", "小学", "" };
+            Assert.Equal(200, cloud.RegisterUser(form).Code);
+            Assert.Equal(200, cloud.Login(new[] { "xinlaoshi", "pw1" }, LoginType.PasswordLogin).Code);
+            cloud.AddCloudCourseware(cloud.SwUserInfo.StrTicket, "lesson.xbd", 10, "courseware/x.xbd");
+
+            Assert.Equal(200, cloud.GetVerifyCode("13911110001").Code);
+            Assert.Equal(200, cloud.Login(new[] { "13911110001", CodeSentTo("13911110001") }, LoginType.VerificationCodelogin).Code);
+            Assert.Equal("xinlaoshi", cloud.SwUserInfo.StrloginName);
+            Assert.Equal("实验小学", cloud.SwUserInfo.StrSchoolName);
+            Assert.Equal("lesson.xbd", Assert.Single(cloud.GetCloudCourseware(cloud.SwUserInfo.StrTicket).LstSwCloudFiles).StrCoursewareName);
+
+            cloud.GetVerifyCode(null, strRegisterMobile: "13911110002");
+            form[12] = "13911110002";
+            form[13] = CodeSentTo("13911110002");
+            var refused = cloud.RegisterUser(form);
+            Assert.Equal(400, refused.Code);
+            Assert.Equal("该用户名已存在", refused.Msg);
+            Assert.Single(Data("users"));
+        }
+
+        [Fact]
         public void PasswordReset_NeedsTheCodeFromTheDataFolder()
         {
             File.WriteAllText(Path.Combine(dataFolder, "users.json"), "[{\"Id\":1,\"loginName\":\"teacher6\",\"Phone\":\"13900000002\",\"password\":\"old\"}]");
