@@ -165,7 +165,7 @@ namespace TalmeRen.WritingPaper.UserControls
 
             this.penCanvas.EraseStarted += PenCanvas_EraseStarted;
             this.penCanvas.Eraseing += PenCanvas_Eraseing;
-            this.penCanvas.EraseEnd += PenCanvas_EraseEnd;
+            this.penCanvas.EraseEnd += pointEraserCanvas_EraseEnd;
             this.penCanvas.EraserChanged += PenCanvas_EraserChanged;
         }
 
@@ -241,7 +241,11 @@ namespace TalmeRen.WritingPaper.UserControls
 
         private void PenCanvas_ChangeToEraser(object sender, StylusHandleEventArgs e)
         {
-
+            var eraserRing = e.Obj as EraserCanvas;
+            this.extendContainer.PreviewStylusDown += eraserRing.OnStylusDown;
+            this.extendContainer.PreviewStylusMove += eraserRing.OnStylusMove;
+            this.extendContainer.PreviewStylusUp += eraserRing.OnStylusUp;
+            this.extendContainer.StylusLeave += eraserRing.OnStylusLeave;
         }
 
         /// <summary>
@@ -294,7 +298,7 @@ namespace TalmeRen.WritingPaper.UserControls
                 this.penCanvas.ColletedStroke -= PenCanvas_ColletedStroke;
                 this.penCanvas.EraseStarted -= PenCanvas_EraseStarted;
                 this.penCanvas.Eraseing -= PenCanvas_Eraseing;
-                this.penCanvas.EraseEnd -= PenCanvas_EraseEnd;
+                this.penCanvas.EraseEnd -= pointEraserCanvas_EraseEnd;
                 this.penCanvas.EraserChanged -= PenCanvas_EraserChanged;
             }
 

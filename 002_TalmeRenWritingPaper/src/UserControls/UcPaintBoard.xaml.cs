@@ -294,6 +294,8 @@ namespace TalmeRen.WritingPaper.UserControls
                 this.penCanvas.CustomCursor = penCursor;
             }
 
+            penCanvas.ChangeToEraser += PenCanvas_ChangeToEraser;
+            penCanvas.EraseEnd += PenCanvas_EraseEnd;
             penCanvas.WritingStarted += PenCanvas_WritingStarted;
             penCanvas.WritingVerified += PenCanvas_WritingVerified;
             penCanvas.Writing += PenCanvas_Writing;
@@ -335,6 +337,24 @@ namespace TalmeRen.WritingPaper.UserControls
         {
         }
 
+        private void PenCanvas_ChangeToEraser(object sender, StylusHandleEventArgs e)
+        {
+            var eraserRing = e.Obj as EraserCanvas;
+            extendContainer.PreviewStylusDown += eraserRing.OnStylusDown;
+            extendContainer.PreviewStylusMove += eraserRing.OnStylusMove;
+            extendContainer.PreviewStylusUp += eraserRing.OnStylusUp;
+            extendContainer.StylusLeave += eraserRing.OnStylusLeave;
+        }
+
+        private void PenCanvas_EraseEnd(object sender, EraserHandleEventArgs e)
+        {
+            EraserCanvas eraser = sender as EraserCanvas;
+            extendContainer.PreviewStylusDown -= eraser.OnStylusDown;
+            extendContainer.PreviewStylusMove -= eraser.OnStylusMove;
+            extendContainer.PreviewStylusUp -= eraser.OnStylusUp;
+            extendContainer.StylusLeave -= eraser.OnStylusLeave;
+        }
+
         private void Release(bool isHitTest = true, bool isClearSelection = true)
         {
             //清理插件面板
@@ -343,6 +363,8 @@ namespace TalmeRen.WritingPaper.UserControls
 
             if (penCanvas != null)
             {
+                penCanvas.ChangeToEraser -= PenCanvas_ChangeToEraser;
+                penCanvas.EraseEnd -= PenCanvas_EraseEnd;
                 penCanvas.WritingStarted -= PenCanvas_WritingStarted;
                 penCanvas.WritingVerified -= PenCanvas_WritingVerified;
                 penCanvas.Writing -= PenCanvas_Writing;

@@ -166,7 +166,7 @@ namespace TalmeRen.WritingPaper.UserControls
             
             penCanvas.EraseStarted += PenCanvas_EraseStarted;
             penCanvas.Eraseing += PenCanvas_Eraseing;
-            penCanvas.EraseEnd += PenCanvas_EraseEnd;
+            penCanvas.EraseEnd += pointEraserCanvas_EraseEnd;
             penCanvas.EraserChanged += PenCanvas_EraserChanged;
         }
 
@@ -234,6 +234,11 @@ namespace TalmeRen.WritingPaper.UserControls
 
         private void PenCanvas_ChangeToEraser(object sender, StylusHandleEventArgs e)
         {
+            var eraserRing = e.Obj as EraserCanvas;
+            extendContainer.PreviewStylusDown += eraserRing.OnStylusDown;
+            extendContainer.PreviewStylusMove += eraserRing.OnStylusMove;
+            extendContainer.PreviewStylusUp += eraserRing.OnStylusUp;
+            extendContainer.StylusLeave += eraserRing.OnStylusLeave;
         }
 
         private void pointEraserCanvas_EraseEnd(object sender, EraserHandleEventArgs e)
@@ -266,7 +271,7 @@ namespace TalmeRen.WritingPaper.UserControls
                 penCanvas.WritingEnd -= PenCanvas_WritingEnd;
                 penCanvas.EraseStarted -= PenCanvas_EraseStarted;
                 penCanvas.Eraseing -= PenCanvas_Eraseing;
-                penCanvas.EraseEnd -= PenCanvas_EraseEnd;
+                penCanvas.EraseEnd -= pointEraserCanvas_EraseEnd;
                 penCanvas.EraserChanged -= PenCanvas_EraserChanged;
             }
 

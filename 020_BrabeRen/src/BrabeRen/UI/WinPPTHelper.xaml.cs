@@ -482,6 +482,7 @@ namespace BrabeRen.UI
                     {
                         ucBottomToolBar.rdoEraser.IsChecked = true;
                         ucBottomToolBar.rdoCircleEraser.IsChecked = true;
+                        ucBottomToolBar.rdoCircleEraser.Command.Execute(ucBottomToolBar.rdoCircleEraser.CommandParameter);
                     }
                 }
             }

@@ -434,6 +434,7 @@ namespace BrabeRen.UI
                 {
                     ucBottomToolBar.rdoEraser.IsChecked = true;
                     ucBottomToolBar.rdoCircleEraser.IsChecked = true;
+                    ucBottomToolBar.rdoCircleEraser.Command.Execute(ucBottomToolBar.rdoCircleEraser.CommandParameter);
                 }
             }
         }

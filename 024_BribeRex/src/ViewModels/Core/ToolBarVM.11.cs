@@ -216,7 +216,7 @@ namespace BribeRex.ViewModels.Core
                 return;
             }
             ClosePPTMagnifier();
-            var magnifier = new MagnifierSpotlight(GetToolbarScreen(host), host) { IsMagnifier = true };
+            var magnifier = new MagnifierSpotlight(GetToolbarScreen(host), host) { IsMagnifier = true, VisualContent = ServiceRegistry.Get<ElementManager>().Get<TeachingModeGrid>() };
             magnifier.Closed += (s, e) =>
             {
                 if (_pptHelperMagnifier == magnifier)
