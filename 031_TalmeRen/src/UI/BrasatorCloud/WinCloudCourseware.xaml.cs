@@ -157,6 +157,7 @@ namespace TalmeRen.UI.BrasatorCloud
             subAddCloudCourseware.Owner = this;
             subAddCloudCourseware.btnClose.Click += btnClose_Click;
             subAddCloudCourseware.btnReturn.Click += SubReturn_Click;
+            subAddCloudCourseware.btnOk.Click += CreateCourseware_Click;
             subUserInfo.CloseEvent += CloseUserInfo;
             subUserInfo.ChangedCurrentSubjectEvent += ChangedCurrentSubject_Handle;
             // Closing stays disabled until the dispatcher first reaches ApplicationIdle after

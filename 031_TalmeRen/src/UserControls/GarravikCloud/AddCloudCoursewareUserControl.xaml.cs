@@ -84,7 +84,7 @@ namespace TalmeRen.UserControls.GarravikCloud
                 return;
             }
 
-            // A single click only selects the theme. Creating courseware needs a double-click.
+            // A single click only selects the theme. Creating courseware needs a double-click or 确定.
             listBox.SelectedItem = selectedItem;
         }
 

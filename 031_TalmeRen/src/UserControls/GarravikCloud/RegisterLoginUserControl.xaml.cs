@@ -152,6 +152,14 @@ namespace TalmeRen.UserControls.GarravikCloud
                 pbHiddenPwd.Password = string.Empty;
             }
         }
+
+        /// <summary>
+        /// 密码框内容交给PasswordChangedCommand，它按密码框名称取值
+        /// </summary>
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            RegisterLoginVM?.PasswordChangedCommand.Execute(sender);
+        }
         #endregion
 
         #region USB登录代码

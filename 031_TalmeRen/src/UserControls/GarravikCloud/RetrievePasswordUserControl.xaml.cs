@@ -34,6 +34,14 @@ namespace TalmeRen.UserControls.GarravikCloud
             this.pbRetrieveConfirmPassword.Password = string.Empty;
         }
 
+        /// <summary>
+        /// 密码框内容交给PasswordChangedCommand，它按密码框名称取值
+        /// </summary>
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            (this.DataContext as RegisterLoginViewModel)?.PasswordChangedCommand.Execute(sender);
+        }
+
         private void RetrievePasswordUserControl_Loaded(object sender, RoutedEventArgs e)
         {
             if (this.DataContext is RegisterLoginViewModel)

@@ -62,6 +62,14 @@ namespace TalmeRen.UserControls.GarravikCloud
         }
 
         /// <summary>
+        /// 密码框内容交给PasswordChangedCommand，它按密码框名称取值
+        /// </summary>
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            (this.DataContext as RegisterLoginViewModel)?.PasswordChangedCommand.Execute(sender);
+        }
+
+        /// <summary>
         /// Both clear-button templates share this handler. It resets the province, city and area
         /// selections along with the dependent city, area and school lists.
         /// </summary>

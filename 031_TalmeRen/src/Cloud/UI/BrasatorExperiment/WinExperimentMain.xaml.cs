@@ -165,6 +165,19 @@ namespace TalmeRen.Cloud.UI.BrasatorExperiment
             ExperimentView?.LoadLabSubjectPhaseListCommand.Execute(null);
         }
 
+        /// <summary>
+        /// A pick in either list reloads the favourites for the chosen phase and subject.
+        /// </summary>
+        private void cbClass_DropDownClosed(object sender, EventArgs e)
+        {
+            ExperimentView?.SelectedPhaseItemChangedCommand.Execute(null);
+        }
+
+        private void cbSubject_DropDownClosed(object sender, EventArgs e)
+        {
+            ExperimentView?.SelectedSubjectItemChangedCommand.Execute(null);
+        }
+
         private void TextBox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
