@@ -74,5 +74,30 @@ namespace TalmeRen.UserControls.OptionViews.Children
                 MouseHelper.SliderMouseWheel(sender as Slider, e.Delta, null, null);
             }
         }
+
+        private void CpFillColor_SelectColorEnd(object sender, System.Windows.RoutedEventArgs e)
+        {
+            (this.DataContext as DesignerVM).G3DSelectedFillColorEndCommand.Execute();
+        }
+
+        private void CpBorderColor_SelectColorStarted(object sender, System.Windows.RoutedEventArgs e)
+        {
+            (this.DataContext as DesignerVM).G3DChangeBorderColorStartCommand.Execute();
+        }
+
+        private void CpBorderColor_SelectColorEnd(object sender, System.Windows.RoutedEventArgs e)
+        {
+            (this.DataContext as DesignerVM).G3DChangeBorderColorEndCommand.Execute();
+        }
+
+        private void NudExpandPackTimeSpan_OnLostFocus(object sender, System.Windows.RoutedEventArgs e)
+        {
+            (this.DataContext as DesignerVM).G3DExpandPackByTimespanCommand.Execute();
+        }
+
+        private void SliderExpandPackTimeSpan_PreviewMouseUp(object sender, MouseButtonEventArgs e)
+        {
+            (this.DataContext as DesignerVM).G3DExpandPackByTimespanCommand.Execute();
+        }
     }
 }

@@ -315,5 +315,32 @@ namespace TalmeRen.UserControls.OptionViews.Children
             e.Handled = true;
             MouseHelper.SliderMouseWheel(sender as Slider, e.Delta, DesignerVM.ItemRotateResizeMoveHistoryStarted, DesignerVM.ItemRotateResizeMoveHistoryEnd);
         }
+
+        //边框颜色
+        private void cpGeometryCircleBorderColor_SelectColorStarted(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeGeometryCircleBorderColorStartedCommand.Execute();
+        }
+        private void cpGeometryCircleBorderColor_SelectColorChanged(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeGeometryCircleBorderColorCommand.Execute(e.OriginalSource);
+        }
+        private void cpGeometryCircleBorderColor_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeGeometryCircleBorderColorEndCommand.Execute();
+        }
+        //填充颜色
+        private void cpGeometryCircleFillColor_SelectColorStarted(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeGeometryCircleFillColorStartedCommand.Execute();
+        }
+        private void cpGeometryCircleFillColor_SelectColorChanged(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeGeometryCircleFillColorCommand.Execute(e.OriginalSource);
+        }
+        private void cpGeometryCircleFillColor_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeGeometryCircleFillColorEndCommand.Execute();
+        }
     }
 }

@@ -376,6 +376,21 @@ namespace TalmeRen.UserControls.OptionViews.Children
             }
         }
 
+        private void CpImageFrameColor_SelectColorStarted(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeImageFrameStartedCommand.Execute();
+        }
+
+        private void CpImageFrameColor_SelectColorChanged(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeImageFrameCommand.Execute(e.OriginalSource);
+        }
+
+        private void CpImageFrameColor_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeImageFrameEndCommand.Execute();
+        }
+
         private void lstImageFrameBox_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             // Opens the undo step that ChangeImageFrameEndCommand closes on mouse-up.

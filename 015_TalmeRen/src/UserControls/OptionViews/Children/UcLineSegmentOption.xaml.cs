@@ -94,5 +94,20 @@ namespace TalmeRen.UserControls.OptionViews.Children
                 MouseHelper.SliderMouseWheel(sender as Slider, e.Delta);
             }
         }
+
+        private void CpFillColor_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            (this.DataContext as DesignerVM).LineSegmentSelectedFillColorEndCommand.Execute();
+        }
+
+        private void CpBorderColor_SelectColorStarted(object sender, RoutedEventArgs e)
+        {
+            (this.DataContext as DesignerVM).LineSegmentChangeBorderColorStartCommand.Execute();
+        }
+
+        private void CpBorderColor_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            (this.DataContext as DesignerVM).LineSegmentChangeBorderColorEndCommand.Execute();
+        }
     }
 }

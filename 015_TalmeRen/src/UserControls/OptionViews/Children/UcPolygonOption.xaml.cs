@@ -386,5 +386,37 @@ namespace TalmeRen.UserControls.OptionViews.Children
             MouseHelper.SliderMouseWheel(sender as Slider, e.Delta, this.DesignerVM.PolygonHistoryStarted, this.DesignerVM.PolygonHistoryEnd);
         }
         #endregion
+
+        #region 颜色选择器
+        private void cpPolygonBorderColor_SelectColorStarted(object sender, RoutedEventArgs e)
+        {
+            this.DesignerVM.ChangePolygonBorderColorStartedCommand.Execute();
+        }
+
+        private void cpPolygonBorderColor_SelectColorChanged(object sender, RoutedEventArgs e)
+        {
+            this.DesignerVM.ChangePolygonBorderColorCommand.Execute(e.OriginalSource);
+        }
+
+        private void cpPolygonBorderColor_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            this.DesignerVM.ChangePolygonBorderColorEndCommand.Execute();
+        }
+
+        private void cpPolygonFillColor_SelectColorStarted(object sender, RoutedEventArgs e)
+        {
+            this.DesignerVM.ChangePolygonFillColorStartedCommand.Execute();
+        }
+
+        private void cpPolygonFillColor_SelectColorChanged(object sender, RoutedEventArgs e)
+        {
+            this.DesignerVM.ChangePolygonFillColorCommand.Execute(e.OriginalSource);
+        }
+
+        private void cpPolygonFillColor_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            this.DesignerVM.ChangePolygonFillColorEndCommand.Execute();
+        }
+        #endregion
     }
 }

@@ -330,6 +330,36 @@ namespace TalmeRen.UserControls.OptionViews.Children
                 DesignerVM.ShapeHistoryEnd);
         }
 
+        private void cpShapeFillColor_SelectColorStarted(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeShapeFillColorStartedCommand.Execute();
+        }
+
+        private void cpShapeFillColor_SelectColorChanged(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeShapeFillColorCommand.Execute(e.OriginalSource);
+        }
+
+        private void cpShapeFillColor_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeShapeFillColorEndCommand.Execute();
+        }
+
+        private void cpShapeBorderColor_SelectColorStarted(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeShapeBorderColorStartedCommand.Execute();
+        }
+
+        private void cpShapeBorderColor_SelectColorChanged(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeShapeBorderColorCommand.Execute(e.OriginalSource);
+        }
+
+        private void cpShapeBorderColor_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.ChangeShapeBorderColorEndCommand.Execute();
+        }
+
         #endregion
     }
 }
