@@ -168,5 +168,10 @@ namespace TalmeRen.UserControls.OptionViews.Children
                 }
             }
         }
+
+        private void colorPicker_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            DesignerVM.GameBrushChangedCommand.Execute(e.OriginalSource);
+        }
     }
 }

@@ -146,6 +146,14 @@ namespace TalmeRen.UserControls.OptionViews.Children
         }
 
         /// <summary>
+        /// 纯色颜色选择事件
+        /// </summary>
+        private void PageBackgroundPicker_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            ServiceRegistry.DesignerVM.ChangePageBackgroundByColorCommand.Execute(e.OriginalSource);
+        }
+
+        /// <summary>
         /// 渐变颜色选择事件
         /// </summary>
         private void GradientPicker_SelectColorEnd(object sender, RoutedEventArgs e)

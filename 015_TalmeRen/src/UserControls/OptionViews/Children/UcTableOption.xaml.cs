@@ -1,8 +1,10 @@
 using BribeRex.Designer.DesignerItems;
+using BribeRex.ViewModels.Core;
 using TalmeRen.UserControls.OptionViews.Interface;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 
 namespace TalmeRen.UserControls.OptionViews.Children
 {
@@ -89,6 +91,32 @@ namespace TalmeRen.UserControls.OptionViews.Children
             {
                 UnMergeCellButton.IsEnabled = isEnable;
             }
+        }
+
+        private void cellBackgroundColorPicker_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            (DataContext as DesignerVM).SetCellBackgroundCommand.Execute((Color)e.OriginalSource);
+        }
+
+        private void borderBrushColorPicker_SelectColorEnd(object sender, RoutedEventArgs e)
+        {
+            (DataContext as DesignerVM).SetTableBorderBrushCommand.Execute((Color)e.OriginalSource);
+        }
+
+        /// <summary>
+        /// The index is passed as is: the command adds one, so the first item sets thickness 1.
+        /// </summary>
+        private void borderThiness_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            (DataContext as DesignerVM).SetBorderThinessCommand.Execute(borderThiness.SelectedIndex);
+        }
+
+        /// <summary>
+        /// The index is the SWDottedStyle value, so the four items follow NULL, STYLE1, STYLE2, STYLE3.
+        /// </summary>
+        private void borderStyle_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            (DataContext as DesignerVM).SetBorderStyleCommand.Execute(borderStyle.SelectedIndex);
         }
 
         /// <summary>
