@@ -691,6 +691,34 @@ namespace TalmeRen.UserControls.ToolBar
             }
         }
 
+        /// <summary>
+        /// 选择笔粗细（序号0-3）
+        /// </summary>
+        private void listSelectPenSize_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            toolBarVM.ChangedPenSizeBySizeCommand.Execute(listSelectPenSize.SelectedIndex);
+        }
+
+        private void listTextureSelection_Loaded(object sender, RoutedEventArgs e)
+        {
+            toolBarVM.LoadedTextureSelectionCommand.Execute();
+        }
+
+        private void listTextureSelection_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            toolBarVM.ChangedTextureSelectionCommand.Execute();
+        }
+
+        private void listObjectSelection_Loaded(object sender, RoutedEventArgs e)
+        {
+            toolBarVM.LoadedObjectSelectionCommand.Execute();
+        }
+
+        private void listObjectSelection_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            toolBarVM.ChangedObjectSelectionCommand.Execute();
+        }
+
         #region 功能页面UI操作
 
         /// <summary>

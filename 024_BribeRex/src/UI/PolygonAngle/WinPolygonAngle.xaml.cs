@@ -41,6 +41,22 @@ namespace BribeRex.UI.PolygonAngle
             }
         }
 
+        // Each angle box hands itself (its Tag is the point's ID) to the view model's angle commands.
+        private void tbAngle_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            (DataContext as PolygonAngleViewModel)?.AngleChangedCommand.Execute(sender);
+        }
+
+        private void tbAngle_GotFocus(object sender, RoutedEventArgs e)
+        {
+            (DataContext as PolygonAngleViewModel)?.AngleGotFocusCommand.Execute((sender as TextBox).Tag);
+        }
+
+        private void tbAngle_LostFocus(object sender, RoutedEventArgs e)
+        {
+            (DataContext as PolygonAngleViewModel)?.AngleLostFocusCommand.Execute((sender as TextBox).Tag);
+        }
+
         /// <summary>
         ///     窗口拖动
         /// </summary>
