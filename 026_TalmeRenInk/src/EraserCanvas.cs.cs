@@ -303,6 +303,30 @@ namespace TalmeRen.Ink
 		#region 鼠标和笔
 
 		/// <summary>
+		/// 接上笔输入：笔事件取自承载本画布的面板
+		/// </summary>
+		/// <param name="host">放置本画布的面板</param>
+		public void HookStylus(UIElement host)
+		{
+			host.PreviewStylusDown += OnStylusDown;
+			host.PreviewStylusMove += OnStylusMove;
+			host.PreviewStylusUp += OnStylusUp;
+			host.StylusLeave += OnStylusLeave;
+		}
+
+		/// <summary>
+		/// 解除 HookStylus 接在面板上的笔事件
+		/// </summary>
+		/// <param name="host">放置本画布的面板</param>
+		public void UnhookStylus(UIElement host)
+		{
+			host.PreviewStylusDown -= OnStylusDown;
+			host.PreviewStylusMove -= OnStylusMove;
+			host.PreviewStylusUp -= OnStylusUp;
+			host.StylusLeave -= OnStylusLeave;
+		}
+
+		/// <summary>
 		/// 笔刷下事件
 		/// </summary>
 		/// <param name="sender"></param>

@@ -20,22 +20,7 @@ namespace TalmeRen.Ink
             PreviewMouseDown += OnPreviewMouseDown;
             PreviewMouseMove += OnPreviewMouseMove;
             PreviewMouseUp += OnPreviewMouseUp;
-            host.PreviewStylusDown += OnStylusDown;
-            host.PreviewStylusMove += OnStylusMove;
-            host.PreviewStylusUp += OnStylusUp;
-            host.StylusLeave += OnStylusLeave;
-        }
-
-        /// <summary>
-        /// 解除 HookInput 接在面板上的笔事件
-        /// </summary>
-        /// <param name="host">放置本画布的面板</param>
-        public void UnhookStylus(UIElement host)
-        {
-            host.PreviewStylusDown -= OnStylusDown;
-            host.PreviewStylusMove -= OnStylusMove;
-            host.PreviewStylusUp -= OnStylusUp;
-            host.StylusLeave -= OnStylusLeave;
+            HookStylus(host);
         }
 
         /// <summary>

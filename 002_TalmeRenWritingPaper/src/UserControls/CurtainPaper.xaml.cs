@@ -241,11 +241,7 @@ namespace TalmeRen.WritingPaper.UserControls
 
         private void PenCanvas_ChangeToEraser(object sender, StylusHandleEventArgs e)
         {
-            var eraserRing = e.Obj as EraserCanvas;
-            this.extendContainer.PreviewStylusDown += eraserRing.OnStylusDown;
-            this.extendContainer.PreviewStylusMove += eraserRing.OnStylusMove;
-            this.extendContainer.PreviewStylusUp += eraserRing.OnStylusUp;
-            this.extendContainer.StylusLeave += eraserRing.OnStylusLeave;
+            (e.Obj as EraserCanvas).HookStylus(this.extendContainer);
         }
 
         /// <summary>

@@ -339,20 +339,12 @@ namespace TalmeRen.WritingPaper.UserControls
 
         private void PenCanvas_ChangeToEraser(object sender, StylusHandleEventArgs e)
         {
-            var eraserRing = e.Obj as EraserCanvas;
-            extendContainer.PreviewStylusDown += eraserRing.OnStylusDown;
-            extendContainer.PreviewStylusMove += eraserRing.OnStylusMove;
-            extendContainer.PreviewStylusUp += eraserRing.OnStylusUp;
-            extendContainer.StylusLeave += eraserRing.OnStylusLeave;
+            (e.Obj as EraserCanvas).HookStylus(extendContainer);
         }
 
         private void PenCanvas_EraseEnd(object sender, EraserHandleEventArgs e)
         {
-            EraserCanvas eraser = sender as EraserCanvas;
-            extendContainer.PreviewStylusDown -= eraser.OnStylusDown;
-            extendContainer.PreviewStylusMove -= eraser.OnStylusMove;
-            extendContainer.PreviewStylusUp -= eraser.OnStylusUp;
-            extendContainer.StylusLeave -= eraser.OnStylusLeave;
+            (sender as EraserCanvas).UnhookStylus(extendContainer);
         }
 
         private void Release(bool isHitTest = true, bool isClearSelection = true)

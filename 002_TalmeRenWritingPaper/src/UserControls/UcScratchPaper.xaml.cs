@@ -234,11 +234,7 @@ namespace TalmeRen.WritingPaper.UserControls
 
         private void PenCanvas_ChangeToEraser(object sender, StylusHandleEventArgs e)
         {
-            var eraserRing = e.Obj as EraserCanvas;
-            extendContainer.PreviewStylusDown += eraserRing.OnStylusDown;
-            extendContainer.PreviewStylusMove += eraserRing.OnStylusMove;
-            extendContainer.PreviewStylusUp += eraserRing.OnStylusUp;
-            extendContainer.StylusLeave += eraserRing.OnStylusLeave;
+            (e.Obj as EraserCanvas).HookStylus(extendContainer);
         }
 
         private void pointEraserCanvas_EraseEnd(object sender, EraserHandleEventArgs e)
