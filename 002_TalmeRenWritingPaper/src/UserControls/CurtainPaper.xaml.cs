@@ -165,7 +165,7 @@ namespace TalmeRen.WritingPaper.UserControls
 
             this.penCanvas.EraseStarted += PenCanvas_EraseStarted;
             this.penCanvas.Eraseing += PenCanvas_Eraseing;
-            this.penCanvas.EraseEnd += pointEraserCanvas_EraseEnd;
+            this.penCanvas.EraseEnd += PenCanvas_EraseEnd;
             this.penCanvas.EraserChanged += PenCanvas_EraserChanged;
         }
 
@@ -184,6 +184,8 @@ namespace TalmeRen.WritingPaper.UserControls
 
         private void PenCanvas_EraseEnd(object sender, EraserHandleEventArgs e)
         {
+            // The pen canvas's own end comes from the palm eraser ring that ChangeToEraser hooked.
+            (sender as EraserCanvas).UnhookStylus(this.extendContainer);
             if (eraserCore != null)
             {
                 eraserCore.OnEraseEnd(e);
@@ -294,7 +296,7 @@ namespace TalmeRen.WritingPaper.UserControls
                 this.penCanvas.ColletedStroke -= PenCanvas_ColletedStroke;
                 this.penCanvas.EraseStarted -= PenCanvas_EraseStarted;
                 this.penCanvas.Eraseing -= PenCanvas_Eraseing;
-                this.penCanvas.EraseEnd -= pointEraserCanvas_EraseEnd;
+                this.penCanvas.EraseEnd -= PenCanvas_EraseEnd;
                 this.penCanvas.EraserChanged -= PenCanvas_EraserChanged;
             }
 

@@ -166,7 +166,7 @@ namespace TalmeRen.WritingPaper.UserControls
             
             penCanvas.EraseStarted += PenCanvas_EraseStarted;
             penCanvas.Eraseing += PenCanvas_Eraseing;
-            penCanvas.EraseEnd += pointEraserCanvas_EraseEnd;
+            penCanvas.EraseEnd += PenCanvas_EraseEnd;
             penCanvas.EraserChanged += PenCanvas_EraserChanged;
         }
 
@@ -177,6 +177,8 @@ namespace TalmeRen.WritingPaper.UserControls
 
         private void PenCanvas_EraseEnd(object sender, EraserHandleEventArgs e)
         {
+            // The pen canvas's own end comes from the palm eraser ring that ChangeToEraser hooked.
+            (sender as EraserCanvas).UnhookStylus(extendContainer);
             eraserCore?.OnEraseEnd(e);
         }
 
@@ -267,7 +269,7 @@ namespace TalmeRen.WritingPaper.UserControls
                 penCanvas.WritingEnd -= PenCanvas_WritingEnd;
                 penCanvas.EraseStarted -= PenCanvas_EraseStarted;
                 penCanvas.Eraseing -= PenCanvas_Eraseing;
-                penCanvas.EraseEnd -= pointEraserCanvas_EraseEnd;
+                penCanvas.EraseEnd -= PenCanvas_EraseEnd;
                 penCanvas.EraserChanged -= PenCanvas_EraserChanged;
             }
 
