@@ -1,5 +1,6 @@
 using TalmeRen.Ink;
 using TalmeRen.WritingPaper.Model;
+using TalmeRen.WritingPaper.EraseCore;
 using TalmeRen.WritingPaper.ViewModel;
 using System;
 using System.Threading.Tasks;
@@ -106,7 +107,7 @@ namespace TalmeRen.WritingPaper.UserControls
         #region 工具栏事件
         private void CircleToolBar_SelectPencil(object sender, EventArgs e)
         {
-            SetPaint(SWOperationType.Pencil);
+            SetPaint(SWOperationType.WritingPaintPen);
         }
 
         private void CircleToolBar_SelectBrush(object sender, EventArgs e)
@@ -134,7 +135,7 @@ namespace TalmeRen.WritingPaper.UserControls
 
             switch (type)
             {
-                case SWOperationType.Pencil:
+                case SWOperationType.WritingPaintPen:
                     penfile = $"pack://application:,,,/TalmeRen.WritingPaper;component/Images/pencil_{currentPaintSize}.png";
                     break;
                 case SWOperationType.BrushPen:
@@ -296,6 +297,9 @@ namespace TalmeRen.WritingPaper.UserControls
 
             penCanvas.ChangeToEraser += PenCanvas_ChangeToEraser;
             penCanvas.EraseEnd += PenCanvas_EraseEnd;
+            penCanvas.EraseStarted += PenCanvas_EraseStarted;
+            penCanvas.Eraseing += PenCanvas_Eraseing;
+            penCanvas.EraserChanged += PenCanvas_EraserChanged;
             penCanvas.WritingStarted += PenCanvas_WritingStarted;
             penCanvas.WritingVerified += PenCanvas_WritingVerified;
             penCanvas.Writing += PenCanvas_Writing;
@@ -345,6 +349,31 @@ namespace TalmeRen.WritingPaper.UserControls
         private void PenCanvas_EraseEnd(object sender, EraserHandleEventArgs e)
         {
             (sender as EraserCanvas).UnhookStylus(extendContainer);
+            eraserCore?.OnEraseEnd(e);
+        }
+
+        /// <summary>
+        /// 橡皮核心
+        /// </summary>
+        private PointEraseCore eraserCore;
+
+        private void PenCanvas_EraseStarted(object sender, EraserHandleEventArgs e)
+        {
+            // The palm erases the strokes of the page shown at erase start.
+            if (eraserCore == null)
+                eraserCore = new PointEraseCore();
+            eraserCore.SetErasePage(ucCurrentPaper);
+            eraserCore.OnEraseStarted(e);
+        }
+
+        private void PenCanvas_Eraseing(object sender, EraserHandleEventArgs e)
+        {
+            eraserCore?.OnEraseing(e);
+        }
+
+        private void PenCanvas_EraserChanged(object sender, EraserHandleEventArgs e)
+        {
+            eraserCore?.OnEraseChanged(e);
         }
 
         private void Release(bool isHitTest = true, bool isClearSelection = true)
@@ -357,6 +386,9 @@ namespace TalmeRen.WritingPaper.UserControls
             {
                 penCanvas.ChangeToEraser -= PenCanvas_ChangeToEraser;
                 penCanvas.EraseEnd -= PenCanvas_EraseEnd;
+                penCanvas.EraseStarted -= PenCanvas_EraseStarted;
+                penCanvas.Eraseing -= PenCanvas_Eraseing;
+                penCanvas.EraserChanged -= PenCanvas_EraserChanged;
                 penCanvas.WritingStarted -= PenCanvas_WritingStarted;
                 penCanvas.WritingVerified -= PenCanvas_WritingVerified;
                 penCanvas.Writing -= PenCanvas_Writing;
