@@ -5,10 +5,10 @@
 // what is written goes into those files, so a list shows what was added; the school's own data (classes,
 // students, comment templates, games, grades, subjects, questions, poems) is read from the files placed there.
 // Sign-in is a plain stand-in: any account given (password, SMS code, USB key, QR scan) is accepted, kept in
-// users.json, and gets a user and a ticket (an SMS code signs in the user of that phone); tickets live in memory.
+// users.json, and gets a user and a ticket (an account that is a user's phone signs in that user); tickets live in memory.
 // Paths under /api/saas/ need a live ticket in the "ticket" header and get 401 with an empty body without one.
-// Verification codes are not sent: each is written to the console and codes.json, and a sign-up or password
-// reset needs the last one sent to its address; a sign-up under a name already taken is refused.
+// Verification codes are not sent: each is written to the console and codes.json, and a sign-up, password
+// reset or SMS-code sign-in needs the last one sent to its address; a sign-up under a name already taken is refused.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -336,7 +336,8 @@ namespace CloudServer
         }
 
         /// <summary>
-        /// Accepts the account it is given: a new account is added to users.json, with the school of school.json.
+        /// Accepts the account it is given, a login name or a user's phone: a new account is added to users.json, with
+        /// the school of school.json.
         /// </summary>
         private Reply SignIn(string login)
         {
@@ -344,9 +345,10 @@ namespace CloudServer
             {
                 return Json(new JObject { ["code"] = 400, ["msg"] = "账号不能为空" }, 400);
             }
-            var user = User(login) ?? AddUser(login, new JObject());
+            var user = User(login) ?? (JObject)Read("users").FirstOrDefault(u => (string)((JObject)u).GetValue("phone", StringComparison.OrdinalIgnoreCase) == login)
+                ?? AddUser(login, new JObject());
             string ticket = Guid.NewGuid().ToString("N");
-            sessions[ticket] = login;
+            sessions[ticket] = (string)user["loginName"];
             return Json(UserReply(user, ticket));
         }
 
@@ -383,13 +385,13 @@ namespace CloudServer
         }
 
         /// <summary>
-        /// The user whose phone it is; a phone nobody has is taken as the account, like a password login.
+        /// With the last code sent to the phone: the user whose phone it is; a phone nobody has is taken as the account,
+        /// like a password login.
         /// </summary>
         private Reply SignInByPhone(Call call)
         {
             string phone = Text(call.Body, "phone");
-            var user = Read("users").FirstOrDefault(u => (string)((JObject)u).GetValue("phone", StringComparison.OrdinalIgnoreCase) == phone && phone != "");
-            return SignIn(user != null ? (string)user["loginName"] : phone);
+            return WrongCode(call, phone, "phoneCode") ?? SignIn(phone);
         }
 
         private Reply ObtainKey(Call call)

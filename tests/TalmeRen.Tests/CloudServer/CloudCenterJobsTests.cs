@@ -217,7 +217,7 @@ namespace TalmeRen.Tests.CloudServer
         }
 
         [Fact]
-        public void PhoneCodeSignIn_GivesTheSignedUpUser_AndTheSameNameCannotSignUpAgain()
+        public void PhoneSignIns_GiveTheSignedUpUser_TheCodeOneOnlyWithTheCodeSent_AndTheSameNameCannotSignUpAgain()
         {
             var cloud = CloudCenter.Instance;
             cloud.GetVerifyCode(null, strRegisterMobile: "13911110001");
@@ -227,7 +227,14 @@ namespace TalmeRen.Tests.CloudServer
             Assert.Equal(200, cloud.Login(new[] { "xinlaoshi", "pw1" }, LoginType.PasswordLogin).Code);
             cloud.AddCloudCourseware(cloud.SwUserInfo.StrTicket, "lesson.xbd", 10, "courseware/x.xbd");
 
+            // The sign-in view takes only a phone as the account.
+            Assert.Equal(200, cloud.Login(new[] { "13911110001", "pw1" }, LoginType.PasswordLogin).Code);
+            Assert.Equal("xinlaoshi", cloud.SwUserInfo.StrloginName);
+
             Assert.Equal(200, cloud.GetVerifyCode("13911110001").Code);
+            var wrongCode = cloud.Login(new[] { "13911110001", "000000" }, LoginType.VerificationCodelogin);
+            Assert.Equal(400, wrongCode.Code);
+            Assert.Equal("验证码错误", wrongCode.Msg);
             Assert.Equal(200, cloud.Login(new[] { "13911110001", CodeSentTo("13911110001") }, LoginType.VerificationCodelogin).Code);
             Assert.Equal("xinlaoshi", cloud.SwUserInfo.StrloginName);
             Assert.Equal("实验小学", cloud.SwUserInfo.StrSchoolName);
