@@ -160,6 +160,14 @@ namespace TalmeRen.UserControls.GarravikCloud
         {
             RegisterLoginVM?.PasswordChangedCommand.Execute(sender);
         }
+
+        /// <summary>
+        /// 选中记住的账号交给LoginHistorySelectionCommand，它在下拉打开时按选中项填入记住的密码
+        /// </summary>
+        private void cbxLoginUserName_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            RegisterLoginVM?.LoginHistorySelectionCommand.Execute(sender);
+        }
         #endregion
 
         #region USB登录代码

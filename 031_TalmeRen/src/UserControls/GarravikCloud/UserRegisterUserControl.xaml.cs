@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace TalmeRen.UserControls.GarravikCloud
 {
@@ -67,6 +68,14 @@ namespace TalmeRen.UserControls.GarravikCloud
         private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
             (this.DataContext as RegisterLoginViewModel)?.PasswordChangedCommand.Execute(sender);
+        }
+
+        /// <summary>
+        /// 地区列表项点击交给RegionSelectionCommand，它按ListBoxItem的Content取省、市、区
+        /// </summary>
+        private void RegionItem_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            (this.DataContext as RegisterLoginViewModel)?.RegionSelectionCommand.Execute(sender);
         }
 
         /// <summary>
