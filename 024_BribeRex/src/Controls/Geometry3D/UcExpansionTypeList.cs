@@ -35,6 +35,9 @@ namespace BribeRex.Controls.Geometry3D
 
         private void UcExpansionTypeList_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            // 命令从 e.Source 的 DataContext 取展开方式：以被点击的列表项为 Source 另建事件参数（路由中的 e.Source 不可改）
+            var container = e.OriginalSource is DependencyObject d ? ContainerFromElement(d) as ListBoxItem : null;
+            if (container != null) e = new MouseButtonEventArgs(e.MouseDevice, e.Timestamp, e.ChangedButton) { RoutedEvent = e.RoutedEvent, Source = container };
             if (Command != null && Command.CanExecute(e))
             {
                 Command.Execute(e);

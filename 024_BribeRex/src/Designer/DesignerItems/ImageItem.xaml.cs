@@ -215,6 +215,13 @@ namespace BribeRex.Designer.DesignerItems
             //此绑定模式是为了更新拉伸属性的值到elements中
             bindingHeight.Mode = BindingMode.TwoWay;
             clippingImage.SetBinding(ClippingImage.ClipHeightRatioProperty, bindingHeight);
+
+            // 图片边框：颜色、粗细、样式与图片尺寸取自元素
+            frame.SetBinding(ImageFrame.StrokeProperty, new Binding("StrStrokeColor") { Converter = new BribeRex.Converters.StringToBrushConverter() });
+            frame.SetBinding(ImageFrame.StrokeThicknessProperty, new Binding("IntStrokeThickness"));
+            frame.SetBinding(ImageFrame.FrameStyleProperty, new Binding("SwImageFrameStyle"));
+            frame.SetBinding(ImageFrame.ImageWidthProperty, new Binding("DblWidth"));
+            frame.SetBinding(ImageFrame.ImageHeightProperty, new Binding("DblHeight"));
         }
 
         /// <summary>

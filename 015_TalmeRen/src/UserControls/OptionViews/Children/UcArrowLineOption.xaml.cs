@@ -111,6 +111,11 @@ namespace TalmeRen.UserControls.OptionViews.Children
             }
         }
 
+        // 取色开始、结束之间的颜色改动记为一步撤销
+        private void CpLineColor_SelectColorStarted(object sender, RoutedEventArgs e) => DesignerVM.SWLineStartedExecuted();
+
+        private void CpLineColor_SelectColorEnd(object sender, RoutedEventArgs e) => DesignerVM.SWLineEndExecuted();
+
         private void SliderStrokeThickness_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             foreach (ISelectable designerItem in ServiceRegistry.Selection)

@@ -1,5 +1,7 @@
+using BribeRex.ViewModels.Core;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace TalmeRen.UserControls.OptionViews.Children
 {
@@ -31,6 +33,19 @@ namespace TalmeRen.UserControls.OptionViews.Children
             // slider's Minimum and Maximum are coerced into that range.
             this.sldRow.Value = rowCount;
             this.sldCollum.Value = ColumnCount;
+        }
+
+        // 松开滑块时以滑块值设置田字格的行、列（填入行列时不触发）
+        private void sldRow_PreviewMouseUp(object sender, MouseButtonEventArgs e)
+        {
+            var command = (DataContext as DesignerVM).UcChsTableRowCommand;
+            if (command.CanExecute(sldRow.Value)) command.Execute(sldRow.Value);
+        }
+
+        private void sldCollum_PreviewMouseUp(object sender, MouseButtonEventArgs e)
+        {
+            var command = (DataContext as DesignerVM).UcChsTableColumnCommand;
+            if (command.CanExecute(sldCollum.Value)) command.Execute(sldCollum.Value);
         }
     }
 }

@@ -13,6 +13,7 @@ using BribeRex.Designer.DesignerItems.Game;
 using BribeRex.ViewModels.Core;
 
 using TalmeRen.Entity.Elements;
+using TalmeRen.Entity.Elements.Tables;
 using TalmeRen.UserControls.OptionViews.Interface;
 using TalmeRen.Utilities;
 
@@ -153,6 +154,11 @@ namespace TalmeRen.UserControls.OptionViews.Children
                 plShadow.IsEnabled = false;
                 plShadow.Opacity = 0.4;
             }
+
+            // 田字格：显示行列设置，并填入第一个田字格的行列
+            var chsTable = lstSelection.Count > 0 && lstSelection.All(p => p is ChsTableItem) ? (lstSelection[0] as DesignerItem).SwElement as SWChsTable : null;
+            ucChsTableCount.Visibility = chsTable != null ? Visibility.Visible : Visibility.Collapsed;
+            if (chsTable != null) ucChsTableCount.SetColumnAndRow(chsTable.IntRow, chsTable.IntColumn);
 
             // Counts only unlocked, top-level items (ParentID empty). Exactly 2 disables the
             // centre buttons; 1 or 3 leaves them enabled.
@@ -314,6 +320,11 @@ namespace TalmeRen.UserControls.OptionViews.Children
                 tempItem.SwElement.StrShadowColor = color.ToString();
             }
         }
+
+        // 取色开始、结束之间的阴影颜色改动记为一步撤销
+        private void CpShadowEffect_SelectColorStarted(object sender, RoutedEventArgs e) => DesignerVM.ShadowEffectStartedExecuted();
+
+        private void CpShadowEffect_SelectColorEnd(object sender, RoutedEventArgs e) => DesignerVM.ShadowEffectEndExecuted();
 
         //伪取色器阴影颜色
         private void BtnLightShadowEffect_ColorChangedEvent(object sender, RoutedEventArgs e)
