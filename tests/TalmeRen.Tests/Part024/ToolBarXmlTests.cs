@@ -32,41 +32,64 @@ namespace TalmeRen.Tests.Part024
         }
 
         /// <summary>
-        /// Every ToolBar of the file as the readers fill it; a ToolBarPicEntity is the TeachingToolBar
-        /// that also keeps a picture's GroupName.
+        /// Every ToolBar of the file as the readers fill it: GetPrepareToolBar makes a PrepareToolBar
+        /// and fills its own DicChildToolBar (which hides TeachingToolBar's), the others a
+        /// TeachingToolBar (a ToolBarPicEntity also keeps a picture's GroupName); children are read
+        /// only for a tool whose IsRadio is false.
         /// </summary>
-        private static List<ToolBarPicEntity> Read(string file, string root)
+        private static List<TeachingToolBar> Read(string file, string root)
         {
-            var tools = new List<ToolBarPicEntity>();
+            var tools = new List<TeachingToolBar>();
             foreach (var headTitle in XmlHelper.Instance.ReadXDocument(Load(file), root).Elements("HeadTitle"))
             {
                 foreach (var element in headTitle.Elements("ToolBar"))
                 {
-                    var tool = new ToolBarPicEntity
+                    var prepare = root == "PrepareToolBar" ? new PrepareToolBar() : null;
+                    var tool = (TeachingToolBar)prepare ?? new ToolBarPicEntity { StrGroupName = XmlHelper.Instance.XElementToString(element, "GroupName") };
+                    tool.HeadTitle = XmlHelper.Instance.XElementToString(headTitle, "Title");
+                    tool.Id = XmlHelper.Instance.XElementToString(element, "Id").ToInt32();
+                    tool.Title = XmlHelper.Instance.XElementToString(element, "Title");
+                    tool.Command = XmlHelper.Instance.XElementToString(element, "Command");
+                    tool.IsRadio = XmlHelper.Instance.XElementToString(element, "IsRadio").ToBool();
+                    tool.ObjParameter = XmlHelper.Instance.XElementToString(element, "ObjParameter");
+                    tool.StrSubjectName = XmlHelper.Instance.XElementToString(element, "StrSubjectName");
+                    foreach (var child in tool.IsRadio ? new XElement[0] : element.Elements("ChildToolBar"))
                     {
-                        HeadTitle = XmlHelper.Instance.XElementToString(headTitle, "Title"),
-                        Id = XmlHelper.Instance.XElementToString(element, "Id").ToInt32(),
-                        Title = XmlHelper.Instance.XElementToString(element, "Title"),
-                        Command = XmlHelper.Instance.XElementToString(element, "Command"),
-                        IsRadio = XmlHelper.Instance.XElementToString(element, "IsRadio").ToBool(),
-                        ObjParameter = XmlHelper.Instance.XElementToString(element, "ObjParameter"),
-                        StrSubjectName = XmlHelper.Instance.XElementToString(element, "StrSubjectName"),
-                        StrGroupName = XmlHelper.Instance.XElementToString(element, "GroupName")
-                    };
-                    foreach (var child in element.Elements("ChildToolBar"))
-                    {
-                        var childTool = new TeachingToolBarBase
-                        {
-                            Id = XmlHelper.Instance.XElementToString(child, "Id").ToInt32(),
-                            Command = XmlHelper.Instance.XElementToString(child, "Command"),
-                            ObjParameter = XmlHelper.Instance.XElementToString(child, "ObjParameter")
-                        };
-                        tool.DicChildToolBar[childTool.Id] = childTool;
+                        var childTool = prepare != null ? new PrepareToolBarBase() : new TeachingToolBarBase();
+                        childTool.Id = XmlHelper.Instance.XElementToString(child, "Id").ToInt32();
+                        childTool.Command = XmlHelper.Instance.XElementToString(child, "Command");
+                        childTool.ObjParameter = XmlHelper.Instance.XElementToString(child, "ObjParameter");
+                        if (prepare != null)
+                            prepare.DicChildToolBar[childTool.Id] = (PrepareToolBarBase)childTool;
+                        else
+                            tool.DicChildToolBar[childTool.Id] = childTool;
                     }
                     tools.Add(tool);
                 }
             }
             return tools;
+        }
+
+        /// <summary>
+        /// The children 015 UcSubjectBottomTool.BtnSubTool_Click opens in the popup.
+        /// </summary>
+        private static IEnumerable<TeachingToolBarBase> Children(TeachingToolBar tool)
+        {
+            return tool is PrepareToolBar prepare ? prepare.DicChildToolBar.Values : (IEnumerable<TeachingToolBarBase>)tool.DicChildToolBar.Values;
+        }
+
+        /// <summary>
+        /// Each file's tools in file order, a tool's children in brackets: a tool or child whose line
+        /// is gone fails.
+        /// </summary>
+        [Theory]
+        [InlineData("TeachingToolBar.xml", "TeachingToolBar", "1 2 3 4 5 6 7 9 8 11 12 13 14 15 16 17 18 32 33 34(1,2,3,4,5,6,7,8,9,10,11,12,13,14,15,16,17,18,19,20,21,22,23,24,25,26,27,28,29,30,31,32,33) 21 22 23 24 25 31(1,2)")]
+        [InlineData("PrepareToolBar.xml", "PrepareToolBar", "1 2 3 4 5 6 11 12 13 14 15 21 22 23 30 31 7 8 9 24 25 26 27 28 29 32(1,2,3) 41 42 43 44 45(1,2,3)")]
+        [InlineData("SubjectToolPicture.xml", "SubjectToolBar", "1 2 3")]
+        public void EveryToolOfTheFileIsRead(string file, string root, string layout)
+        {
+            var read = Read(file, root).Select(t => t.Id + (Children(t).Any() ? "(" + string.Join(",", Children(t).Select(c => c.Id)) + ")" : ""));
+            Assert.Equal(layout, string.Join(" ", read));
         }
 
         [Theory]
@@ -83,25 +106,30 @@ namespace TalmeRen.Tests.Part024
                 Assert.False(string.IsNullOrEmpty(tool.HeadTitle));
                 Assert.False(string.IsNullOrEmpty(tool.Title));
                 Assert.EndsWith("Command", tool.Command);
-                foreach (var child in tool.DicChildToolBar.Values)
+                foreach (var child in Children(tool))
                     Assert.EndsWith("Command", child.Command);
             }
         }
 
         /// <summary>
-        /// The chart tool hands each child's ObjParameter to AddExtendChartExcuted, which parses it as
-        /// an SWChartType; the curtain is a teaching tool. A tool missing from its file fails.
+        /// A chart child's ObjParameter is parsed by AddExtendChartExcuted as an SWChartType; a shape
+        /// child's by AddTeachingShapeExecuted as the SWElementType that the edit area draws, one of
+        /// the TEACHINGSHAPE1-33 that SWElementFactory makes an SWTeachingShape of.
         /// </summary>
         [Theory]
-        [InlineData("PrepareToolBar.xml", "PrepareToolBar", "AddExtendChartCommand", "Column,Column,Lines,Pie")]
-        [InlineData("TeachingToolBar.xml", "TeachingToolBar", "OpenCurtainCommand", "")]
-        public void ChartAndCurtainToolsAreOnTheirBars(string file, string root, string command, string parameters)
+        [InlineData("PrepareToolBar.xml", "PrepareToolBar")]
+        [InlineData("TeachingToolBar.xml", "TeachingToolBar")]
+        public void ChartAndShapeChildrenNameTheirKinds(string file, string root)
         {
-            var tool = Assert.Single(Read(file, root), t => t.Command == command);
-            var values = new[] { tool.ObjParameter }.Concat(tool.DicChildToolBar.Values.Select(c => c.ObjParameter));
-            Assert.Equal(parameters, string.Join(",", values));
-            foreach (var name in parameters.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-                Enum.Parse(typeof(TalmeRen.Enumerates.SWChartType), name);
+            var type = typeof(TalmeRen.Enumerates.SWElementType);
+            var shapes = Enum.GetNames(type).Where(n => n.StartsWith("TEACHINGSHAPE")).Select(n => Enum.Parse(type, n));
+            foreach (var child in Read(file, root).SelectMany(Children))
+            {
+                if (child.Command == "AddExtendChartCommand")
+                    Enum.Parse(typeof(TalmeRen.Enumerates.SWChartType), child.ObjParameter.ToString());
+                if (child.Command == "AddTeachingShapeCommand")
+                    Assert.Contains(Enum.Parse(type, child.ObjParameter.ToString()), shapes);
+            }
         }
 
         /// <summary>
@@ -120,15 +148,14 @@ namespace TalmeRen.Tests.Part024
             {
                 bool common = (tool.HeadTitle == "通用" || tool.HeadTitle == "云资源") && tool.StrSubjectName == "";
                 bool subject = tool.HeadTitle == "学科" && Subjects.Contains(tool.StrSubjectName);
-                bool shown = root == "SubjectToolBar" ? subject && tool.StrGroupName != null : common || subject;
+                bool shown = root == "SubjectToolBar" ? subject && (tool as ToolBarPicEntity).StrGroupName != null : common || subject;
                 Assert.True(shown, $"{file} {tool.Id} {tool.Title}: {tool.HeadTitle}/{tool.StrSubjectName}");
             }
         }
 
         /// <summary>
         /// The customise windows list only IsRadio tools (and choosing a subject puts only those on
-        /// the bar); the readers read a tool's children only when IsRadio is false, and the popup
-        /// opens them only under "学科".
+        /// the bar); a tool with children opens them in the popup instead.
         /// </summary>
         [Theory]
         [InlineData("TeachingToolBar.xml", "TeachingToolBar")]
@@ -137,8 +164,7 @@ namespace TalmeRen.Tests.Part024
         {
             foreach (var tool in Read(file, root))
             {
-                bool shown = tool.DicChildToolBar.Count > 0 ? !tool.IsRadio && tool.HeadTitle == "学科" : tool.IsRadio;
-                Assert.True(shown, $"{file} {tool.Id} {tool.Title}: IsRadio {tool.IsRadio}, {tool.DicChildToolBar.Count} children");
+                Assert.True(tool.IsRadio != Children(tool).Any(), $"{file} {tool.Id} {tool.Title}: IsRadio {tool.IsRadio}");
             }
         }
     }

@@ -441,15 +441,16 @@ namespace TalmeRen.UserControls.ToolBar
                 return;
             }
             var toolBar = btn.DataContext as TeachingToolBar;
-            // A non-radio tool with children opens the child panel, but only under the "学科"
-            // heading. Every other click hides the panel.
-            if (toolBar != null && !toolBar.IsRadio && toolBar.DicChildToolBar != null && toolBar.DicChildToolBar.Count > 0)
+            // GetPrepareToolBar fills PrepareToolBar's own DicChildToolBar, which hides TeachingToolBar's.
+            var children = toolBar is PrepareToolBar prepareToolBar ? prepareToolBar.DicChildToolBar?.Values : (IEnumerable<TeachingToolBarBase>)toolBar?.DicChildToolBar?.Values;
+            // A non-radio tool with children opens the child panel, under either heading, and
+            // nothing else: Click is raised before the button runs its command, so the parent's
+            // own command is taken off. Every other click hides the panel.
+            if (toolBar != null && !toolBar.IsRadio && children != null && children.Any())
             {
-                if (toolBar.HeadTitle == "学科")
-                {
-                    ucToolVM.LstSubjectToolChildren = new System.Collections.ObjectModel.ObservableCollection<TeachingToolBarBase>(toolBar.DicChildToolBar.Values);
-                    this.subTool.Visibility = Visibility.Visible;
-                }
+                btn.Command = null;
+                ucToolVM.LstSubjectToolChildren = new System.Collections.ObjectModel.ObservableCollection<TeachingToolBarBase>(children);
+                this.subTool.Visibility = Visibility.Visible;
             }
             else
             {
