@@ -230,13 +230,11 @@ namespace BribeRex.ViewModels.Core
             //加入模型
             if (starModelItem.StarType == SWStarType.Saturn)
             {
-                // Saturn also copies ring textures. Note that the thumbnail ring copy overwrites
-                // the ThumbnailMaterial set above, so a Saturn model ends with the ring image as
-                // its thumbnail material.
+                // Saturn also copies its ring textures, HD and thumbnail.
                 var imagePath = GlobalVariables.SWAppPath.StarPicPath + @"/saturn/hd_ring.png";
                 starData.HDRingMaterial = ImportFileHelper.CopyFile(imagePath).NewCopyedPath;
                 imagePath = GlobalVariables.SWAppPath.StarPicPath + @"/saturn/thumbnail_ring.png";
-                starData.ThumbnailMaterial = ImportFileHelper.CopyFile(imagePath).NewCopyedPath;
+                starData.ThumbnailRingMaterial = ImportFileHelper.CopyFile(imagePath).NewCopyedPath;
             }
             starModelItem.Data = starData;
             var designeritem = DesignerItemFactory.Create(starModelItem);
