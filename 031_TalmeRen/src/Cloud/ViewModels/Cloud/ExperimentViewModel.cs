@@ -748,6 +748,7 @@ namespace TalmeRen.Cloud.ViewModels.Cloud
                     FlashPlayerMini.Close();
                 }
                 FlashPlayerMini = new WinFlashPlayerMini(paramStrPath);
+                FlashPlayerMini.Closed += FlashPlayerMini_Closed;
                 FlashPlayerMini.Owner = Owner;
                 // The scale is the owner's size relative to 1180 by 757. For example, an owner
                 // 1770 wide and 1135.5 high gives a scale of 1.5 each way. The player is then
