@@ -232,6 +232,8 @@ namespace TalmeRen.FormulaEditor.Bizlogic
                 if (removeItem != null)
                 {
                     LstRecordItems.Remove(removeItem);
+                    LstMatchRecordItems.Remove(removeItem);
+                    BlShowMatchRecord = LstMatchRecordItems.Count > 0;
                 }
                 SaveRecord();
             }

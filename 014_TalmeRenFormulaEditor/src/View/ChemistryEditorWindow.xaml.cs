@@ -286,6 +286,8 @@ namespace TalmeRen.FormulaEditor.View
             string document = EditorContainer.Data.FormulaText;
             double width = EditorContainer.FormulaView.ActualWidth;
             double height = EditorContainer.FormulaView.ActualHeight;
+            //把当前公式加入公式记录
+            (DataContext as ChemistryEditorWindowBizlogic)?.SaveRecordCommand.Execute();
             // Width and height are doubled before being passed; 300 x 80 rendered is reported as
             // 600 x 160.
             ImportFormulaToApp?.Invoke(this, document, formulaColor, width*2, height*2);
@@ -400,6 +402,16 @@ namespace TalmeRen.FormulaEditor.View
                 viewBox.Height = 35;
             }
 
+        }
+
+        /// <summary>
+        /// 匹配记录的公式预览(只读)
+        /// </summary>
+        private void MatchRecordView_Loaded(object sender, RoutedEventArgs e)
+        {
+            var view = sender as EditorView;
+            view.Context.IsEditable = false;
+            view.Data.FormulaText = (view.DataContext as Model.FormulaElement)?.Content;
         }
 
         /// <summary>

@@ -43,6 +43,14 @@ namespace BribeRex.UI.VerticalTextEditor
 
         }
 
+        /// <summary>
+        /// 选色结束,给选择的文字设置前景色
+        /// </summary>
+        private void cpForeground_SelectColorEnd(object sender, System.Windows.RoutedEventArgs e)
+        {
+            (this.DataContext as WinVerticalTextEditorVM)?.ForegroundChangedCommand.Execute();
+        }
+
         #region 事件
         /// <summary>
         /// 编辑竖排文字结束

@@ -677,6 +677,18 @@ namespace BrilaTo.UserControls.ToolBar
             this.sliderBrightness.TickFrequency = tick;
         }
 
+        /// <summary>
+        /// 大小：按滑块的值缩放摄像头画面（拖动滑块或 −、+、适应 按钮改变 ZoomValue 时）
+        /// </summary>
+        private void sliderScale_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            // Only while the popup is open, so the bindings' first transfer zooms nothing.
+            if (!this.AdjustmentPop.IsOpen) return;
+            // ValueChanged is raised before the binding writes ZoomValue, so it is written first.
+            this.sliderScale.GetBindingExpression(Slider.ValueProperty)?.UpdateSource();
+            (ServiceRegistry.DocumentVM.PageControllerVM as CameraPagesControllerVM)?.ZoomCommand.Execute();
+        }
+
         private void sliderBrightness_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
             var value = (sender as Slider).Value;
