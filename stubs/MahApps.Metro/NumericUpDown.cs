@@ -1,6 +1,7 @@
 // Stand-in for MahApps.Metro's NumericUpDown (not served by any registry here): a text box holding a
 // nullable number kept within Minimum..Maximum. Typed text becomes Value when the box loses focus
-// (before LostFocus reaches its handlers); Up and Down step the value by Interval.
+// (before LostFocus reaches its handlers); Up and Down step the value by Interval. Both set the
+// current value, so a one-way binding on Value stays in place.
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
@@ -77,11 +78,11 @@ namespace MahApps.Metro.Controls
         {
             if (string.IsNullOrWhiteSpace(Text))
             {
-                Value = null;
+                SetCurrentValue(ValueProperty, null);
             }
             else if (double.TryParse(Text, NumberStyles.Float, CultureInfo.CurrentCulture, out double typed))
             {
-                Value = typed;
+                SetCurrentValue(ValueProperty, typed);
             }
             // Text that is no number goes back to the value the box holds.
             var value = Value;
@@ -100,7 +101,7 @@ namespace MahApps.Metro.Controls
             {
                 CommitText();
                 double step = e.Key == Key.Up ? Interval : -Interval;
-                Value = (Value ?? 0) + step;
+                SetCurrentValue(ValueProperty, (Value ?? 0) + step);
                 e.Handled = true;
             }
             base.OnPreviewKeyDown(e);

@@ -110,6 +110,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
             // Value-change handlers come off first, so the slider resets below (SetDefaultValue,
             // SetCommonOptionElement) are not written back into the selected items.
             RemoveValueChangeEvent();
+            cpShadowEffect.SelectColorChanged -= CpShadowEffect_ShowStateChanged;
             AddHistoryChangeEvent();
 
             if (lstSelection.Any(p => p is GameItem))
@@ -129,8 +130,12 @@ namespace TalmeRen.UserControls.OptionViews.Children
             DesignerVM.BlCanRotateItemState = lstSelection.Exists(p => (p as DesignerItem).CanRotateItem && (!(p as DesignerItem).SwElement.IsLock) && (p as DesignerItem).AllowRotate);
             if (lstSelection.Count == 1)
             {
+                // The sliders and the shadow colour picker show and change this element through
+                // their FirstSwElement bindings; the picker's colour only has to show or hide the
+                // shadow settings here.
                 SWElement element = (lstSelection[0] as DesignerItem).SwElement;
                 DesignerVM.SetCommonOptionElement(element);
+                cpShadowEffect.SelectColorChanged += CpShadowEffect_ShowStateChanged;
             }
             else
             {
@@ -188,7 +193,8 @@ namespace TalmeRen.UserControls.OptionViews.Children
             InitLockItem(lstSelection);
 
             // Slider handlers are re-attached only for a multi-item selection. With one item they
-            // stay detached, so these handlers never push slider moves to a single item.
+            // stay detached, and the bindings to FirstSwElement (null for several items) carry
+            // the slider moves instead.
             if (lstSelection.Count > 1) AddValueChangeEvent();
         }
 
@@ -320,6 +326,9 @@ namespace TalmeRen.UserControls.OptionViews.Children
                 tempItem.SwElement.StrShadowColor = color.ToString();
             }
         }
+
+        // 单个元素：颜色经绑定写入 StrShadowColor（其中也置 BlHasEffect），这里只显示或隐藏阴影设置
+        private void CpShadowEffect_ShowStateChanged(object sender, RoutedEventArgs e) => DesignerVM.ShadowEffectShowStateExecuted(e.OriginalSource);
 
         // 取色开始、结束之间的阴影颜色改动记为一步撤销
         private void CpShadowEffect_SelectColorStarted(object sender, RoutedEventArgs e) => DesignerVM.ShadowEffectStartedExecuted();

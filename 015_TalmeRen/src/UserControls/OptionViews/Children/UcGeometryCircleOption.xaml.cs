@@ -39,11 +39,15 @@ namespace TalmeRen.UserControls.OptionViews.Children
             // SetDefaultValue changes on the controls gets pushed to the selected items.
             RemoveValueChangeEvent();
             AddHistoryChangeEvent();
+            JoinGeometryCircleElement(false);
             if (lstSelection.Count == 1)
             {
                 var item = lstSelection[0] as DesignerItem;
                 var obj = item.SwElement as SWGeometryCircle;
                 DesignerVM.SetGeometryCircleOptionElement(obj);
+                // The sliders (angle included) and the style list show and change the circle
+                // through their GeometryCircleSwElement bindings.
+                JoinGeometryCircleElement(obj != null);
             }
             else
             {
@@ -63,6 +67,9 @@ namespace TalmeRen.UserControls.OptionViews.Children
         public void SetDefaultValue()
         {
         }
+
+        // The angle slider has no value-change handler, so it acts on one circle only.
+        private void JoinGeometryCircleElement(bool join) => UcShapeOption.JoinSingleElement(join, sliderBorderThickness, sliderRotate, sliderAngle, lineStyleListBox);
 
         public void AddValueChangeEvent()
         {

@@ -87,6 +87,8 @@ namespace TalmeRen.UserControls.OptionViews.Children
             AddHistoryChangeEvent();
             if (lstSelection.Count == 1)
             {
+                // The rotate and thickness sliders show and change this image through their
+                // ImageSwElement bindings (null for several items, so the bindings then rest).
                 var ti = (lstSelection[0] as DesignerItem).SwElement as SWImage;
                 DesignerVM.SetImageOptionElement(ti);
                 if (ti != null)

@@ -44,6 +44,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
             this.RemoveValueChangeEvent();
             // 添加取消撤销重做事件
             this.AddHistoryChangeEvent();
+            this.JoinPolygonElement(false);
             //判断是否单个元素
             if (lstSelection.Count == 1)
             {
@@ -51,6 +52,9 @@ namespace TalmeRen.UserControls.OptionViews.Children
                 // non-polygon element is passed on as null.
                 SWPolygon swPolygon = (lstSelection[0] as DesignerItem).SwElement as SWPolygon;
                 DesignerVM.SetPolygonOptionElement(swPolygon);
+                // The sliders and style list show and change the polygon through their
+                // PolygonSwElement bindings.
+                this.JoinPolygonElement(swPolygon != null);
             }
             else
             {
@@ -72,6 +76,8 @@ namespace TalmeRen.UserControls.OptionViews.Children
         public void SetDefaultValue()
         {
         }
+
+        private void JoinPolygonElement(bool join) => UcShapeOption.JoinSingleElement(join, sliderBorderThickness, sliderRotate, lstLineStyleBox);
         /// <summary>
         /// 添加值改变事件
         /// </summary>

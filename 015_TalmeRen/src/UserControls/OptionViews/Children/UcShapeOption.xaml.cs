@@ -34,6 +34,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
             // selection does not write those values back into the shapes.
             this.RemoveValueChangeEvent();
             this.AddHistoryChangeEvent();
+            this.JoinShapeElement(false);
 
             // If any selected item is a pencil stroke, a highlight or an open curve, the fill
             // picker is disabled for the whole selection. The thickness minimum is raised to 1, so
@@ -52,13 +53,15 @@ namespace TalmeRen.UserControls.OptionViews.Children
                 this.sliderBorderThickness.Minimum = 0;
             }
 
-            // A single selection hands the shape itself to the view model and returns, so the
-            // slider value-change handlers stay detached in that case.
+            // A single selection hands the shape itself to the view model and returns. The
+            // sliders and style list then show and change it through their ShapeSwElement
+            // bindings, so the slider value-change handlers stay detached in that case.
             if (lstSelection.Count == 1)
             {
                 SWShape sWShape = (lstSelection[0] as DesignerItem).SwElement as SWShape;
 
                 DesignerVM.SetShapeOptionElement(sWShape, sWShape.StrFillColor, sWShape.StrStrokeColor);
+                this.JoinShapeElement(true);
                 return;
             }
             // The string "null" marks a colour that differs between selected items. Example: three
@@ -89,6 +92,29 @@ namespace TalmeRen.UserControls.OptionViews.Children
 
         public void SetDefaultValue()
         {
+        }
+
+        private void JoinShapeElement(bool join) => JoinSingleElement(join, sliderBorderThickness, sliderRotate, lstShapeStyleBox);
+
+        /// <summary>
+        /// Set…OptionElement(null) keeps the last single shape, polygon or circle in its DesignerVM
+        /// property, so the bindings of these controls are cut (DataContext null) for anything but
+        /// one element. A multi-selection is then written only by the value-change handlers, never
+        /// also into that earlier element.
+        /// </summary>
+        internal static void JoinSingleElement(bool join, params FrameworkElement[] controls)
+        {
+            foreach (FrameworkElement control in controls)
+            {
+                if (join)
+                {
+                    control.ClearValue(DataContextProperty);
+                }
+                else
+                {
+                    control.DataContext = null;
+                }
+            }
         }
 
         public void AddValueChangeEvent()
