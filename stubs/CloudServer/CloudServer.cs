@@ -552,7 +552,8 @@ namespace CloudServer
             var item = new JObject
             {
                 ["id"] = Guid.NewGuid().ToString("N"),
-                ["parentId"] = Text(call.Body, "parentId"),
+                // An upload from the toolbar names no group: it goes to the top node.
+                ["parentId"] = string.IsNullOrEmpty(Text(call.Body, "parentId")) ? "00000000000000000000" : Text(call.Body, "parentId"),
                 ["coursewareName"] = Text(call.Body, "coursewareName"),
                 ["coursewareType"] = call.Body.Value<int?>("coursewareType") ?? 0,
                 ["coursewareSize"] = call.Body.Value<long?>("coursewareSize") ?? 0,

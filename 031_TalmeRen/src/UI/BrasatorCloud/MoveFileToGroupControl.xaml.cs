@@ -50,6 +50,17 @@ namespace TalmeRen.UI.BrasatorCloud
         }
 
         /// <summary>
+        /// 取消移动，关闭所在窗口
+        /// </summary>
+        private void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            if (this.Parent is Window)
+            {
+                (this.Parent as Window).Close();
+            }
+        }
+
+        /// <summary>
         /// 移动目录
         /// </summary>
         public System.Action<IEnumerable<string>, string> MoveToAction { get; set; }

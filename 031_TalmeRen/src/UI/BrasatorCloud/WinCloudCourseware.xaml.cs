@@ -657,6 +657,29 @@ namespace TalmeRen.UI.BrasatorCloud
             }
         }
         /// <summary>
+        /// 课件名称编辑结束时保存
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void TbxCoursewareName_LostFocus(object sender, RoutedEventArgs e)
+        {
+            // Only the box being edited saves. The rename hides it, so a second LostFocus does
+            // nothing.
+            TextBox txtName = sender as TextBox;
+            if (txtName == null || txtName != cloudCourswareVM.TbxCoursewareName || txtName.Visibility != Visibility.Visible)
+            {
+                return;
+            }
+            if (txtName.DataContext is SWCloudFile)
+            {
+                cloudCourswareVM.RenameCommand.Execute(txtName.DataContext as SWCloudFile);
+            }
+            else if (txtName.DataContext is SWWebCloudFile)
+            {
+                cloudCourswareVM.RenameLessonCommand.Execute(txtName.DataContext as SWWebCloudFile);
+            }
+        }
+        /// <summary>
         /// 清空课件搜索状态
         /// </summary>
         /// <param name="sender"></param>

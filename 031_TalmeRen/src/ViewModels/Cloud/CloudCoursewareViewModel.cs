@@ -1437,7 +1437,9 @@ namespace TalmeRen.ViewModels.Cloud
         /// </summary>
         private void SaveSelectCoursewareExcuted()
         {
-            foreach (var item in Owner.lstCourseware.SelectedItems)
+            // The selection is copied first, because SaveCoursewareExcuted clears and resets
+            // SelectedItems for each item.
+            foreach (var item in Owner.lstCourseware.SelectedItems.Cast<object>().ToList())
             {
                 if (item is SWCloudFile)
                 {
