@@ -52,6 +52,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
             // loads the selected shape's values are not written back to every selected item.
             RemoveValueChangeEvent();
             AddHistoryChangeEvent();
+            JoinCustomShapeElement(false);
             // With exactly one item, the value-change handlers stay detached after this call. Only
             // the other path attaches them again.
             if (lstSelection.Count == 1)
@@ -60,6 +61,9 @@ namespace TalmeRen.UserControls.OptionViews.Children
                 // SWCustomShape.
                 SWCustomShape swCustomShape = (lstSelection[0] as DesignerItem).SwElement as SWCustomShape;
                 DesignerVM.SetCustomShapeOptionElement(swCustomShape);
+                // The sliders and number boxes show and change the shape through their
+                // CustomShapeSwElement bindings.
+                JoinCustomShapeElement(swCustomShape != null);
             }
             else
             {
@@ -74,6 +78,8 @@ namespace TalmeRen.UserControls.OptionViews.Children
         {
 
         }
+
+        private void JoinCustomShapeElement(bool join) => UcShapeOption.JoinSingleElement(join, sliderBorderThickness, sliderSideCount, sliderInnerRadius, sliderRotate, ctlThickness, ctlSideCount, ctlInnerRadius, ctlRotate);
         #region 值改变
         /// <summary>
         /// 添加值改变事件
