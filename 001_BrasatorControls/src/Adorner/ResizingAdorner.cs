@@ -129,10 +129,10 @@ namespace Brasator.Controls.Adorner
             }
             // Dragging the left edge left (a negative change) widens the element, hence the
             // subtraction. The thumb's desired size sets the minimum.
-            var newWidth = Math.Max(adornedElement.Width - horizontalChange, hitThumb.DesiredSize.Width);
+            var newWidth = Math.Min(Math.Max(adornedElement.Width - horizontalChange, hitThumb.DesiredSize.Width), adornedElement.MaxWidth);
             adornedElement.Width = newWidth;
 
-            var newHeight = Math.Max(adornedElement.Height - verticalChange, hitThumb.DesiredSize.Height);
+            var newHeight = Math.Min(Math.Max(adornedElement.Height - verticalChange, hitThumb.DesiredSize.Height), adornedElement.MaxHeight);
             adornedElement.Height = newHeight;
         }
         private void HandleLeftCenterDrag(object sender, DragDeltaEventArgs args)
@@ -156,7 +156,7 @@ namespace Brasator.Controls.Adorner
                 horizontalChange = point.X - _lastPoint.Value.X;
                 _lastPoint = point;
             }
-            var newWidth = Math.Max(adornedElement.Width - horizontalChange, hitThumb.DesiredSize.Width);
+            var newWidth = Math.Min(Math.Max(adornedElement.Width - horizontalChange, hitThumb.DesiredSize.Width), adornedElement.MaxWidth);
             adornedElement.Width = newWidth;
         }
         private void HandleBottomLeft(object sender, DragDeltaEventArgs args)
@@ -170,7 +170,7 @@ namespace Brasator.Controls.Adorner
 
             // Change the size by the amount the user drags the mouse, as long as it's larger 
             // than the width or height of an adorner, respectively.
-            adornedElement.Height = Math.Max(args.VerticalChange + adornedElement.Height, hitThumb.DesiredSize.Height);
+            adornedElement.Height = Math.Min(Math.Max(args.VerticalChange + adornedElement.Height, hitThumb.DesiredSize.Height), adornedElement.MaxHeight);
 
             double horizontalChange = 0;
             Point point = MouseHelper.GetMousePositionWindowsForms();
@@ -184,7 +184,7 @@ namespace Brasator.Controls.Adorner
                 horizontalChange = point.X - _lastPoint.Value.X;
                 _lastPoint = point;
             }
-            var newWidth = Math.Max(adornedElement.Width - horizontalChange, hitThumb.DesiredSize.Width);
+            var newWidth = Math.Min(Math.Max(adornedElement.Width - horizontalChange, hitThumb.DesiredSize.Width), adornedElement.MaxWidth);
             adornedElement.Width = newWidth;
         }
         private void HandleCenterTopDrag(object sender, DragDeltaEventArgs e)
@@ -209,7 +209,7 @@ namespace Brasator.Controls.Adorner
                 _lastPoint = point;
             }
             // Dragging the top edge up (a negative change) increases the height.
-            adornedElement.Height = Math.Max(adornedElement.Height - verticalChange, hitThumb.DesiredSize.Height);
+            adornedElement.Height = Math.Min(Math.Max(adornedElement.Height - verticalChange, hitThumb.DesiredSize.Height), adornedElement.MaxHeight);
         }
         private void HandleCenterBottomDrag(object sender, DragDeltaEventArgs e)
         {
@@ -222,7 +222,7 @@ namespace Brasator.Controls.Adorner
 
             // The bottom edge moves with the cursor, so the plain Thumb delta is enough and
             // _lastPoint is not touched.
-            adornedElement.Height = Math.Max(adornedElement.Height + e.VerticalChange, hitThumb.DesiredSize.Height);
+            adornedElement.Height = Math.Min(Math.Max(adornedElement.Height + e.VerticalChange, hitThumb.DesiredSize.Height), adornedElement.MaxHeight);
         }
         private void HandleTopRight(object sender, DragDeltaEventArgs args)
         {
@@ -250,9 +250,9 @@ namespace Brasator.Controls.Adorner
             }
             // The right edge grows with a positive change, while the top edge uses the tracked
             // vertical change, subtracted.
-            adornedElement.Width = Math.Max(adornedElement.Width + horizontalChange, hitThumb.DesiredSize.Width);
+            adornedElement.Width = Math.Min(Math.Max(adornedElement.Width + horizontalChange, hitThumb.DesiredSize.Width), adornedElement.MaxWidth);
 
-            var newHeight = Math.Max(adornedElement.Height - verticalChange, hitThumb.DesiredSize.Height);
+            var newHeight = Math.Min(Math.Max(adornedElement.Height - verticalChange, hitThumb.DesiredSize.Height), adornedElement.MaxHeight);
             adornedElement.Height = newHeight;
         }
         private void HandleRightCenterDrag(object sender, DragDeltaEventArgs e)
@@ -264,7 +264,7 @@ namespace Brasator.Controls.Adorner
 
             EnforceSize(adornedElement);
 
-            var newWidth = Math.Max(adornedElement.Width + e.HorizontalChange, hitThumb.DesiredSize.Width);
+            var newWidth = Math.Min(Math.Max(adornedElement.Width + e.HorizontalChange, hitThumb.DesiredSize.Width), adornedElement.MaxWidth);
             adornedElement.Width = newWidth;
         }
         private void HandleBottomRight(object sender, DragDeltaEventArgs args)
@@ -278,9 +278,9 @@ namespace Brasator.Controls.Adorner
 
             // Change the size by the amount the user drags the mouse, as long as it's larger 
             // than the width or height of an adorner, respectively.
-            adornedElement.Width = Math.Max(adornedElement.Width + args.HorizontalChange, hitThumb.DesiredSize.Width);
+            adornedElement.Width = Math.Min(Math.Max(adornedElement.Width + args.HorizontalChange, hitThumb.DesiredSize.Width), adornedElement.MaxWidth);
 
-            adornedElement.Height = Math.Max(args.VerticalChange + adornedElement.Height, hitThumb.DesiredSize.Height);
+            adornedElement.Height = Math.Min(Math.Max(args.VerticalChange + adornedElement.Height, hitThumb.DesiredSize.Height), adornedElement.MaxHeight);
         }
 
         // Arrange the Adorners.
