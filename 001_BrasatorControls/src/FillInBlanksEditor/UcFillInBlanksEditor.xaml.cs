@@ -222,6 +222,14 @@ namespace Brasator.Controls.FillInBlanksEditor
             var xmlReader = XmlReader.Create(reader);
             var doc = (FlowDocument)XamlReader.Load(xmlReader);
             rtb.Document = doc;
+            foreach (var container in FlowDocumentHelper.FindDocElements<InlineUIContainer>(rtb).ToList())
+            {
+                if (container.Child is UcWaterMarkTextBox embedTextBox)
+                {
+                    embedTextBox.RemoveItemEvent -= TextBox_RemoveItemEvent;
+                    embedTextBox.RemoveItemEvent += TextBox_RemoveItemEvent;
+                }
+            }
         }
 
         public void SetDocumentByContentText(string contentText)
@@ -726,6 +734,7 @@ namespace Brasator.Controls.FillInBlanksEditor
 
         private string GenerateSplitRunXml(string runXml, string txt)
         {
+            txt = new XText(txt ?? string.Empty).ToString();
             var index = runXml.IndexOf("\">");
             if (index != -1)
             {
