@@ -147,8 +147,8 @@ namespace Brasator.Controls.FillInBlanksEditor
             var content = GetSelectionContentXml();
             if (content.Contains("<TextBox"))
             {
-                Clipboard.SetText(content);
-                e.CancelCommand();
+                // Written after the editor has placed its own data, so a cut still removes the selection.
+                Dispatcher.BeginInvoke(new Action(() => Clipboard.SetText(content)));
             }
         }
 

@@ -173,8 +173,8 @@ namespace Brasator.Controls.OptionEditor
 			string selectionContentXml = GetSelectionContentXml();
 			if (selectionContentXml.Contains("<TextBox"))
 			{
-				Clipboard.SetText(selectionContentXml);
-				e.CancelCommand();
+				// Written after the editor has placed its own data, so a cut still removes the selection.
+				Dispatcher.BeginInvoke(new Action(() => Clipboard.SetText(selectionContentXml)));
 			}
 		}
 
@@ -522,6 +522,7 @@ namespace Brasator.Controls.OptionEditor
 		/// </summary>
 		private string GenerateSplitRunXml(string runXml, string txt)
 		{
+			txt = System.Security.SecurityElement.Escape(txt);
 			var split = runXml.IndexOf("\">");
 			if (split != -1)
 			{
@@ -1185,17 +1186,16 @@ namespace Brasator.Controls.OptionEditor
 		#endregion
 
 		/// <summary>
-		/// With no text on the clipboard the menu stays shut, and its items are disabled. Nothing
-		/// here turns them back on.
+		/// With no text on the clipboard the paste item is disabled. Cut and copy stay enabled.
 		/// </summary>
 		private void Rtb_OnContextMenuOpening(object sender, ContextMenuEventArgs e)
 		{
+			menuCut.IsEnabled = true;
+			menuCopy.IsEnabled = true;
+			menuPast.IsEnabled = true;
 			if (!Clipboard.ContainsText())
 			{
-				menuCut.IsEnabled = false;
-				menuCopy.IsEnabled = false;
 				menuPast.IsEnabled = false;
-				e.Handled = true;
 			}
 		}
 
