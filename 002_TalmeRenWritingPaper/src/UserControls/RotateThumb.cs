@@ -123,9 +123,10 @@ namespace TalmeRen.WritingPaper.UserControls
                 (this.RenderTransform as RotateTransform).Angle += this.DeltaRotateAngle;
                 this.RotateAngle += this.DeltaRotateAngle;
 
-                // The next delta is measured from this mouse position, not from where the drag
-                // started.
-                this._currentVector = point;
+                // Once the thumb has turned, the next delta is measured from this mouse position,
+                // not from where the drag started.
+                if (this.DeltaRotateAngle != 0)
+                    this._currentVector = point;
             }
         }
     }
