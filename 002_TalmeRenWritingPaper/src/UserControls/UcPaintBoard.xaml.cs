@@ -507,14 +507,13 @@ namespace TalmeRen.WritingPaper.UserControls
                           string filePath = IOHelper.Instance.CombinePath(strFolder, DateTime.Now.ToString("yyyy_MM_dd hh_mm_ss") + ".jpg");
 
                           ImageHelper.Instance.SaveVisualToImage(pageContainer, (int)pageContainer.ActualWidth.ToInt32(), (int)pageContainer.ActualHeight.ToInt32(), filePath, ImageHelper.ImageFormat.Jpg);
-                      });
-
-                          // Any exception from saving or from the message box is caught and
-                          // ignored, so a failed save shows no message.
                           ShowMessageBox.Show("保存成功！");
+                      });
                       }
-                      catch (Exception)
+                      catch (Exception ex)
                       {
+                          // Any exception from saving is reported to the user on the UI thread.
+                          Application.Current.Dispatcher.Invoke(() => ShowMessageBox.Show("保存失败！" + ex.Message));
                       }
                   });
 
