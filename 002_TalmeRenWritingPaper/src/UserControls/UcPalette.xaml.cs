@@ -217,11 +217,12 @@ namespace TalmeRen.WritingPaper.UserControls
                 // 360 and replaces any ellipse with the same tag, so each degree keeps a single
                 // swatch.
                 int angle = (int)Math.Abs(deltaRotateAngle);
+                int step = deltaRotateAngle < 0 ? -1 : 1;
                 //根据角度变化区间内依次绘制和存储颜色（每渐变1度）
                 for (int i = 1; i <= angle; i++)
                 {
-                    var fillColor = CalculateCurrentColor(i);
-                    double roundAngle = Math.Round(oldRotateAngle + i, 0);
+                    var fillColor = CalculateCurrentColor(step * i);
+                    double roundAngle = Math.Round(oldRotateAngle + step * i, 0);
                     var ellipse = CreateSampleColor(fillColor, roundAngle);
                     var angleVal = Convert.ToInt32(roundAngle) % 360;
                     if (_colorsContainer.ContainsKey(angleVal))
