@@ -1,6 +1,7 @@
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -127,6 +128,10 @@ namespace TalmeRen.WritingPaper.UserControls
 
             // Every later stroke, clear and erase acts on this page.
             ucCurrentPaper = currPaper;
+            if (extendContainer.Children.OfType<CircleEraseCanvas>().Any())
+            {
+                InitCircleEraser();
+            }
             
             PageControlVM pageControlVM = sender as PageControlVM;
             // On the last page the add button replaces next. Example: with 3 pages, page 3 shows
