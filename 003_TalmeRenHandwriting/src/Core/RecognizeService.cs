@@ -49,12 +49,31 @@ namespace TalmeRen.Handwriting.Core
             {
                 // Select is lazy, so later adapters are only called if the earlier ones returned
                 // null. A null result means "try the next one", not "no text".
-                return Recognizers.Select(recognizer => recognizer.GetRecognizationAlternates(strokes, language)).FirstOrDefault(results => results != null);
+                return Recognizers.Select(recognizer => TryGetAlternates(recognizer, strokes, language)).FirstOrDefault(results => results != null);
             }
             catch (System.IO.FileLoadException ex)
             {
                 //新增异常处理
                 return new List<string>();
+            }
+        }
+
+        /// <summary>
+        /// A load error from any adapter but the last counts as null, so the next adapter is tried.
+        /// </summary>
+        private static IEnumerable<string> TryGetAlternates(IRecognizerAdapter recognizer, StrokeCollection strokes, string language)
+        {
+            try
+            {
+                return recognizer.GetRecognizationAlternates(strokes, language);
+            }
+            catch (System.IO.FileLoadException)
+            {
+                if (recognizer == Recognizers[Recognizers.Count - 1])
+                {
+                    throw;
+                }
+                return null;
             }
         }
 
