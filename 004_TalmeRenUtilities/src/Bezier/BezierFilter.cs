@@ -48,7 +48,7 @@ namespace TalmeRen.Utilities.Bezier
                     cachedPoints = new StylusPointCollection(inputPoints.Description, INITIAL_COUNT);
                     for (int i = 0; i < INITIAL_COUNT; i++)
                     {
-                        cachedPoints.Add(initialStylusPoints[i]);
+                        cachedPoints.Add(initialStylusPoints[initialStylusPoints.Count - INITIAL_COUNT + i]);
                     }
                     isInitialized = true;
                 }
