@@ -107,10 +107,11 @@ namespace TalmeRen.Utilities.Cloud.Downloader
                 // second share a path.
                 string fileName = DateTime.Now.ToString("yyyyMMddHHmmss.") + imgFormat;
                 string path = Path.Combine(folder, fileName);
-                // A type matching none of these cases, such as "jpeg", is not written, yet the
+                // A type matching none of these cases is not written, yet the
                 // path is still returned.
                 switch (imgFormat)
                 {
+                    case "jpeg":
                     case "jpg":
                         bitmap.Save(path, ImageFormat.Jpeg);
                         break;
