@@ -219,9 +219,8 @@ namespace TalmeRen.Utilities.Cloud.Uploader{
             //生成请求头
             myRequest.Headers[Const.Request_Parameter_FileName] = HttpUtility.UrlEncode(fileName);
             // The rename header is a new GUID plus the original extension: "a.docx" gives
-            // "<guid>.docx". A name without a dot makes LastIndexOf return -1, and Substring then
-            // throws ArgumentOutOfRangeException.
-            myRequest.Headers[Const.Request_Parameter_ReNameFileName] = Guid.NewGuid().ToString() + fileName.Substring(fileName.LastIndexOf('.'));
+            // "<guid>.docx". A name without a dot gets the GUID alone.
+            myRequest.Headers[Const.Request_Parameter_ReNameFileName] = Guid.NewGuid().ToString() + (fileName.LastIndexOf('.') >= 0 ? fileName.Substring(fileName.LastIndexOf('.')) : "");
             myRequest.Headers[Const.Request_Parameter_Identity] = HttpUtility.UrlEncode(DateTime.Now.ToString("yyyyMMdd"));
             // This is the size of the whole local file, not of the part still to send.
             myRequest.Headers[Const.Request_Parameter_FileSize] = f.Length.ToString();
