@@ -509,7 +509,7 @@ namespace TalmeRen.Utilities
                     else//获取各线条的关键点坐标(构建geometry关键部分坐标)
                     {
                         var list = new List<Point>();
-                        foreach (var p in pointsData[i].Split(new[] { ' ' }))
+                        foreach (var p in pointsData[i].Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries))
                         {
                             var tmpPoints = p.Split(new[] { ',' });
                             for (var j = 0; j < tmpPoints.Length; j += 2)
@@ -665,7 +665,7 @@ namespace TalmeRen.Utilities
                     ArcSegment arcSegment = element as ArcSegment;
                     if (arcSegment != null)
                     {
-                        ArcSegment newArcSegment = new ArcSegment(ScalePoint(arcSegment.Point, wScale, hScale), arcSegment.Size, arcSegment.RotationAngle, arcSegment.IsLargeArc, arcSegment.SweepDirection, arcSegment.IsStroked);
+                        ArcSegment newArcSegment = new ArcSegment(ScalePoint(arcSegment.Point, wScale, hScale), new Size(arcSegment.Size.Width * System.Math.Abs(wScale), arcSegment.Size.Height * System.Math.Abs(hScale)), arcSegment.RotationAngle, arcSegment.IsLargeArc, arcSegment.SweepDirection, arcSegment.IsStroked);
                         newFigure.Segments.Add(newArcSegment);
                         continue;
                     }
@@ -1130,19 +1130,40 @@ namespace TalmeRen.Utilities
             {
                 foreach (var drawing in (img.Drawing as DrawingGroup).Children)
                 {
-                    // Every child is cast to GeometryDrawing, and the flattened bounds give the
-                    // tight extent of its drawn shape.
-                    Rect bounds = (drawing as GeometryDrawing).Geometry.GetFlattenedPathGeometry().Bounds;
+                    // A GeometryDrawing child uses its flattened bounds, the tight extent of its
+                    // drawn shape; other children use their drawing bounds.
+                    Rect bounds = GetDrawingBounds(drawing);
                     left = System.Math.Min(bounds.Left, left);
                     top = System.Math.Min(bounds.Top, top);
                     right = System.Math.Max(bounds.Right, right);
                     bottom = System.Math.Max(bounds.Bottom, bottom);
                 }
             }
+            else if (img.Drawing != null)
+            {
+                Rect bounds = GetDrawingBounds(img.Drawing);
+                left = bounds.Left;
+                top = bounds.Top;
+                right = bounds.Right;
+                bottom = bounds.Bottom;
+            }
+
+            if (left > right || top > bottom)
+            {
+                return new Size(0.0, 0.0);
+            }
 
             // The size is the union of all child bounds, so an offset from the origin does not add
             // to it.
             return new Size(right - left, bottom - top);
+        }
+
+        private static Rect GetDrawingBounds(Drawing drawing)
+        {
+            var geometryDrawing = drawing as GeometryDrawing;
+            return geometryDrawing != null
+                ? geometryDrawing.Geometry.GetFlattenedPathGeometry().Bounds
+                : drawing.Bounds;
         }
 
         #endregion
