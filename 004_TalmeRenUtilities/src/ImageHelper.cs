@@ -106,7 +106,9 @@ namespace TalmeRen.Utilities
                     return RotateImage(bitmap, dbl_Angle);
                 }
 
-                return bitmap;
+                Bitmap copy = new Bitmap(bitmap);
+                bitmap.Dispose();
+                return copy;
             }
         }
 
@@ -181,11 +183,14 @@ namespace TalmeRen.Utilities
 
             // 角度转弧度
             double theta = angle * Math.PI / 180.0;
-            // This loop only brings negative angles into [0, 2π). Positive angles are used as
-            // given.
+            // These loops bring any angle into [0, 2π).
             while (theta < 0.0)
             {
                 theta += 2 * Math.PI;
+            }
+            while (theta >= 2 * Math.PI)
+            {
+                theta -= 2 * Math.PI;
             }
 
             double adjacentTop, oppositeTop, adjacentBottom, oppositeBottom;
@@ -278,7 +283,7 @@ namespace TalmeRen.Utilities
 
             string strTargetFile = Path.Combine(targetDir, Guid.NewGuid().ToString() + strExtension);
 
-            BitmapSource bitmap = new BitmapImage(new Uri(sourceFile));
+            BitmapSource bitmap = new FormatConvertedBitmap(new BitmapImage(new Uri(sourceFile)), PixelFormats.Bgra32, null, 0);
 
             // Get information from source image data
             int bitsPerPixel = bitmap.Format.BitsPerPixel;
@@ -1256,9 +1261,17 @@ namespace TalmeRen.Utilities
         {
             // GetHbitmap creates a GDI handle that this call hands straight to
             // CreateBitmapSourceFromHBitmap.
-            return new ImageBrush((BitmapSource)Imaging.CreateBitmapSourceFromHBitmap(
-                  bmp.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty,
-                  BitmapSizeOptions.FromEmptyOptions()));
+            IntPtr hBitmap = bmp.GetHbitmap();
+            try
+            {
+                return new ImageBrush((BitmapSource)Imaging.CreateBitmapSourceFromHBitmap(
+                      hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty,
+                      BitmapSizeOptions.FromEmptyOptions()));
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+            }
         }
 
         /// <summary>
