@@ -405,9 +405,8 @@ namespace TalmeRen.Utilities
         public void MainChangeScreen(System.Windows.Window WinBaseMain)
         {
             if (WinBaseMain == null) return;
-            // Tests for a window near the main area's origin; Math.Abs is applied before the
-            // subtraction, so any window left of or above the area also passes.
-            if (Math.Abs(WinBaseMain.Top) - WorkingMainArea().Top < 10 && Math.Abs(WinBaseMain.Left) - WorkingMainArea().Left < 10)
+            // Tests for a window within 10 units of the main area's origin on both axes.
+            if (Math.Abs(WinBaseMain.Top - WorkingMainArea().Top) < 10 && Math.Abs(WinBaseMain.Left - WorkingMainArea().Left) < 10)
             {
                 WinBaseMain.WindowStartupLocation = System.Windows.WindowStartupLocation.Manual;
                 // The window is shown and set to Normal first, because a maximized window cannot
@@ -461,7 +460,7 @@ namespace TalmeRen.Utilities
         {
             if (WinBaseMain != null)
             {
-                if (Math.Abs(WinBaseMain.Top) - WorkingMainArea().Top < 10 && Math.Abs(WinBaseMain.Left) - WorkingMainArea().Left < 10)
+                if (Math.Abs(WinBaseMain.Top - WorkingMainArea().Top) < 10 && Math.Abs(WinBaseMain.Left - WorkingMainArea().Left) < 10)
                 {
                     WinBaseMain.WindowStartupLocation = System.Windows.WindowStartupLocation.Manual;
                     WinBaseMain.Show();
