@@ -11,17 +11,17 @@ namespace TalmeRen.Utilities
     public class ScreenModeHelper
     {
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        static extern long SetDisplayConfig(uint numPathArrayElements, IntPtr pathArray, uint numModeArrayElements, IntPtr modeArray, uint flags);
+        static extern int SetDisplayConfig(uint numPathArrayElements, IntPtr pathArray, uint numModeArrayElements, IntPtr modeArray, uint flags);
         const uint SDC_APPLY = 0x80;
         const uint SDC_TOPOLOGY_INTERNAL = 0x00000001; //仅电脑屏幕
         const uint SDC_TOPOLOGY_CLONE = 0x00000002; //复制
         const uint SDC_TOPOLOGY_EXTEND = 0x00000004; //扩展显示
 
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        private static extern long GetDisplayConfigBufferSizes([In] uint flags, out uint numPathArrayElements, out uint numModeArrayElements);
+        private static extern int GetDisplayConfigBufferSizes([In] uint flags, out uint numPathArrayElements, out uint numModeArrayElements);
 
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        private static extern long QueryDisplayConfig([In] uint flags, ref uint numPathArrayElements, IntPtr pathArray, ref uint numModeArrayElements, IntPtr modeArray, IntPtr currentTopologyId);
+        private static extern int QueryDisplayConfig([In] uint flags, ref uint numPathArrayElements, IntPtr pathArray, ref uint numModeArrayElements, IntPtr modeArray, IntPtr currentTopologyId);
 
         private static bool SetScreen(uint displayModel)
         {
