@@ -476,7 +476,14 @@ namespace TalmeRen.FileExplorer.ViewModel
         /// even when that differs from the current folder.
         /// </summary>
         void DelSingleFileExecuted(string filePath) {
-            File.Delete(filePath);
+            try
+            {
+                File.Delete(filePath);
+            }
+            catch (Exception exp)
+            {
+                ShowMessageBox.ShowError(exp.Message, exp);
+            }
             FileInfo fileInfo = new FileInfo(filePath);
             LoadFolderContents(fileInfo.Directory.FullName);
         }
@@ -504,7 +511,14 @@ namespace TalmeRen.FileExplorer.ViewModel
                     {
                         strFilter = lstFiles[index];
                     }
-                    File.Delete(lstFiles[index]);
+                    try
+                    {
+                        File.Delete(lstFiles[index]);
+                    }
+                    catch (Exception exp)
+                    {
+                        ShowMessageBox.ShowError(exp.Message, exp);
+                    }
                 }
                 
                 FileInfo fileInfo = new FileInfo(strFilter);
@@ -977,7 +991,14 @@ namespace TalmeRen.FileExplorer.ViewModel
                                     toPath = obj.StrPath + "\\" + Path.GetFileNameWithoutExtension(fromPath) + " (" + num + ")" + Path.GetExtension(fromPath);
                                     num++;
                                 }
-                                File.Copy(fromPath, toPath);
+                                try
+                                {
+                                    File.Copy(fromPath, toPath);
+                                }
+                                catch (Exception exp)
+                                {
+                                    ShowMessageBox.ShowError(exp.Message, exp);
+                                }
                             }
                             // Counts files that have disappeared since they were picked as well,
                             // so the bar still reaches Maximum.
