@@ -126,7 +126,7 @@ namespace TalmeRen.Entity.Elements.Geometry
                 ID = ID,
                 CenterPoint = CenterPoint.CreateNewSwPoint(),
                 Angle = Angle,
-                EndPoint = EndPoint.CreateNewSwPoint(),
+                EndPoint = EndPoint?.CreateNewSwPoint(),
                 Radius = Radius,
                 BlSetCompassesCircleRadius = BlSetCompassesCircleRadius
             };

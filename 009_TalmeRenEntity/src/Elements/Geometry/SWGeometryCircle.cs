@@ -219,13 +219,17 @@ namespace TalmeRen.Entity.Elements.Geometry
         {
             GeometryGroup geometryGroup = new GeometryGroup();
             geometryGroup.FillRule = FillRule.Nonzero;
-            // With an empty CircleList, the group bounds are Rect.Empty, and the changes below act
-            // on that empty rect.
+            // With an empty CircleList, the group bounds are Rect.Empty, which is returned as it
+            // is.
             foreach (var circle in CircleList)
             {
                 geometryGroup.Children.Add(new EllipseGeometry(circle.CenterPoint.ToPoint(), circle.Radius, circle.Radius));
             }
             Rect bounds = geometryGroup.Bounds;
+            if (bounds.IsEmpty)
+            {
+                return bounds;
+            }
             bounds.X -= IntStrokeThickness / 2;
             bounds.Y -= IntStrokeThickness / 2;
             bounds.Width += IntStrokeThickness;
@@ -330,6 +334,10 @@ namespace TalmeRen.Entity.Elements.Geometry
                     clone.DicCenterPointIdAndCirclesRelation[newCircle.CenterPoint.ID] = new List<SWCircle>() { newCircle };
                 }
 
+                if (circle.EndPoint == null)
+                {
+                    continue;
+                }
                 if (dicOriginalPointInfo.ContainsKey(circle.EndPoint))
                 {
                     newCircle.EndPoint = dicOriginalPointInfo[circle.EndPoint];
