@@ -195,6 +195,8 @@ namespace TalmeRen.Entity.Elements.NodeTree.MindMap
                         swElement.LstSwMedia.Add(item.Clone(newID) as SWMedia);
                     }
                 }
+                // The new ID is set before the children are cloned, so they receive it as their ParentID.
+                swElement.SetANewID(newID);
                 if (lstSubNode != null)
                 {
                     swElement.lstSubNode = new List<SWMindMapSubNode>();
@@ -202,12 +204,14 @@ namespace TalmeRen.Entity.Elements.NodeTree.MindMap
                     {
                         // The child list is rebuilt with clones. The null check keeps the lazy
                         // getter from creating an empty list on the source.
-                        item.ParentID = swElement.ID;
-                        swElement.lstSubNode.Add(item.Clone(newID) as SWMindMapSubNode);
+                        var subNode = item.Clone(newID) as SWMindMapSubNode;
+                        if (subNode != null)
+                        {
+                            subNode.ParentID = swElement.ID;
+                        }
+                        swElement.lstSubNode.Add(subNode);
                     }
                 }
-                // The new ID is set last, after the children have been assigned their ParentID.
-                swElement.SetANewID(newID);
             }
             return swElement;
 
