@@ -25,9 +25,8 @@ namespace TalmeRen.Entity.Elements.Shape
         {
             var result = base.MemberwiseClone() as SWCube2DShape;
             result.SwText = this.SwText.Clone(true) as SWText;
-            // Throws if SwCubePointRates is null, which it is after construction because the
-            // constructor never sets it.
-            result.SwCubePointRates = SwCubePointRates.Clone();
+            // SwCubePointRates is null after construction because the constructor never sets it.
+            result.SwCubePointRates = SwCubePointRates == null ? null : SwCubePointRates.Clone();
             result.SetANewID(newID);
             return result;
         }
