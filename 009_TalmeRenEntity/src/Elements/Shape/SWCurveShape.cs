@@ -102,7 +102,7 @@ namespace TalmeRen.Entity.Elements.Shape
                         }
                     }
                     {
-                        if (currentPoint.FrontPoint != null)
+                        if (i > 0 && currentPoint.FrontPoint != null)
                         {
                             point2 = currentPoint.FrontPoint.ToPoint();
                         }
@@ -115,8 +115,8 @@ namespace TalmeRen.Entity.Elements.Shape
                     sgc.BezierTo(point1, point2, point3, true, true);
                 }
 
-                // Closing segment bends out through the last AfterPoint but enters the first point
-                // with no FrontPoint handle.
+                // Closing segment bends out through the last AfterPoint and enters the first point
+                // through its FrontPoint handle.
                 if (isClosed)
                 {
                     var lastPoint = curvePoints[curvePoints.Count - 1];
@@ -128,7 +128,8 @@ namespace TalmeRen.Entity.Elements.Shape
                     {
                         point1 = lastPoint.ToPoint();
                     }
-                    sgc.BezierTo(point1, curvePoints[0].ToPoint(), curvePoints[0].ToPoint(), true, true);
+                    point2 = curvePoints[0].FrontPoint != null ? curvePoints[0].FrontPoint.ToPoint() : curvePoints[0].ToPoint();
+                    sgc.BezierTo(point1, point2, curvePoints[0].ToPoint(), true, true);
 
                 }
             }
