@@ -181,9 +181,9 @@ namespace TalmeRen.Entity.Elements.Tables
 
 			cloneTable.ColumnDefinitionRecords = newColumnDefinitionRecords;
 
-			// A new theme, but its brushes are the same instances as the source's. Throws if Theme
-			// is null.
-			cloneTable.Theme = new TableTheme
+			// A new theme, but its brushes are the same instances as the source's. A null Theme
+			// stays null.
+			cloneTable.Theme = this.Theme == null ? null : new TableTheme
 			{
 				BorderStyle = this.Theme.BorderStyle,
 				BorderThickness = this.Theme.BorderThickness,
