@@ -135,7 +135,9 @@ namespace Update
                 {
                     System.Diagnostics.Process.Start(info);//启动进程  
                     // Reached only after the elevated copy has started, so two copies never run
-                    // the update at once.
+                    // the update at once. The key is released right away rather than at process
+                    // exit, so the elevated copy, still starting up, can claim it.
+                    SingleInstance<App>.Cleanup();
                     System.Environment.Exit(0);
                 }
                 catch (Exception ex)
