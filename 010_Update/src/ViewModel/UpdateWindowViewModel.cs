@@ -581,7 +581,7 @@ namespace Update.ViewModel
                     if (CheckFileExist(currentlocationfile, file.Md5))//本机检测到一致文件则直接复制到下载目录
                     {
                         Logging.Info("检测待下载的文件:不需要下载,直接拷贝");
-                        File.Copy(currentlocationfile, downloadlocationfile);
+                        File.Copy(currentlocationfile, downloadlocationfile, true);
                         file.Status = DownloadStatus.Finish;
                         CurrentDownloadSize = CurrentFileDownloadSize + file.Size;
                         CurrentFileDownloadSize = CurrentDownloadSize;

@@ -115,5 +115,36 @@ namespace TalmeRen.Tests.Part010
                 File.Delete(local);
             }
         }
+
+        [Fact]
+        public void DownloadStepReplacesAStaleFileWithTheMatchingLocalCopy()
+        {
+            string appDir = AppDomain.CurrentDomain.BaseDirectory;
+            string root = Directory.GetParent(appDir).Parent.FullName;
+            string version = "0.1." + Environment.TickCount;
+            UpdateController.Caller = "Part010Caller.exe";
+            string versionDir = Path.Combine(root, "Part010Caller-" + version);
+            string local = Path.Combine(appDir, "part010-stale.txt");
+            Directory.CreateDirectory(versionDir);
+            // A partial file from an earlier run sits where the copy goes.
+            File.WriteAllText(Path.Combine(versionDir, "part010-stale.txt"), "partial");
+            File.WriteAllText(local, "same as the installed copy");
+            try
+            {
+                var config = new UpdateConfig { VersionCode = version, DownloadURL = "http://127.0.0.1:9/none" };
+                config.LstFiles.Add(new FileInfomation { Name = "part010-stale.txt", Md5 = DTHasher.GetMD5Hash(local), Size = 10 });
+                var vm = new UpdateWindowViewModel(config, UpdateWinStatus.Normal);
+
+                vm.StartUpdateCommand.Execute();
+
+                Assert.Equal(UpdateStep.Downloaded, vm.CurrentStep);
+                Assert.Equal("same as the installed copy", File.ReadAllText(Path.Combine(versionDir, "part010-stale.txt")));
+            }
+            finally
+            {
+                Directory.Delete(versionDir, true);
+                File.Delete(local);
+            }
+        }
     }
 }
