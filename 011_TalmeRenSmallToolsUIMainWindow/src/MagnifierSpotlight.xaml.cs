@@ -556,8 +556,8 @@ namespace TalmeRen.SmallTools.UI.MainWindow
 		{
 			var thisRect = GetRect();
 			var rect = win.GetRect();
-			var x = (thisRect.X - rect.X);
-			var y = (thisRect.Y - rect.Y);
+			var x = (rect.X - thisRect.X);
+			var y = (rect.Y - thisRect.Y);
 			Canvas.SetLeft(grdContainer, Canvas.GetLeft(win.grdContainer) + x);
 			Canvas.SetTop(grdContainer, Canvas.GetTop(win.grdContainer) + y);
 		}
