@@ -355,8 +355,11 @@ namespace TalmeRen.SmallTools.UI.MainWindow
                 if ((Minute != 0) || (Second != 0))
                 {
                     // Remembers the starting time so that Reset can bring it back after the run.
-                    SettingMinute = Minute;
-                    SettingSecond = Second;
+                    if (EditButtonVisibility)
+                    {
+                        SettingMinute = Minute;
+                        SettingSecond = Second;
+                    }
                     // Pausing and starting again continues from the digits shown, not from
                     // SettingMinute/SettingSecond.
                     TimerStart(btnStarts);
@@ -619,6 +622,10 @@ namespace TalmeRen.SmallTools.UI.MainWindow
         /// </summary>
         private void ResetLoad()
         {
+            if (wrpMaximized.Visibility == Visibility.Visible)
+            {
+                WinMaximization();
+            }
             brdMinimize.Visibility = Visibility.Collapsed;
             Background = new SolidColorBrush(Colors.Transparent);
             OperationAreaVisibility = true;
