@@ -395,8 +395,11 @@ namespace TalmeRen.SmallTools.UI.MainWindow
             //如果记录界面，开始按钮状态不变，如果时间不为00:00，计时开始
             if ((btnStarts.Tag.ToString()) == "开始" && (SetMinute != 0 || SetSecond != 0))
             {
-                SettingMinute = SetMinute;
-                SettingSecond = SetSecond;
+                if (EditButtonVisibility)
+                {
+                    SettingMinute = SetMinute;
+                    SettingSecond = SetSecond;
+                }
                 TimerStart(btnStarts);
 
                 // Editing buttons stay hidden while paused too, until Reset or a tab switch shows
