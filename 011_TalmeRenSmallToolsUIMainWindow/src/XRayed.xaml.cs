@@ -402,15 +402,15 @@ namespace TalmeRen.SmallTools.UI.MainWindow
             // Moves the rect from the sender's window space into this one's. Example at ratio 1:
             // this Left 1920 and sender Left 0 give an offset of 1920, so a lens at X 2000 lands
             // at 80 here.
-            double offsetX = Left / ScreenHelper.GetDpiRatio(Owner) - rect.X;
-            double offsetY = Top / ScreenHelper.GetDpiRatio(Owner)  - rect.Y;
+            double offsetX = Left - rect.X;
+            double offsetY = Top - rect.Y;
             XRayedModel.Left = temp.X - offsetX;
             XRayedModel.Top = temp.Y - offsetY;
             SetViewBox();
         }
 
         /// <summary>
-        /// Like the move handler, but it converts through Left and Top without dividing by the DPI
+        /// Like the move handler, it converts through Left and Top without dividing by the DPI
         /// ratio.
         /// </summary>
         public void OnXRayedResizeThumbRaised(object sender, object e)
