@@ -247,7 +247,7 @@ DependencyProperty.Register("PlayActionVisual", typeof(Visual), typeof(MediaPlay
                 {
                     InitMediaControl();
                     PlayMedia();
-                    mediaVideo.Position = TimeSpan.FromMilliseconds(TimePosition);
+                    mediaVideo.Position = TimeSpan.FromMilliseconds(position);
                 }
             }
         }
