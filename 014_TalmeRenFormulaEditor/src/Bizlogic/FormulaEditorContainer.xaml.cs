@@ -160,8 +160,8 @@ namespace TalmeRen.FormulaEditor.Bizlogic
             // is called.
             c.SetEditable(false);
             c.FormulaView.Context.IsEmptyFrameVisible = false;
-            // A null new value throws here, so clearing FormulaContent to null is not supported.
-            var formulaText = args.NewValue.ToString();
+            // A null new value is treated as empty text.
+            var formulaText = Convert.ToString(args.NewValue);
             c.Data.FormulaText = formulaText;
         }
 
@@ -304,7 +304,7 @@ namespace TalmeRen.FormulaEditor.Bizlogic
             }
             else
             {
-                currentElement = objRecord.OldObj as FormulaRecord;
+                currentElement = element;
                 SymbolPosition position = new SymbolPosition();
                 position.CurrentIndex = element.cusorLocation;
                 position.CurrentMathRow = FormulaHelper.DeserializerSymbol(element.position);
