@@ -53,9 +53,9 @@ namespace TalmeRen.FormulaEditor.Bizlogic {
               father = symbol.Father;
             }
 
-            // Clicking right of the centre gives the symbol's own index minus one, otherwise one
-            // less than that.
-            this.editorContainer.FormulaCursor.Position.CurrentIndex = father.Contents.IndexOf(symbol) - (isLeft ? 0 : 1);
+            // Clicking right of the centre gives the symbol's own index, otherwise one less than
+            // that.
+            this.editorContainer.FormulaCursor.Position.CurrentIndex = father.Contents.IndexOf(symbol) - (isLeft ? 1 : 0);
             this.editorContainer.FormulaCursor.Position.CurrentMathRow = FormulaHelper.GetBaseModel(father, editorContainer);
           }
 
