@@ -274,9 +274,10 @@ namespace TalmeRen.FormulaEditor.Utility
                 i++;
                 r = r.father;
                 var o = r.content;
-                // Replace uses plain string matching, so every identical copy of the child XML
-                // inside the parent is replaced.
-                r.content = r.content.Replace(old, @new);
+                // Plain string matching is used, and only the first copy of the child XML inside
+                // the parent is replaced.
+                var at = r.content.IndexOf(old, StringComparison.Ordinal);
+                r.content = at < 0 ? r.content : r.content.Remove(at, old.Length).Insert(at, @new);
                 @new = r.content;
                 old = o;
             }

@@ -42,5 +42,24 @@ namespace TalmeRen.Tests.Part014
             Assert.Equal(xml, FormulaHelper.Serializer(restoredRoot));
             Assert.Same(restoredRoot.Contents[0].Contents[1].Contents[1], restored);
         }
+
+        [Fact]
+        public void UndoRecordKeepsAnIdenticalSiblingRow()
+        {
+            // Numerator and denominator are both "1", so the caret row's XML occurs twice in its
+            // parent.
+            const string xml = "<MainModel><InsertModel><FracModel><InsertModel><StringModel>1</StringModel></InsertModel><InsertModel><StringModel>1</StringModel></InsertModel></FracModel></InsertModel></MainModel>";
+            var root = FormulaHelper.Deserializer(XElement.Parse(xml));
+            var denominator = root.Contents[0].Contents[0].Contents[1];
+
+            var restored = FormulaHelper.DeserializerSymbol(FormulaHelper.SerializerSymbol(denominator));
+
+            var restoredRoot = restored;
+            while (restoredRoot.Father != null)
+            {
+                restoredRoot = restoredRoot.Father;
+            }
+            Assert.Equal(xml, FormulaHelper.Serializer(restoredRoot));
+        }
     }
 }
