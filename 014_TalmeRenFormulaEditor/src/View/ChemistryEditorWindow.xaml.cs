@@ -39,7 +39,7 @@ namespace TalmeRen.FormulaEditor.View
         private Guid _taskAnalyzeGuid = Guid.Empty;
         private Guid _taskInputGuid = Guid.Empty;
         /// <summary>
-        /// Shared by every window instance and touched from timer threads without a lock; each
+        /// Shared by every window instance and touched from timer threads under a lock; each
         /// entry lives only until its callback fires or is cleared.
         /// </summary>
         private static readonly Dictionary<Guid, Thread> _setTimeoutHandles = new Dictionary<Guid, Thread>();
@@ -214,16 +214,15 @@ namespace TalmeRen.FormulaEditor.View
         private void AutoInputFirstResult()
         {
             //自动选择第一个结果输入
-            if (lbRecognizeResult.Items.Count > 0)
+            // The list is read and the insertion made on the dispatcher thread.
+            this.Dispatcher.BeginInvoke((Action)(() =>
             {
-                // Read from the timer thread; only the insertion is sent to the dispatcher.
-                var value = lbRecognizeResult.Items[0];
-                this.Dispatcher.BeginInvoke((Action)(() =>
+                if (lbRecognizeResult.Items.Count > 0)
                 {
+                    var value = lbRecognizeResult.Items[0];
                     EditorContainer.InputSymbol(value.ToString());
-                }));
-
-            }
+                }
+            }));
         }
 
         public static Guid SetTimeout(Action cb, int delay)
@@ -239,7 +238,8 @@ namespace TalmeRen.FormulaEditor.View
             var thread = new Thread(() =>
             {
                 Thread.Sleep(delay);
-                _setTimeoutHandles.Remove(guid);
+                lock (_setTimeoutHandles)
+                    _setTimeoutHandles.Remove(guid);
                 if (dispatcher != null)
                     dispatcher.Invoke(cb);
                 else
@@ -247,19 +247,23 @@ namespace TalmeRen.FormulaEditor.View
             });
             // Added after the thread is created but before it starts, so the callback's Remove
             // finds the entry.
-            _setTimeoutHandles.Add(guid, thread);
+            lock (_setTimeoutHandles)
+                _setTimeoutHandles.Add(guid, thread);
             thread.Start();
             return guid;
         }
 
         public static void ClearTimeout(Guid g)
         {
-            if (!_setTimeoutHandles.ContainsKey(g))
-                return;
-            // Cancels by aborting the sleeping thread; a guid that has already fired is no longer
-            // in the map and is ignored.
-            _setTimeoutHandles[g].Abort();
-            _setTimeoutHandles.Remove(g);
+            lock (_setTimeoutHandles)
+            {
+                if (!_setTimeoutHandles.ContainsKey(g))
+                    return;
+                // Cancels by aborting the sleeping thread; a guid that has already fired is no longer
+                // in the map and is ignored.
+                _setTimeoutHandles[g].Abort();
+                _setTimeoutHandles.Remove(g);
+            }
         }
         #endregion
         /// <summary>
