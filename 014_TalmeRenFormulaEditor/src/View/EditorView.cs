@@ -46,7 +46,7 @@ namespace TalmeRen.FormulaEditor.View
 
             if (_vath == null)
             {
-                Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(InvalidateMeasure));
+                InvalidateMeasure();
                 UpdateLayout();
             }
 
