@@ -63,9 +63,9 @@ namespace TalmeRen.FormulaEditor.View
         private void MathFormulaWin_Loaded(object sender, RoutedEventArgs e)
         {
             // Re-syncs the colour buttons and background with whatever foreground has been set
-            // since construction. Brushes are compared by reference to the shared White and Black
+            // since construction. Brushes are compared by colour with the shared White and Black
             // brushes, so any other brush selects the third button.
-            if (EditorContainer.FormulaView.Context.Foreground == Brushes.White)
+            if (HasSameColor(EditorContainer.FormulaView.Context.Foreground, Brushes.White.Color))
             {
                 colorButton1.IsChecked = true;
                 editorGrid.Background = ColorHelper.ConvertToSolidColorBrush("#8e9ea0");
@@ -73,11 +73,16 @@ namespace TalmeRen.FormulaEditor.View
             else
             {
                 editorGrid.Background = ColorHelper.ConvertToSolidColorBrush("#f7f8fa");
-                if (EditorContainer.FormulaView.Context.Foreground == Brushes.Black)
+                if (HasSameColor(EditorContainer.FormulaView.Context.Foreground, Brushes.Black.Color))
                     colorButton2.IsChecked = true;
                 else
                     colorButton3.IsChecked = true;
             }
+        }
+
+        private static bool HasSameColor(Brush brush, System.Windows.Media.Color color)
+        {
+            return (brush as SolidColorBrush)?.Color == color;
         }
 
 
