@@ -220,12 +220,13 @@ namespace TalmeRen.UI.MainWindows
                         helper.ProgressStarted += Helper_ExportStarted;
                         helper.ProgressEnd += Helper_ExportEnd;
                         helper.ProgressError += Helper_ProgressError;
-                        helper.Export(ServiceRegistry.SwDocument, lstSwPage.ToJson(), lstSwPage.Count, fileName);
 
                         // IsSaved is set before the export finishes. When Helper_ExportEnd calls
                         // Close, the check at the top of this handler then returns without
                         // prompting again.
                         ServiceRegistry.SwDocument.IsSaved = true; //设置为已保存状态，关闭后不提示重复保存
+                        helper.Export(ServiceRegistry.SwDocument, lstSwPage.ToJson(), lstSwPage.Count, fileName);
+
                         ServiceRegistry.SwDocument.DocumentPath = fileName;
 
                         // This close is always cancelled. The window closes from Helper_ExportEnd
@@ -280,6 +281,7 @@ namespace TalmeRen.UI.MainWindows
 
         private void Helper_ProgressError(object sender, ExEventArgs.ProgressHandleEventArgs e)
         {
+            ServiceRegistry.SwDocument.IsSaved = false;
             ServiceRegistry.WinBase.OnProgressEnd(this, null);
             MessageBox.ShowError(e.Error.ToString(), e.Error);
         }
