@@ -136,7 +136,7 @@ namespace TalmeRen.UI.MainWindows
             ServiceRegistry.DesignerCanvas.SetSelectorDecorator(false);
             // Moves an element between the main and minor pages, matched by SwElement.ID. An
             // element on neither page is left alone.
-            if (DocumentVM?.PageControllerVM?.SelectedPageVM?.PageContent?.SwPage?.LstSwElement?.Any(s => s.ID == (paramDesignerItem as DesignerItem).SwElement.ID) == true)
+            if (WinTeachingMinor != null && DocumentVM?.PageControllerVM?.SelectedPageVM?.PageContent?.SwPage?.LstSwElement?.Any(s => s.ID == (paramDesignerItem as DesignerItem).SwElement.ID) == true)
             {
                 (paramDesignerItem as DesignerItem).IsSelected = false;
                 DocumentVM?.PageControllerVM?.SelectedPageVM?.PageContent?.RemoveDesignerItem(paramDesignerItem as DesignerItem, false);
@@ -368,7 +368,11 @@ namespace TalmeRen.UI.MainWindows
 
             #region 拓屏扩展显示
 
-            WinTeachingMinor?.Show();
+            if (WinTeachingMinor == null)
+            {
+                return;
+            }
+            WinTeachingMinor.Show();
             // The window is set to Normal first so that Top and Left take effect. It is maximized
             // only once it lies on the secondary area, so maximizing fills that monitor.
             WinTeachingMinor.WindowStartupLocation = WindowStartupLocation.Manual;
@@ -590,7 +594,7 @@ namespace TalmeRen.UI.MainWindows
             ucBottomToolBar.WinChildToolPanel?.Close();
             // Acts only in extended mode, in desktop mode, with a secondary window set and the
             // board visible. The board is placed on the screen opposite the teaching window.
-            if (ScreenModeHelper.GetScreen() == 2 && StartupManager.Instance.Mode == AppStartupMode.ModifyDesktop && ScreenHelper.Instance.WinBaseSecondary != null && winEasyBoard.Visibility == Visibility.Visible)
+            if (ScreenModeHelper.GetScreen() == 2 && StartupManager.Instance.Mode == AppStartupMode.ModifyDesktop && ScreenHelper.Instance.WinBaseSecondary != null && winEasyBoard?.Visibility == Visibility.Visible)
             {
                 if (Math.Abs(this.Left) - ScreenHelper.Instance.WorkingMainArea().Left > 10)
                 {
@@ -894,7 +898,7 @@ namespace TalmeRen.UI.MainWindows
         public override void ShowMinorTeaching()
         {
             base.ShowMinorTeaching();
-            if (ScreenModeHelper.GetScreen() == 2)
+            if (ScreenModeHelper.GetScreen() == 2 && WinTeachingMinor != null)
             {
                 // Extended mode only. The minor window is placed on the screen opposite the
                 // teaching window, using the same Normal, place, then maximize sequence with 0.2 s
