@@ -19,8 +19,9 @@ namespace TalmeRen.UserControls.AnimationViews.Drag
         internal void AddAdorner(FrameworkElement dragItem, Point downPos)
         {
             DragItem = dragItem;
-            // An adorner left from an earlier call is reused, keeping its original item and
-            // downPos.
+            // An adorner left from an earlier call is removed first, so a fresh one is built
+            // for the new item and downPos.
+            RemoveAdorner();
             if (currentAdorner==null)
             {
                 currentAdorner = new AnimationItemAdorner(DragItem, downPos);
