@@ -1073,7 +1073,7 @@ namespace TalmeRen.UserControls.AnimationViews.Propertys
             {
                 return;
             }
-            var tempFlag = false;
+            var lstChanged = new List<OperaterParamBase>();
             foreach (var item in GetSelItemAnimation())
             {
                 var h = lstItemPropertyHistory.FirstOrDefault(p => p.ID == item.ID);
@@ -1082,6 +1082,7 @@ namespace TalmeRen.UserControls.AnimationViews.Propertys
                     var h2 = h as AnimationItemPropertyOperaterParam;
                     if (h2 != null)
                     {
+                        var tempFlag = false;
                         h2.DblDurationNew = item.Duration;
                         h2.DblDelayNew = item.Delay;
                         h2.AudioNew = item.Audio == null ? null : item.Audio.Clone();
@@ -1102,7 +1103,7 @@ namespace TalmeRen.UserControls.AnimationViews.Propertys
                         //保存历史记录
                         if (tempFlag)
                         {
-                            lstItemPropertyHistory.Add(h2);
+                            lstChanged.Add(h2);
                             // lastProperty seeds delay, duration and audio of animations created
                             // where no animation of that type existed before.
                             lastProperty.DblDuration = h2.DblDurationNew;
@@ -1113,9 +1114,9 @@ namespace TalmeRen.UserControls.AnimationViews.Propertys
                 }
             }
 
-            if (lstItemPropertyHistory != null && lstItemPropertyHistory.Count > 0)
+            if (lstChanged.Count > 0)
             {
-                ServiceRegistry.HistoryHelper.AddHistory(lstItemPropertyHistory);
+                ServiceRegistry.HistoryHelper.AddHistory(lstChanged);
             }
             else
             {
@@ -1323,6 +1324,8 @@ namespace TalmeRen.UserControls.AnimationViews.Propertys
                     h.NewAttribute = JsonHelper.ToJson(p);
                     ServiceRegistry.HistoryHelper.AddHistory(h);
                 }
+                prePageAnimationAudio = p.Audio;
+                PageAudioHistory = JsonHelper.ToJson(p);
             }
             else
             {   //保存历史记录
