@@ -905,6 +905,10 @@ namespace TalmeRen.UserControls.AnimationViews
                     if (oldIndex != newIndex - 1)
                     {
                         animationPlayer.Items.Remove(itemAnimation);
+                        if (oldIndex < newIndex)
+                        {
+                            newIndex--;
+                        }
                         animationPlayer.Items.Insert(newIndex, itemAnimation);
                         //调整出现类动画存在隐藏
                         CheckAndSetIsAnimationHidden(itemAnimation, newIndex);
