@@ -160,6 +160,11 @@ namespace TalmeRen.UserControls.AnimationViews
                 return;
             }
 
+            if (lstActionBox.SelectedItem == null)
+            {
+                return;
+            }
+
             ServiceRegistry.DesignerMode.Release(false, false);
 
             isFirstSelActionAnimation = true;
@@ -182,6 +187,11 @@ namespace TalmeRen.UserControls.AnimationViews
         private void LstDisappearBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (ServiceRegistry.DesignerPage == null || isInit)
+            {
+                return;
+            }
+
+            if (lstDisappearBox.SelectedItem == null)
             {
                 return;
             }
