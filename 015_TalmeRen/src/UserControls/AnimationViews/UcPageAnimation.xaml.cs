@@ -60,6 +60,11 @@ namespace TalmeRen.UserControls.AnimationViews
 
             AnimationPlayer player = ServiceRegistry.Animation.GetAnimationPlayer(ServiceRegistry.DesignerPage.SwPage.Guid);
 
+            if (player == null || player.Page == null)
+            {
+                return;
+            }
+
             // Replays the animation stored on the page, not the list entry.
             ServiceRegistry.Animation.PreviewPageAnimation(player.Page);
         }
@@ -71,6 +76,11 @@ namespace TalmeRen.UserControls.AnimationViews
 
         private void LstAnimationBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (lstAnimationBox.SelectedItem == null)
+            {
+                return;
+            }
+
             // This is set even while isInit is true, so the first click after InitViewInfo
             // previews nothing.
             isFirstSelAppearAnimation = true;
