@@ -25,7 +25,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
         private void TbcAnimation_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Nothing is refreshed until a page exists.
-            if (ServiceRegistry.DesignerPage != null)
+            if (ReferenceEquals(e.OriginalSource, tbcAnimation) && ServiceRegistry.DesignerPage != null)
             {
                 // Item names are shown only while the general settings tab is active.
                 ServiceRegistry.DocumentVM.ShowItemName = tbcAnimation.SelectedItem.Equals(tabSetting);
