@@ -53,9 +53,12 @@ namespace TalmeRen.UserControls.OptionViews.Children
                 btnShowImgListPopup.IsEnabled = true;
                 btnSelLocationImg.IsEnabled = true;
 
-                // The background list for the game type is loaded before the current background is
-                // chosen from it.
-                DesignerVM.GetGameBackgroundList(ServiceRegistry.DesignerPage.SwPage.GameData.Type);
+                // On game pages the background list for the game type is loaded before the current
+                // background is chosen from it.
+                if (ServiceRegistry.DesignerPage.IsGamePage())
+                {
+                    DesignerVM.GetGameBackgroundList(ServiceRegistry.DesignerPage.SwPage.GameData.Type);
+                }
                 if (ServiceRegistry.DesignerPage.SwPage.SwBackground.SwBackgroundType == SWBackgroundType.SolidColor)
                 {
                     // A null key leaves the previous colour and picture in place; a string
