@@ -33,6 +33,34 @@ namespace TalmeRen.UserControls.OptionViews.Children
         {
             InitializeComponent();
             this.Loaded += UcPageOption_Loaded;
+            this.Unloaded += UcPageOption_Unloaded;
+        }
+
+        /// <summary>
+        /// 卸载事件
+        /// </summary>
+        private void UcPageOption_Unloaded(object sender, RoutedEventArgs e)
+        {
+            GradientSlider.RangeSelectionChanged -= GradientSlider_RangeSelectionChanged;
+            GradientSlider.LowerThumbDragStarted -= GradientSlider_ThumbDragStarted;
+            GradientSlider.LowerThumbDragDelta -= GradientSlider_ThumbDragDelta;
+            GradientSlider.LowerThumbDragCompleted -= GradientSlider_ThumbDragCompleted;
+            GradientSlider.UpperThumbDragStarted -= GradientSlider_ThumbDragStarted;
+            GradientSlider.UpperThumbDragDelta -= GradientSlider_ThumbDragDelta;
+            GradientSlider.UpperThumbDragCompleted -= GradientSlider_ThumbDragCompleted;
+            GradientPicker.SelectColorEnd -= GradientPicker_SelectColorEnd;
+            AngleSlider.PreviewMouseDown -= AngleSlider_PreviewMouseDown;
+            AngleSlider.PreviewMouseUp -= AngleSlider_PreviewMouseUp;
+            AngleSlider.ValueChanged -= AngleSlider_ValueChanged;
+            AngleSlider.MouseWheel -= AngleSlider_MouseWheel;
+            tbBrush.PreviewMouseUp -= TbBrush_PreviewMouseUp;
+            tbGradientBrush.PreviewMouseUp -= TbGradientBrush_PreviewMouseUp;
+            tbImageBrush.PreviewMouseUp -= TbImageBrush_PreviewMouseUp;
+            // The window's Closed handler may already have cleared the registry.
+            if (ServiceRegistry.DocumentVM != null)
+            {
+                ServiceRegistry.DocumentVM.PageControllerVM.SelectionChanged -= PageControllerVM_SelectionChanged;
+            }
         }
 
         /// <summary>
@@ -78,6 +106,10 @@ namespace TalmeRen.UserControls.OptionViews.Children
         /// </summary>
         private void AngleSlider_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
+            if (operaterParam == null)
+            {
+                return;
+            }
             var oldGradient = operaterParam.OldBackground as SWGradientBrushBackground;
             var newGradient = ServiceRegistry.DesignerPage.SwPage.SwBackground as SWGradientBrushBackground;
             // An entry is added only when the angle really moved, so a click that does not drag
