@@ -141,7 +141,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
             foreach (var item in ServiceRegistry.Selection)
             {
                 var dI = item as DesignerItem;
-                if (dI.AllowRotate && dI.CanRotateItem)
+                if (dI != null)
                 {
                     // The cast truncates the slider value, so 2.7 becomes a thickness of 2.
                     dI.SwElement.IntStrokeThickness = (int)e.NewValue;

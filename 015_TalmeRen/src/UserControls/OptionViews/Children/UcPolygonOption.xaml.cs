@@ -163,7 +163,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
             foreach (ISelectable select in ServiceRegistry.Selection)
             {
                 var item = select as DesignerItem;
-                if (item.AllowRotate && item.CanRotateItem)
+                if (item != null)
                 {
                     // The cast truncates toward zero, so a slider value of 2.9 gives a thickness
                     // of 2.
