@@ -78,6 +78,7 @@ namespace TalmeRen.UserControls.OptionViews
             else
             {
                 btnGame.Visibility =  Visibility.Collapsed;
+                btnAnimation.Visibility = Visibility.Visible;
                 // With a StarModelItem on the canvas, the page and layout tabs are hidden on a
                 // normal page.
                 isHasStarItem = ServiceRegistry.DesignerCanvas.Children.OfType<DesignerItem>().ToList().Any(o => o is StarModelItem);
