@@ -131,12 +131,26 @@ namespace TalmeRen.UserControls.ToolBar
         /// <param name="e"></param>
         private void EraserPage_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
-            this.ClearScreen();
+            if ((int)EraserPage.Value >= 6)
+            {
+                this.ClearScreen();
+            }
+            else
+            {
+                EraserPage.Value = 0;
+            }
 
         }
         private void EraserPage_PreviewTouchUp(object sender, TouchEventArgs e)
         {
-            this.ClearScreen();
+            if ((int)EraserPage.Value >= 6)
+            {
+                this.ClearScreen();
+            }
+            else
+            {
+                EraserPage.Value = 0;
+            }
         }
 
         private void rdoPencil_PreviewMouseDown(object sender, MouseButtonEventArgs e)
@@ -220,7 +234,7 @@ namespace TalmeRen.UserControls.ToolBar
             ServiceRegistry.DesignerMode?.SetOperationType(SWOperationType.SoftPen);
             // The soft pen pushes the current size and colour to the board when checked. The
             // pencil's Checked handler does not.
-            ServiceRegistry.DesignerMode.UpdateRenderAttributes(ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize, ServiceRegistry.DocumentVM.ToolBarVM.PenColor);
+            ServiceRegistry.DesignerMode?.UpdateRenderAttributes(ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize, ServiceRegistry.DocumentVM.ToolBarVM.PenColor);
         }
 
         private void rdoSoftPen_Unchecked(object sender, RoutedEventArgs e)
