@@ -95,6 +95,7 @@ namespace TalmeRen.UserControls.ToolBar
             // appends the add buttons after all other tools. Inserting at Count - 1 keeps the new
             // shortcut just before it. An empty list would give index -1 and throw.
             ucToolVM.LstSubjectTool.Insert(ucToolVM.LstSubjectTool.Count - 1, temp);
+            this.lstPrepareSubjectTool.Insert(this.lstPrepareSubjectTool.IndexOf(ucToolVM.LstSubjectTool[ucToolVM.LstSubjectTool.Count - 1]), temp);
             lstCustom.Add(temp);
             // The whole list, just read back from storage plus the new item, is written over the
             // stored value for CustomSubjectToolKey.
