@@ -312,8 +312,11 @@ namespace SolviVo.Service
 
             var argument = $"{slidePath.Replace(" ", "$Split$")} {usablePort}";
             var process = Process.Start(path, argument);
-            _dicSlideWndAndToolProcess[slideWnd] = new Tuple<Process, int>(process, usablePort);
-            _dicSlideWndToolAndVisible[slideWnd] = true;
+            lock (_lockObj)
+            {
+                _dicSlideWndAndToolProcess[slideWnd] = new Tuple<Process, int>(process, usablePort);
+                _dicSlideWndToolAndVisible[slideWnd] = true;
+            }
 
             // The visibility timer runs only while at least one helper exists; SlideShowEnd stops
             // it when the map empties.
@@ -438,13 +441,25 @@ namespace SolviVo.Service
             LogManager.WriteLog("SolviVo", "PPTComService", "_pptApplication_SlideShowEnd", "监视到PPT退出幻灯片模式");
             // Removes both map entries for the show window so stale windows are no longer polled
             // or sent keys.
-            if (_dicSlideWndAndToolProcess.ContainsKey(pres.SlideShowWindow))
+            List<SlideShowWindow> knownWnds;
+            lock (_lockObj)
             {
-                _dicSlideWndAndToolProcess.Remove(pres.SlideShowWindow);
+                knownWnds = _dicSlideWndAndToolProcess.Keys.Union(_dicSlideWndToolAndVisible.Keys).ToList();
             }
-            if (_dicSlideWndToolAndVisible.ContainsKey(pres.SlideShowWindow))
+            var endedWnds = knownWnds.Where(w => IsSlideWndOfPresentation(w, pres)).ToList();
+            lock (_lockObj)
             {
-                _dicSlideWndToolAndVisible.Remove(pres.SlideShowWindow);
+                foreach (var endedWnd in endedWnds)
+                {
+                    if (_dicSlideWndAndToolProcess.ContainsKey(endedWnd))
+                    {
+                        _dicSlideWndAndToolProcess.Remove(endedWnd);
+                    }
+                    if (_dicSlideWndToolAndVisible.ContainsKey(endedWnd))
+                    {
+                        _dicSlideWndToolAndVisible.Remove(endedWnd);
+                    }
+                }
             }
 
             if (_dicSlideWndAndToolProcess.Any() == false && _checkSliderVisibleTimer.IsEnabled) _checkSliderVisibleTimer.Stop();
@@ -452,6 +467,19 @@ namespace SolviVo.Service
         #endregion
 
         #region Private Methods
+        private bool IsSlideWndOfPresentation(SlideShowWindow slideWnd, Presentation pres)
+        {
+            try
+            {
+                return slideWnd.Presentation == pres;
+            }
+            catch (Exception)
+            {
+                // The show window is already closed.
+                return true;
+            }
+        }
+
         private void _waitingEnterSlideModeTimer_Tick(object sender, EventArgs e)
         {
             _waitingEnterSlideModeTimer.Stop();
