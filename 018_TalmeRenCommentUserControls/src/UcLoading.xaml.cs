@@ -21,6 +21,8 @@ namespace TalmeRen.Comment.UserControls
             this.Dispatcher.Invoke(() =>
             {
                 this.Visibility = Visibility.Visible;
+                plNetworkTips.Visibility = Visibility.Collapsed;
+                plLoading.Visibility = Visibility.Visible;
                 var win = (Storyboard)FindResource("Jump");
                 win.Begin();
             });
