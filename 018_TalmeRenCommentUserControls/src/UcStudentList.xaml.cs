@@ -230,6 +230,8 @@ namespace TalmeRen.Comment.UserControls
 
         private async void StartRamdom()
         {
+            try
+            {
             this.LstSelection.Clear();
             this.plWrap.Children.Clear();
             this.plWrapScroll.ScrollToHome();
@@ -295,6 +297,13 @@ namespace TalmeRen.Comment.UserControls
             {
                 var item = new UcStudent(LstSelection[i], this);
                 this.plWrap.Children.Add(item);
+            }
+            }
+            catch (Exception ex)
+            {
+                this.plMask.IsHitTestVisible = false;
+                this.plMask.BeginAnimation(OpacityProperty, new System.Windows.Media.Animation.DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(200))));
+                ShowMessageBox.ShowError(ex.ToString(), ex);
             }
         }
 
