@@ -141,9 +141,8 @@ namespace TalmeRen.Animation
                 Name = IOHelper.Instance.GetFileNameWithoutExtension(path),
                 Path = IOHelper.Instance.GetFileName(fileName)
             };
-            // Index 1 requires at least one entry; on an empty list Insert throws
-            // ArgumentOutOfRangeException.
-            LstAnimationAudio.Insert(1, audio);
+            // Goes after the first entry; on an empty list it becomes the only entry.
+            LstAnimationAudio.Insert(Math.Min(1, LstAnimationAudio.Count), audio);
             // Custom and built-in entries are written to separate files, matching how Init reads
             // them back.
             string jsonString = (new ObservableCollection<AnimationAudio>(LstAnimationAudio.Where(s => s.IsCustom == true))).ToJson();
