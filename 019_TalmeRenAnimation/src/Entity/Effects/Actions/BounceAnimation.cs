@@ -64,19 +64,20 @@ namespace TalmeRen.Animation.Entity.Effects.Actions
             // flattens.
             ele.RenderTransformOrigin = new Point(0.5, 1);
             UserControl oEle = ele as UserControl;
+            double lift = oEle != null && !double.IsNaN(oEle.Height) ? oEle.Height : ((ele as FrameworkElement)?.ActualHeight ?? 0);
             // Taking the height off the top margin and adding it to the bottom margin shifts the
             // element up without resizing it.
             var moveUp = new ThicknessAnimation()
             {
                 From = new Thickness(0, 0, 0, 0),
-                To = new Thickness(0, -oEle.Height, 0, oEle.Height),
+                To = new Thickness(0, -lift, 0, lift),
                 Duration = TimeSpan.FromSeconds(scaleChangeTime)
             };
             Storyboard.SetTarget(moveUp, ele);
             Storyboard.SetTargetProperty(moveUp, new PropertyPath("Margin"));
             var moveDown = new ThicknessAnimation()
             {
-                From = new Thickness(0, -oEle.Height, 0, oEle.Height),
+                From = new Thickness(0, -lift, 0, lift),
                 To = new Thickness(0, 0, 0, 0),
                 BeginTime = TimeSpan.FromSeconds(scaleChangeTime),
                 Duration = TimeSpan.FromSeconds(scaleChangeTime)

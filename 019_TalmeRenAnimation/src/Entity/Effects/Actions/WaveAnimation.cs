@@ -40,13 +40,15 @@ namespace TalmeRen.Animation.Entity.Effects.Actions
             double oldAngle = (transformGroup.Children[rotateTransformIndex] as RotateTransform).Angle;
             ele.RenderTransform = transformGroup;
             ele.RenderTransformOrigin = new Point(0.5, 0.5);
-            // The lift is half the control's Height. Top moves negative and bottom positive by the
-            // same amount, which shifts the element up.
+            // The lift is half the control's Height, or half its rendered height when Height is unset.
+            // Top moves negative and bottom positive by the same amount, which shifts the element up.
             UserControl owner = ele as UserControl;
+            FrameworkElement frameworkOwner = ele as FrameworkElement;
+            double lift = owner != null && !double.IsNaN(owner.Height) ? owner.Height / 2 : (frameworkOwner != null ? frameworkOwner.ActualHeight / 2 : 0);
             var storyFix1 = new ThicknessAnimation()
             {
                 From = new Thickness(0, 0, 0, 0),
-                To = new Thickness(0, -owner.Height / 2, 0, owner.Height / 2),
+                To = new Thickness(0, -lift, 0, lift),
                 Duration = TimeSpan.FromSeconds(2 * unit),
             };
             Storyboard.SetTarget(storyFix1, ele);
@@ -54,7 +56,7 @@ namespace TalmeRen.Animation.Entity.Effects.Actions
 
             var story1 = new ThicknessAnimation()
             {
-                From = new Thickness(0, -owner.Height / 2, 0, owner.Height / 2),
+                From = new Thickness(0, -lift, 0, lift),
                 To = new Thickness(0, 0, 0, 0),
                 BeginTime = TimeSpan.FromSeconds(2 * unit),
                 Duration = TimeSpan.FromSeconds(2 * unit)
