@@ -28,6 +28,7 @@ namespace TalmeRen.Animation.Entity.Effects.Appears
         public override void Begin(UIElement ele)
         {
             AnimationOwner = ele;
+            oldOpacityMask = ele.OpacityMask;
             OnStarted();
             base.Begin(AnimationOwner);
             InitialStoryboard();
@@ -101,6 +102,8 @@ namespace TalmeRen.Animation.Entity.Effects.Appears
             // scaleIndex points at a single one.
             if (GetRenderTransformIndex(transformGroup, typeof(ScaleTransform)) < 0)
                 transformGroup.Children.Add(new ScaleTransform());
+            if (GetRenderTransformIndex(transformGroup, typeof(RotateTransform)) < 0)
+                transformGroup.Children.Add(new RotateTransform());
             return transformGroup;
         }
 
