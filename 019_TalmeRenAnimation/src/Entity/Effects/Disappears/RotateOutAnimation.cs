@@ -21,6 +21,7 @@ namespace TalmeRen.Animation.Entity.Effects.Disappears
         public override void Begin(UIElement ele)
         {
             AnimationOwner = ele;
+            oldOpacityMask = ele.OpacityMask;
             OnStarted();
             base.Begin(AnimationOwner);
             InitialStoryboard();
