@@ -37,25 +37,27 @@ namespace TalmeRen.Animation.Entity.Effects
         {
             OnStarted();
             ThicknessAnimation thicknessAnimation = new ThicknessAnimation();
-            // The element must be a UserControl with an explicit Width and Height. Otherwise the
-            // cast gives null, or the offsets are NaN.
+            // The element must be a UserControl; without an explicit Width or Height its laid-out
+            // size is used. Otherwise the cast gives null.
             System.Windows.Controls.UserControl userControl = animatedElement as System.Windows.Controls.UserControl;
+            double width = double.IsNaN(userControl.Width) ? userControl.ActualWidth : userControl.Width;
+            double height = double.IsNaN(userControl.Height) ? userControl.ActualHeight : userControl.Height;
             switch (FlowDirection)
             {
                 case AnimationFlowDirection.LeftToRight:
                     // Example: Width 800 gives From (-800,0,800,0), which shifts the element one
                     // width left; the opposite margin moves by the same amount. A direction not
                     // listed leaves From unset.
-                    thicknessAnimation.From = new Thickness(-userControl.Width, 0, userControl.Width, 0);
+                    thicknessAnimation.From = new Thickness(-width, 0, width, 0);
                     break;
                 case AnimationFlowDirection.RightToLeft:
-                    thicknessAnimation.From = new Thickness(userControl.Width, 0, -userControl.Width, 0);
+                    thicknessAnimation.From = new Thickness(width, 0, -width, 0);
                     break;
                 case AnimationFlowDirection.TopToBottom:
-                    thicknessAnimation.From = new Thickness(0, -userControl.Height, 0, userControl.Height);
+                    thicknessAnimation.From = new Thickness(0, -height, 0, height);
                     break;
                 case AnimationFlowDirection.BottomToTop:
-                    thicknessAnimation.From = new Thickness(0, userControl.Height, 0, -userControl.Height);
+                    thicknessAnimation.From = new Thickness(0, height, 0, -height);
                     break;
             }
             // It always ends at a zero margin, whatever the margin was before.
