@@ -115,6 +115,7 @@ namespace TalmeRen.Animation.Entity.Effects
             // 集合 视觉状态管理
             VisualStateManager.SetCustomVisualStateManager(fe, new ExtendedVisualStateManager());
             // 开始动画
+            Storyboard.Completed += (s, e) => OnCompleted();
             Storyboard.Begin();
 
             // Moving to the state with transitions on plays the shader for Duration seconds. This
@@ -124,8 +125,7 @@ namespace TalmeRen.Animation.Entity.Effects
             // Opacity is set back at once; while the storyboard runs, its animated value overrides
             // this local value.
             uIElement.Opacity = ownerEleOpacity;
-            // Completion is reported right after the transition starts, not when it ends.
-            OnCompleted();
+            // Completion is reported when the storyboard, which runs as long as the transition, ends.
         }
         /// <summary>
         /// 停止

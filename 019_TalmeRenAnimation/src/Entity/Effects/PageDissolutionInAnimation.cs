@@ -114,6 +114,7 @@ namespace TalmeRen.Animation.Entity.Effects
             EffectVisualStates.CurrentStateChanged += visualStateGroup_CurrentStateChanged;
 
             // 开始动画
+            Storyboard.Completed += (s, e) => OnCompleted();
             Storyboard.Begin();
 
             // Moving to MOSAIC with transitions on plays the dissolve for Duration seconds. This
@@ -123,8 +124,7 @@ namespace TalmeRen.Animation.Entity.Effects
             // The local opacity comes back at once; the running storyboard overrides it while it
             // animates.
             animatedElement.Opacity = ownerEleOpacity;
-            // Completion is reported right after the transition starts, not when it finishes.
-            OnCompleted();
+            // Completion is reported when the storyboard, which runs as long as the transition, ends.
         }
         /// <summary>
         /// 组状态变了

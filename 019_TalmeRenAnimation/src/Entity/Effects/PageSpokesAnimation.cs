@@ -112,6 +112,7 @@ namespace TalmeRen.Animation.Entity.Effects
             // 集合 可视化状态管理
             VisualStateManager.SetCustomVisualStateManager(fe, new ExtendedVisualStateManager());
             // 开始动画
+            Storyboard.Completed += (s, e) => OnCompleted();
             Storyboard.Begin();
 
             // Moving to MOSAIC with transitions on plays the ripple for Duration seconds. This
@@ -121,8 +122,7 @@ namespace TalmeRen.Animation.Entity.Effects
             // The local opacity is restored at once; the running storyboard overrides it while
             // animating.
             animatedElement.Opacity = ownerEleOpacity;
-            // Completion is reported right after the transition starts, not when it ends.
-            OnCompleted();
+            // Completion is reported when the storyboard, which runs as long as the transition, ends.
         }
         /// <summary>
         /// 停止
