@@ -234,10 +234,10 @@ namespace TalmeRen.Animation.Entity
         public TransformGroup GetBaseTransform()
         {
             TransformGroup baseTransformGroup = new TransformGroup();
-            if (OldRenderTransform != null)
+            if (OldRenderTransform is TransformGroup)
             {
-                // The captured transform must be a TransformGroup, or the cast throws
-                // InvalidCastException. The frozen snapshot is cloned into a modifiable copy, so
+                // Only a captured TransformGroup is copied; any other transform gives an empty
+                // group. The frozen snapshot is cloned into a modifiable copy, so
                 // the captured transform itself is not changed.
                 baseTransformGroup = (TransformGroup)OldRenderTransform.GetCurrentValueAsFrozen().Clone();
             }
