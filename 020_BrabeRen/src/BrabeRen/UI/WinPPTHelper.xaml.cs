@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Net;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -49,6 +50,9 @@ namespace BrabeRen.UI
         private const string EDUServiceMessageId = "05";
 
         private const string GlobalKeyDownTag = "TypeKey";
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
         #endregion
 
         #region 构造
@@ -407,8 +411,11 @@ namespace BrabeRen.UI
                 {
                     view.GotoSlide(view.CurrentShowPosition, MsoTriState.msoFalse);
                     view.State = PowerPoint.PpSlideShowState.ppSlideShowRunning;
-                    ThWindowOpacityStrop();
-                    ThWindowOpacityStart();
+                    this.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        ThWindowOpacityStrop();
+                        ThWindowOpacityStart();
+                    }));
                 });
             }
         }
@@ -650,10 +657,20 @@ namespace BrabeRen.UI
                 System.Drawing.Bitmap srcImage = new System.Drawing.Bitmap(width, height);//创建画布
                 System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(srcImage);//从画布生成新画布
                 g.CopyFromScreen(x, y, 0, 0, new System.Drawing.Size(width, height));//将屏幕图像复制到当前用户界面
+                g.Dispose();
                 System.Drawing.Bitmap bmp = srcImage;
                 // GetHbitmap creates a GDI handle that the bitmap source copies from; disposing
                 // the bitmap does not free that handle.
-                ImageBrush imageBrush = new ImageBrush(Imaging.CreateBitmapSourceFromHBitmap(bmp.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()));
+                IntPtr hBitmap = bmp.GetHbitmap();
+                ImageBrush imageBrush;
+                try
+                {
+                    imageBrush = new ImageBrush(Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()));
+                }
+                finally
+                {
+                    DeleteObject(hBitmap);
+                }
                 bmp.Dispose();
                 return imageBrush;
             }
