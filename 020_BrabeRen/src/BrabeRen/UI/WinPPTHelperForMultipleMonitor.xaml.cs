@@ -379,8 +379,11 @@ namespace BrabeRen.UI
                 {
                     slideShowView.GotoSlide(slideShowView.CurrentShowPosition, MsoTriState.msoFalse);
                     slideShowView.State = PpSlideShowState.ppSlideShowRunning;
-                    ThWindowOpacityStrop();
-                    ThWindowOpacityStart();
+                    this.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        ThWindowOpacityStrop();
+                        ThWindowOpacityStart();
+                    }));
                 });
             }
         }
@@ -590,10 +593,13 @@ namespace BrabeRen.UI
                 System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width, height);
                 System.Drawing.Graphics imgGraphics = System.Drawing.Graphics.FromImage(bitmap);
                 imgGraphics.CopyFromScreen(x, y, 0, 0, new System.Drawing.Size(width, height));
+                imgGraphics.Dispose();
                 System.Drawing.Bitmap bit = bitmap;
-                // GetHbitmap creates a GDI bitmap. Only the managed Bitmap is disposed here. Any
+                // GetHbitmap creates a GDI bitmap, which is deleted once it has been copied. Any
                 // failure returns null, and that becomes an empty background.
-                ImageBrush brush = new ImageBrush(Imaging.CreateBitmapSourceFromHBitmap(bit.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()));
+                IntPtr hBitmap = bit.GetHbitmap();
+                ImageBrush brush = new ImageBrush(Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()));
+                DeleteObject(hBitmap);
                 bit.Dispose();
                 return brush;
             }
@@ -602,6 +608,9 @@ namespace BrabeRen.UI
                 return null;
             }
         }
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         private void UcScratchPaper_WritingStarted(object sender, object e)
         {
