@@ -185,7 +185,7 @@ namespace BrabeRen.UserControls.PageList
                                 // mirrors the +X/+Y used in the opposite direction.
                                 Canvas.SetLeft(cloneitem, Canvas.GetLeft(cloneitem) - (int)PPTScreen.Bounds.X);
                                 Canvas.SetTop(cloneitem, Canvas.GetTop(cloneitem) - (int)PPTScreen.Bounds.Y);
-                                (cloneitem as PenStrokeItem).UpdateStrokeVisual();
+                                (cloneitem as PenStrokeItem)?.UpdateStrokeVisual();
                                 page.AddDesignerItem(cloneitem);
                             }
                         }
@@ -206,7 +206,7 @@ namespace BrabeRen.UserControls.PageList
                                 var cloneitem = item.Clone();
                                 Canvas.SetLeft(cloneitem, Canvas.GetLeft(cloneitem) + (int)PPTScreen.Bounds.X);
                                 Canvas.SetTop(cloneitem, Canvas.GetTop(cloneitem) + (int)PPTScreen.Bounds.Y);
-                                (cloneitem as PenStrokeItem).UpdateStrokeVisual();
+                                (cloneitem as PenStrokeItem)?.UpdateStrokeVisual();
                                 page.AddDesignerItem(cloneitem);
                             }
                         }
@@ -247,7 +247,7 @@ namespace BrabeRen.UserControls.PageList
                     var cloneitem = item.Clone();
                     Canvas.SetLeft(cloneitem, Canvas.GetLeft(cloneitem) + (int)PPTScreen.Bounds.X);
                     Canvas.SetTop(cloneitem, Canvas.GetTop(cloneitem) + (int)PPTScreen.Bounds.Y);
-                    (cloneitem as PenStrokeItem).UpdateStrokeVisual();
+                    (cloneitem as PenStrokeItem)?.UpdateStrokeVisual();
                     oldPre.AddDesignerItem(cloneitem);
                 }
             }
