@@ -106,8 +106,8 @@ namespace BrilaTo.UserControls.ToolBar
         private void EraserPage_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             // The slider runs from 0 to 10. From 6 upward the prompt asks the user to let go;
-            // below that it asks for a swipe right. The value changes only the prompt text: any
-            // mouse or touch release clears the screen.
+            // below that it asks for a swipe right. A mouse or touch release at 6 or above clears
+            // the screen; below that it only resets the slider.
             if ((Int32)EraserPage.Value >= 6)
             {
                 EraserPage.Tag = "         松开       ";
@@ -120,12 +120,26 @@ namespace BrilaTo.UserControls.ToolBar
 
         private void EraserPage_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
-            ClearScreen();
+            if ((int)EraserPage.Value >= 6)
+            {
+                ClearScreen();
+            }
+            else
+            {
+                EraserPage.Value = 0;
+            }
         }
 
         private void EraserPage_PreviewTouchUp(object sender, TouchEventArgs e)
         {
-            ClearScreen();
+            if ((int)EraserPage.Value >= 6)
+            {
+                ClearScreen();
+            }
+            else
+            {
+                EraserPage.Value = 0;
+            }
         }
 
         /// <summary>

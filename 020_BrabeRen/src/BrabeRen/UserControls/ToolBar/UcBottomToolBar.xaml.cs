@@ -160,8 +160,8 @@ namespace BrabeRen.UserControls.ToolBar
 
         /// <summary>
         /// Switching to move mode hooks the gesture board so that swipes turn pages. The handlers
-        /// are removed again on its ReleaseEvent. Each time Select is checked before a release,
-        /// another set of handlers is added.
+        /// are removed again on its ReleaseEvent. Checking Select again before a release keeps a
+        /// single set of handlers.
         /// </summary>
         private void rdoSelect_Checked(object sender, RoutedEventArgs e)
         {
@@ -171,6 +171,9 @@ namespace BrabeRen.UserControls.ToolBar
                 {
                     ServiceRegistry.DesignerMode.SetOperationType(SWOperationType.Move);
                     WritingModeChanged?.Invoke(false);
+                    ServiceRegistry.DesignerMode.Gestureboard.ReleaseEvent -= Gestureboard_ReleaseEvent;
+                    ServiceRegistry.DesignerMode.Gestureboard.NextEvent -= Gestureboard_NextEvent;
+                    ServiceRegistry.DesignerMode.Gestureboard.PreviousEvent -= Gestureboard_PreviousEvent;
                     ServiceRegistry.DesignerMode.Gestureboard.ReleaseEvent += Gestureboard_ReleaseEvent;
                     ServiceRegistry.DesignerMode.Gestureboard.NextEvent += Gestureboard_NextEvent;
                     ServiceRegistry.DesignerMode.Gestureboard.PreviousEvent += Gestureboard_PreviousEvent;
@@ -241,17 +244,31 @@ namespace BrabeRen.UserControls.ToolBar
         }
 
         /// <summary>
-        /// Releasing the slider clears the screen whatever the slider's value is, and ClearScreen
-        /// then resets it to 0.
+        /// Releasing the slider at 6 or above clears the screen, and ClearScreen then resets it
+        /// to 0. A release below that only resets the slider.
         /// </summary>
         private void EraserPage_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
-            ClearScreen();
+            if ((int)EraserPage.Value >= 6)
+            {
+                ClearScreen();
+            }
+            else
+            {
+                EraserPage.Value = 0;
+            }
         }
 
         private void EraserPage_PreviewTouchUp(object sender, TouchEventArgs e)
         {
-            ClearScreen();
+            if ((int)EraserPage.Value >= 6)
+            {
+                ClearScreen();
+            }
+            else
+            {
+                EraserPage.Value = 0;
+            }
         }
 
         private void rdoPencil_PreviewMouseDown(object sender, MouseButtonEventArgs e)
