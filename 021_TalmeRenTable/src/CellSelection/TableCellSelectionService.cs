@@ -234,10 +234,10 @@ namespace TalmeRen.Table.CellSelection
         {
             var isCtrlPressed = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
             var isShiftPressed = (Keyboard.Modifiers & ModifierKeys.Shift) != 0;
-            // With no modifier held, a release that differs from the press in both row and column
+            // With no modifier held, a release that differs from the press in row or column
             // ends a drag, and the range set during the drag is kept as is.
-            if (_firstSelectedCellIndexTuple != null && _mouseDownCellIndexTuple != null && _mouseDownCellIndexTuple.Item1 != tableCell.RowIndex &&
-               _mouseDownCellIndexTuple.Item2 != tableCell.ColumnIndex && !isCtrlPressed && !isShiftPressed) return;
+            if (_firstSelectedCellIndexTuple != null && _mouseDownCellIndexTuple != null && (_mouseDownCellIndexTuple.Item1 != tableCell.RowIndex ||
+               _mouseDownCellIndexTuple.Item2 != tableCell.ColumnIndex) && !isCtrlPressed && !isShiftPressed) return;
             if (isShiftPressed)
             {
                 // The range runs from the first-selected anchor, not from the press cell. For
