@@ -23,9 +23,9 @@ namespace TalmeRen.Table.Converter
             }
 
             double doubleValue;
-            // Round-trips through text; a double that prints as NaN or infinity also parses and is
-            // passed to GridLength.
-            if (double.TryParse(value.ToString(), out doubleValue))
+            // Round-trips through text; a double that parses as NaN or infinity gives Auto instead
+            // of being passed to GridLength.
+            if (double.TryParse(value.ToString(), out doubleValue) && !double.IsNaN(doubleValue) && !double.IsInfinity(doubleValue))
             {
                 return new GridLength(doubleValue);
             }
