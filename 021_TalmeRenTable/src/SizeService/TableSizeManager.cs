@@ -234,7 +234,7 @@ namespace TalmeRen.Table.SizeService
             double oldWidth = this._table.tableGrid.ActualWidth;
             double newWidth = newSize.Width;
             double percent = newWidth / oldWidth;
-            double widthChange = oldWidth - newSize.Width;
+            double widthChange = newSize.Width - oldWidth;
 
             // One pixels-per-star factor, taken from the first column, is used for all columns;
             // this assumes they share one star scale.
