@@ -129,8 +129,8 @@ namespace TalmeRen.Table
         public virtual void OnDragTableBorderCompleted()
         {
             DragTableBorderCompletedEvent?.Invoke(this);
-            rowSelectBar.RefreshView();
-            columnSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
+            columnSelectBar?.RefreshView();
         }
         public delegate void DragTableBorderCompletedEventHandler(object sender);
 
@@ -141,8 +141,8 @@ namespace TalmeRen.Table
         public virtual void OnDragTableSizeCompeleted()
         {
             DragTableSizeCompletedEvent?.Invoke(this);
-            rowSelectBar.RefreshView();
-            columnSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
+            columnSelectBar?.RefreshView();
         }
         #endregion
         public List<TableCell> AllTableCells { get; } = new List<TableCell>();
@@ -307,8 +307,8 @@ namespace TalmeRen.Table
 
             Themes.TableThemeManager.RefreshTableTheme(this, SwTable.Theme);
 
-            rowSelectBar.RefreshView();
-            columnSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
+            columnSelectBar?.RefreshView();
         }
 
         //删除行
@@ -328,7 +328,7 @@ namespace TalmeRen.Table
             RecomputeTableRowHeight();
             HandleTableSizeOrSelectionChanged();
             Themes.TableThemeManager.RefreshTableTheme(this, SwTable.Theme);
-            rowSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
             deleteInfo.DeleteCells = new List<SWTableCell>(grid.Item1);
             deleteInfo.NewHeight = SwTable.DblHeight;
             deleteInfo.BeAffectedCellDatas = grid.Item2;
@@ -393,7 +393,7 @@ namespace TalmeRen.Table
             DeleteRow(rowIndex);
             RecomputeTableRowHeight();
             HandleTableSizeOrSelectionChanged();
-            rowSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
         }
 
         private void RecomputeTableRowHeight()
@@ -478,7 +478,7 @@ namespace TalmeRen.Table
             deleteColumnRecord.DeleteCells = tableGrid.Item1;
             deleteColumnRecord.BeAffectedCellDatas = tableGrid.Item2;
 
-            columnSelectBar.RefreshView();
+            columnSelectBar?.RefreshView();
             return new Tuple<bool, TableDeleteColumnInfo>(this.tableGrid.RowDefinitions.Count == 0, deleteColumnRecord);
         }
 
@@ -542,7 +542,7 @@ namespace TalmeRen.Table
             HandleTableSizeOrSelectionChanged();
             Themes.TableThemeManager.SetTableTheme(this, SwTable.Theme);
 
-            columnSelectBar.RefreshView();
+            columnSelectBar?.RefreshView();
         }
 
         // 根据列号删除列
@@ -657,7 +657,7 @@ namespace TalmeRen.Table
             HandleTableSizeOrSelectionChanged();
             Themes.TableThemeManager.RefreshTableTheme(this, SwTable.Theme);
 
-            rowSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
         }
 
         //拖拽行开始
@@ -823,7 +823,7 @@ namespace TalmeRen.Table
             }
             HandleTableSizeOrSelectionChanged();
 
-            columnSelectBar.RefreshView();
+            columnSelectBar?.RefreshView();
 
             Themes.TableThemeManager.RefreshTableTheme(this, SwTable.Theme);
         }
@@ -1441,7 +1441,7 @@ namespace TalmeRen.Table
         {
             AddTableCells(cellDatas);
             ReDrawTableLine();
-            rowSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
         }
 
         /// <summary>
@@ -1454,7 +1454,7 @@ namespace TalmeRen.Table
             tableGrid.RowDefinitions.Insert(rowIndex, new RowDefinition { Height = new GridLength(height) });
 
             ReDrawTableLine();
-            rowSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
         }
 
         /// <summary>
@@ -1478,7 +1478,7 @@ namespace TalmeRen.Table
             HandleTableSizeOrSelectionChanged();
             Themes.TableThemeManager.RefreshTableTheme(this, SwTable.Theme);
 
-            rowSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
         }
 
         /// <summary>
@@ -1489,7 +1489,7 @@ namespace TalmeRen.Table
         {
             AddTableCells(cellDatas);
             ReDrawTableLine();
-            columnSelectBar.RefreshView();
+            columnSelectBar?.RefreshView();
         }
 
         /// <summary>
@@ -1526,7 +1526,7 @@ namespace TalmeRen.Table
             }
             HandleTableSizeOrSelectionChanged();
             ReDrawTableLine();
-            columnSelectBar.RefreshView();
+            columnSelectBar?.RefreshView();
         }
 
         /// <summary>
@@ -1731,14 +1731,14 @@ namespace TalmeRen.Table
                 var hisrecord = SwTable.RowSizeRecords.Find(data => data.RowIndex == item.RowIndex);
                 if (hisrecord != null)
                 {
-                    item.ManualSettingHeight = hisrecord.ManualSettingHeight;
-                    item.MaxDocumentHeightColumn = hisrecord.MaxDocumentHeightColumn;
-                    item.MaxDocumentHeight = hisrecord.MaxDocumentHeight;
+                    hisrecord.ManualSettingHeight = item.ManualSettingHeight;
+                    hisrecord.MaxDocumentHeightColumn = item.MaxDocumentHeightColumn;
+                    hisrecord.MaxDocumentHeight = item.MaxDocumentHeight;
                 }
             }
             Recorder.RecordTableDefinitions();
             ReDrawTableLine();
-            rowSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
             ClearAllSelectionInSelectBar();
             Themes.TableThemeManager.RefreshTableTheme(this, SwTable.Theme);
         }
@@ -1752,7 +1752,7 @@ namespace TalmeRen.Table
             foreach (RowDefinition rd in tableGrid.RowDefinitions)
             {
                 int rowIndex = tableGrid.RowDefinitions.IndexOf(rd);
-                var r = rowSizeRecordList.First(p => p.RowIndex == rowIndex);
+                var r = rowSizeRecordList.FirstOrDefault(p => p.RowIndex == rowIndex);
                 if (r != null)
                 {
                     rd.Height = new GridLength(Math.Max(r.ManualSettingHeight, r.MaxDocumentHeight));
@@ -1764,8 +1764,8 @@ namespace TalmeRen.Table
             }
             Recorder.RecordTableDefinitions();
             ReDrawTableLine();
-            rowSelectBar.RefreshView();
-            columnSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
+            columnSelectBar?.RefreshView();
         }
 
         /// <summary>
@@ -1780,8 +1780,8 @@ namespace TalmeRen.Table
                 rd.Width = new GridLength(columnWidthDic[colIndex], GridUnitType.Star);
             }
             Recorder.RecordTableDefinitions();
-            rowSelectBar.RefreshView();
-            columnSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
+            columnSelectBar?.RefreshView();
         }
 
         /// <summary>
@@ -1816,7 +1816,7 @@ namespace TalmeRen.Table
             }
             Recorder.RecordTableDefinitions();
             ReDrawTableLine();
-            rowSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
             ClearAllSelectionInSelectBar();
             Themes.TableThemeManager.RefreshTableTheme(this, SwTable.Theme);
         }
@@ -1850,7 +1850,7 @@ namespace TalmeRen.Table
             }
             Recorder.RecordTableDefinitions();
             ReDrawTableLine();
-            rowSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
             ClearAllSelectionInSelectBar();
             Themes.TableThemeManager.RefreshTableTheme(this, SwTable.Theme);
         }
@@ -1905,7 +1905,7 @@ namespace TalmeRen.Table
             }
             Recorder.RecordTableDefinitions();
             ReDrawTableLine();
-            rowSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
             ClearAllSelectionInSelectBar();
             Themes.TableThemeManager.RefreshTableTheme(this, SwTable.Theme);
         }
@@ -1940,7 +1940,7 @@ namespace TalmeRen.Table
             }
             Recorder.RecordTableDefinitions();
             ReDrawTableLine();
-            rowSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
             ClearAllSelectionInSelectBar();
             Themes.TableThemeManager.RefreshTableTheme(this, SwTable.Theme);
         }
@@ -2031,8 +2031,8 @@ namespace TalmeRen.Table
         /// </summary>
         public void ClearAllSelectionInSelectBar()
         {
-            rowSelectBar.SetAllSelectButtonState(false);
-            columnSelectBar.SetAllSelectButtonState(false);
+            rowSelectBar?.SetAllSelectButtonState(false);
+            columnSelectBar?.SetAllSelectButtonState(false);
         }
 
 
@@ -2076,8 +2076,8 @@ namespace TalmeRen.Table
             rows = rows.Distinct().ToList();
             columns = columns.Distinct().ToList();
 
-            rowSelectBar.OnSelectionChanged(rows);
-            columnSelectBar.OnSelectionChanged(columns);
+            rowSelectBar?.OnSelectionChanged(rows);
+            columnSelectBar?.OnSelectionChanged(columns);
         }
 
         public void ShowRowLine(bool isShow, int rowIndex)
@@ -2189,7 +2189,7 @@ namespace TalmeRen.Table
             }
             Recorder.RecordTableDefinitions();
             ReDrawTableLine();
-            rowSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
             ClearAllSelectionInSelectBar();
             Themes.TableThemeManager.RefreshTableTheme(this, SwTable.Theme);
         }
@@ -2213,7 +2213,7 @@ namespace TalmeRen.Table
             }
             Recorder.RecordTableDefinitions();
             ReDrawTableLine();
-            columnSelectBar.RefreshView();
+            columnSelectBar?.RefreshView();
             ClearAllSelectionInSelectBar();
             Themes.TableThemeManager.RefreshTableTheme(this, SwTable.Theme);
         }
@@ -2652,8 +2652,8 @@ namespace TalmeRen.Table
         /// </summary>
         public void RefreshSelectBar()
         {
-            rowSelectBar.RefreshView();
-            columnSelectBar.RefreshView();
+            rowSelectBar?.RefreshView();
+            columnSelectBar?.RefreshView();
         }
 
         /// <summary>
