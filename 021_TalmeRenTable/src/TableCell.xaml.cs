@@ -376,6 +376,7 @@ namespace TalmeRen.Table
             }
 
             EditorGrid = new Grid();
+            EditorGrid.VerticalAlignment = swTableCell.ContentVerticalAlign;
             EditorGrid.Children.Add(editor);
             this.Content = EditorGrid;
 
@@ -494,6 +495,10 @@ namespace TalmeRen.Table
             if (_isUnderLine)
             {
                 Editor.UnderLineBrushMode(_isUnderLine);
+            }
+            if (_textAlignment != TextAlignment.Left)
+            {
+                Editor.SetTextAlignment(_textAlignment);
             }
         }
         #endregion
@@ -897,9 +902,9 @@ namespace TalmeRen.Table
             else
             {
                 // With no editor, the formatting setters change only the cell's own properties or
-                // its pending fields. InitContentFontFormat reads only the fields, and _fontSize
-                // stays 36.
+                // its pending fields. InitContentFontFormat reads only the fields.
                 this.Foreground = new SolidColorBrush(foreground);
+                _foreground = foreground;
             }
         }
 
@@ -912,6 +917,7 @@ namespace TalmeRen.Table
             else
             {
                 FontSize = fontSize;
+                _fontSize = fontSize;
             }
         }
 
