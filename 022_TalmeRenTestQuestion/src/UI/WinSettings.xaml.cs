@@ -109,7 +109,11 @@ namespace TalmeRen.TestQuestion.UI
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            // Throws if no subject is selected.
+            // Nothing is saved while no subject is selected.
+            if (cbSubject.SelectedValue == null)
+            {
+                return;
+            }
             subjectID = cbSubject.SelectedValue.ToString();
             int lessonordinal = qVM.getPhaseID(phaseID);
             int intSubjectID = qVM.getSubjectID(this.subjectID);
