@@ -105,8 +105,9 @@ namespace TalmeRen.TestQuestion.UserControls
                                         // Drops the first character of the first option, the
                                         // opening bracket of the list.
                                         opt = opt.Substring(1);
+                                        count = count - 1;
                                     }
-                                    if (i == strOpts.Count() - 1)
+                                    if (i == arrs.Count() - 1)
                                     {
                                         // Cuts the last three characters off the final option.
                                         opt = opt.Substring(0, opt.Length - 3);
