@@ -206,13 +206,17 @@ namespace TalmeRen.TestQuestion.ViewModels
                 // page. Example: after the first load of 20 rows, page 3 is fetched. The divisor
                 // 10 must match pagesize, or pages get skipped or repeated.
                 int pagecur = NextNumber / 10 + 1;
-                List<QuestionDetail> lst = GetQuestionData(pagecur, currentPsRelID);
-                // NextNumber grows by a full page even when the query returns fewer rows. Once the
-                // data runs out, every later scroll past the threshold runs another query that
-                // returns nothing.
+                List<QuestionDetail> lst = GetQuestionData(pagecur, currentPsRelID, currentType, currentComplexity, currentKnowledge);
+                // NextNumber grows by a full page even when the query returns fewer rows. A page
+                // past the end of the data still returns the oldest rows, which are already shown
+                // and are skipped below.
                 NextNumber += 10;
                 foreach (QuestionDetail item in lst)
                 {
+                    if (LstQuestions.Any(q => q.id == item.id))
+                    {
+                        continue;
+                    }
                     // num continues the existing numbering so appended items read on from the ones
                     // already shown.
                     item.num = LstQuestions.Count + 1;
@@ -228,17 +232,16 @@ namespace TalmeRen.TestQuestion.ViewModels
         /// <param name="increase">ScrollViewer.VerticalOffset 是否增大，true是，false否</param>
         public void UpdateQuestions(int topindex, bool increase)
         {
-            // This sliding-window variant keeps the list short. It drops the oldest 10 items and
-            // then appends the next page, without renumbering num. RemoveAt(0) throws once fewer
-            // than 10 items remain.
+            // This sliding-window variant keeps the list short. It drops up to the oldest 10 items
+            // and then appends the next page, without renumbering num.
             if (topindex > 20 && increase)
             {
-                for (int i = 0; i < 10; i++)
+                for (int i = 0; i < 10 && LstQuestions.Count > 0; i++)
                 {
                     LstQuestions.RemoveAt(0);
                 }
                 int pagecur = NextNumber / 10 + 1;
-                List<QuestionDetail> lst = GetQuestionData(pagecur, currentPsRelID);
+                List<QuestionDetail> lst = GetQuestionData(pagecur, currentPsRelID, currentType, currentComplexity, currentKnowledge);
                 NextNumber += 10;
                 foreach (QuestionDetail item in lst)
                 {
@@ -301,6 +304,7 @@ namespace TalmeRen.TestQuestion.ViewModels
             if (one != null)
             {
                 currentComplexity = one.id;
+                currentKnowledge = 0;
                 // The difficulty filter keeps the current type and leaves the knowledge filter out
                 // of the query.
                 var lst = GetQuestionData(1, currentPsRelID, currentType, currentComplexity);
