@@ -33,8 +33,8 @@ namespace TalmeRen.History
         private MaxStack<OperationRecord> RedoOperationRecords { get; set; }
 
         /// <summary>
-        /// maxCount of zero or less gives zero-capacity stacks, so every Push would fail once it
-        /// reaches the full-stack branch.
+        /// maxCount of zero or less gives zero-capacity stacks, so every Push is dropped and
+        /// nothing can be undone.
         /// </summary>
         public HistoryManager(int maxCount = 50)
         {

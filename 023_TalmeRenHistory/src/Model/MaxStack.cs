@@ -47,8 +47,12 @@ namespace TalmeRen.History.Model
             // with capacity 3 [a,b,c] plus d gives [b,c,d].
             if (count >= copacity)
             {
-                // Allocated with count items, which equals capacity here; with zero capacity this
-                // leads to an index out of range at the count - 1 index.
+                // Allocated with count items, which equals capacity here; with zero capacity the
+                // new item is shifted out at once and nothing is stored.
+                if (copacity == 0)
+                {
+                    return;
+                }
                 elementArray = new T[count];
                 for (int i = 0; i < count - 1; i++)
                 {

@@ -66,5 +66,13 @@ namespace TalmeRen.Tests.Build
             Assert.Equal(new[] { true, false }, undoEnable);
             Assert.Equal(new[] { true }, redoEnable);
         }
+
+        [Fact]
+        public void PushOnAZeroCapacityStackKeepsNothing()
+        {
+            var stack = new MaxStack<string>(0);
+            stack.Push("one");
+            Assert.Equal(0, stack.Count);
+        }
     }
 }
