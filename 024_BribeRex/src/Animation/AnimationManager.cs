@@ -180,6 +180,7 @@ namespace BribeRex.Animation
                 UpdatePageAnimationOperaterParam history = new UpdatePageAnimationOperaterParam();
                 history.OldAttribute = JsonHelper.ToJson(player.Page);
                 player.Page = animation.Clone(true) as PageAnimation;
+                player.Page.OwnerID = player.PageID;
                 history.NewAttribute = JsonHelper.ToJson(animation);
                 historys.Add(history);
                 bool hasPage = player.Page != null;
@@ -201,6 +202,10 @@ namespace BribeRex.Animation
             if (player == null)
             {
                 player = this.InitAnimationPlayer(pageID);
+            }
+            if (animation != null)
+            {
+                animation.OwnerID = pageID;
             }
             player.Page = animation;
             bool hasPage = player.Page != null;
