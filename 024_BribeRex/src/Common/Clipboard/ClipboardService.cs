@@ -151,7 +151,7 @@ namespace BribeRex.Common.Clipboard
             // clipboard.
             Copy();
 
-            if (LstClipboardData.Count > 0)
+            if (LstClipboardData.Count > 0 && (ServiceRegistry.DocumentVM.PageControllerVM.ShortcutEnable || ServiceRegistry.Selection.OfType<DesignerItem>().Any(i => i.CanCopy)))
             {
                 if (ServiceRegistry.DocumentVM.PageControllerVM.ShortcutEnable)//页
                 {
