@@ -133,9 +133,9 @@ namespace BribeRex.Common.Clipboard.Data
                 swMapTreeNode.IntLevel = 2;
                 var size = MapTreeStyleManager.GetDefaultFontSize(swMapTreeNode.SwNodeType);
                 MapTreeStyleManager.SetNodeStyle(treeBase.TreeBase.SwMapTree.SwMapTreeStyle, swMapTreeNode);
-                // The content is concatenated into the XAML without escaping, so text containing
-                // markup characters produces an invalid document.
-                swMapTreeNode.SwText.StrDocument = "<FlowDocument PagePadding =\"5,0,5,0\" AllowDrop=\"True\" xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"><Paragraph><Run FontSize =\"" + size.ToString() + "\" xml:lang=\"zh-cn\">" + content + "</Run></Paragraph></FlowDocument>";
+                // The content is escaped before it is concatenated into the XAML, so markup
+                // characters in the text stay plain text.
+                swMapTreeNode.SwText.StrDocument = "<FlowDocument PagePadding =\"5,0,5,0\" AllowDrop=\"True\" xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"><Paragraph><Run FontSize =\"" + size.ToString() + "\" xml:lang=\"zh-cn\">" + System.Security.SecurityElement.Escape(content) + "</Run></Paragraph></FlowDocument>";
             }
             return swMapTreeNode;
         }
