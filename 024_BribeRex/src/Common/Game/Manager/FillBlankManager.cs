@@ -288,13 +288,22 @@ namespace BribeRex.Common.Game.Manager
             {
                 return;
             }
-            // Only answer tiles carry an image style to restore here; other items are left
-            // unchanged.
+            // Answer tiles restore their image style; question items restore only their text
+            // style, keeping their background.
             if (designerItem is FillBlankAnswerItem)
             {
                 SWGameItemBase gameItem = (SWGameItemBase)designerItem.SwElement;
                 this.ChangeGameStyle(gameItem, info);
                 designerItem.SetSource(gameItem.StrBackgroundKey);
+            }
+            else if (designerItem is FillBlankQuestionItem && designerItem.SwElement is SWFillBlankQuestion)
+            {
+                var semc = (SWFillBlankQuestion)designerItem.SwElement;
+                semc.DblTextFontSize = info.DblFontSize;
+                semc.TextForeground = info.FontColor;
+                semc.TextHorizontal = info.ContentHorizontal;
+                semc.TextVertical = info.ContentVertical;
+                semc.TextMargin = info.ContentMargin;
             }
         }
 
