@@ -111,22 +111,26 @@ namespace BribeRex.Common.Game.Manager
         }
 
         /// <summary>
-        /// Replays an edit from history. The answer and distractor lists are copied into the
-        /// existing data object instead of replacing it, so anything holding that object keeps
-        /// seeing current values.
+        /// Replays an edit from history. The page takes the history's data object, so replaying
+        /// one step never overwrites the data that the opposite step restores.
         /// </summary>
         public override void EditGameHistory(SWGameData oldGameData, SWGameData newGameData, List<SWGameItemBase> oldLstEntity, List<SWGameItemBase> newLstEntity)
         {
+            ServiceRegistry.DesignerPage.SwPage.GameData = newGameData;
             var originalGameData = ServiceRegistry.DesignerPage.SwPage.GameData as SWGroupGameData;
             var editedGameData = newGameData as SWGroupGameData;
+            var editedAnswers = editedGameData.LstAnswers.ToList();
+            var editedDisturb = editedGameData.LstDisturb.ToList();
             originalGameData.LstAnswers.Clear();
             originalGameData.LstDisturb.Clear();
-            originalGameData.LstAnswers.AddRange(editedGameData.LstAnswers);
-            originalGameData.LstDisturb.AddRange(editedGameData.LstDisturb);
+            originalGameData.LstAnswers.AddRange(editedAnswers);
+            originalGameData.LstDisturb.AddRange(editedDisturb);
             originalGameData.GameLevel = editedGameData.GameLevel;
             // Remaining time is recomputed because the item count and level may have changed. For
             // example, 6 answers plus 2 distractors pass 8 as the count.
             originalGameData.GameRemainTime = CommonHelper.Instance.GetGameTime(originalGameData.Type, originalGameData.GameLevel, originalGameData.LstAnswers.Count + originalGameData.LstDisturb.Count, originalGameData.DblItemHeight);
+            // The prepare layout is rebuilt on the page's new data object, as EditGame does.
+            InitialPrepare(originalGameData, ServiceRegistry.DesignerPage);
             ServiceRegistry.DesignerPage.RemoveGameItem(oldLstEntity);
             ServiceRegistry.DesignerPage.CreateGameItem(newLstEntity);
         }

@@ -117,14 +117,16 @@ namespace BribeRex.Common.Game.Manager
         public override void EditGameHistory(SWGameData oldGameData, SWGameData newGameData,
             List<SWGameItemBase> oldLstEntity, List<SWGameItemBase> newLstEntity)
         {
-            // The current data object is updated in place rather than replaced, so other parts
-            // that already hold this game data object keep seeing the page's data.
+            // The page takes the history's data object, so replaying one step never overwrites the
+            // data that the opposite step restores.
+            ServiceRegistry.DesignerPage.SwPage.GameData = newGameData;
             SWXiaoXiaoLeGameData currGameData = ServiceRegistry.DesignerPage.SwPage.GameData as SWXiaoXiaoLeGameData;
             SWXiaoXiaoLeGameData newXiaoxiaoleGameData = newGameData as SWXiaoXiaoLeGameData;
+            var editedWords = newXiaoxiaoleGameData.LstWords.ToList();
             // Clear before AddRange so the word list becomes exactly the target list instead of
             // being appended to it.
             currGameData.LstWords.Clear();
-            currGameData.LstWords.AddRange(newXiaoxiaoleGameData.LstWords);
+            currGameData.LstWords.AddRange(editedWords);
             currGameData.GameLevel = newGameData.GameLevel;
             // The remaining time depends on game type, level and character count. It is recomputed
             // whenever any of these may have changed.
