@@ -650,12 +650,12 @@ namespace BribeRex.Common.Game.Manager
                         // The drop slot sits beside the question card on the side named by
                         // TitleDirection and reaches DblInsertOffset into the card. For example,
                         // with Bottom, a card at (100,50) sized 200x80, a drop rect of 120x60 and
-                        // an offset of 10: X = 100 + (200-120)/2 = 140 and Y = 50 + 60 - 10 = 100.
+                        // an offset of 10: X = 100 + (200-120)/2 = 140 and Y = 50 + 80 - 10 = 120.
                         switch (_gameDate.TitleDirection)
                         {
                             case SWGameDirection.Bottom:
                                 rec.X = item.SwElement.DblX + (item.SwElement.DblWidth - _gameDate.DropRect.Width) / 2;
-                                rec.Y = item.SwElement.DblY + _gameDate.DropRect.Height - _gameDate.DblInsertOffset;
+                                rec.Y = item.SwElement.DblY + item.SwElement.DblHeight - _gameDate.DblInsertOffset;
                                 break;
                             case SWGameDirection.Top:
                                 rec.X = item.SwElement.DblX + (item.SwElement.DblWidth - _gameDate.DropRect.Width) / 2;
