@@ -88,7 +88,7 @@ namespace BribeRex.Common.Helpers
                     string filePath = IOHelper.Instance.CombinePath(GlobalVariables.SWAppPath.TempFilesPath, Guid.NewGuid().ToString() + ".png");
                     Rect penRenderRect = Rect.Empty;
                     //双屏模式下设置第二份笔迹时的参数设置
-                    if (selectedPageIdx - 1 == currentPageIdx)
+                    if (selectedPageIdx - 1 == currentPageIdx && isDoubleScreen)
                     {
                         renderRect = selectedPageRect;
                         originRect = selectedPageRect;
