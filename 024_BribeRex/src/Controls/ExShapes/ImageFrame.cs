@@ -45,7 +45,11 @@ namespace BribeRex.Controls.ExShapes
           new FrameworkPropertyMetadata(SWImageFrameStyle.None,
             FrameworkPropertyMetadataOptions.AffectsMeasure
           | FrameworkPropertyMetadataOptions.AffectsRender,
-          new PropertyChangedCallback(PropertyChangedCallback)));
+          new PropertyChangedCallback((d, e) =>
+          {
+            PropertyChangedCallback(d, e);
+            (d as ImageFrame)?.FrameStyleChanged(d, EventArgs.Empty);
+          })));
 
     /// <summary>
     /// 图片框样式
@@ -162,12 +166,15 @@ namespace BribeRex.Controls.ExShapes
       | FrameworkPropertyMetadataOptions.AffectsRender,
       new PropertyChangedCallback(PropertyChangedCallback)));
 
+    static ImageFrame()
+    {
+      // StrokeThickness gets a change callback for this type through overridden metadata.
+      StrokeThicknessProperty.OverrideMetadata(typeof(ImageFrame),
+        new FrameworkPropertyMetadata(new PropertyChangedCallback((d, e) => (d as ImageFrame)?.StrokeThicknessChanged(d, EventArgs.Empty))));
+    }
+
     public ImageFrame()
     {
-      // Value-changed handlers are attached for each instance because StrokeThickness has no
-      // callback of its own here.
-      System.ComponentModel.DependencyPropertyDescriptor.FromProperty(StrokeThicknessProperty, typeof(ImageFrame)).AddValueChanged(this, StrokeThicknessChanged);
-      System.ComponentModel.DependencyPropertyDescriptor.FromProperty(FrameStyleProperty, typeof(ImageFrame)).AddValueChanged(this, FrameStyleChanged);
     }
 
     private void FrameStyleChanged(object sender, EventArgs e)
