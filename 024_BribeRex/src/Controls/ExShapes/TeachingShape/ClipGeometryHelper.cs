@@ -116,10 +116,9 @@ namespace BribeRex.Controls.ExShapes.TeachingShape
             }
             //围绕中心点进行旋转
             PointCollection tempPointCollection = new PointCollection();
-            // The centre is half the bounds' width and height and does not include the bounds'
-            // offset. For a path whose bounds start at (50,50) with size 100x100, the centre used
-            // is (50,50).
-            Point center = new Point(clipGeometry.Bounds.Width / 2, clipGeometry.Bounds.Height / 2);
+            // The centre is the middle of the bounds and includes the bounds' offset. For a path
+            // whose bounds start at (50,50) with size 100x100, the centre used is (100,100).
+            Point center = new Point(clipGeometry.Bounds.X + clipGeometry.Bounds.Width / 2, clipGeometry.Bounds.Y + clipGeometry.Bounds.Height / 2);
 
             foreach (Point p in KeyPoints)
             {
