@@ -318,7 +318,14 @@ namespace BribeRex.Controls.Panels
             //双击，第二次的鼠标点击没有被标记为hasBeenUp=false，故会在双击第二下自动画上点，造成3个点
             if (now - lastTime < TimeSpan.FromMilliseconds(500) && lstPoint.Count > 1 && Math.Abs(point.X - this.lstPoint[this.lstPoint.Count - 2].DblX) < 10 && Math.Abs(point.Y - this.lstPoint[this.lstPoint.Count - 2].DblY) < 10)
             {
-                this.CreateItem();
+                if (lstPoint.Count == 2)
+                {
+                    this.Exit();
+                }
+                else
+                {
+                    this.CreateItem();
+                }
                 return;
             }
             else
