@@ -44,6 +44,7 @@ namespace BribeRex.Controls.Panels
                 {
                     erasableShapeItem = DesignerItem.CreateDesignerItemByType(SWElementType.ErasableShape) as ErasableShapeItem;
                     startPoint = e.GetPosition(this);
+                    currentPoint = startPoint;
                     Canvas.SetLeft(erasableShapeItem, startPoint.X);
                     Canvas.SetTop(erasableShapeItem, startPoint.Y);
                     this.Children.Add(erasableShapeItem);
