@@ -57,6 +57,7 @@ namespace BribeRex.Controls.Panels
                     // null, the item keeps its own stroke colour.
                     designerItem.SwElement.StrStrokeColor = (ServiceRegistry.DocumentVM.ToolBarVM.GetPenColorByPageBackground(ServiceRegistry.DesignerPage.SwPage, false) ?? ColorHelper.ConvertToColor(designerItem.SwElement.StrStrokeColor)).ToString();
                     startPoint = e.GetPosition(this);
+                    currentPoint = startPoint;
                     SetLeft(designerItem, startPoint.X);
                     SetTop(designerItem, startPoint.Y);
                     this.Children.Add(designerItem);
