@@ -209,7 +209,7 @@ namespace BribeRex.Controls.Panels
                 // A click without movement records nothing, so no empty undo entries appear.
                 if (historyParam != null)
                 {
-                    if (e.HorizontalChange != 0 || e.VerticalChange != 0)
+                    if (JsonHelper.ToJson((polygonItem.SwElement as SWGeometry).LstPoint) != historyParam.OldPointsJson)
                     {
                         //调整图形大小
                         Rect rec = polygonItem.PolygonVisual.RenderGeometry.Bounds;
