@@ -266,9 +266,9 @@ namespace BribeRex.Controls.Panels
                 }
 
                 EllipseGeometry draggingPathEllipse = _draggingPath.Data as EllipseGeometry;
-                // A history entry is saved only when the centre moved more than 3 units in the
-                // positive X or Y direction from the press position.
-                if (draggingPathEllipse.Center.X - _dragStartPoint.Value.X > 3 || draggingPathEllipse.Center.Y - _dragStartPoint.Value.Y > 3)
+                // A history entry is saved only when the pointer moved more than 3 units in X or Y
+                // from the press position.
+                if (Math.Abs(endPoint.X - _dragStartPoint.Value.X) > 3 || Math.Abs(endPoint.Y - _dragStartPoint.Value.Y) > 3)
                 {
                     SaveNewHistory();
                 }
@@ -494,7 +494,7 @@ namespace BribeRex.Controls.Panels
                     }
 
                     EllipseGeometry draggingPathEllipse = _draggingPath.Data as EllipseGeometry;
-                    if (draggingPathEllipse.Center.X - _dragStartPoint.Value.X > 3 || draggingPathEllipse.Center.Y - _dragStartPoint.Value.Y > 3)
+                    if (Math.Abs(endPoint.X - _dragStartPoint.Value.X) > 3 || Math.Abs(endPoint.Y - _dragStartPoint.Value.Y) > 3)
                     {
                         SaveNewHistory();
                     }
@@ -544,7 +544,7 @@ namespace BribeRex.Controls.Panels
             TouchDown += ThumbCanvasForCircle_TouchDown;
             TouchMove += ThumbCanvasForCircle_TouchMove;
             TouchUp += ThumbCanvasForCircle_TouchUp;
-            MouseRightButtonDown -= ThumbCanvasForCircle_MouseRightButtonDown;
+            MouseRightButtonDown += ThumbCanvasForCircle_MouseRightButtonDown;
         }
 
         private void InitialTempCirclePath()
