@@ -110,6 +110,16 @@ namespace BribeRex.Controls.Panels
             }
         }
 
+        protected override void OnMouseRightButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnMouseRightButtonDown(e);
+
+            // 退出彩虹笔
+            DesignerMode.ExecuteSelector();
+
+            Dispose();
+        }
+
         // 鼠标移动
         protected override void OnMouseMove(MouseEventArgs e)
         {
