@@ -30,7 +30,7 @@ namespace BribeRex.Converters.MediaItem
                     imageSize.Width = maxW;
                     imageSize.Height = scale * imageSize.Height;
                 }
-                else if (imageSize.Height > imageSize.Width && imageSize.Height > maxH)
+                else if (imageSize.Height >= imageSize.Width && imageSize.Height > maxH)
                 {
                     double scale = maxH / imageSize.Height;
                     imageSize.Height = maxH;
