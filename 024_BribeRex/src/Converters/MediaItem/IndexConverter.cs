@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Windows;
 using System.Windows.Data;
 
 namespace BribeRex.Converters.MediaItem
@@ -11,6 +12,8 @@ namespace BribeRex.Converters.MediaItem
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
+            if (values[1] == null || values[1] == DependencyProperty.UnsetValue)
+                return DependencyProperty.UnsetValue;
             dynamic objlist = values[1];
             dynamic item = values[0];
             //这里是将索引转换为从1开始
