@@ -9,8 +9,8 @@ using TalmeRen.Utilities;
 namespace BribeRex.Converters.ShapeItem
 {
     /// <summary>
-    /// Maps a dash style to a stroke dash pattern and back; the two directions use different
-    /// numbers and do not round-trip.
+    /// Maps a dash style to a stroke dash pattern and back; the two directions use the same
+    /// numbers and round-trip.
     /// </summary>
     public class DottedStyleToDashArrayConverter : IValueConverter
     {
@@ -51,24 +51,24 @@ namespace BribeRex.Converters.ShapeItem
             var doubleCollection = DoubleCollection.Parse(value.ToString());
             if (doubleCollection.Count == 2)
             {
-                // Matches within 0.0001 to absorb floating error; {8,8} maps to Type1, which is
-                // not the {4,2} Convert produces.
-                if (Math.Abs(doubleCollection[0] - 8) < 0.0001 && Math.Abs(doubleCollection[1] - 8) < 0.0001)
+                // Matches within 0.0001 to absorb floating error; {4,2} maps to Type1, as
+                // Convert produces.
+                if (Math.Abs(doubleCollection[0] - 4) < 0.0001 && Math.Abs(doubleCollection[1] - 2) < 0.0001)
                 {
                     return SWDottedStyle.Type1;
                 }
-                else if (Math.Abs(doubleCollection[0] - 15) < 0.0001 && Math.Abs(doubleCollection[1] - 5) < 0.0001)
+                else if (Math.Abs(doubleCollection[0] - 6) < 0.0001 && Math.Abs(doubleCollection[1] - 2) < 0.0001)
                 {
                     return SWDottedStyle.Type2;
                 }
             }
-            // Any pattern not matched here, including the ones Convert emits, becomes None.
+            // Any pattern not matched here becomes None.
             if (doubleCollection.Count == 4)
             {
-                if (Math.Abs(doubleCollection[0] - 15) < 0.0001 &&
-                    Math.Abs(doubleCollection[1] - 4) < 0.0001 &&
-                    Math.Abs(doubleCollection[2] - 6) < 0.0001 &&
-                    Math.Abs(doubleCollection[3] - 4) < 0.0001)
+                if (Math.Abs(doubleCollection[0] - 6) < 0.0001 &&
+                    Math.Abs(doubleCollection[1] - 2) < 0.0001 &&
+                    Math.Abs(doubleCollection[2] - 2) < 0.0001 &&
+                    Math.Abs(doubleCollection[3] - 2) < 0.0001)
                 {
                     return SWDottedStyle.Type3;
                 }
