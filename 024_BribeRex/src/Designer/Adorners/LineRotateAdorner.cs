@@ -37,6 +37,7 @@ namespace BribeRex.Designer.Adorners
             _rotateThumb.DragStarted += RotateThumb_DragStarted;
             _rotateThumb.DragDelta += RotateThumb_DragDelta;
             _rotateThumb.DragCompleted += RotateThumb_DragCompleted;
+            AddVisualChild(_rotateThumb);
         }
 
         /// <summary>
@@ -76,7 +77,7 @@ namespace BribeRex.Designer.Adorners
 
         private void UpdatePosition()
         {
-            if (this.Parent is AdornerLayer layer)
+            if (VisualTreeHelper.GetParent(this) is AdornerLayer layer)
             {
                 layer.Update(AdornedElement);
             }

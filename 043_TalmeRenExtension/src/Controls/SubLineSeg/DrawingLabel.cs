@@ -93,9 +93,9 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
 
             labelBlock.Text = BuildShowString();
 
-            // Parent is null until the adorner has been added to a layer; calling Update is what
-            // makes the layer re-query the transform with the new left and top.
-            var adLayer = (AdornerLayer)this.Parent;
+            // The layer is the visual parent, null until the adorner has been added to it; calling
+            // Update is what makes the layer re-query the transform with the new left and top.
+            var adLayer = VisualTreeHelper.GetParent(this) as AdornerLayer;
             if (adLayer != null)
                 adLayer.Update(this.AdornedElement);
         }
