@@ -46,6 +46,7 @@ namespace BribeRex.Designer.Adorners
             XOffset = 20;
             YOffset = 10;
             TipsElement = border;
+            AddVisualChild(TipsElement);
         }
 
         /// <summary>
@@ -67,7 +68,7 @@ namespace BribeRex.Designer.Adorners
         /// </summary>
         void UpdatePosition()
         {
-            AdornerLayer adornerLayer = Parent as AdornerLayer;
+            AdornerLayer adornerLayer = VisualTreeHelper.GetParent(this) as AdornerLayer;
             if (adornerLayer != null)
             {
                 adornerLayer.Update(AdornedElement);
