@@ -257,9 +257,13 @@ namespace BribeRex.Designer.DesignerItems
         {
             base.OnSizeChange(widthScale, heightScale);
 
-            // Only the width factor is passed on, so the end points are scaled uniformly by the
-            // width change and the height factor does not reach them.
-            this.ScaleLineSize(widthScale);
+            // The end points scale by the width factor along X and by the height factor along Y,
+            // so the line keeps matching its resized box.
+            SWLine line = this._swLine;
+            line.StartSwPoint.DblX = line.StartSwPoint.DblX * widthScale;
+            line.StartSwPoint.DblY = line.StartSwPoint.DblY * heightScale;
+            line.EndSwPoint.DblX = line.EndSwPoint.DblX * widthScale;
+            line.EndSwPoint.DblY = line.EndSwPoint.DblY * heightScale;
         }
 
         public override DesignerItem MirrorHorizontal()
