@@ -104,12 +104,14 @@ namespace BribeRex.Designer.DesignerItems
         {
             this.Dispatcher.Invoke(() =>
             {
-                this.GetParameter();
                 if (this.startchangecamera)
                 {
+                    this.GetParameter();
                     this.startchangecamera = false;
-                }else
-                this.CheckSize(this.currentResolution.Width, this.currentResolution.Height);
+                }else if (this.currentResolution.Width > 0 && this.currentResolution.Height > 0)
+                {
+                    this.CheckSize(this.currentResolution.Width, this.currentResolution.Height);
+                }
             });
             Status = CameraStatus.Playing;
             StatusChanged?.BeginInvoke(null, this.Status, null, null);
