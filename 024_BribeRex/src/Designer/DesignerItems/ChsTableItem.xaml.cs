@@ -254,7 +254,7 @@ namespace BribeRex.Designer.DesignerItems
             alternatesPopup.IsOpen = true;
             // Recognition runs on every stroke that is collected, so the suggestions change as the
             // character is written.
-            IEnumerable<String> alternates = RecognizeService.GetRecognizationResult(ink.Strokes, "zh-CHT");
+            IEnumerable<String> alternates = RecognizeService.GetRecognizationResult(ink.Strokes, "zh-CHS");
             lstAlternatesBox.ItemsSource = alternates;
         }
 
