@@ -84,6 +84,7 @@ namespace BribeRex.Designer.DesignerItems
         /// <param name="e"></param>
         private void EnTableItem_Loaded(object sender, RoutedEventArgs e)
         {
+            this.Loaded -= this.EnTableItem_Loaded;
             this.SelectionChanged += this.ShapeItem_SelectionChanged;
             // 大小改变的时候修改
             this.ucEnTable.SizeChanged += this.UcEnTable_SizeChanged;
