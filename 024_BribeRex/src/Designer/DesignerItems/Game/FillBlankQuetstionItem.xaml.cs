@@ -66,6 +66,8 @@ namespace BribeRex.Designer.DesignerItems.Game
             // Row widths are rebuilt on each call. Index i is the row number, so CalcNewHeight
             // sees exactly one entry per text row.
             this.dicRowsWidth = new Dictionary<int, double>();
+            gridContent.Children.Clear();
+            lstBlank.Clear();
             int i = 0;
             // Each row is split into text pieces and blanks written as $#[n]#$. The splits keep
             // the order of appearance.
