@@ -1141,6 +1141,8 @@ namespace BribeRex.Designer.DesignerItems
                 // ExpandOffset still holds the value written at the last rotated expand.
                 _swGeometry3D.DblX -= _swGeometry3D.ExpandOffsetX;
                 _swGeometry3D.DblY -= _swGeometry3D.ExpandOffsetY;
+                _swGeometry3D.ExpandOffsetX = 0;
+                _swGeometry3D.ExpandOffsetY = 0;
                 SavePackedRotateCenterPoint();
                 ucGeometry3D.ChangeCtrlPos(new Point(_swGeometry3D.DblX, _swGeometry3D.DblY));
             }
