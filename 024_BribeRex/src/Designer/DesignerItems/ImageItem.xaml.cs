@@ -93,8 +93,9 @@ namespace BribeRex.Designer.DesignerItems
                 if (!CheckIsGif(_swImage.StrPath))
                 {
                     // Loaded can fire more than once, for example when the item is re-parented.
-                    // Each time, this replaces _scaleImgManager without disposing the previous
-                    // instance.
+                    // Each time, the previous instance is disposed before _scaleImgManager is
+                    // replaced.
+                    _scaleImgManager?.Dispose();
                     _scaleImgManager = new ScaleImageManager(this, _swImage.StrPath);
                     _scaleImgManager.ScaleImageFinished += _scaleImgManager_ScaleImageFinished;
                 }
@@ -268,7 +269,15 @@ namespace BribeRex.Designer.DesignerItems
                 _swImage.StrFileName = Path.GetFileName(originalPath);
 
                 //更改到要变更的图片的路径
-                _scaleImgManager?.UpdateImagePath(path);
+                if (_scaleImgManager == null)
+                {
+                    _scaleImgManager = new ScaleImageManager(this, path);
+                    _scaleImgManager.ScaleImageFinished += _scaleImgManager_ScaleImageFinished;
+                }
+                else
+                {
+                    _scaleImgManager.UpdateImagePath(path);
+                }
             }
         }
 
@@ -316,6 +325,7 @@ namespace BribeRex.Designer.DesignerItems
         public override void OnRelease()
         {
             base.OnRelease();
+            DependencyPropertyDescriptor.FromProperty(ImageFrame.BorderThicknessProperty, typeof(ImageFrame)).RemoveValueChanged(frame, BorderThicknessChanged);
             // The null check is needed because GIF items never create a preview manager.
             _scaleImgManager?.Dispose();
         }
