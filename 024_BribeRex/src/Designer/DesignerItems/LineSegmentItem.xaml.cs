@@ -489,6 +489,10 @@ namespace BribeRex.Designer.DesignerItems
             }
             else
             {
+                if (!IsSelectSubLine)
+                {
+                    _swLineSegment.StrStrokeColor = strColor;
+                }
                 Tuple<string, string> tuple = subLineSeg.ChangeLineColorReturnHistory( ColorHelper.ConvertToSolidColorBrush(strColor));
                 paramBase= GenerateInternalOperaterParam(tuple);
             }
@@ -531,6 +535,10 @@ namespace BribeRex.Designer.DesignerItems
             }
             else
             {
+                if (!IsSelectSubLine)
+                {
+                    _swLineSegment.IntStrokeThickness = thickness;
+                }
                 Tuple<string, string> tuple = subLineSeg.ChangeLineThicknessReturnHistory(thickness);
                 paramBase = GenerateInternalOperaterParam(tuple);
             }
@@ -745,6 +753,10 @@ namespace BribeRex.Designer.DesignerItems
             }
             else
             {
+                if (!IsSelectSubLine)
+                {
+                    _swLineSegment.SwArrowStyle = headTailStyle;
+                }
                 Tuple<string, string> tuple = subLineSeg.ChangeLineTypeReturnHistory(ConvertToLineType(headTailStyle));
                 paramBase = GenerateInternalOperaterParam(tuple);
             }
@@ -1084,6 +1096,7 @@ namespace BribeRex.Designer.DesignerItems
 
         private void SubLineSeg_OnDrawCompleted(IExtension arg1, Rect arg2)
         {
+            bool wasFillRegion = _editMode == LineSegmentOprMode.FillRegion;
             SetEditMode(LineSegmentOprMode.None);
             ServiceRegistry.WinBase.HideTipWindow();
             ServiceRegistry.DesignerMode.ExtensionCanvasOperationFinished();
@@ -1135,7 +1148,7 @@ namespace BribeRex.Designer.DesignerItems
 
             // The fill-mode cursor state of the option panel is restored only when the draw ended
             // a fill.
-            if (_editMode == LineSegmentOprMode.FillRegion)
+            if (wasFillRegion)
             {
                 ServiceRegistry.DesignerVM.SetLineSegmentOptionPanelCursor(true);
             }
