@@ -310,6 +310,7 @@ namespace BribeRex.Designer.DesignerItems
                         swl.SelectedSwMusic = swl.LstSwMusic[0];
                     }
 
+                    StopMedia();
                     InitialPlay(swl.SelectedSwMusic.StrPath);
 
                     // Playback is only started here when it is not already running.
@@ -873,8 +874,11 @@ namespace BribeRex.Designer.DesignerItems
         {
             // The reader is disposed and the output released only when an output still exists.
             base.OnRelease();
+            StopMediaTimer();
             if (_waveOut != null)
             {
+                _waveOut.PlaybackStopped -= mediaVideo_MediaEnded;
+                _waveOut.Dispose();
                 if (_reader != null)
                 {
                     _reader.Dispose();
