@@ -71,6 +71,10 @@ namespace BribeRex.Designer.DesignerItems
         /// </summary>
         private decimal oldPlayInterval;
         private bool isStopWait;
+        /// <summary>
+        /// Raised by each PlayMusic call; a wait task that finds a newer value has been superseded.
+        /// </summary>
+        private int playGeneration;
 
         public MusicSelPartItem(SWMusicPartList sWMusicList)
         {
@@ -231,6 +235,7 @@ namespace BribeRex.Designer.DesignerItems
             // Seconds to milliseconds, e.g. an interval of 2.5 gives 2500 ms, counted down in 25
             // ticks of 100 ms.
             int waitTime = (int)(music.DecPlayInterval * 1000); //毫秒
+            int generation = Interlocked.Increment(ref playGeneration);
 
             // Runs on a pool thread so the wait does not block the UI. Every touch of bound or UI
             // state goes through the dispatcher.
@@ -240,6 +245,11 @@ namespace BribeRex.Designer.DesignerItems
                 // ms after Stop or Pause clears isPlaying. Otherwise two countdowns could both
                 // start the player.
                 manualResetEvent.WaitOne();
+                // A newer PlayMusic call replaced this one while it was queued.
+                if (generation != Volatile.Read(ref playGeneration))
+                {
+                    return;
+                }
                 manualResetEvent.Reset();
                 isPlaying = true;
                 while (waitTime > 0)
