@@ -79,6 +79,7 @@ namespace BribeRex.Designer.DesignerItems
             //初始化事件
             InitEvent();
 
+            this.Loaded -= new RoutedEventHandler(winEntrance_ViewBox);
             this.Loaded += new RoutedEventHandler(winEntrance_ViewBox);
         }
         /// <summary>
