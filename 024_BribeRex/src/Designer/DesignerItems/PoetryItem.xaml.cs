@@ -274,7 +274,10 @@ namespace BribeRex.Designer.DesignerItems
             // This runs on the download task's thread, not the UI thread. Setting 2 here keeps the
             // state non-zero, so a late stop (which sets 0) can still cancel playback in
             // PlayAudio.
-            intPlayAudio = 2;
+            if (System.Threading.Interlocked.CompareExchange(ref intPlayAudio, 2, 1) == 0)
+            {
+                return;
+            }
             string strLocalFile = (e.DownloadTask as HttpDownloadTask)?.StrPath ?? "";
             if (System.IO.File.Exists(strLocalFile))
             {
@@ -381,7 +384,9 @@ namespace BribeRex.Designer.DesignerItems
             mediaElement.LoadedBehavior = MediaState.Manual;
             // The audio URL is loaded with https rewritten to http. The MediaElement is set to
             // manual mode, so nothing plays until it is explicitly started.
-            mediaElement.Source = new Uri((this.SwElement as SWPoetry)?.AudioFileName.Replace("https://", "http://"), UriKind.Absolute);
+            var strAudioFile = (this.SwElement as SWPoetry)?.AudioFileName;
+            if (!string.IsNullOrEmpty(strAudioFile))
+                mediaElement.Source = new Uri(strAudioFile.Replace("https://", "http://"), UriKind.Absolute);
             mediaElement.MediaEnded += (ss, ee) => { mediaended = true; };
         }
 
