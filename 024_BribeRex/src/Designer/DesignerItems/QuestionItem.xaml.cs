@@ -140,6 +140,10 @@ namespace BribeRex.Designer.DesignerItems
             sWQuestion.ShowAnswer= requestion.ShowAnswer;
 
             recoverflag = false;
+            if (this.preElement != null)
+            {
+                this.preElement = JsonHelper.ToJson(SwElement);
+            }
         }
 
         public override Size GetDefaultSize()
@@ -172,8 +176,8 @@ namespace BribeRex.Designer.DesignerItems
                     if (ans.Count() == 1)
                     {
                         string xuanxiang = "";
-                        // num starts at 0 and is raised before use, so unless the first token was
-                        // "[", lettering starts at B.
+                        // num starts at 0 and is raised before use; the first token lowers it
+                        // first, so lettering starts at A.
                         int num = 0;
                         string[] qwe = ans[0].Split(' ');
 
@@ -192,6 +196,7 @@ namespace BribeRex.Designer.DesignerItems
                                 else
                                 {
                                     str = str.Substring(1);
+                                    num--;
                                 }
                             }
 
