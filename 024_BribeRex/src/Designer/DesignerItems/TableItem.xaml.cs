@@ -192,7 +192,7 @@ namespace BribeRex.Designer.DesignerItems
             }
             // Changes under 3 are not recorded, so a click on a border or a tiny jitter adds no
             // undo step.
-            if (changeValue < 3)
+            if (Math.Abs(changeValue) < 3)
             {
                 return;
             }
@@ -221,6 +221,10 @@ namespace BribeRex.Designer.DesignerItems
             {
                 // gridContent has to leave rootGrid before it becomes the Viewbox child, because a
                 // WPF element can have only one visual parent.
+                if (gridContent.Parent is Viewbox)
+                {
+                    return;
+                }
                 rootGrid.Children.Remove(gridContent);
 
                 Viewbox viewBox = new Viewbox();
@@ -307,7 +311,7 @@ namespace BribeRex.Designer.DesignerItems
             // does not also switch the table into selection mode.
             if (StartupManager.Instance.IsTeaching && table.HasMaskShadeCell)
             {
-                Point p = e.GetPosition(table);
+                Point p = e.GetPosition(this);
                 if (CheckMaskShadeClick(p))
                 {
                     return;
