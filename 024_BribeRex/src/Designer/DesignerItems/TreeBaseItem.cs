@@ -52,7 +52,7 @@ namespace BribeRex.Designer.DesignerItems
         /// <summary>
         /// Must be called before the item is loaded. Tree events are subscribed only in the Loaded
         /// handler, so changes raised before then are not recorded in history. Loaded can fire
-        /// again if the item is re-added to the visual tree, which adds each handler a second time.
+        /// again if the item is re-added to the visual tree; the handlers are added only once.
         /// </summary>
         public void SetTreeBase(TreeBase treeBase)
         {
@@ -60,8 +60,12 @@ namespace BribeRex.Designer.DesignerItems
             // Preview mode follows the teaching state at the time of this call. It is not updated
             // if that state changes later.
             TreeBase.IsPreviewMode = StartupManager.Instance.IsTeaching;
+            bool isSubscribed = false;
             Loaded += (sender, e) =>
             {
+                if (isSubscribed)
+                    return;
+                isSubscribed = true;
                 TreeBase.SelectionChangedEvent += TreeBase_SelectionChangedEvent;
                 TreeBase.ExpandStateChangedEvent += TreeBase_ExpandStateChangedEvent;
                 TreeBase.ExpandOnyByOneEvent += TreeBase_ExpandOnyByOneEvent;
@@ -324,7 +328,7 @@ namespace BribeRex.Designer.DesignerItems
 
                 addParam.NodeID = nodeBase.SwMapTreeNode.ID;
                 addParam.Direction = nodeBase.SwMapTreeNode.SwDirection;
-                addParam.SwRemark = item.SwElement.Clone(false) as SWNodeRemark;
+                addParam.SwRemark = item != null ? item.SwElement.Clone(false) as SWNodeRemark : nodeBase.SwMapTreeNode.SwRemark.Clone(false) as SWNodeRemark;
 
                 addParam.OldHasRemark = oldHasRemark;
                 addParam.OldShowRemark = oldShowRemark;
@@ -459,7 +463,7 @@ namespace BribeRex.Designer.DesignerItems
         /// </summary>
         private void TreeBase_DragCompletedEvent(SWNodeType nodeType, DragCompletedEventArgs e)
         {
-            if (isMoved && isMoveing && lstMoveItems != null)
+            if (isMoveing && lstMoveItems != null)
             {
                 using (IEnumerator<DesignerItem> iter = lstMoveItems.GetEnumerator())
                 {
@@ -491,7 +495,7 @@ namespace BribeRex.Designer.DesignerItems
                     }
                 }
 
-                // Always true here, because the outer condition already requires isMoved.
+                // False when the mouse was released without moving, so no history is recorded.
                 if (isMoved)
                     ServiceRegistry.HistoryHelper.AddHistory(historyParam);
                 historyParam.Clear();
