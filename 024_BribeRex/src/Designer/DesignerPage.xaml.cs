@@ -1126,14 +1126,20 @@ namespace BribeRex.Designer
 
         public void DeleteAllItem()
         {
-            // Always removes the first child, because RemoveDesignerItem takes it out of Children
-            // and the next item moves into slot 0. The loop ends once the canvas is empty.
-            while(designerCanvas.Children.Count > 0)
+            // Removes the child at index, because RemoveDesignerItem takes it out of Children
+            // and the next item moves into that slot. Children that are not DesignerItems are
+            // skipped. The loop ends once no candidates remain.
+            int index = 0;
+            while(designerCanvas.Children.Count > index)
             {
-                DesignerItem item = designerCanvas.Children[0] as DesignerItem;
+                DesignerItem item = designerCanvas.Children[index] as DesignerItem;
                 if(item != null)
                 {
                     RemoveDesignerItem(item, true);
+                }
+                else
+                {
+                    index++;
                 }
             }
         }
@@ -1151,9 +1157,9 @@ namespace BribeRex.Designer
             // not DesignerItems. Removed items shrink Children, so the same index then points at
             // the next candidate.
             int index = 0;
-            // The loop stops when exactly as many children remain as there are items to ignore.
-            // Example: 5 children with 1 ignored ends with 1 child left.
-            while(designerCanvas.Children.Count > lstIgnoreItem.Count)
+            // The loop stops when index has moved past every remaining child, all of which are
+            // kept. Example: 5 items with 1 ignored ends with 1 child left.
+            while(designerCanvas.Children.Count > index)
             {
                 DesignerItem item = designerCanvas.Children[index] as DesignerItem;
                 if(item != null && !lstIgnoreItem.Contains(item))
@@ -2454,6 +2460,8 @@ namespace BribeRex.Designer
             }
             catch(Exception ex)
             {
+                _FileStream.Dispose();
+                File.Delete(path);
                 throw ex;
             }
             finally
