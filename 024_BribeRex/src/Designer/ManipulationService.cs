@@ -103,7 +103,7 @@ namespace BribeRex.Designer
         {
             if (item.IsGroup)
             {
-                var subItems = manipulationCanvas.Children.OfType<DesignerItem>().Where(o => o.ParentID == item.ID);
+                var subItems = manipulationCanvas.Children.OfType<DesignerItem>().Where(o => o.ParentID == item.ID && o.ParentID != o.ID);
                 foreach (var subItem in subItems)
                 {
                     NotifySizeChangeStart(subItem);
@@ -368,7 +368,7 @@ namespace BribeRex.Designer
         /// </summary>
         private void SetManipulationByParent(DesignerItem parentItem, Point oldPoint, Point newPoint, Point parentCenter, double scale, double angle)
         {
-            var lstItem = manipulationCanvas.Children.OfType<DesignerItem>().Where(o => o.ParentID == parentItem.ID);
+            var lstItem = manipulationCanvas.Children.OfType<DesignerItem>().Where(o => o.ParentID == parentItem.ID && o.ParentID != o.ID);
 
             foreach (var subItem in lstItem)
             {
