@@ -99,7 +99,7 @@ namespace BribeRex.Designer
         void AddSelection(ISelectable selectItem)
         {
             // Prevents duplicates when group members overlap with items already selected.
-            if (!currentSelection.Contains(selectItem)) currentSelection.Add(selectItem);
+            if (!CurrentSelection.Contains(selectItem)) CurrentSelection.Add(selectItem);
         }
 
         internal void RemoveFromSelection(ISelectable item)
@@ -180,7 +180,7 @@ namespace BribeRex.Designer
 
         public void OnSelectionChange()
         {
-            designerCanvas.OnSelectionChanged(currentSelection);
+            designerCanvas.OnSelectionChanged(CurrentSelection);
             ServiceRegistry.DesignerVM.RefreshCanExecute();
 
             // The edit overlay appears only when exactly one formula, chemistry, function or
@@ -243,7 +243,7 @@ namespace BribeRex.Designer
         public IGroupable GetRoot(IEnumerable<IGroupable> list, IGroupable node)
         {
             // An item whose parent is not on the canvas is treated as its own root.
-            if (node == null || node.ParentID == Guid.Empty)
+            if (node == null || node.ParentID == Guid.Empty || node.ParentID == node.ID)
             {
                 return node;
             }
@@ -267,7 +267,7 @@ namespace BribeRex.Designer
             List<IGroupable> nodes = new List<IGroupable>();
             nodes.Add(parent);
 
-            foreach (IGroupable node in list.Where(node => node.ParentID == parent.ID))
+            foreach (IGroupable node in list.Where(node => node.ParentID == parent.ID && node.ParentID != node.ID))
             {
                 nodes.AddRange(GetGroupMembers(list, node));
             }
