@@ -117,7 +117,9 @@ namespace BribeRex.Designer.SelectorDecorator
             if (parentGrid.ActualWidth > ServiceRegistry.DesignerPage.ActualWidth * transform.ScaleX)
             {
                 double x = (parentGrid.ActualWidth - ServiceRegistry.DesignerPage.ActualWidth * transform.ScaleX) / 2 + left + width;
-                double y = (parentGrid.ActualHeight - ServiceRegistry.DesignerPage.ActualHeight * transform.ScaleY) / 2 + top;
+                double y = parentGrid.ActualHeight > ServiceRegistry.DesignerPage.ActualHeight * transform.ScaleY
+                    ? (parentGrid.ActualHeight - ServiceRegistry.DesignerPage.ActualHeight * transform.ScaleY) / 2 + top
+                    : top - scrollViewer.VerticalOffset;
 
                 this.Margin = new Thickness(x + 8, y, 0, 0);
             }
