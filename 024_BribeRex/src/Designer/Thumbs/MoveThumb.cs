@@ -134,6 +134,7 @@ namespace BribeRex.Designer.Thumbs
                 designerCanvas = VisualTreeHelper.GetParent(designerItem) as DesignerCanvas;
             }
 
+            if (designerCanvas == null) return;
             var flag = true;
             // designerCanvas is only set above when the item sits directly on a DesignerCanvas;
             // otherwise it keeps its earlier value.
