@@ -162,6 +162,27 @@ namespace TalmeRen.Tests.Part024
         }
 
         [Fact]
+        public void CustomShapeRecordKeepsFractionalThicknessAndLaterFields()
+        {
+            var param = new CustomShapeOperaterParam
+            {
+                CurrentCustomShapeBorderColorOld = "#FF000000", CurrentCustomShapeBorderColorNew = "#FFFF0000",
+                CurrentCustomShapeFillColorOld = "#00FFFFFF", CurrentCustomShapeFillColorNew = "#FF00FF00",
+                IntStrokeThicknessOld = 1.5, IntStrokeThicknessNew = 2.5,
+                DblPointCountOld = 5, DblPointCountNew = 6, DblInnerRadiusOld = 0.4, DblInnerRadiusNew = 0.6
+            };
+
+            var back = Replay(param);
+
+            Assert.Equal(1.5, back.IntStrokeThicknessOld);
+            Assert.Equal(5, back.DblPointCountOld);
+            Assert.Equal(0.4, back.DblInnerRadiusOld);
+            Assert.Equal(2.5, back.IntStrokeThicknessNew);
+            Assert.Equal(6, back.DblPointCountNew);
+            Assert.Equal(0.6, back.DblInnerRadiusNew);
+        }
+
+        [Fact]
         public void MindMapNodeStyleRecordRoundTrips()
         {
             var node = Guid.NewGuid();

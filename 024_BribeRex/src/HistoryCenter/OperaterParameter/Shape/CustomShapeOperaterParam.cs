@@ -93,16 +93,15 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Shape
                 var arr = OldAttribute.SplitArray();
                 CurrentCustomShapeBorderColorOld = arr[0].ToString();
                 CurrentCustomShapeFillColorOld = arr[1];
-                // Thickness is a double but is read back as an integer, so a fractional thickness
-                // would fail to parse or lose its fraction.
-                IntStrokeThicknessOld = arr[2].ToInt32();
+                // Thickness is a double and is read back as a double.
+                IntStrokeThicknessOld = arr[2].ToDouble();
                 DblPointCountOld = arr[3].ToDouble();
                 DblInnerRadiusOld = arr[4].ToDouble();
 
                 arr = NewAttribute.SplitArray();
                 CurrentCustomShapeBorderColorNew = arr[0].ToString();
                 CurrentCustomShapeFillColorNew = arr[1];
-                IntStrokeThicknessNew = arr[2].ToInt32();
+                IntStrokeThicknessNew = arr[2].ToDouble();
                 DblPointCountNew = arr[3].ToDouble();
                 DblInnerRadiusNew = arr[4].ToDouble();
             }
