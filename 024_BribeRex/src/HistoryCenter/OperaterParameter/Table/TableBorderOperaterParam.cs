@@ -59,13 +59,12 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Table
         {
             //书上边框样式+颜色+粗细
             this.OldAttribute = this.OldTableBorderStyle.ToString() + SP + this.OldTableBorderBrush?.ToString() + SP + this.OldTableBorderThiness;
-            // A null brush writes an empty middle field, which ColorConverter cannot read back, so
-            // the parse fails and the error is shown.
+            // A null brush writes an empty middle field, which Parse reads back as a null brush.
             this.NewAttribute = this.NewTableBorderStyle.ToString() + SP + this.NewTableBorderBrush?.ToString() + SP + this.NewTableBorderThiness;
         }
 
         /// <summary>
-        /// Style must be a SWDottedStyle name and the brush a color string; any failure is shown
+        /// Style must be a SWDottedStyle name and the brush a color string or empty; any failure is shown
         /// and leaves later fields unread.
         /// </summary>
         public override void Parse()
@@ -75,13 +74,13 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Table
                 string[] arrOld = OldAttribute.SplitArray();
                 string styleOld = arrOld[0];
                 OldTableBorderStyle = (SWDottedStyle)Enum.Parse(typeof(SWDottedStyle), styleOld);
-                OldTableBorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(arrOld[1].ToString()));
+                OldTableBorderBrush = string.IsNullOrEmpty(arrOld[1]) ? null : new SolidColorBrush((Color)ColorConverter.ConvertFromString(arrOld[1].ToString()));
                 OldTableBorderThiness = arrOld[2].ToDouble();
 
                 string[] arrNew = NewAttribute.SplitArray();
                 string styleNew = arrNew[0];
                 NewTableBorderStyle = (SWDottedStyle)Enum.Parse(typeof(SWDottedStyle), styleNew);
-                NewTableBorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(arrNew[1]));
+                NewTableBorderBrush = string.IsNullOrEmpty(arrNew[1]) ? null : new SolidColorBrush((Color)ColorConverter.ConvertFromString(arrNew[1]));
                 NewTableBorderThiness = arrNew[2].ToDouble();
 
             }
