@@ -51,8 +51,8 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Table
         {
             // Index fields come first and the brush text is the third field. Each brush's text
             // form must be a color string that ColorConverter can read back.
-            OldAttribute = RowIndex.ToString() + SP + ColumnIndex.ToString() + SP + OldBackground.ToString();
-            NewAttribute = RowIndex.ToString() + SP + ColumnIndex.ToString() + SP + NewBackground.ToString();
+            OldAttribute = RowIndex.ToString() + SP + ColumnIndex.ToString() + SP + (OldBackground ?? Brushes.Transparent).ToString();
+            NewAttribute = RowIndex.ToString() + SP + ColumnIndex.ToString() + SP + (NewBackground ?? Brushes.Transparent).ToString();
         }
 
         public override void Parse()
