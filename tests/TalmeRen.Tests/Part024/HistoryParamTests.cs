@@ -183,6 +183,15 @@ namespace TalmeRen.Tests.Part024
         }
 
         [Fact]
+        public void TableBorderDragShrinkCountsAsChange()
+        {
+            var drag = new TableCellDragBorderResizeOperaterParam { IsDragRow = false, LeftColumnOrTopRowIndex = 1, ChangeValue = -12.5 };
+            Assert.True(drag.CheckHasChanged());
+            drag.ChangeValue = -2.5;
+            Assert.False(drag.CheckHasChanged());
+        }
+
+        [Fact]
         public void MindMapNodeStyleRecordRoundTrips()
         {
             var node = Guid.NewGuid();

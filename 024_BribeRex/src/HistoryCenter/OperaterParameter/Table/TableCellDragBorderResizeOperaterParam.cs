@@ -27,8 +27,8 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Table
         public override bool CheckHasChanged()
         {
             // Only drags of 3 or more are recorded, so tiny moves add no entry. A negative
-            // ChangeValue is never counted as a change.
-            if (ChangeValue >= 3)
+            // ChangeValue counts by its size.
+            if (Math.Abs(ChangeValue) >= 3)
             {
                 return true;
             }
