@@ -83,8 +83,12 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Table
 
         private SolidColorBrush ParseBrushFromRGBA(string rgba)
         {
-            // The text must be a color string that ColorConverter accepts, such as the text form
-            // of a SolidColorBrush.
+            // The text must be empty, for a brush that was null when saved, or a color string that
+            // ColorConverter accepts, such as the text form of a SolidColorBrush.
+            if (string.IsNullOrEmpty(rgba))
+            {
+                return null;
+            }
             return new SolidColorBrush((Color)ColorConverter.ConvertFromString(rgba));
         }
     }
