@@ -60,17 +60,17 @@ namespace BribeRex.HistoryCenter.Operaters {
                     // values just set.
                     if (item is ExternalFormulaItem) {
                         SWExternalFormula formula = item.SwElement as SWExternalFormula;
-                        formula.FormulaContent = operateParam.newContent;
-                        formula.FormulaColor = operateParam.newColor;
-                        formula.DblWidth = operateParam.newWidth;
-                        formula.DblHeight = operateParam.newHeight;
+                        formula.FormulaContent = operateParam.oldContent;
+                        formula.FormulaColor = operateParam.oldColor;
+                        formula.DblWidth = operateParam.oldWidth;
+                        formula.DblHeight = operateParam.oldHeight;
                         (item as ExternalFormulaItem).UpdateFormula();
                     } else if (item is ExternalChemistryItem) {
                         SWExternalChemistry formula = item.SwElement as SWExternalChemistry;
-                        formula.FormulaContent = operateParam.newContent;
-                        formula.FormulaColor = operateParam.newColor;
-                        formula.DblWidth = operateParam.newWidth;
-                        formula.DblHeight = operateParam.newHeight;
+                        formula.FormulaContent = operateParam.oldContent;
+                        formula.FormulaColor = operateParam.oldColor;
+                        formula.DblWidth = operateParam.oldWidth;
+                        formula.DblHeight = operateParam.oldHeight;
                         (item as ExternalChemistryItem).UpdateFormula();
                     }
                 }
