@@ -46,7 +46,7 @@ namespace BribeRex.HistoryCenter.Operaters.Text
                 textItem.SwElement.DblHeight = param.OldItemHeight;
                 // For a non-inline old type, the image is added again outside the text after the
                 // document and size are restored.
-                textItem.AddUnEmbedImage(param.ImageId, param.ImageWidth, param.ImageHeight, param.ImagePath, param.ImageMargin, param.NewImageType);
+                textItem.AddUnEmbedImage(param.ImageId, param.ImageWidth, param.ImageHeight, param.ImagePath, param.ImageMargin, param.OldImageType);
             }
 
             // In Training mode the font option values are refreshed so the toolbar matches the
@@ -80,16 +80,15 @@ namespace BribeRex.HistoryCenter.Operaters.Text
             {
                 textItem.RemoveImage(param.ImageId);
                 textItem.SetText(param.NewDocument);
-                // Redo sets the size from the old item width and height, the same values undo
-                // uses.
-                textItem.SwElement.DblWidth = param.OldItemWidth;
-                textItem.SwElement.DblHeight = param.OldItemHeight;
+                // Redo sets the size from the new item width and height.
+                textItem.SwElement.DblWidth = param.NewItemWidth;
+                textItem.SwElement.DblHeight = param.NewItemHeight;
             }
             else
             {
                 textItem.SetText(param.NewDocument);
-                textItem.SwElement.DblWidth = param.OldItemWidth;
-                textItem.SwElement.DblHeight = param.OldItemHeight;
+                textItem.SwElement.DblWidth = param.NewItemWidth;
+                textItem.SwElement.DblHeight = param.NewItemHeight;
                 // The image is placed outside the text with the new type, the same call undo makes
                 // in this branch.
                 textItem.AddUnEmbedImage(param.ImageId, param.ImageWidth, param.ImageHeight, param.ImagePath, param.ImageMargin, param.NewImageType);
