@@ -31,10 +31,10 @@ namespace BribeRex.UI.Capture
             // units, the units Left and Top use.
             double screenHeight = workingArea.Height / dpi;
             double screenWidth = workingArea.Width / dpi;
-            // A main window left edge under 10 is treated as being on the first screen; otherwise
-            // this window is placed one screen width to the right, which assumes a second screen
-            // of equal width to the right.
-            if (ServiceRegistry.WinBase.Left < 10)
+            // A main window left edge under 10 is treated as being on the first screen; otherwise,
+            // when two screens are present, this window is placed one screen width to the right,
+            // which assumes a second screen of equal width to the right.
+            if (ServiceRegistry.WinBase.Left < 10 || !ScreenHelper.Instance.IsDoubleScreen)
             {
                 this.Left = ((screenWidth - this.ActualWidth) / 2) + workingArea.Left / dpi;
                 // Centred horizontally, 100 units above the bottom of the working area.
