@@ -316,9 +316,9 @@ namespace BribeRex.UI.MainWindows
                     {
                         //组合
                         case Key.G:
-                            // Grouping and ungrouping both need at least two selected items, so
-                            // Ctrl+Shift+G also does nothing with a single selection.
-                            if (ServiceRegistry.Selection.Count <= 1)
+                            // Grouping needs at least two selected items, and ungrouping needs at
+                            // least one.
+                            if (ServiceRegistry.Selection.Count == 0)
                             {
                                 break;
                             }
@@ -331,6 +331,7 @@ namespace BribeRex.UI.MainWindows
                                 DocumentVM.DesignerVM.UngroupCommand.Execute();
                             }
                             else if (System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Control &&
+                                    ServiceRegistry.Selection.Count > 1 &&
                                     DocumentVM.DesignerVM.Group_Enabled())
                             {
                                 DocumentVM.DesignerVM.GroupCommand.Execute();
