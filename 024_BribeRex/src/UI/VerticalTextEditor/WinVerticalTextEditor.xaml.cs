@@ -38,7 +38,7 @@ namespace BribeRex.UI.VerticalTextEditor
             if (!System.Windows.Clipboard.ContainsText()||System.Windows.Clipboard.ContainsAudio()||System.Windows.Clipboard.ContainsFileDropList()||System.Windows.Clipboard.ContainsImage())
             {
                     e.Handled = true;
-                    System.Windows.Clipboard.Clear();
+                    e.CanExecute = false;
             }
 
         }
