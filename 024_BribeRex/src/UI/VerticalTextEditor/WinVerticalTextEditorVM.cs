@@ -682,7 +682,7 @@ namespace BribeRex.UI.VerticalTextEditor
             //更新 是否 带有下划线
             object objTextDecorations = selection.GetPropertyValue(Inline.TextDecorationsProperty);
             bool isUnderLine;
-            if (objTextDecorations != DependencyProperty.UnsetValue)
+            if (objTextDecorations != DependencyProperty.UnsetValue && objTextDecorations != null)
             {
                 isUnderLine = ((objTextDecorations as TextDecorationCollection).Any(p =>  p.Location == TextDecorationLocation.Underline));
             }
@@ -854,7 +854,7 @@ namespace BribeRex.UI.VerticalTextEditor
                     FontWeight = run.FontWeight,
                     FontStyle = run.FontStyle,
                     FontStretch = run.FontStretch,
-                    ShowUnderLine = run.TextDecorations.Any(a => a.Location == TextDecorationLocation.Underline)
+                    ShowUnderLine = run.TextDecorations != null && run.TextDecorations.Any(a => a.Location == TextDecorationLocation.Underline)
                 };
                 results.Add(runData);
             }
