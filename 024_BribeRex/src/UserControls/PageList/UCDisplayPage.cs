@@ -309,7 +309,7 @@ namespace BribeRex.UserControls.PageList
                     currentPage.IsHitTestVisible = false;
                     // A page tagged with the animation marker stays in place until
                     // Animation_PageAnimationCompleted moves it.
-                    if (currentPage.Tag != null && !currentPage.Tag.ToString().Equals(PlayAnimation))
+                    if (currentPage.Tag == null || !currentPage.Tag.ToString().Equals(PlayAnimation))
                         currentPage.Margin = new Thickness(0, (Height * 2), 0, -(Height * 2));
                 }
 
