@@ -496,31 +496,32 @@ namespace BribeRex.ViewModels.Core
                 BlIsMultiSelect = true
             };
             var showRslt = wnd.ShowDialog();
-            if (showRslt == false) return;
-            // Only the first chosen file is added, even though multi-select is enabled.
-            string url = wnd.ArrayChosedFiles[0];
-
-            SWMusic musicElement = new SWMusic();
-            musicElement.StrPath = url;
-            musicElement.StrFileName = TalmeRen.Utilities.IOHelper.Instance.GetFileName(url);
-            musicElement.LstLocation = new ObservableCollection<double>();
-            // The 1-based index is set to Count + 1 before the Add, which matches what
-            // ReFreshMusicIndex would assign to the last item.
-            musicElement.IntIndex = MusicListSwElement.LstSwMusic.Count + 1;
-            MusicListSwElement.LstSwMusic.Add(musicElement);
-            //记录历史-添加音乐
-            var locationIndex = MusicListSwElement.LstSwMusic.IndexOf(musicElement);
-
-            MusicSourceOperaterParam addMusicSourceHistory = new MusicSourceOperaterParam()
+            if (showRslt == false || wnd.ArrayChosedFiles.Length == 0) return;
+            // Every chosen file is added, in the order it was chosen.
+            foreach (string url in wnd.ArrayChosedFiles)
             {
-                ID = musiclistSwElement.ID,
-                Type = SWElementType.Music,
-                Action = SWOperationAction.ContentEditing,
-                newName = musicElement.StrFileName,
-                newLocation = locationIndex,
-                newPath = url
-            };
-            ServiceRegistry.HistoryHelper.AddHistory(addMusicSourceHistory);
+                SWMusic musicElement = new SWMusic();
+                musicElement.StrPath = url;
+                musicElement.StrFileName = TalmeRen.Utilities.IOHelper.Instance.GetFileName(url);
+                musicElement.LstLocation = new ObservableCollection<double>();
+                // The 1-based index is set to Count + 1 before the Add, which matches what
+                // ReFreshMusicIndex would assign to the last item.
+                musicElement.IntIndex = MusicListSwElement.LstSwMusic.Count + 1;
+                MusicListSwElement.LstSwMusic.Add(musicElement);
+                //记录历史-添加音乐
+                var locationIndex = MusicListSwElement.LstSwMusic.IndexOf(musicElement);
+
+                MusicSourceOperaterParam addMusicSourceHistory = new MusicSourceOperaterParam()
+                {
+                    ID = musiclistSwElement.ID,
+                    Type = SWElementType.Music,
+                    Action = SWOperationAction.ContentEditing,
+                    newName = musicElement.StrFileName,
+                    newLocation = locationIndex,
+                    newPath = url
+                };
+                ServiceRegistry.HistoryHelper.AddHistory(addMusicSourceHistory);
+            }
         }
         /// <summary>
         /// Renumbers every track 1..N in list order, so IntIndex always equals position + 1.
