@@ -138,10 +138,12 @@ namespace BribeRex.ViewModels.Core
             // call has consumed.
             _geometryCircleOperaterParamList = new List<OperaterParamBase>();
 
-            // The foreach casts each selected entry to DesignerItem, and each element to
-            // SWGeometryCircle, so every selected entry has to be a circle item.
+            // The foreach casts each selected entry to DesignerItem; entries whose element is not
+            // a SWGeometryCircle are skipped.
             foreach (DesignerItem designerItem in ServiceRegistry.Selection)
             {
+                if (!(designerItem.SwElement is SWGeometryCircle))
+                    continue;
                 GeometryCircleOperaterParam geometryCircleOperaterParam = new GeometryCircleOperaterParam
                 {
                     ID = designerItem.ID,
@@ -398,9 +400,9 @@ namespace BribeRex.ViewModels.Core
                     return;
 
                 // SetSingleG3DItemOptionPanelValue raises this flag just before it assigns a new
-                // maximum. The first differing radius write after that is swallowed, so a slider
-                // coercing its value to the new maximum does not resize the shape. The flag clears
-                // itself on that one write.
+                // maximum and clears it right after. A differing radius write in between is
+                // swallowed, so a slider coercing its value to the new maximum does not resize
+                // the shape. The flag also clears itself on that one write.
                 if (_g3dIsResettingMaxFrustumRadius)
                 {
                     _g3dIsResettingMaxFrustumRadius = false;
@@ -650,6 +652,7 @@ namespace BribeRex.ViewModels.Core
                 // clamped value back into G3DFrustumRadius, and that write has to be discarded.
                 _g3dIsResettingMaxFrustumRadius = true; // 重置前标记为true
                 G3DMaxFrustumRadius = item.MaxFrustumRadius;
+                _g3dIsResettingMaxFrustumRadius = false;
                 // A frustum cone can be rotated but not resized, and it has no unfold or fold
                 // controls.
                 if (item.IsFrustumCone)
