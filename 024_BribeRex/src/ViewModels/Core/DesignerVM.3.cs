@@ -48,11 +48,10 @@ namespace BribeRex.ViewModels.Core
                     AlignHorizontalCentersCommand.Execute();
                     return;
                 }
-                // OrderBy is lazy, so every Count(), First(), Last() and ElementAt() call re-sorts
-                // the selection by the current DblX. Because the loop writes DblX while it runs,
-                // later lookups can see a different order than the one the gaps were measured
-                // from.
-                var lstDesignerHor = lstDesignerItems.OrderBy(a => a.SwElement.DblX);
+                // The selection is sorted by DblX once and copied to a list, so every Count(),
+                // First(), Last() and ElementAt() call sees the order the gaps were measured from,
+                // even though the loop writes DblX while it runs.
+                var lstDesignerHor = lstDesignerItems.OrderBy(a => a.SwElement.DblX).ToList();
                 var frist = lstDesignerHor.First();
                 var last = lstDesignerHor.Last();
 
@@ -165,7 +164,7 @@ namespace BribeRex.ViewModels.Core
                     AlignVerticalCentersCommand.Execute();
                     return;
                 }
-                var lstDesignerVer = lstDesignerItems.OrderBy(a => a.SwElement.DblY);
+                var lstDesignerVer = lstDesignerItems.OrderBy(a => a.SwElement.DblY).ToList();
                 var frist = lstDesignerVer.First();
                 var last = lstDesignerVer.Last();
 
