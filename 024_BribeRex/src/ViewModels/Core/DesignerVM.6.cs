@@ -97,9 +97,9 @@ namespace BribeRex.ViewModels.Core
             {
                 return false;
             }
-            // Only the element type is checked. Execute reads just CurrentSelection[0], and an
-            // empty selection passes All.
-            return ServiceRegistry.Selection.All(p => p is ChsTableItem);
+            // Only the element type and a non-empty selection are checked. Execute reads just
+            // CurrentSelection[0].
+            return ServiceRegistry.Selection.Count > 0 && ServiceRegistry.Selection.All(p => p is ChsTableItem);
         }
 
         private void UcChsTableRowColumnExecuted(double? ucChsTableColumnCount)
@@ -132,7 +132,7 @@ namespace BribeRex.ViewModels.Core
             {
                 return false;
             }
-            return ServiceRegistry.Selection.All(p => p is ChsTableItem);
+            return ServiceRegistry.Selection.Count > 0 && ServiceRegistry.Selection.All(p => p is ChsTableItem);
         }
 
         private void SetLinkExecuted()
