@@ -592,10 +592,11 @@ namespace BribeRex.ViewModels.Core
         public void ImageHistoryStarted()
         {
             lstImageOperaterParam = new List<OperaterParamBase>();
-            // Every selected item is cast to SWImage for the frame style, so a selection with
-            // non-image items yields a null cast here.
+            // Only selected items holding an SWImage are snapshotted; other items in a mixed
+            // selection are skipped.
             foreach (DesignerItem item in ServiceRegistry.Selection)
             {
+                if (!(item.SwElement is SWImage)) continue;
                 var param = new ImageFrameOperaterParam
                 {
                     ID = item.ID,
