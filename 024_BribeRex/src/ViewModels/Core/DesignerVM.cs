@@ -220,12 +220,12 @@ namespace BribeRex.ViewModels.Core
                 AnimationPlayer player = ServiceRegistry.Animation.GetAnimationPlayer(pageID);
                 if (player != null)
                 {
-                    // The page animation is assumed to implement IOrientation. attr is used
-                    // without a null check.
+                    // When the page animation does not implement IOrientation, attr is null and
+                    // nothing is changed.
                     var attr = player.Page as IOrientation;
                     // No history entry is added when the orientation is unchanged. Picking the
                     // same value again therefore adds no undo step.
-                    if (attr.Orientation != owner.AOrientation)
+                    if (attr != null && attr.Orientation != owner.AOrientation)
                     {
                         OP.Animations.UpdatePageAnimationOperaterParam opers =
                             new OP.Animations.UpdatePageAnimationOperaterParam();
@@ -294,12 +294,12 @@ namespace BribeRex.ViewModels.Core
                 AnimationPlayer player = ServiceRegistry.Animation.GetAnimationPlayer(pageID);
                 if (player != null)
                 {
-                    // The page animation is assumed to implement IFlowDirection. attr is not
-                    // null-checked.
+                    // When the page animation does not implement IFlowDirection, attr is null and
+                    // nothing is changed.
                     var attr = player.Page as IFlowDirection;
                     // Choosing the direction already in place records no history and triggers no
                     // preview.
-                    if (attr.FlowDirection != owner.FlowDirection)
+                    if (attr != null && attr.FlowDirection != owner.FlowDirection)
                     {
                         OP.Animations.UpdatePageAnimationOperaterParam opers =
                             new OP.Animations.UpdatePageAnimationOperaterParam();
