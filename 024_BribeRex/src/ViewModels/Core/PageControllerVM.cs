@@ -288,8 +288,11 @@ namespace BribeRex.ViewModels.Core
                 {
                     this._loadingDocumentVm.IsDocumentLoaded = true;
                 }));
-                // isChangePageEnabled is not reset on this path, so reordering and navigation
-                // remain blocked after a failed load.
+                // Reordering and navigation are enabled again and the page container leaves its
+                // loading state before the error is shown.
+                this.isChangePageEnabled = true;
+                this.RefreshMovePageCommand();
+                this.CompleteInitialPageContainer();
                 ShowMessageBox.ShowError(e.Error.ToString(), e.Error);
             }
             catch (Exception ex)
