@@ -406,13 +406,12 @@ namespace BribeRex.ViewModels.Core
         private void SetLineSegmentOption()
         {
             //如果选中的对象中有非线段的就直接退出，不显示线段工具栏
-            if (_selectedDesignerItems.Any(a => !(a is LineSegmentItem)))
+            if (!_selectedDesignerItems.Any() || _selectedDesignerItems.Any(a => !(a is LineSegmentItem)))
             {
                 return;
             }
             // Every item here is known to be a LineSegmentItem, so this cast holds. An empty
-            // selection would make _selectedDesignerItems[0] throw, because Any() on an empty list
-            // returns false above.
+            // selection also returns above, so _selectedDesignerItems[0] exists.
             LineSegment firstOption = ((_selectedDesignerItems[0] as LineSegmentItem).DataContext as LineSegment);
             SWArrowStyle headTailStyle = firstOption.SwArrowStyle;
             SWDottedStyle dottedStyle = firstOption.SwDottedStyle;
