@@ -176,31 +176,31 @@ namespace BribeRex.ViewModels.Core
 
         public void ClearMagnifierEvents()
         {
-            ClearEvent(MagnifierMoveThumbEvent);
-            ClearEvent(MagnifierResizeThumbEvent);
-            ClearEvent(MagnifierToggleLightEvent);
-            ClearEvent(MagnifierProportionValueChangedEvent);
-            ClearEvent(MagnifierTransparencyValueChangedEvent);
-            ClearEvent(MagnifierCloseEvent);
-            ClearEvent(MagnifierShapeChangedEvent);
-            ClearEvent(MagnifierTeachingWindowPositionChangedEvent);
-            ClearEvent(MagnifierTeachingWindowStatusChangedEvent);
+            MagnifierMoveThumbEvent = null;
+            MagnifierResizeThumbEvent = null;
+            MagnifierToggleLightEvent = null;
+            MagnifierProportionValueChangedEvent = null;
+            MagnifierTransparencyValueChangedEvent = null;
+            MagnifierCloseEvent = null;
+            MagnifierShapeChangedEvent = null;
+            MagnifierTeachingWindowPositionChangedEvent = null;
+            MagnifierTeachingWindowStatusChangedEvent = null;
         }
 
         public void ClearXRayedEvents()
         {
-            ClearEvent(XRayedMoveThumbEvent);
-            ClearEvent(XRayedResizeThumbEvent);
-            ClearEvent(XRayedUpLayerEvent);
-            ClearEvent(XRayedDownLayerEvent);
-            ClearEvent(XRayedCloseEvent);
-            ClearEvent(XRayedTeachingWindowPositionChangedEvent);
-            ClearEvent(XRayedTeachingWindowStatusChangedEvent);
+            XRayedMoveThumbEvent = null;
+            XRayedResizeThumbEvent = null;
+            XRayedUpLayerEvent = null;
+            XRayedDownLayerEvent = null;
+            XRayedCloseEvent = null;
+            XRayedTeachingWindowPositionChangedEvent = null;
+            XRayedTeachingWindowStatusChangedEvent = null;
         }
 
         public void ClearWinShuttleTimerEvents()
         {
-            ClearEvent(WinShuttleTimerTeachingWindowPositionChangedEvent);
+            WinShuttleTimerTeachingWindowPositionChangedEvent = null;
         }
 
         /// <summary>
