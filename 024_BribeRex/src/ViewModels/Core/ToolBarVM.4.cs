@@ -196,8 +196,8 @@ namespace BribeRex.ViewModels.Core
                     timerUploadFile.Elapsed += TimerUploadFile_Elapsed;
                 }
 
-                // The timer is restarted only when the queue is empty. While items are pending,
-                // the timer is already running, because the tick handler stops it only on empty.
+                // The timer is started here when the queue is empty, and again after each enqueue
+                // under the queue lock, because the tick handler stops it only on empty.
                 if (LstUploadFile.FirstOrDefault() == null)
                 {
                     timerUploadFile.Start();
@@ -213,7 +213,11 @@ namespace BribeRex.ViewModels.Core
                 };
                 // The item starts in the default state of AliYunFile. The tick handler starts an
                 // upload only when that state is Waiting.
-                LstUploadFile.Enqueue(aliYunFile);
+                lock (LstUploadFile)
+                {
+                    LstUploadFile.Enqueue(aliYunFile);
+                    timerUploadFile.Start();
+                }
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     ServiceRegistry.WinBase.OnProgressing(this, new ProgressHandleEventArgs(AnimationOperaterType.UploadCompleted));
@@ -519,13 +523,12 @@ namespace BribeRex.ViewModels.Core
                         Guid.NewGuid().ToString(), aliFile.StrFileCode);
                     tempUp.UploadFinished += AliYunUploadService_UploadFinish;
                     tempUp.UploadError += AliYunUploadService_UploadError;
+                    // The state is set before the asynchronous start, still inside the lock, so a
+                    // callback that fires early is not overwritten.
+                    aliFile.State = ExecutionState.Executeing;
                     // The object key is the file code, so uploading two files with the same code
                     // writes to the same key in the bucket.
                     tempUp.ResumableUploadAsyn("brasator-cloud-cour", aliFile.StrFileCode, aliFile.StrFilePath);
-                    // The state is set after the asynchronous start, still inside the lock. A
-                    // callback that fires before this line would see Waiting and then have its
-                    // state overwritten.
-                    aliFile.State = ExecutionState.Executeing;
                 }
             }
         }
