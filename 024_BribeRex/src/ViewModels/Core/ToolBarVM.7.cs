@@ -190,6 +190,11 @@ namespace BribeRex.ViewModels.Core
                 })
                 .ContinueWith((swp) =>
                 {
+                    if (swp.IsFaulted)
+                    {
+                        Application.Current.Dispatcher.Invoke(() => ShowMessageBox.ShowError(swp.Exception.ToString(), swp.Exception));
+                        return;
+                    }
                     // Element creation and the tip message must run on the UI thread, so the work
                     // is marshalled back through the dispatcher before touching the designer page.
                     Application.Current.Dispatcher.Invoke(() =>
