@@ -467,7 +467,7 @@ namespace BribeRex.ViewModels.Core
                     return oo != null;
                 }
             }
-            return true;
+            return false;
         }
 
 
@@ -666,8 +666,8 @@ namespace BribeRex.ViewModels.Core
         {
             try
             {
-                // The progress animation starts here. On the success path, this method never ends
-                // it; only the catch shows an error.
+                // The progress animation starts here. ImportFiles and ImportTeachingDocument end
+                // it themselves; an unsupported file ends it below, and so does the catch.
                 ServiceRegistry.WinBase.OnProgressStarted(this, new ProgressHandleEventArgs(AnimationType.StretchAndRotation, "正在导入文件"));
                 var filePath = e.Args.ToString();
                 var fileType = TalmeRen.Entity.GlobalVariables.SWFileSuffix.CheckIfIsSupportImport(IOHelper.Instance.GetExtension(filePath));
@@ -716,6 +716,7 @@ namespace BribeRex.ViewModels.Core
                         ImportTeachingDocument(filePath);
                         break;
                     default:
+                        ServiceRegistry.WinBase.OnProgressEnd(null, null);
                         break;
 
                 }
@@ -723,6 +724,7 @@ namespace BribeRex.ViewModels.Core
             }
             catch (Exception ex)
             {
+                ServiceRegistry.WinBase.OnProgressEnd(null, null);
                 ShowMessageBox.ShowError(ex.ToString(), ex);
             }
         }
