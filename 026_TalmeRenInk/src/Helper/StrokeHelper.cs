@@ -232,13 +232,15 @@ namespace TalmeRen.Ink.Helper
 
             Point pt4 = lastStylusPoint.ToPoint();
 
+            float distance1 = 0f;
+
             StylusPointCollection pts1 = pts.Clone();
 
             for (int i = 0; i < pts.Count - 1; i++)
             {
                 var pt = pts1[i];
 
-                float distance1 = GetDistance(pt4, pt.ToPoint());
+                distance1 += GetDistance(pt4, pt.ToPoint());
                 // A zero dis (last point equal to the previous one) gives an infinite or NaN rate
                 // for the middle points.
                 float rate1 = chaZhi / dis;
@@ -303,11 +305,13 @@ namespace TalmeRen.Ink.Helper
 
             var cha = lastValue - firstValue;
 
+            float distance1 = 0f;
+
             for (int i = 0; i < points.Count - 1; i++)
             {
                 var pt = p[i];
 
-                float distance1 = GetDistance(lastPoint, pt.ToPoint());
+                distance1 += GetDistance(lastPoint, pt.ToPoint());
 
                 var rate1 = cha / jianJu;
 
