@@ -1259,8 +1259,8 @@ namespace TalmeRen.Utilities
         /// <returns></returns>
         public static ImageBrush CreateBrushFromBitmap(System.Drawing.Bitmap bmp)
         {
-            // GetHbitmap creates a GDI handle that this call hands straight to
-            // CreateBitmapSourceFromHBitmap.
+            // GetHbitmap creates a GDI handle; CreateBitmapSourceFromHBitmap copies it, so it is
+            // deleted afterwards.
             IntPtr hBitmap = bmp.GetHbitmap();
             try
             {

@@ -202,22 +202,6 @@ namespace BribeRex.ViewModels.Core
         {
             WinShuttleTimerTeachingWindowPositionChangedEvent = null;
         }
-
-        /// <summary>
-        /// The delegate is passed by value, so removing handlers here changes only the local copy.
-        /// The event field itself keeps its subscribers.
-        /// </summary>
-        private void ClearEvent(EventHandler<object> the_event)
-        {
-            if (the_event != null)
-            {
-                Delegate[] delegates = the_event.GetInvocationList();
-                foreach (System.EventHandler<object> item in delegates)
-                {
-                    the_event -= item;
-                }
-            }
-        }
         #endregion
         #endregion
 

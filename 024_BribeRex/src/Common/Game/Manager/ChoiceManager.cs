@@ -106,19 +106,14 @@ namespace BribeRex.Common.Game.Manager
 
         public override void EditGameHistory(SWGameData oldGameData, SWGameData newGameData, List<SWGameItemBase> oldLstEntity, List<SWGameItemBase> newLstEntity)
         {
-            // Both the page data and newGameData must be SWChoiceGameData; the results of these
-            // casts are used without a null check. The page takes the history's data object, so
-            // replaying one step never overwrites the data that the opposite step restores.
+            // newGameData must be SWChoiceGameData; the cast is used without a null check. The
+            // page takes the history's data object, so replaying one step never overwrites the
+            // data that the opposite step restores.
             ServiceRegistry.DesignerPage.SwPage.GameData = newGameData;
-            var newChoiceGameData = ServiceRegistry.DesignerPage.SwPage.GameData as SWChoiceGameData;
             var editChoiceGameData = newGameData as SWChoiceGameData;
-            var editedChildren = new List<SWChoiceTitleChildren>(editChoiceGameData.TitleInfo.LstChildren);
-            newChoiceGameData.GameLevel = editChoiceGameData.GameLevel;
-            newChoiceGameData.TitleInfo.LstChildren.Clear();
-            newChoiceGameData.TitleInfo.LstChildren.AddRange(editedChildren);
             //设置游戏倒计时
             editChoiceGameData.GameRemainTime = CommonHelper.Instance.GetGameTime(editChoiceGameData.Type, editChoiceGameData.GameLevel);
-            InitialPrepare(newChoiceGameData, ServiceRegistry.DesignerPage);
+            InitialPrepare(editChoiceGameData, ServiceRegistry.DesignerPage);
         }
         public override SWGameData GetGameDataByConfig(SWGameConfig config)
         {

@@ -117,15 +117,7 @@ namespace BribeRex.Common.Game.Manager
         public override void EditGameHistory(SWGameData oldGameData, SWGameData newGameData, List<SWGameItemBase> oldLstEntity, List<SWGameItemBase> newLstEntity)
         {
             ServiceRegistry.DesignerPage.SwPage.GameData = newGameData;
-            var originalGameData = ServiceRegistry.DesignerPage.SwPage.GameData as SWGroupGameData;
-            var editedGameData = newGameData as SWGroupGameData;
-            var editedAnswers = editedGameData.LstAnswers.ToList();
-            var editedDisturb = editedGameData.LstDisturb.ToList();
-            originalGameData.LstAnswers.Clear();
-            originalGameData.LstDisturb.Clear();
-            originalGameData.LstAnswers.AddRange(editedAnswers);
-            originalGameData.LstDisturb.AddRange(editedDisturb);
-            originalGameData.GameLevel = editedGameData.GameLevel;
+            var originalGameData = newGameData as SWGroupGameData;
             // Remaining time is recomputed because the item count and level may have changed. For
             // example, 6 answers plus 2 distractors pass 8 as the count.
             originalGameData.GameRemainTime = CommonHelper.Instance.GetGameTime(originalGameData.Type, originalGameData.GameLevel, originalGameData.LstAnswers.Count + originalGameData.LstDisturb.Count, originalGameData.DblItemHeight);

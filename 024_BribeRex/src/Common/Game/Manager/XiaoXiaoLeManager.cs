@@ -120,14 +120,7 @@ namespace BribeRex.Common.Game.Manager
             // The page takes the history's data object, so replaying one step never overwrites the
             // data that the opposite step restores.
             ServiceRegistry.DesignerPage.SwPage.GameData = newGameData;
-            SWXiaoXiaoLeGameData currGameData = ServiceRegistry.DesignerPage.SwPage.GameData as SWXiaoXiaoLeGameData;
-            SWXiaoXiaoLeGameData newXiaoxiaoleGameData = newGameData as SWXiaoXiaoLeGameData;
-            var editedWords = newXiaoxiaoleGameData.LstWords.ToList();
-            // Clear before AddRange so the word list becomes exactly the target list instead of
-            // being appended to it.
-            currGameData.LstWords.Clear();
-            currGameData.LstWords.AddRange(editedWords);
-            currGameData.GameLevel = newGameData.GameLevel;
+            SWXiaoXiaoLeGameData currGameData = newGameData as SWXiaoXiaoLeGameData;
             // The remaining time depends on game type, level and character count. It is recomputed
             // whenever any of these may have changed.
             currGameData.GameRemainTime = TalmeRen.Game.Common.CommonHelper.Instance.GetGameTime(
