@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Ink;
 using System.Windows.Input;
+using System.Windows.Input.StylusPlugIns;
 using System.Windows.Media;
 
 namespace TalmeRen.Ink
@@ -26,16 +27,30 @@ namespace TalmeRen.Ink
         /// </summary>
         private Point previousPoint;
 
+        /// <summary>
+        /// Whether previousPoint already belongs to the current stroke.
+        /// </summary>
+        private bool anchorSeeded;
+
+        protected override void OnStylusDown(RawStylusInput rawStylusInput)
+        {
+            // A down from another device while this renderer draws keeps the current anchor.
+            if (DeviceID == null || rawStylusInput.StylusDeviceId == DeviceID) anchorSeeded = false;
+            base.OnStylusDown(rawStylusInput);
+        }
+
         protected override void OnDraw(DrawingContext drawingContext, StylusPointCollection stylusPoints, Geometry geometry, Brush fillBrush)
         {
-            // A single point only seeds the anchor for the next packets and draws nothing.
-            if (stylusPoints.Count == 1)
+            // The first single point of a stroke only seeds the anchor for the next packets and draws nothing.
+            if (stylusPoints.Count == 1 && !anchorSeeded)
             {
                 previousPoint = (Point)stylusPoints[0];
+                anchorSeeded = true;
                 return;
             }
-            if (stylusPoints.Count > 1)
+            if (stylusPoints.Count > 0)
             {
+                anchorSeeded = true;
                 drawingContext.PushOpacity(1);//设置绘图上下文的不透明度
                 Size enameSize = new Size(DrawingAttributes.Width, DrawingAttributes.Height);
 
