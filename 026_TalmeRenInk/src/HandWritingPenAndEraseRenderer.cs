@@ -48,6 +48,7 @@ namespace TalmeRen.Ink
 				{
 					OnWritingStarted(this, new StylusHandleEventArgs(rawStylusInput.StylusDeviceId));
 				}
+				lock (PenRendererBase.DictConfirm)
 				if (DeviceID.HasValue && rawStylusInput.StylusDeviceId == DeviceID.Value)
 				{
 					DownID = Guid.NewGuid();
@@ -104,6 +105,7 @@ namespace TalmeRen.Ink
 			{
 				// Packets with a timestamp no newer than the last drawn one are dropped, so
 				// out-of-order input does not draw back.
+				lock (PenRendererBase.DictConfirm)
 				if (DeviceID.HasValue && rawStylusInput.StylusDeviceId == DeviceID.Value && LstStylusPoint != null && rawStylusInput.Timestamp > this.lastDrawTimestamps)
 				{
 					if (State == RendererState.Erasing)
@@ -192,6 +194,7 @@ namespace TalmeRen.Ink
 		{
             try
             {
+                lock (PenRendererBase.DictConfirm)
                 if (DeviceID.HasValue && rawStylusInput.StylusDeviceId == DeviceID.Value && LstStylusPoint != null)
                 {
                     if (State == RendererState.Erasing)

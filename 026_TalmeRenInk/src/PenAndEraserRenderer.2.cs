@@ -69,6 +69,7 @@ namespace TalmeRen.Ink
             {
                 // Only the device that started this contact may finish it; a Leave from any other
                 // stylus, or one arriving after Release has cleared LstStylusPoint, is ignored.
+                lock (PenRendererBase.DictConfirm)
                 if (this.DeviceID != null && rawStylusInput.StylusDeviceId == this.DeviceID
                     && this.LstStylusPoint != null)
                 {
@@ -138,6 +139,7 @@ namespace TalmeRen.Ink
                     OnWritingStarted(this, new StylusHandleEventArgs(rawStylusInput.StylusDeviceId));
                 }
              
+                lock (PenRendererBase.DictConfirm)
                 if (this.DeviceID != null && rawStylusInput.StylusDeviceId == this.DeviceID)
                 {
                     // Each contact gets a fresh DownID, and its confirm entry starts as true and
@@ -259,6 +261,7 @@ namespace TalmeRen.Ink
             {
                 // Packets not newer than the last accepted one are skipped, so a repeated or late
                 // packet is not drawn twice.
+                lock (PenRendererBase.DictConfirm)
                 if (this.DeviceID != null && rawStylusInput.StylusDeviceId == this.DeviceID
                     && this.LstStylusPoint != null && rawStylusInput.Timestamp > lastDrawTimestamps)
                 {
@@ -329,6 +332,7 @@ namespace TalmeRen.Ink
         {
             try
             {
+                lock (PenRendererBase.DictConfirm)
                 if (this.DeviceID != null && rawStylusInput.StylusDeviceId == this.DeviceID
                     && this.LstStylusPoint != null)
                 {
@@ -390,11 +394,13 @@ namespace TalmeRen.Ink
                 if (!targetVerified)
                 {
                     PenAndEraserRenderer renderer = null;
+                    Guid downID = Guid.Empty;
                     /* 为StylusHandleEventArgs调用NotifyWhenProcessed产生的 */
                     StylusHandleEventArgs hanleArgs = callbackData as StylusHandleEventArgs;
                     if (hanleArgs != null)
                     {
                         renderer = hanleArgs.Renderer as PenAndEraserRenderer;
+                        downID = hanleArgs.DownID;
                     }
                     /* 为EraserHandleEventArgs调用NotifyWhenProcessed产生的 */
                     else
@@ -404,6 +410,7 @@ namespace TalmeRen.Ink
                         if (e != null)
                         {
                             renderer = e.Renderer as PenAndEraserRenderer;
+                            downID = e.DownID;
                             // An erase that was never confirmed still gets an end event so
                             // listeners can close it.
                             EraserHelper.OnEraseEnd(renderer, e);
@@ -413,17 +420,24 @@ namespace TalmeRen.Ink
                     /* 都不是，临时退出 */
                     if (renderer == null) return;
 
-                    if (PenRendererBase.DictConfirm.ContainsKey(renderer.DownID))
+                    lock (PenRendererBase.DictConfirm)
                     {
-                        // Marking the entry false keeps the later Up or Leave from raising
-                        // WritingEnd for this contact.
-                        PenRendererBase.DictConfirm[renderer.DownID] = false;
+                        if (PenRendererBase.DictConfirm.ContainsKey(downID))
+                        {
+                            // Marking the entry false keeps the later Up or Leave from raising
+                            // WritingEnd for this contact.
+                            PenRendererBase.DictConfirm[downID] = false;
+                        }
+                        // Only a renderer still on the rejected contact is reset and released.
+                        if (renderer.DownID == downID)
+                        {
+                            renderer.State = RendererState.Invalid;
+                            // The rollback is raised on this renderer, but the state is reset and the
+                            // release done on the renderer carried in the args.
+                            OnRollBackDraw(renderer, null);
+                            RemoveActivedRenderer(renderer);
+                        }
                     }
-                    renderer.State = RendererState.Invalid;
-                    // The rollback is raised on this renderer, but the state is reset and the
-                    // release done on the renderer carried in the args.
-                    OnRollBackDraw(renderer, null);
-                    RemoveActivedRenderer(renderer);
                 }
                 else
                 {
@@ -498,13 +512,15 @@ namespace TalmeRen.Ink
                 {
                     // The entry exists only until the first end; whichever of Up or Leave runs
                     // first removes it, so WritingEnd is raised at most once.
-                    if (PenRendererBase.DictConfirm.ContainsKey(e1.DownID))
+                    bool confirmed;
+                    lock (PenRendererBase.DictConfirm)
                     {
-                        if (PenRendererBase.DictConfirm[e1.DownID])
-                        {
-                            OnWritingEnd(null, e1);
-                        }
+                        PenRendererBase.DictConfirm.TryGetValue(e1.DownID, out confirmed);
                         PenRendererBase.DictConfirm.Remove(e1.DownID);
+                    }
+                    if (confirmed)
+                    {
+                        OnWritingEnd(null, e1);
                     }
                 }
                 else
@@ -516,6 +532,7 @@ namespace TalmeRen.Ink
                         // identifies the contact.
                         EraserHelper.OnEraseEnd(null, e2);
 
+                        lock (PenRendererBase.DictConfirm)
                         if (PenRendererBase.DictConfirm.ContainsKey(e2.DownID))
                         {
                             PenRendererBase.DictConfirm.Remove(e2.DownID);

@@ -178,6 +178,7 @@ namespace TalmeRen.Ink
                     OnWritingStarted(this, new StylusHandleEventArgs(rawStylusInput.StylusDeviceId));
                 }
 
+                lock (PenRendererBase.DictConfirm)
                 if (this.DeviceID != null && rawStylusInput.StylusDeviceId == this.DeviceID)
                 {
                     this.DownID = Guid.NewGuid();
@@ -217,14 +218,20 @@ namespace TalmeRen.Ink
                 StylusHandleEventArgs e = callbackData as StylusHandleEventArgs;
                 if (e != null)
                 {
-                    if (PenRendererBase.DictConfirm.ContainsKey(e.DownID))
+                    lock (PenRendererBase.DictConfirm)
                     {
-                        // Setting false instead of removing lets the later Up callback find the
-                        // entry, skip WritingEnd and remove it.
-                        PenRendererBase.DictConfirm[e.DownID] = false;
+                        if (PenRendererBase.DictConfirm.ContainsKey(e.DownID))
+                        {
+                            // Setting false instead of removing lets the later Up callback find the
+                            // entry, skip WritingEnd and remove it.
+                            PenRendererBase.DictConfirm[e.DownID] = false;
+                        }
+                        if (e.DownID == this.DownID)
+                        {
+                            OnRollBackDraw(this, null);
+                            RemoveActivedRenderer(this);
+                        }
                     }
-                    OnRollBackDraw(this, null);
-                    RemoveActivedRenderer(this);
                 }
             }
             else
@@ -242,6 +249,7 @@ namespace TalmeRen.Ink
             if (!CanDraw) return;
             try
             {
+                lock (PenRendererBase.DictConfirm)
                 if (this.DeviceID != null && rawStylusInput.StylusDeviceId == this.DeviceID
                     && this.LstStylusPoint != null && rawStylusInput.Timestamp > lastDrawTimestamps)
                 {
@@ -273,6 +281,7 @@ namespace TalmeRen.Ink
             if (!CanDraw) return;
             try
             {
+                lock (PenRendererBase.DictConfirm)
                 if (this.DeviceID != null && rawStylusInput.StylusDeviceId == this.DeviceID
                     && this.LstStylusPoint != null)
                 {
@@ -309,13 +318,16 @@ namespace TalmeRen.Ink
             StylusHandleEventArgs e = callbackData as StylusHandleEventArgs;
             if (e != null)
             {
-                if (PenRendererBase.DictConfirm.ContainsKey(e.DownID))
+                bool confirmed;
+                // WritingEnd is raised outside the lock, so its UI-thread handlers never hold it.
+                lock (PenRendererBase.DictConfirm)
                 {
-                    if (PenRendererBase.DictConfirm[e.DownID])
-                    {
-                        OnWritingEnd(this, e);
-                    }
+                    PenRendererBase.DictConfirm.TryGetValue(e.DownID, out confirmed);
                     PenRendererBase.DictConfirm.Remove(e.DownID);
+                }
+                if (confirmed)
+                {
+                    OnWritingEnd(this, e);
                 }
             }
         }
@@ -328,6 +340,7 @@ namespace TalmeRen.Ink
             if (!CanDraw) return;
             try
             {
+                lock (PenRendererBase.DictConfirm)
                 if (this.DeviceID != null && rawStylusInput.StylusDeviceId == this.DeviceID
                     && this.LstStylusPoint != null)
                 {

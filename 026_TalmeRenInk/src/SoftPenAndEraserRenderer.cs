@@ -27,6 +27,7 @@ namespace TalmeRen.Ink
                 {
                     OnWritingStarted(this, new StylusHandleEventArgs(rawStylusInput.StylusDeviceId));
                 }
+                lock (DictConfirm)
                 if (DeviceID.HasValue && DeviceID.Value == rawStylusInput.StylusDeviceId)
                 {
                     DownID = Guid.NewGuid();
@@ -61,6 +62,7 @@ namespace TalmeRen.Ink
         {
             try
             {
+                lock (DictConfirm)
                 if (DeviceID.HasValue && rawStylusInput.StylusDeviceId == DeviceID.Value && LstStylusPoint != null && rawStylusInput.Timestamp > lastDrawTimestamps)
                 {
                     if (this.State == RendererState.Erasing)

@@ -39,6 +39,7 @@ namespace TalmeRen.Ink
                 {
                     OnWritingStarted(this, new StylusHandleEventArgs(rawStylusInput.StylusDeviceId));
                 }
+                lock (DictConfirm)
                 if (DeviceID != null && rawStylusInput.StylusDeviceId == (int)DeviceID)
                 {
                     DownID = Guid.NewGuid();
@@ -91,6 +92,7 @@ namespace TalmeRen.Ink
             {
                 // Moves are accepted only after a matching down created LstStylusPoint and only
                 // when newer than the last drawn packet.
+                lock (DictConfirm)
                 if (DeviceID != null && rawStylusInput.StylusDeviceId == (int)DeviceID &&
                     LstStylusPoint != null &&
                     rawStylusInput.Timestamp > lastDrawTimestamps)

@@ -82,6 +82,7 @@ namespace TalmeRen.Ink
                 }
                 // Only the device set by the started handler is drawn; other devices on the same
                 // surface are ignored.
+                lock (DictConfirm)
                 if (DeviceID != null && rawStylusInput.StylusDeviceId == (int)DeviceID)
                 {
                     DownID = Guid.NewGuid();
@@ -123,6 +124,7 @@ namespace TalmeRen.Ink
             {
                 // Requires a prior down (LstStylusPoint set) and a newer timestamp, so repeated
                 // packets are not added twice.
+                lock (DictConfirm)
                 if (DeviceID != null && rawStylusInput.StylusDeviceId == (int)DeviceID &&
                     LstStylusPoint != null &&
                     rawStylusInput.Timestamp > lastDrawTimestamps)
@@ -152,6 +154,7 @@ namespace TalmeRen.Ink
 
             try
             {
+                lock (DictConfirm)
                 if (DeviceID != null && rawStylusInput.StylusDeviceId == (int)DeviceID && LstStylusPoint != null)
                 {
                     StylusPointCollection allPoints = rawStylusInput.GetStylusPoints();
