@@ -35,7 +35,7 @@ namespace TalmeRen.Ink
             // elements are ignored.
             if (e.LeftButton == System.Windows.Input.MouseButtonState.Pressed && Equals(e.OriginalSource, this))
             {
-                OnEraseStarted(this, new EraserHandleEventArgs(e.GetPosition(this), new Size(eraserInfo.Width, eraserInfo.Height)));
+                StartErase(e.GetPosition(this));
                 var position = e.GetPosition(this);
                 // The mouse is registered as device id 0, so the move and up handlers look it up
                 // by that same id.
@@ -124,20 +124,27 @@ namespace TalmeRen.Ink
         {
             if (e.OriginalSource == this)
             {
-                // The first contact starts a new erase. If a delayed end is still pending, that
-                // end is raised first, so every EraseStarted is matched by one EraseEnd.
-                if(lstAllEraser.Count==0)
-                {
-                    if(delayDisponseAdorner != null)
-                    {
-                        delayDisponseAdorner.Stop();
-                        delayDisponseAdorner = null;
-                        if(EraserVisual != null) EraserVisual.Opacity = 0;
-                        OnEraseEnd(this, new EraserHandleEventArgs(new Point(), new Size(eraserInfo.Width, eraserInfo.Height)));
-                    }
-                    OnEraseStarted(this, new EraserHandleEventArgs(e.GetPosition(this), new Size(eraserInfo.Width, eraserInfo.Height)));
-                }
+                StartErase(e.GetPosition(this));
                 base.OnStylusDown(sender, e);
+            }
+        }
+
+        /// <summary>
+        /// The first contact, by mouse or stylus, starts a new erase. If a delayed end is still
+        /// pending, that end is raised first, so every EraseStarted is matched by one EraseEnd.
+        /// </summary>
+        private void StartErase(Point position)
+        {
+            if(lstAllEraser.Count==0)
+            {
+                if(delayDisponseAdorner != null)
+                {
+                    delayDisponseAdorner.Stop();
+                    delayDisponseAdorner = null;
+                    if(EraserVisual != null) EraserVisual.Opacity = 0;
+                    OnEraseEnd(this, new EraserHandleEventArgs(new Point(), new Size(eraserInfo.Width, eraserInfo.Height)));
+                }
+                OnEraseStarted(this, new EraserHandleEventArgs(position, new Size(eraserInfo.Width, eraserInfo.Height)));
             }
         }
 
