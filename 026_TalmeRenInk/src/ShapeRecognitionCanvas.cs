@@ -338,7 +338,7 @@ namespace TalmeRen.Ink
                 List<Drawing.Point> inflectionPoints = CaculateInflection(node);
                 if (inflectionPoints.Count == 1)
                 {
-                    DrawArcOrLine(node);
+                    draw = !DrawArcOrLine(node);
                 }
                 else if (inflectionPoints.Count == 2)
                 {
@@ -684,12 +684,14 @@ namespace TalmeRen.Ink
         /// </summary>
         private void CreateIamge()
         {
-            if (bitmap == null)
+            if (bitmap == null || bitmap.Width != (int)ActualWidth || bitmap.Height != (int)ActualHeight)
             {
-                // The bitmap is sized once from the canvas's current ActualWidth/ActualHeight and
-                // then reused. If the canvas is later resized, points outside the old size fall
-                // off the bitmap. If the canvas size is zero at that time, the Bitmap constructor
+                // The bitmap is sized from the canvas's current ActualWidth/ActualHeight and
+                // reused until the canvas size changes, when it is created again at the new size.
+                // If the canvas size is zero at that time, the Bitmap constructor
                 // throws, and the catch in OtherRecognition falls back to DrawPolygon.
+                bitmap?.Dispose();
+                bitmap = null;
                 bitmap = new Bitmap((int)ActualWidth, (int)ActualHeight);
                 imgPoints = new List<Drawing.Point>();
             }
