@@ -74,7 +74,7 @@ namespace TalmeRen.Ink
             DrawingBrush brush = new DrawingBrush(
                                 new ImageDrawing()
                                 {
-                                    Rect = data.Bounds,
+                                    Rect = new Rect(0, 0, ImageSource.Width, ImageSource.Height),
                                     ImageSource = ImageSource
                                 });
 
