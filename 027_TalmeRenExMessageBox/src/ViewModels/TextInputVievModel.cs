@@ -31,6 +31,7 @@ namespace TalmeRen.ExMessageBox.ViewModels
                 // HasTextInputHistory is derived from the key, so it is raised here too to keep
                 // bindings current.
                 this.RaisePropertyChanged("HasTextInputHistory");
+                this.InitEvent();
             }
         }
 
