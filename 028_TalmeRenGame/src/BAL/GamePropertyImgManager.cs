@@ -63,7 +63,7 @@ namespace TalmeRen.Game.BAL
 			// Where/ToList builds a new list, so callers may add to or remove from it without
 			// touching the cache, though the entries themselves are shared.
 			var result = LstGameBackground.Where(p => p.GameType == type).ToList();
-			if (result == null)
+			if (result.Count == 0)
 			{
 				string[] templateDirs = Directory.GetDirectories(CommonHelper.Instance.GetCacheDirByGameType(type));
 				result = new List<SWGamePropertyImg>();
@@ -97,7 +97,7 @@ namespace TalmeRen.Game.BAL
 				LstGameQuestionBackground = new List<SWGamePropertyImg>();
 			}
 			var result = LstGameQuestionBackground.Where(p => p.GameType == type).ToList();
-			if (result == null)
+			if (result.Count == 0)
 			{
 				string[] templateDirs = Directory.GetDirectories(CommonHelper.Instance.GetCacheDirByGameType(type));
 				result = new List<SWGamePropertyImg>();
@@ -155,7 +155,7 @@ namespace TalmeRen.Game.BAL
 				LstGameAnswerBackground = new List<SWGamePropertyImg>();
 			}
 			var result = LstGameAnswerBackground.Where(p => p.GameType == type).ToList();
-			if (result == null)
+			if (result.Count == 0)
 			{
 				string[] templateDirs = Directory.GetDirectories(CommonHelper.Instance.GetCacheDirByGameType(type));
 				result = new List<SWGamePropertyImg>();
@@ -193,7 +193,7 @@ namespace TalmeRen.Game.BAL
 									groupAnswerImg.GameType = type;
 									groupAnswerImg.StrImagePath = groupConfig.LstItemsImg[i].StrImagePath;
 									groupAnswerImg.IntIndex = i;
-									LstGameQuestionBackground.Add(groupAnswerImg);
+									LstGameAnswerBackground.Add(groupAnswerImg);
 									result.Add(groupAnswerImg);
 								}
 								continue;
@@ -210,7 +210,7 @@ namespace TalmeRen.Game.BAL
 								choiceImgA.GameType = type;
 								choiceImgA.StrImagePath = choiceConfig.Answerinfo.AnswerA.StrImagePath;
 								choiceImgA.IntIndex = 0;
-								LstGameQuestionBackground.Add(choiceImgA);
+								LstGameAnswerBackground.Add(choiceImgA);
 								result.Add(choiceImgA);
 
 								SWGamePropertyImg choiceImgB = new SWGamePropertyImg();
@@ -218,7 +218,7 @@ namespace TalmeRen.Game.BAL
 								choiceImgB.GameType = type;
 								choiceImgB.StrImagePath = choiceConfig.Answerinfo.AnswerB.StrImagePath;
 								choiceImgB.IntIndex = 1;
-								LstGameQuestionBackground.Add(choiceImgB);
+								LstGameAnswerBackground.Add(choiceImgB);
 								result.Add(choiceImgB);
 
 								SWGamePropertyImg choiceImgC = new SWGamePropertyImg();
@@ -226,7 +226,7 @@ namespace TalmeRen.Game.BAL
 								choiceImgC.GameType = type;
 								choiceImgC.StrImagePath = choiceConfig.Answerinfo.AnswerC.StrImagePath;
 								choiceImgC.IntIndex = 2;
-								LstGameQuestionBackground.Add(choiceImgC);
+								LstGameAnswerBackground.Add(choiceImgC);
 								result.Add(choiceImgC);
 
 								SWGamePropertyImg choiceImgD = new SWGamePropertyImg();
@@ -234,7 +234,7 @@ namespace TalmeRen.Game.BAL
 								choiceImgD.GameType = type;
 								choiceImgD.StrImagePath = choiceConfig.Answerinfo.AnswerD.StrImagePath;
 								choiceImgD.IntIndex = 3;
-								LstGameQuestionBackground.Add(choiceImgD);
+								LstGameAnswerBackground.Add(choiceImgD);
 								result.Add(choiceImgD);
 
 								// continue skips the shared add below, so img, which has no image
