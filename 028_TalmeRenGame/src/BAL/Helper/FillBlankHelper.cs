@@ -309,8 +309,10 @@ namespace TalmeRen.Game.BAL.Helper
             lstNew.AddRange(add);
 
             // The game data is rebuilt from the edited config. GetGameDataByConfig makes a new
-            // player id on every call.
-            return (GetGameDataByConfig( sc), lstNew);
+            // player id on every call, so the existing players are kept.
+            var newData = GetGameDataByConfig( sc) as SWFillBlankGameData;
+            newData.LstPlayer = ((SWFillBlankGameData)gameData).LstPlayer;
+            return (newData, lstNew);
         }
 
 
@@ -357,7 +359,7 @@ namespace TalmeRen.Game.BAL.Helper
                         }
                         else
                         {
-                            solt_top =(pageSize.Height - sc.DblSplitLine - solt_h) / 2;
+                            solt_top =(sc.DblSplitLine - solt_h) / 2;
                         }
 
                         for (int j = 0; j < totalRow; j++)
@@ -518,6 +520,8 @@ namespace TalmeRen.Game.BAL.Helper
                 case SWGameDirection.SW_BOTTOM:
                     result.Y = sc.DblSplitLine;
                     result.X = 100;
+                    result.Width = pageSize.Width - 200;
+                    result.Height = 400;
                     break;
                 case SWGameDirection.SW_LEFT:
                     result.Y = pageSize.Height / 4;
@@ -529,7 +533,7 @@ namespace TalmeRen.Game.BAL.Helper
                 case SWGameDirection.SW_RIGHT:
                     result.Y = pageSize.Height / 4;
                     result.X = sc.DblSplitLine;
-                    result.Width = sc.DblSplitLine - 40;
+                    result.Width = pageSize.Width - sc.DblSplitLine - 40;
                     break;
                 default:
                     break;
