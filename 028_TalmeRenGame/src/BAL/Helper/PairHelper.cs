@@ -476,6 +476,27 @@ namespace TalmeRen.Game.BAL.Helper
             // The slots are recomputed for the new total count. A slot counts as taken only when
             // an old item's DblX and DblY equal it exactly.
             var lstTitlePosition = GetTitlePosition(config, lstOldQ.Count() + lstNewQ.Count(), pageSize);
+            // Top and bottom rows spread the cards evenly over the width, so every slot moves when
+            // the count changes; when cards are added, old and new are laid out again together.
+            if (lstNewDI.Count > 0 && (config.TitleDirection == SWGameDirection.Bottom || config.TitleDirection == SWGameDirection.Under))
+            {
+                var lstAllQ = lstOldQ.Concat(lstNewQ).ToList();
+                for (int i = 0; i < lstAllQ.Count && i < lstTitlePosition.Count; i++)
+                {
+                    lstAllQ[i].DblX = lstTitlePosition[i].X;
+                    lstAllQ[i].DblY = lstTitlePosition[i].Y;
+                }
+                var lstAllA = lstOldDI.Concat(lstNewDI).OfType<SWPairAnswer>().ToList();
+                var lstAllPo = GetAnswerPosition(config, lstAllA.Count, pageSize);
+                for (int i = 0; i < lstAllA.Count && i < lstAllPo.Count; i++)
+                {
+                    lstAllA[i].DblX = lstAllPo[i].X;
+                    lstAllA[i].DblY = lstAllPo[i].Y;
+                    lstAllA[i].DblOldX = lstAllPo[i].X;
+                    lstAllA[i].DblOldY = lstAllPo[i].Y;
+                }
+                return;
+            }
             foreach (var item in lstNewQ)
             {
                 for (; index < lstTitlePosition.Count; index++)
