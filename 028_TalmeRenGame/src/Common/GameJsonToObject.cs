@@ -388,10 +388,9 @@ namespace TalmeRen.Game.Common
             }
             var currentPath = IOHelper.Instance.CombinePath(dir, property);
             var fileName = IOHelper.Instance.GetFileName(currentPath);
-            // The copy in TempFilesPath is keyed by file name only. If a file with that name is
-            // already there, it is reused as is and nothing is copied, even when it came from
-            // another game's folder.
-            var newPath = IOHelper.Instance.CombinePath(Entity.GlobalVariables.SWAppPath.TempFilesPath, fileName);
+            // The copy in TempFilesPath is keyed by the source path and file name. If that copy is
+            // already there, it is reused as is and nothing is copied.
+            var newPath = IOHelper.Instance.CombinePath(Entity.GlobalVariables.SWAppPath.TempFilesPath, DTHasher.MD5Encrypt(currentPath) + "_" + fileName);
             if (IOHelper.Instance.ExistsFile(newPath) == false)
             {
                 IOHelper.Instance.CopyFile(currentPath, newPath);
