@@ -103,10 +103,12 @@ namespace TalmeRen.Game.UI
                 VM.CurrentModel = model;
             }
             // isEdit is set once an editor has opened and is cleared by ChangeType. While it is
-            // set, the template is not read again, and the earlier GameConfig, with any edits, is
-            // passed in again.
-            if (!isEdit)
+            // set and GameConfig is the chosen game's, the template is not read again, and the
+            // earlier GameConfig, with any edits, is passed in again. Another game drops the
+            // held editor, so its window is built with the new config.
+            if (!isEdit || GameConfig?.StrTemplateId != VM.CurrentModel.StrId)
             {
+                WinFactory.Instance.Release();
                 // The path is the type's cache dir, then StrId, then template.json. A null config
                 // stops here without opening anything.
                 var jsonFile = Path.Combine(Path.Combine(CommonHelper.Instance.GetCacheDirByGameType(VM.CurrentModel.GameType), VM.CurrentModel.StrId), "template.json");
