@@ -118,6 +118,11 @@ namespace TalmeRen.Game.UI
                                             }
                                         }
                                     }
+                                    else
+                                    {
+                                        bsave = true;
+                                        break;
+                                    }
                                 }
                                 else
                                 {
