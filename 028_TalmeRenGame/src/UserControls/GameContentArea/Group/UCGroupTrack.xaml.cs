@@ -92,7 +92,7 @@ namespace TalmeRen.Game.UserControls.GameContentArea.Group
         }
         private void DispatcherTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {            
-            if (!CreateAnswer())
+            if (!(bool)Dispatcher.Invoke(new Func<bool>(CreateAnswer)))
             {
                 dispatcherTimer.Elapsed -= DispatcherTimer_Elapsed;
                 dispatcherTimer.Stop();                
@@ -107,14 +107,19 @@ namespace TalmeRen.Game.UserControls.GameContentArea.Group
             {
                 return false;
             }
-            var groupAnswer = lstGroupAnswer[0];
-            lstGroupAnswer.RemoveAt(0);  
+
 
             int posStart = (int)(trackWidth - gameData.DblItemWidth) - 60;
             int intGuid = BitConverter.ToInt32(Guid.NewGuid().ToByteArray(), 0);
             int posLeft = new Random(intGuid).Next(60,posStart);           
             Dispatcher.BeginInvoke(new Action(() =>
             {
+                if (lstGroupAnswer.Count == 0)
+                {
+                    return;
+                }
+                var groupAnswer = lstGroupAnswer[0];
+                lstGroupAnswer.RemoveAt(0);
                 UCGroupAnswer ucGroup = new UCGroupAnswer();
                 ucGroup.Margin = new Thickness(posLeft,0 , 0, 0);
                 ucGroup.DropComplete = OnDropComplete;
