@@ -301,7 +301,9 @@ namespace BrilaTo.UI.MainWindows
         /// <param name="pageNumber"></param>
         public override void SelectPage(int pageNumber)
         {
-            this.DocumentVM.PageControllerVM.SelectPageByIdx(pageNumber);
+            // Pages are numbered from 0 here and SelectPageByIdx matches number pageIndex + 1, so the
+            // page at list index pageNumber is selected by pageNumber - 1.
+            this.DocumentVM.PageControllerVM.SelectPageByIdx(pageNumber - 1);
         }
 
         /// <summary>
