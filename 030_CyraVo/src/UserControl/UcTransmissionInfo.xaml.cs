@@ -90,13 +90,13 @@ namespace CyraVo.UserControl
                 // Only download names are shortened; upload names are shown exactly as bound.
                 if (!isUploadTask)
                 {
-                    // If the second value is null, ToString throws here, because it is called
-                    // before GetShortName can check for null or empty.
-                    return GetShortName(values[1].ToString());
+                    // A null second value is passed on as null, which GetShortName turns into
+                    // empty text.
+                    return GetShortName(values[1]?.ToString());
                 }
                 else
                 {
-                    return values[1].ToString();
+                    return values[1]?.ToString();
                 }
             }
 
