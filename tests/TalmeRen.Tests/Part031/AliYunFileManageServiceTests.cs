@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Aliyun.OSS;
 using TalmeRen.Cloud.AliYun;
 using Xunit;
@@ -77,6 +78,27 @@ namespace TalmeRen.Tests.Part031
             using (var reader = new StreamReader(client.GetObject(new GetObjectRequest(Bucket, "copy/lesson.xbdx")).Content))
                 Assert.Equal("lesson bytes", reader.ReadToEnd());
             Assert.False(service.CopyObject(Bucket, "missing.xbdx", "copy/missing.xbdx"));
+        }
+
+        [Fact]
+        public void StopHaltsTheRunningResumableDownload()
+        {
+            Put("lesson.xbdx", new string('x', 512 * 1024));
+            string target = Path.Combine(root, "down", "lesson.xbdx");
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            var task = new AliYunDownloadTask(AliCloudConfigData.Endpoint, AliCloudConfigData.AccessKeyId, AliCloudConfigData.AccessKeySecret,
+                "t1", "lesson.xbdx", Bucket, target);
+            // The task's own client runs the download, as its worker does; the user stops it at the first progress.
+            var taskClient = (OssClient)typeof(AliYunDownloadTask).GetField("_ossClient", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(task);
+
+            taskClient.ResumableDownloadObject(new DownloadObjectRequest(Bucket, "lesson.xbdx", target)
+            {
+                PartSize = 1024 * 1024,
+                CheckpointDir = Path.GetDirectoryName(target),
+                StreamTransferProgress = (s, e) => task.StopDownloadTask()
+            });
+
+            Assert.False(File.Exists(target));
         }
     }
 }

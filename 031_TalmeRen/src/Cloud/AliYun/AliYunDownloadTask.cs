@@ -246,7 +246,7 @@ namespace TalmeRen.Cloud.AliYun
         public void StopDownloadTask()
         {
             if (this._transmissionEventArgs == null) return;
-            this._ossClient?.StopUpload();
+            this._ossClient?.StopDownload();
             OnDownloadStop(_transmissionEventArgs);
         }
 
@@ -273,8 +273,8 @@ namespace TalmeRen.Cloud.AliYun
                     StreamTransferProgress = StreamTransferProgressCallback1
                 };
 
-                // For this path, Finish comes from the progress callback at 100 percent. The
-                // continuation only handles faults.
+                // For this path, Finish comes from ResumableDownload once the download call has
+                // returned. The continuation only handles faults.
                 System.Threading.Tasks.Task.Factory.StartNew(() =>
                 {
                     //进行断点下载
@@ -356,7 +356,7 @@ namespace TalmeRen.Cloud.AliYun
                             OnDownloadError(_transmissionEventArgs);
                         });
                     }
-                    else
+                    else if (this.State != ExecutionState.ERROR)
                     {
                         OnDownloadFinish(_transmissionEventArgs);
                     }
@@ -401,20 +401,17 @@ namespace TalmeRen.Cloud.AliYun
             _transmissionEventArgs.LastTransferByte = args.IncrementTransferred;
             _transmissionEventArgs.TransferPercent = args.PercentDone;
             OnProgressChanged(_transmissionEventArgs);
-
-            // This is the only place a resumable download is reported as finished.
-            if (args.PercentDone == 100)
-            {
-                OnDownloadFinish(_transmissionEventArgs);
-            }
-
         }
         private void ResumableDownload(DownloadObjectRequest downloadRequest)
         {
             try
             {
                 _ossClient.ResumableDownloadObject(downloadRequest);
-
+                // Finished only once the download call has returned with every byte in.
+                if (_transmissionEventArgs.TransferPercent == 100)
+                {
+                    OnDownloadFinish(_transmissionEventArgs);
+                }
             }
             catch (Exception e)
             {
