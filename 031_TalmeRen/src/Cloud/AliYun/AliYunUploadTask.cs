@@ -280,12 +280,8 @@ namespace TalmeRen.Cloud.AliYun
             // controls must do that themselves.
             this.OnProgressChanged(_transmissionEventArgs);
 
-            // Finished fires from the progress callback once PercentDone reaches 100, after the
+            // Finished is raised by ResumableUpload once the upload call has returned, after the
             // last ProgressChanged.
-            if (args.PercentDone == 100)
-            {
-                OnUploadFinished(_transmissionEventArgs);
-            }
         }
 
         private void ResumableUpload(UploadObjectRequest uploadRequest)
@@ -296,6 +292,10 @@ namespace TalmeRen.Cloud.AliYun
                 // Runs on the worker thread started in ExecuteUploadTask. Exceptions are caught
                 // here and reported on the dispatcher.
                 _ossClient.ResumableUploadObject(uploadRequest);
+                if (_transmissionEventArgs.TransferPercent == 100)
+                {
+                    OnUploadFinished(_transmissionEventArgs);
+                }
             }
             catch (Exception ex)
             {
