@@ -2737,7 +2737,11 @@ namespace TalmeRen.Cloud
                 BitmapEncoder enc = new BmpBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create(source));
                 enc.Save(outStream);
-                System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(outStream);
+                System.Drawing.Bitmap bitmap;
+                using (System.Drawing.Bitmap decoded = new System.Drawing.Bitmap(outStream))
+                {
+                    bitmap = new System.Drawing.Bitmap(decoded);
+                }
 
                 return bitmap;
             }
