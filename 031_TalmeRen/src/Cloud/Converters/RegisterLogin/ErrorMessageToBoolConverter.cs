@@ -20,9 +20,9 @@ namespace TalmeRen.Cloud.Converters.RegisterLogin
 
             FrameworkElement ele = values[0] as FrameworkElement;
 
-            // values[0] must be a FrameworkElement; the lookup goes through it so its local
+            // When values[0] is a FrameworkElement, the lookup goes through it so its local
             // resources apply.
-            Brush NormalBrush = ele.TryFindResource("C8_Brush") as Brush;
+            Brush NormalBrush = ele?.TryFindResource("C8_Brush") as Brush;
 
             string val;
 
