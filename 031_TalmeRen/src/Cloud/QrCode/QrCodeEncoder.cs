@@ -1,6 +1,7 @@
 using TalmeRen.Utilities;
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
@@ -40,7 +41,10 @@ namespace TalmeRen.Cloud.QrCode
             //编码对象使用文本生成二维码
             BitMatrix matrix = writer.Encode(msg);
             // Converts the GDI+ bitmap into a WPF BitmapSource.
-            return Imaging.CreateBitmapSourceFromHBitmap(writer.Write(matrix).GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            using (Bitmap bmp = writer.Write(matrix))
+            {
+                return ToBitmapSource(bmp);
+            }
         }
 
         /// <summary>
@@ -96,12 +100,34 @@ namespace TalmeRen.Cloud.QrCode
                 // The white patch keeps modules from showing through transparent parts of the
                 // logo.
                 g.FillRectangle(Brushes.White, offset_x, offset_y, w, h);        //在二维码中心的地方 绘制白色
-                g.DrawImage(ImageHelper.Instance.BitmapSourceToBitmap(image, 0), offset_x, offset_y, w, h);
+                using (Bitmap logoBitmap = ImageHelper.Instance.BitmapSourceToBitmap(image, 0))
+                {
+                    g.DrawImage(logoBitmap, offset_x, offset_y, w, h);
+                }
                 Font f = new Font("宋体", 12);
             }
 
-            return Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            BitmapSource result = ToBitmapSource(bitmap);
+            bitmap.Dispose();
+            bmap.Dispose();
+            return result;
 
+        }
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
+        private static BitmapSource ToBitmapSource(Bitmap source)
+        {
+            IntPtr hBitmap = source.GetHbitmap();
+            try
+            {
+                return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+            }
         }
         /// <summary>
         /// Copies the set modules from the enclosing rectangle so the result starts at (0, 0). An
