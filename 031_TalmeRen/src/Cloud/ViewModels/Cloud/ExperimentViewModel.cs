@@ -483,6 +483,8 @@ namespace TalmeRen.Cloud.ViewModels.Cloud
 
                 ObservableCollection<LabInfoItemViewModel> tmpOList = null;
                 CloudCenter tmpWRInstance;
+                try
+                {
                 if (wrCloudCenterInstance.TryGetTarget(out tmpWRInstance))
                 {
                     // The assignment records the connection state and gates the request in one
@@ -499,6 +501,9 @@ namespace TalmeRen.Cloud.ViewModels.Cloud
                         tmpOList = new ObservableCollection<LabInfoItemViewModel>(obPersons);
                     }
                 }
+                }
+                finally
+                {
                 // ApplicationIdle lets pending input and rendering finish before the results are
                 // applied.
                 Owner.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, new Action(() =>
@@ -508,6 +513,7 @@ namespace TalmeRen.Cloud.ViewModels.Cloud
                     this.IsLoadingFavorItems = false;
                     this.IsNetworkConnected = _isNetworkConnected;
                 }));
+                }
             });
         }
 
