@@ -338,7 +338,7 @@ namespace TalmeRen.Cloud.ViewModels.Cloud
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
                     /*更新界面理解*/
-                    GradeInfoList = new ObservableCollection<SWGradeInfo>(grade);
+                    GradeInfoList = new ObservableCollection<SWGradeInfo>(grade ?? new List<SWGradeInfo>());
                 }));
             });
             /*获取用户称号列表*/
@@ -515,7 +515,7 @@ namespace TalmeRen.Cloud.ViewModels.Cloud
                         }
                         foreach (var item in ele.Elements("ToolBar"))
                         {
-                            var control = new PrepareToolBar();
+                            var control = new TeachingToolBar();
                             control.Id = XmlHelper.Instance.XElementToString(item, "Id").ToInt32();
                             control.StrSubjectName = XmlHelper.Instance.XElementToString(item, "StrSubjectName");
                             control.IsRadio = XmlHelper.Instance.XElementToString(item, "IsRadio").ToBool();
