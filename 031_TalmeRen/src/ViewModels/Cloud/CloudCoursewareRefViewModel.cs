@@ -150,7 +150,8 @@ namespace TalmeRen.ViewModels.Cloud
             {
                 // Prepends a "..." entry whose Id is the parent folder's id, so opening it lists
                 // the parent. An empty parent id sends it back to the root listing.
-                IEnumerable<FileItem> upDirectory = Enumerable.Repeat(new FileItem() { CoursewareName = "...", Id = parentId }, 1);
+                FileItem parentItem = Cache.FirstOrDefault(x => x.Id == parentId);
+                IEnumerable<FileItem> upDirectory = Enumerable.Repeat(new FileItem() { CoursewareName = "...", Id = parentId, ParentId = parentItem == null ? null : parentItem.ParentId }, 1);
                 IEnumerable<FileItem> currDirectItems = Cache.Where(x => x.ParentId == currentFolderId);
                 items = upDirectory.Concat<FileItem>(currDirectItems);
             }
