@@ -49,8 +49,8 @@ namespace TalmeRen.Tree.Drag
             if (currentAdorner == null)
             {
                 this.currentAdorner = new MediaItemAdorner(nodeBase, mediaItem, downPos);
+                AdornerLayer.GetAdornerLayer(this.nodeBase).Add(currentAdorner);
             }
-            AdornerLayer.GetAdornerLayer(this.nodeBase).Add(currentAdorner);
         }
 
         /// <summary>

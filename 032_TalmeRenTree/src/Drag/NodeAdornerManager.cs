@@ -33,9 +33,10 @@ namespace TalmeRen.Tree.Drag
             // The adorner is reused if one exists, so nodeBase and downPos from later calls are
             // ignored until RemoveNodeAdorner clears it.
             if (currentAdorner == null)
+            {
                 currentAdorner = new NodeAdorner(this.treeBase, nodeBase, downPos);
-
-            AdornerLayer.GetAdornerLayer(treeBase).Add(currentAdorner);
+                AdornerLayer.GetAdornerLayer(treeBase).Add(currentAdorner);
+            }
         }
 
         internal void RemoveNodeAdorner()
