@@ -317,9 +317,9 @@ namespace TalmeRen.Tree.MindMap
 
         internal override void ExpandAllChildNode(NodeBase subNode, IEnumerable<MindMapSubNode> lstSubNode)
         {
-            // Recursion follows only the right-hand expand flag, since every node below the root
-            // branches to the right.
-            if (subNode.SwMapTreeNode.IsExpandRight)
+            // Below the root, recursion follows only the right-hand expand flag, since every node
+            // there branches to the right.
+            if (subNode == this || subNode.SwMapTreeNode.IsExpandRight)
             {
                 foreach (MindMapSubNode item in lstSubNode)
                 {
