@@ -44,6 +44,8 @@ namespace TalmeRen.Tree.MindMap
 
         public DragNodeHandler DragNodeHandler { get; set; }
 
+        private bool isLoadedEventInited;
+
         public MindMapSubNode(SWMapTreeNode swNode, NodeBase parentNode, TreeBase owner) : base(swNode, parentNode, owner)
         {
             // The template comes from the map's MindMapTree.xaml; the node is not in the tree yet.
@@ -59,6 +61,8 @@ namespace TalmeRen.Tree.MindMap
             // usable once the control is in the visual tree.
             this.Loaded += (x, y) =>
              {
+                 if (isLoadedEventInited) return;
+                 isLoadedEventInited = true;
                  // In preview with contraction mode, children are revealed one step per click
                  // through the right tool, instead of through the expand button.
                  if (this.TreeBase.IsPreviewMode && this.TreeBase.SwMapTree.SwExpandMode == SWExpandMode.Contraction)
