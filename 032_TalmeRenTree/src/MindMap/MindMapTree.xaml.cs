@@ -1575,9 +1575,9 @@ namespace TalmeRen.Tree.MindMap
         public override void AddMediaItem(Guid nodeID, SWDirection direction, int index, SWMedia swMedia)
         {
             NodeBase node = FindNode(nodeID, direction);
-            // This requires index to be below the current count. With zero media items no insert
-            // passes, and index -1 is accepted.
-            if (node != null && index < node.MediaGrid.Children.OfType<MediaItem>().Count())
+            // This requires index to be at most the current count, so appending is allowed, and
+            // index -1 is accepted.
+            if (node != null && index <= node.MediaGrid.Children.OfType<MediaItem>().Count())
             {
                 node.CreateMediaItem(swMedia, index);
                 if (index == -1)
@@ -1627,8 +1627,8 @@ namespace TalmeRen.Tree.MindMap
         public override void NodeMoveUp()
         {
             // Only the first selected node moves. The root's parent is not a StackPanel, so it
-            // must not reach this point.
-            if (Selection.Count > 0)
+            // is skipped.
+            if (Selection.Count > 0 && Selection[0].Parent is StackPanel)
             {
                 NodeBase subNode = Selection[0];
                 int index = subNode.GetNodeIndex();
@@ -1644,7 +1644,7 @@ namespace TalmeRen.Tree.MindMap
         /// </summary>
         public override void NodeMoveDown()
         {
-            if (Selection.Count > 0)
+            if (Selection.Count > 0 && Selection[0].Parent is StackPanel)
             {
                 NodeBase subNode = Selection[0];
                 int index = subNode.GetNodeIndex();
