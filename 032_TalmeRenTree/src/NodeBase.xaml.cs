@@ -397,11 +397,11 @@ namespace TalmeRen.Tree
                 switch (SwMapTreeNode.SwDirection)
                 {
                     case SWDirection.Left:
-                        // A left-side node starts its branch at its own left mid-height and ends
-                        // at the parent's left mid-height. Both points are in ContentGrid
-                        // coordinates.
-                        currentPoint = new Point(0, ContentGrid.ActualHeight / 2);
-                        parentPoint = new Point(0, ParentNode.ContentGrid.ActualHeight / 2);
+                        // A left-side node starts its branch at its own visual right mid-height and
+                        // ends at the parent's visual left mid-height. Both points are in
+                        // ContentGrid coordinates, which a RightToLeft flow mirrors.
+                        currentPoint = new Point(ContentGrid.FlowDirection == FlowDirection.RightToLeft ? 0 : ContentGrid.ActualWidth, ContentGrid.ActualHeight / 2);
+                        parentPoint = new Point(ParentNode.ContentGrid.FlowDirection == FlowDirection.RightToLeft ? ParentNode.ContentGrid.ActualWidth : 0, ParentNode.ContentGrid.ActualHeight / 2);
 
                         parentPoint = ParentNode.ContentGrid.TranslatePoint(parentPoint, ContentGrid);
                         break;
