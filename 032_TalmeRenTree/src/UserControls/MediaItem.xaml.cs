@@ -89,7 +89,7 @@ namespace TalmeRen.Tree.UserControls
                 MediaItem mediaItem = d as MediaItem;
 
                 mediaItem.PreviewGrid.Visibility = Visibility.Visible;
-                mediaItem.EditGrid.Visibility = Visibility.Hidden;
+                mediaItem.EditGrid.Visibility = Visibility.Collapsed;
 
                 // Read the old name before overwriting it so the rename event gets both values.
                 string oldName = mediaItem.SwMediaInfo.StrFileName;
@@ -308,7 +308,7 @@ namespace TalmeRen.Tree.UserControls
         {
             RectBackground.Fill = (Brush)this.FindResource("C1A1_Brush");
 
-            // Hover buttons only appear while EditGrid is still Collapsed, its initial state.
+            // Hover buttons only appear while EditGrid is Collapsed, that is, while not editing.
             if (!IsPreviewMode &&
                 this.EditGrid.Visibility == Visibility.Collapsed)
             {
