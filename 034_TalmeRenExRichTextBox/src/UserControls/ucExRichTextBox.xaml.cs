@@ -746,6 +746,10 @@ namespace TalmeRen.ExRichTextBox.UserControls
             {
                 return;
             }
+            if (e.Key != Key.Delete && e.Key != Key.Back)
+            {
+                return;
+            }
             // With the layout popup open, its target decides what is deleted: a floating target
             // goes directly, otherwise an embedded image showing a resize adorner goes. Once an
             // image is deleted, Handled keeps the RichTextBox from also processing the key.
@@ -1532,7 +1536,10 @@ namespace TalmeRen.ExRichTextBox.UserControls
                 block.Margin = new Thickness(0);
             }
             //清除列表或数字样式
+            var clearStart = RichBox.Selection.Start;
+            var clearEnd = RichBox.Selection.End;
             RemoveAllMarkerStyle();
+            if (isChangedEdit) TempSelectedAll(); else SelectText(clearStart, clearEnd);
             //清除行距
             ResetAllLineSpace();
             //清除下标上标文字基线对齐方式
@@ -1618,7 +1625,7 @@ namespace TalmeRen.ExRichTextBox.UserControls
             try
             {
                 //选中第一个字符，取它的格式
-                SelectText(selection.Start, selection.Start.GetPositionAtOffset(1));
+                RichBox.Selection.Select(selection.Start, selection.Start.GetPositionAtOffset(1));
                 TextSelection sel = RichBox.Selection;
                 FontFamily fontFamily = sel.GetPropertyValue(Inline.FontFamilyProperty) as FontFamily;
                 var fontSize = 0.0;
@@ -1864,9 +1871,15 @@ namespace TalmeRen.ExRichTextBox.UserControls
                 TempSelectedAll();
             }
             object alignmentVal = RichBox.Selection.GetPropertyValue(Inline.BaselineAlignmentProperty);
-            if (alignmentVal == DependencyProperty.UnsetValue)
+            if (!(alignmentVal is BaselineAlignment) || ((BaselineAlignment)alignmentVal != BaselineAlignment.Superscript && (BaselineAlignment)alignmentVal != BaselineAlignment.Subscript))
             {
-                // Mixed baseline values leave the text unchanged.
+                // Mixed baseline values, or text that is neither raised nor lowered, leave the
+                // text unchanged.
+                if (isChangedEdit)
+                {
+                    MoveCaretToEnd();
+                    SetIsEnableEdit(false, true);
+                }
                 return;
             }
             if (alignmentVal is BaselineAlignment)
@@ -3649,6 +3662,7 @@ namespace TalmeRen.ExRichTextBox.UserControls
             // appended. "<Run FontSize=\"20\">abcd</Run>" with "ab" gives "<Run
             // FontSize=\"20\">ab</Run>". This relies on the opening tag ending in a quoted
             // attribute.
+            txt = System.Security.SecurityElement.Escape(txt);
             int firstIndex = runXml.IndexOf("\">");
             if (firstIndex != -1)
             {
