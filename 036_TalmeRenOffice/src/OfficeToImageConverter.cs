@@ -203,6 +203,7 @@ namespace TalmeRen.Office
                 // Despite its name, targetFolder is the full path of the PDF file to write;
                 // Word2JPG passes a GUID-named .pdf path. All pages are exported, so the page
                 // range arguments 1 and 1 have no effect with wdExportAllDocument.
+                Directory.CreateDirectory(Path.GetDirectoryName(targetFolder));
                 currentdoc.ExportAsFixedFormat(targetFolder, exportFormat, false,
                 WdExportOptimizeFor.wdExportOptimizeForPrint, WdExportRange.wdExportAllDocument, 1, 1,
                 WdExportItem.wdExportDocumentContent, false, true, WdExportCreateBookmarks.wdExportCreateNoBookmarks,
@@ -306,6 +307,7 @@ namespace TalmeRen.Office
                 doc = app.Workbooks.Open(sourcePath, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing);
                 // The workbook is saved in place before export with xlNoChange access mode.
                 doc.SaveAs(missing, missing, missing, missing, missing, missing, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, missing, missing, missing, missing, missing);
+                Directory.CreateDirectory(Path.GetDirectoryName(targetPath));
                 doc.ExportAsFixedFormat(targetType, targetPath, missing, missing, missing, missing, missing, missing, missing);
 
                 result = true;
