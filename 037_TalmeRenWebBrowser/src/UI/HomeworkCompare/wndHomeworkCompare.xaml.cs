@@ -45,9 +45,8 @@ namespace TalmeRen.WebBrowser.UI.HomeworkCompare
             });
             System.Threading.Tasks.Task.Factory.StartNew(new Action(() =>
             {
-                // The payload is records joined by '$'. A single record with no '$' is treated as
-                // empty and nothing is imported.
-                if (string.IsNullOrEmpty(data) || !data.Contains("$")) return;//没有需要下载的数据直接返回
+                // The payload is records joined by '$'. A single record needs no '$'.
+                if (string.IsNullOrEmpty(data)) return;//没有需要下载的数据直接返回
 
                 var datas = data.Split('$');//得出下载的数据列表
                 var lstHomeworks = new List<SWOriginHomework>();
