@@ -130,8 +130,8 @@ namespace TalmeRen.WebBrowser.UI.ResourceCenter
             subject = "csw";
           else if (url.Contains("/lab/cwl/"))
             subject = "cwl";
-          else if (url.Contains("/lab/chx/"))
-            subject = "chx";
+          else if (url.Contains("/lab/ghx/"))
+            subject = "ghx";
           else if (url.Contains("/lab/gsw/"))
             subject = "gsw";
           else if (url.Contains("/lab/gwl/"))
