@@ -16,6 +16,7 @@ namespace CefSharp
 
     public interface IFrame
     {
+        bool IsMain { get; }
     }
 
     public interface IContextMenuParams
@@ -82,10 +83,13 @@ namespace CefSharp
 
     public class FrameLoadEndEventArgs : EventArgs
     {
-        public FrameLoadEndEventArgs(int httpStatusCode)
+        public FrameLoadEndEventArgs(IFrame frame, int httpStatusCode)
         {
+            Frame = frame;
             HttpStatusCode = httpStatusCode;
         }
+
+        public IFrame Frame { get; private set; }
 
         public int HttpStatusCode { get; private set; }
     }

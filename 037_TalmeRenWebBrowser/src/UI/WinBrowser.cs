@@ -273,6 +273,8 @@ namespace TalmeRen.WebBrowser.UI
 
     private void Browser_FrameLoadEnd(object sender, FrameLoadEndEventArgs e)
     {
+      if (!e.Frame.IsMain)
+        return;
       if (e.HttpStatusCode == 0)
       {
         this.Dispose_timer_to_close();
