@@ -378,8 +378,8 @@ namespace TalmeRen.ImageEditor
             if (endOffset > MaxThreshold)
                 endOffset = 255;
 
-            // Only horizontal movement marks the image as changed. A purely vertical drag still
-            // fills but leaves HasChenged false, so OK then reports a cancel.
+            // Horizontal movement marks the image as changed here. Every committed fill is also
+            // marked when it is saved.
             if (offsetX > 0 && !HasChenged)
             {
                 HasChenged = true;
@@ -455,6 +455,7 @@ namespace TalmeRen.ImageEditor
             // before this step. Each step uses a new GUID name, so earlier copies are never
             // overwritten.
             File.Copy(SwFloodFillerImage.StrPath, OldImagePath, true);
+            HasChenged = true;
             // FileMode.Create truncates the existing file. The content is always written as PNG,
             // whatever extension the path has.
             using (FileStream fileStream = new FileStream(SwFloodFillerImage.StrPath, FileMode.Create, FileAccess.Write))
