@@ -36,8 +36,8 @@ namespace TalmeRen.CustomStartupItems.Startup
 
 
         /// <summary>
-        /// The default collection is created once in the metadata, so every instance of this
-        /// control shares it unless StartupItems is replaced.
+        /// The default collection in the metadata is shared, so the constructor gives each
+        /// instance its own.
         /// </summary>
         private ObservableCollection<CustomStartupItemControl> StartupItems
         {
@@ -69,7 +69,8 @@ namespace TalmeRen.CustomStartupItems.Startup
         public CustomStartupControl()
         {
             this.InitializeComponent();
-            // The handler is removed before it is added so that the shared collection does not
+            this.StartupItems = new ObservableCollection<CustomStartupItemControl>();
+            // The handler is removed before it is added so that the collection does not
             // call it twice for this instance.
             this.StartupItems.CollectionChanged -= StartupItems_CollectionChanged;
             this.StartupItems.CollectionChanged += StartupItems_CollectionChanged;
