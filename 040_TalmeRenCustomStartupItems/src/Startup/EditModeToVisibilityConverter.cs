@@ -12,11 +12,17 @@ namespace TalmeRen.CustomStartupItems.Startup
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // Both values are parsed from their string form, so a value that is not a bool, such
-            // as an unset binding, throws.
-            var IsInEditMode = bool.Parse(values[0].ToString());
+            // as an unset binding, hides the button.
+            bool IsInEditMode;
+            bool isFixed;
+            if (!bool.TryParse(values[0]?.ToString(), out IsInEditMode)
+                || !bool.TryParse(values[1]?.ToString(), out isFixed))
+            {
+                return Visibility.Collapsed;
+            }
             // IsEditable holds the item's IsFixed flag, so fixed items never show the remove
             // button.
-            if (bool.Parse(values[1].ToString()))
+            if (isFixed)
             {
                 return Visibility.Collapsed;
             }
