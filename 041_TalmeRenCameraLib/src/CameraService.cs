@@ -227,9 +227,9 @@ namespace TalmeRen.CameraLib
         /// </summary>
         private void SwitchPhotoModeExecuted()
         {
-            // The mode commands dereference currentCameraController directly, so invoking them
-            // before any SwitchCamera call throws NullReferenceException.
-            currentCameraController.SwitchToSpecificUsageMode(CameraMode.Photo);
+            // The mode commands do nothing until a SwitchCamera call has set
+            // currentCameraController.
+            currentCameraController?.SwitchToSpecificUsageMode(CameraMode.Photo);
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace TalmeRen.CameraLib
         /// </summary>
         private void SwitchTextModeExecuted()
         {
-            currentCameraController.SwitchToSpecificUsageMode(CameraMode.Text);
+            currentCameraController?.SwitchToSpecificUsageMode(CameraMode.Text);
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace TalmeRen.CameraLib
         /// </summary>
         private void SwitchDynamicModeExecuted()
         {
-            currentCameraController.SwitchToSpecificUsageMode(CameraMode.Dynamic);
+            currentCameraController?.SwitchToSpecificUsageMode(CameraMode.Dynamic);
         }
         #endregion
     }
