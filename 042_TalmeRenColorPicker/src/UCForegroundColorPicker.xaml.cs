@@ -256,9 +256,10 @@ namespace TalmeRen.ColorPicker
 
         private void SetColorByARGB(byte a, byte r, byte g, byte b)
         {
-            // Unlike SetSelectedColor, this leaves the hex text untouched, so the text can lag
-            // behind while a slider is dragged.
+            // Unlike SetSelectedColor, this leaves the sliders untouched and refreshes only the
+            // hex text while a slider is dragged.
             SelectedColor = Color.FromArgb(a, r, g, b);
+            lblColor.Text = $"#{SelectedColor.A:X2}{SelectedColor.R:X2}{SelectedColor.G:X2}{SelectedColor.B:X2}";
             OnColorChanged(SelectedColor);
         }
 

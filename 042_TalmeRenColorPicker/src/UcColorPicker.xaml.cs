@@ -292,6 +292,8 @@ namespace TalmeRen.ColorPicker
         private void SetColorByARGB(byte a, byte r, byte g, byte b)
         {
             this.SelectedColor = Color.FromArgb(a, r, g, b);
+            this.lblColor.Text = string.Format("#{0}{1}{2}{3}", this.SelectedColor.A.ToString("X2"),
+                this.SelectedColor.R.ToString("X2"), this.SelectedColor.G.ToString("X2"), this.SelectedColor.B.ToString("X2"));
             OnColorChanged(this.SelectedColor);
         }
 
