@@ -37,12 +37,12 @@ namespace TalmeRen.ColorPicker
 
         private void WinColorPicker_Loaded(object sender, RoutedEventArgs e)
         {
-            // Spans the whole virtual desktop from the origin so every clickable point lands on
+            // Spans the whole virtual desktop from its top-left corner so every clickable point lands on
             // this window.
             Width = SystemParameters.VirtualScreenWidth;
             Height = SystemParameters.VirtualScreenHeight;
-            Left = 0;
-            Top = 0;
+            Left = SystemParameters.VirtualScreenLeft;
+            Top = SystemParameters.VirtualScreenTop;
         }
        
         private void PlRoot_PreviewMouseDown(object sender, MouseButtonEventArgs e)
@@ -71,7 +71,7 @@ namespace TalmeRen.ColorPicker
                 // monitors.
                 scale = gfx.DpiX / 96f;
             }
-            point.X = point.X * scale; point.Y = point.Y * scale;
+            point.X = (point.X + SystemParameters.VirtualScreenLeft) * scale; point.Y = (point.Y + SystemParameters.VirtualScreenTop) * scale;
             System.Drawing.Color color = ColorPickerManager.GetColor((int)point.X, (int)point.Y);
             return Color.FromRgb(color.R, color.G, color.B);
         }
