@@ -39,12 +39,12 @@ namespace TalmeRen.ColorPicker
                 // The system DPI over the 96 DPI baseline; 120 DPI gives a scale of 1.25.
                 scale = g.DpiX / 96.0;
             }
-            // The window covers the whole virtual screen from the origin, so Canvas coordinates
-            // line up with screen coordinates.
+            // The window covers the whole virtual screen from its top-left corner, so Canvas
+            // coordinates plus the window position give screen coordinates.
             Width = SystemParameters.VirtualScreenWidth;
             Height = SystemParameters.VirtualScreenHeight;
-            Left = 0;
-            Top = 0;
+            Left = SystemParameters.VirtualScreenLeft;
+            Top = SystemParameters.VirtualScreenTop;
 
             var toplef = (Width / 2 - plPicker.Width / 2);
             var toptop = (Height / 2 - plPicker.Height / 2);
@@ -111,10 +111,10 @@ namespace TalmeRen.ColorPicker
         private System.Windows.Media.Color GetSreenColor(System.Windows.Point screenPoint)
         {
             // Canvas coordinates are device-independent units; multiplying by the DPI scale from
-            // load time gives physical pixels. At 144 DPI, scale is 1.5, so point (100, 40)
-            // samples pixel (150, 60).
-            var x = screenPoint.X * scale;
-            var y = screenPoint.Y * scale;
+            // load time gives physical pixels. At 144 DPI, scale is 1.5, so with the window at the
+            // origin point (100, 40) samples pixel (150, 60).
+            var x = (screenPoint.X + Left) * scale;
+            var y = (screenPoint.Y + Top) * scale;
             var illColor = ColorPickerManager.GetColor((int)x, (int)y);
             // Alpha is dropped, so the reported colour is always opaque.
             return System.Windows.Media.Color.FromRgb(illColor.R, illColor.G, illColor.B);
