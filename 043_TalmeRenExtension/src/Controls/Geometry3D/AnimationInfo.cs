@@ -209,6 +209,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                     // Resetting to Identity drops every added rotation and any transform the model
                     // had before; cameras keep their groups.
                     m.Transform = Transform3D.Identity;
+                    bGroup = false;
                 }				
 			}
 			
