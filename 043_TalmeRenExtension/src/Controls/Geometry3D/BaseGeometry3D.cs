@@ -310,7 +310,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             modeData.ProjectRatio = ratio;
             // The frustum is always built unexpanded (expand type 0).
             Round3D model = new Round3D(dUpRadius / ratio, fupRadius / ratio, dfHeight / ratio,
-                ref tmpBaseData, xDiv, yDiv, 0.0, 0);
+                ref tmpBaseData, xDiv, yDiv, ratio, 0);
             modeData.BaseData = tmpBaseData;
             model.EdgeInvisibleCanvas = invisible;
             model.EdgeVisibleCanvas = visible;
@@ -325,6 +325,8 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             thisModelVisual3D.Force2DCanvasRedraw();
             Rect size = GetControl2DRect();
             AdjustSize(size);
+            thisModelVisual3D.OnModel3DAnimationStateChange = ProcessModel3DAnimationStateChange;
+            thisModelVisual3D.OnFilledSurfaceOrWireframe = ProcessFilledSurfaceOrWireframe;
 
             return bRet;
         }
@@ -804,6 +806,13 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                     yLen = modeData.BaseData.Cube.CubeHeight / 2.0;
                     zLen = modeData.BaseData.Cube.CubeWidth / 2.0;
                 }
+                else if (modeData.thisObjectType == TDType.Type_Round)
+                {
+                    xLen = modeData.BaseData.Round.RoundDownRadius;
+                    yLen = modeData.BaseData.Round.RoundHeight / 2.0;
+                    zLen = xLen;
+                    bUseZ = false;
+                }
                 else//cone
                 {
                     xLen = modeData.BaseData.ConeCylinder.ConeRadius;
@@ -871,8 +880,8 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             matrix.RotateAt(180 - ySyntheticAngle, pMaxX.X, pMaxX.Y);
             Point transMaxY = matrix.Transform(pMaxY);
 
-            // RotateAt appends to the same matrix, so the second transform includes the first
-            // rotation as well.
+            // A fresh matrix is used, so the second transform holds only its own rotation.
+            matrix = new Matrix();
             matrix.RotateAt(180 - ySyntheticAngle, pMinX.X, pMinX.Y);
             Point transMinY = matrix.Transform(pMinY);
 
