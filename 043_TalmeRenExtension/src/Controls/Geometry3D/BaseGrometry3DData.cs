@@ -50,6 +50,8 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             clone.WireframeLineBrush = WireframeLineBrush.Clone();
             clone.ExpandType = ExpandType;
             clone.ExpandDuration = ExpandDuration;
+            clone.XDiv = XDiv;
+            clone.YDiv = YDiv;
             if (ConeCylinder != null)
             {
                 clone.ConeCylinder = ConeCylinder.Clone();
