@@ -295,6 +295,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                 return bRet;
             }
             // The old model is removed only after the radius check passes.
+            thisModelVisual3D.BaseModel3DDestory();
             _mode3dVisual.Children.Remove(thisModelVisual3D);
 
             // Sizes are converted back to pixels with the old ratio before ProjectRatio is
@@ -338,6 +339,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
         public bool CreateConeOrCylinderFromRound(bool bCone, Canvas invisible, Canvas visible)
         {
             bool bRet = false;
+            thisModelVisual3D.BaseModel3DDestory();
             _mode3dVisual.Children.Remove(thisModelVisual3D);
 
             // These are read with the old ProjectRatio before it is replaced by the bottom radius.

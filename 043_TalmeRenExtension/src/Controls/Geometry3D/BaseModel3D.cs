@@ -17,8 +17,8 @@ namespace TalmeRen.Extension.Controls.Geometry3D
     {
         public BaseModel3D()
         {
-            // This subscribes for every frame and is never unsubscribed anywhere shown, so the
-            // instance keeps being called on each render.
+            // This subscribes for every frame, so the instance keeps being called on each render
+            // until BaseModel3DDestory unsubscribes it.
             CompositionTarget.Rendering += OnRender;
         }
 
@@ -38,16 +38,16 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             // an empty list.
             foreach (var item in MeshGeometryList)
             {
-                foreach (var pos in item.Positions)
+                for (int idx = 0; idx < item.Positions.Count; idx++)
                 {
+                    var pos = item.Positions[idx];
                     // Exact Point3D equality, so the query point must be bit-identical to a mesh
                     // position. A point that shows up in several meshes gathers one normal from
                     // each of them.
                     if (pos.Equals(point3D))
                     {
-                        // IndexOf returns the first equal position. Duplicate positions inside one
-                        // mesh all map to that first normal.
-                        int idx = item.Positions.IndexOf(pos);
+                        // Each matching position contributes its own normal, so duplicate
+                        // positions inside one mesh keep their separate face normals.
                         if (item.Normals != null && item.Normals.Count > idx)
                         {
                             vectors.Add(item.Normals[idx]);
@@ -600,7 +600,14 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             }
             foreach (var item in animationInfos)
             {
+                if (model3DParent.FindName(item.name) != null)
+                    model3DParent.UnregisterName(item.name);
                 item.CleanUpAnimationTransform();
+            }
+            foreach (var item in cameraAnimationList)
+            {
+                if (model3DParent.FindName(item.name) != null)
+                    model3DParent.UnregisterName(item.name);
             }
             animationInfos.Clear();
             cameraAnimationList.Clear();
@@ -887,7 +894,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             llpNode = firstNode;
 
             // Walks forward, wrapping around, to the segment touching pointEnd. When no segment
-            // matches, or firstNode is null, this loops forever.
+            // matches, the walk stops after one full turn.
             while (llpNode != null)
             {
                 if (llpNode.Value.point2DEnd.Equals(pointEnd)
@@ -900,6 +907,11 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                 if (llpNode == null)
                 {
                     llpNode = first2;
+                }
+                if (llpNode == firstNode)
+                {
+                    lastNode = firstNode;
+                    break;
                 }
             }
 
@@ -1203,6 +1215,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
 
         public virtual void BaseModel3DDestory()
         {
+            CompositionTarget.Rendering -= OnRender;
         }
 
         #region 2D points parse

@@ -241,6 +241,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             }
             Axis2DLines.Clear();
             bResizing = false;
+            base.BaseModel3DDestory();
 
         }
 

@@ -158,6 +158,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                     this.bSetCircled = false;
                 }
             }
+            base.BaseModel3DDestory();
         }
 
         /// <summary>
