@@ -1442,10 +1442,10 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             Model3DGroup middle = bodyModel.Children[iCount] as Model3DGroup;
             Vector3D vctMiddle = new Vector3D(0, 0, 1);
             // This branch is taken only when the number of side triangles is odd. For example,
-            // with 33 triangles iCount is 16 and the middle triangle is taken from index 17.
+            // with 33 triangles iCount is 16 and the middle triangle is taken from index 16.
             if (iCount * 2 < bodyModel.Children.Count)
             {
-                middle = bodyModel.Children[iCount + 1] as Model3DGroup;
+                middle = bodyModel.Children[iCount] as Model3DGroup;
             }
             GeometryModel3D mg3d = middle.Children[0] as GeometryModel3D;
             Point3DCollection lpc = (mg3d.Geometry as MeshGeometry3D).Positions;
