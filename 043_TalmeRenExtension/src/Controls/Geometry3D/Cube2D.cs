@@ -91,6 +91,10 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                         verticalLines = new Dictionary<Point, Line>();
                         foreach(Point p in rectangleFirst.Points)
                         {
+                            if (double.IsNaN(p.X) || verticalLines.ContainsKey(p))
+                            {
+                                continue;
+                            }
                             Line lineVertical = new Line();
                             lineVertical.StrokeThickness = lineThickness;
                             // The edge rising from the second click point gets the focus brush so
@@ -111,8 +115,8 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                             lineVertical.Y2 = pEnd.Y;
 
                             // Keys are the base corners, and Dictionary.Add throws on a duplicate
-                            // key. The four corners must therefore be distinct, which is not true
-                            // when the base has zero size.
+                            // key. A corner that is already a key, or a NaN corner (a Line takes
+                            // no NaN), as when the base has zero size, is skipped above.
                             verticalLines.Add(p, lineVertical);
                             drawCanvas.Children.Add(lineVertical);
                             // A negative Z index draws the vertical edges behind both face
