@@ -1131,7 +1131,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                     pIdxs.Add(index1);
                     if (item == pMeshs.Last())
                     {
-                        int iIndex1 = pList2.IndexOf(item.Positions[0]);
+                        int iIndex1 = pList2.IndexOf(item.Positions[1]);
                         pIdxs.Add(iIndex1);
                     }
                 }
@@ -1680,7 +1680,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                 AnimationInfo animLeftInfo = new AnimationInfo(v1, p1, dAngle, ms, szAnchor1, defaultRoatePath);
                 foreach (var item2 in l2)
                 {
-                    item2.AddTransform(v1, p1, -dAngle);
+                    item2.AddTransform(v1, p1, dAngle);
                 }
                 l2.Add(animLeftInfo);
             }
