@@ -95,13 +95,14 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             }
 
             // In teaching mode, a release within 0.1 of the press counts as a single click and
-            // creates the object at once. The count stays at 1 and the canvas is kept.
+            // creates the object at once. The count returns to 0 and the canvas is kept.
             if (leftButtonDownCount == 1)
             {
                 Point pMouseUp = e.GetPosition(drawCanvas);
                 if (MathUtils.PointCompareWithTollerance(pStartPoint, pMouseUp, 0.1))
                 {
                     pMouseUp = new Point(double.NaN, double.NaN);
+                    leftButtonDownCount = 0;
 
                     if (OnCreatedNew3DObjectEvent != null)
                     {
