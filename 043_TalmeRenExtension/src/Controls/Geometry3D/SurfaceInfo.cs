@@ -49,7 +49,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                 // For a group, the saved brush comes from the first child only, while FillSurface
                 // paints every child.
                 GeometryModel3D geometryModel3D = model3dGroup.Children[0] as GeometryModel3D;
-                if (geometryModel3D.Material != null)
+                if (geometryModel3D != null && geometryModel3D.Material != null)
                 {
                     DiffuseMaterial linkedMaterial = geometryModel3D.Material as DiffuseMaterial;
                     if (linkedMaterial != null && linkedMaterial.Brush != null)
@@ -59,7 +59,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                         surfaceBrush = linkedMaterial.Brush.Clone();
                     }
                 }
-                else
+                else if (geometryModel3D != null)
                     surfaceBrush = null;
             }
             else
@@ -150,6 +150,8 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                         foreach (Model3D model in model3dGroupNew.Children)
                         {
                             GeometryModel3D goe = model as GeometryModel3D;
+                            if (goe == null)
+                                continue;
                             goe.Material = material;
                             goe.BackMaterial = material;
                         }
