@@ -26,6 +26,18 @@ namespace TalmeRen.Tests.Part043
         }
 
         [Theory]
+        [InlineData("<FracModel><StringModel>6</StringModel><StringModel>x+1</StringModel></FracModel>", 2, 2)]
+        [InlineData("<StringModel>x(x+1)</StringModel>", 2, 6)]
+        [InlineData("<StringModel>1 / 2 + x</StringModel>", 1, 1.5)]
+        public void FormulaIsComputedAsWritten(string body, double x, double expected)
+        {
+            var parser = new FuncParser("f3", "<MainModel><InsertModel>" + body + "</InsertModel></MainModel>", false);
+
+            Assert.True(parser.ParseFunction());
+            Assert.Equal(expected, parser.MathFunc(x), 10);
+        }
+
+        [Theory]
         [InlineData("System.IO.File.Delete(\"a\")")]
         [InlineData("x;System.Environment.Exit(0)")]
         [InlineData("")]

@@ -400,12 +400,12 @@ namespace TalmeRen.Extension.Controls.MathFunction
                         szRet = szRet + ProcessNode(xnorChild);
                     }
                 }
-                // The numerator is always wrapped in parentheses; a plain-text denominator is not,
-                // so "x+1" under "2" gives "(x+1)/2".
+                // The numerator is always wrapped in parentheses; a plain-text denominator is too,
+                // so "x+1" under "2" gives "(x+1)/(2)".
                 szRet = "(" + szRet + ")";
                 if (xnCharacter.Name == szStringModel)
                 {
-                    szRet = szRet + "/" + xnCharacter.InnerText.Trim();
+                    szRet = szRet + "/(" + xnCharacter.InnerText.Trim() + ")";
                 }
                 else
                 {
@@ -508,7 +508,8 @@ namespace TalmeRen.Extension.Controls.MathFunction
                         }
                         bDotFlag = false;
                         if (chartypeLast == CHARTYPE.CHAR_NUM || chartypeLast == CHARTYPE.CHAR_NUM_E
-                           || chartypeLast == CHARTYPE.CHAR_NUM_PAI)
+                           || chartypeLast == CHARTYPE.CHAR_NUM_PAI || chartypeLast == CHARTYPE.CHAR_VAR
+                           || chartypeLast == CHARTYPE.CHAR_RIGHTPARE)
                         {
                             szOuput = szOuput + "*";
                         }
@@ -561,6 +562,10 @@ namespace TalmeRen.Extension.Controls.MathFunction
                         bDotFlag = false;
                         break;
                     default:
+                        if ((chartypeLast == CHARTYPE.CHAR_NUM) && !bDotFlag)
+                        {
+                            szOuput = szOuput + ".0";
+                        }
                         bDotFlag = false;
                         break;
                 }
