@@ -576,7 +576,7 @@ namespace TalmeRen.Extension.Controls.MathFunction
                     //if point did not changed permanently. need not to calculate
                     if (!(oldVal.X == curIPPoint.X && oldVal.Y == curIPPoint.Y))
                     {
-                        double dZeroPoint = NewtonSingleValueFunc(mathFunction, curpos.X);
+                        double dZeroPoint = NewtonSingleValueFunc((double x) => mathFunction(x) - IPFunc.mathFunction(x), curpos.X);
                         if (double.IsNaN(dZeroPoint))
                         {
                             curpos = curIPPoint;
@@ -1344,8 +1344,8 @@ namespace TalmeRen.Extension.Controls.MathFunction
                 Point ptCoord = XYValueToXYCoord(ptVal);
                 if (listIPoint.Count > 0)
                 {
-                    double dY_Last = listIPoint.Last.Value.PointValue.Y;
-                    if ((ptCoord.Y - dY_Last) >= dThickMargin)
+                    double dX_Last = listIPoint.Last.Value.PointPos.X;
+                    if ((ptCoord.X - dX_Last) >= dThickMargin)
                     {
                         IntersectionPoint iPoint = new IntersectionPoint(ptCoord, ptVal, func);
                         iPoint.OnPointLabelShowEvent += OnPointLabelShowProcess;
