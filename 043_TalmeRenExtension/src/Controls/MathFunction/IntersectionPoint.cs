@@ -127,8 +127,8 @@ namespace TalmeRen.Extension.Controls.MathFunction
 
         public void IntersecitonPoint_UpdateVal(Point pVal)
         {
-            // Before the label exists this does nothing. A label created later takes its text from
-            // the value given to the constructor.
+            // The stored value is kept so a label created later takes its text from the new value.
+            pointValue = pVal;
             if (pointTextBlock != null)
                 pointTextBlock.Text = AxisLabel.LableBuildPointValue(pVal);
         }
