@@ -966,7 +966,7 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
         /// This returns the moved end or start point, snapped when close to a special point. When
         /// bIsEnd is false the start is being dragged against the fixed EndPoint. Special points
         /// are the endpoints and known intersections of every line the candidate segment crosses,
-        /// plus the foot of the perpendicular from StartPoint onto that line. It also redraws the
+        /// plus the foot of the perpendicular from the fixed point onto that line. It also redraws the
         /// red right-angle markers as a side effect. With a null list the point is returned
         /// unchanged.
         /// </summary>
@@ -1030,7 +1030,7 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
                     }
                 }
 
-                Point p = LineHelp.GetVerticalPoint(StartPoint, iter.StartPoint, iter.EndPoint);
+                Point p = LineHelp.GetVerticalPoint(bIsEnd ? StartPoint : EndPoint, iter.StartPoint, iter.EndPoint);
                 bool bDone = LineHelp.CheckPointInLine(p, iter.StartPoint, iter.EndPoint);
                 if (bDone)
                 {
@@ -1120,7 +1120,7 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
                         //this is an end point, no need temporarily
                         continue;
 
-                    CreateVerticalAngleShow(iter.Value, dicSpecialPoints[iter.Value].StartPoint, StartPoint);
+                    CreateVerticalAngleShow(iter.Value, dicSpecialPoints[iter.Value].StartPoint, bIsEnd ? StartPoint : EndPoint);
                 }
 
                 //分离原则：需要专门分离是否新线条的末点在精确吸附的某个交点范围内。
@@ -1145,7 +1145,7 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
                 else
                 {
                     vlen = LineHelp.GetLengthBetweenPoints(pEnd, EndPoint);
-                    pp = LineHelp.GetPointByLength(pEnd, proper.Value, vlen);
+                    pp = LineHelp.GetPointByLength(EndPoint, proper.Value, vlen);
                 }
                 var vlenUsed = LineHelp.GetLengthBetweenPoints(pp, pEnd);
                 // The snap is applied only when it moves the point by at most 4 × newbyTolerance
