@@ -59,6 +59,7 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
             labelBlock.FontSize = labelFontSize;
 
             labelBorder.Child = labelBlock;
+            AddVisualChild(labelBorder);
             System.Windows.Media.Effects.DropShadowEffect border_shadow = new System.Windows.Media.Effects.DropShadowEffect();
             border_shadow.BlurRadius = 10;
             border_shadow.Color = System.Windows.Media.Colors.Black;
