@@ -18,6 +18,12 @@ namespace TalmeRen.Tests.Part043
         }
 
         [Fact]
+        public void FootOfASegmentEndIsThatEnd()
+        {
+            Assert.Equal(new Point(1, 1), LineHelp.GetVerticalPoint(new Point(1, 1), new Point(5, 3), new Point(1, 1)));
+        }
+
+        [Fact]
         public void PointOnLineWithinTolerance()
         {
             Assert.True(LineHelp.CheckPointInLine(new Point(2, 2.005), new Point(0, 0), new Point(4, 4)));

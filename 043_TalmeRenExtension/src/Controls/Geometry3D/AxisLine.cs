@@ -261,11 +261,15 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                 pEnd = tmp;
             }
             double a = MathUtils.LengthBetweenTwoPoints(p, pStart);
+            if (a == 0)
+            {
+                return pStart;
+            }
             double b = MathUtils.LengthBetweenTwoPoints(pEnd, pStart);
             double c = MathUtils.LengthBetweenTwoPoints(p, pEnd);
             // Law of cosines gives the cosine of the angle at pStart. For p=(3,4), pStart=(0,0),
-            // pEnd=(10,0): a=5, b=10, c=sqrt(65), d=0.6, e=3, result (3,0). Coincident points make
-            // a or b zero and the division gives NaN.
+            // pEnd=(10,0): a=5, b=10, c=sqrt(65), d=0.6, e=3, result (3,0). A p on pStart is its
+            // own foot; coincident ends make b zero and the division gives NaN.
             double d = (Math.Pow(a, 2)
                 + Math.Pow(b, 2)
                 - Math.Pow(c, 2))

@@ -134,6 +134,11 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
             }
             double a = LineHelp.GetLengthBetweenPoints(p, pStart);
 
+            if (a == 0)
+            {
+                return pStart;
+            }
+
             double b = GetLengthBetweenPoints(pEnd, pStart);
 
             double c = GetLengthBetweenPoints(p, pEnd);
