@@ -1487,8 +1487,7 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
             subLineCanvasData.IsPlayMode = dataContext.lineData.IsPlayMode;
             subLineCanvasData.ConvertControlDataToSublineCanvasData(subLineCanvas, true, false);
 
-            // These handlers are added each time editing starts; the shown code never removes
-            // them.
+            // These handlers are added each time editing starts and removed when editing ends.
             subLineCanvas.MouseLeftButtonDown += new MouseButtonEventHandler(AdjustSubLine_SubLineCanvas_MouseLeftButtonDown);
             subLineCanvas.MouseLeftButtonUp += new MouseButtonEventHandler(AdjustSubLine_SubLineCanvas_MouseLeftButtonUp);
             subLineCanvas.MouseRightButtonDown += new MouseButtonEventHandler(AdjustSubLine_SubLineCanvas_MouseRightButtonDown);
@@ -1593,6 +1592,11 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
             // This is cleared on every exit so the count check above starts from zero in the next
             // drawing session.
             newAddSubLines.Clear();
+
+            subLineCanvas.MouseLeftButtonDown -= DrawingSubLine_SubLineCanvas_MouseLeftButtonDown;
+            subLineCanvas.MouseLeftButtonUp -= DrawingSubLine_SubLineCanvas_MouseLeftButtonUp;
+            subLineCanvas.MouseMove -= DrawingSubLine_SubLineCanvas_MouseMove;
+            subLineCanvas.MouseRightButtonDown -= DrawingSubLine_SubLineCanvas_MouseRightButtonDown;
 
             controlMode = CtrlMode.MODE_FOCUSED;
 
@@ -1699,6 +1703,11 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
         {
             // 直接结束方法体
             EndLineAdjust(e);
+
+            subLineCanvas.MouseLeftButtonDown -= AdjustSubLine_SubLineCanvas_MouseLeftButtonDown;
+            subLineCanvas.MouseLeftButtonUp -= AdjustSubLine_SubLineCanvas_MouseLeftButtonUp;
+            subLineCanvas.MouseRightButtonDown -= AdjustSubLine_SubLineCanvas_MouseRightButtonDown;
+            subLineCanvas.MouseMove -= AdjustSubLine_SubLineCanvas_MouseMove;
 
             ControlCanvsClear();
             dataContext.lineData.ConvertSublineCavnasDataToControlData(linesegmentCanvas, true);
@@ -1826,6 +1835,9 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
             Rect rect = GetRetRect();
 
             subLineCanvas.Children.Clear();
+
+            subLineCanvas.MouseLeftButtonDown -= FillClosedRegion_SublineCanvasMouseLeftButtonDown;
+            subLineCanvas.MouseRightButtonDown -= FillClosedRegion_SubLineCanvas_MouseRightButtonDown;
 
             controlMode = CtrlMode.MODE_FOCUSED;
 
