@@ -175,9 +175,8 @@ namespace TalmeRen.Extension.Entity.Chart
 
 
             ChartData data = new ChartData();
-            // ItemNames is a List<string> here, while ChartData2Table casts it to string[];
-            // feeding this result straight back yields null names.
-            data.ItemNames = rows;
+            // ItemNames is a string[] here, matching the cast in ChartData2Table.
+            data.ItemNames = rows.ToArray();
 
             // Each table column after the first becomes one series, in column order.
             for (int i = 0; i < datas.GetLength(0); i++)
