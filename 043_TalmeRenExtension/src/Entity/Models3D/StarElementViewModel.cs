@@ -85,8 +85,13 @@ namespace TalmeRen.Extension.Entity.Models3D
         }
 
 
+        private readonly object _loadLock = new object();
+        private int _loadVersion;
+
         //使用异步 设置对应的贴图 
         public void SetCurrentImage(SWStar sw,bool isHd = true) {
+            int version;
+            lock (_loadLock) { version = ++_loadVersion; }
 
             double width = 4096;
             string imgName = sw.HDMaterial;
@@ -116,7 +121,14 @@ namespace TalmeRen.Extension.Entity.Models3D
             // open on exit.
             Thread thread = new Thread(new ThreadStart(() =>
             {
-                MaterialImg = MaterialHelper.CreateImageMaterialWithWidth(imgName, width, 1.0, UriKind.Absolute, true);
+                Material material = MaterialHelper.CreateImageMaterialWithWidth(imgName, width, 1.0, UriKind.Absolute, true);
+                lock (_loadLock)
+                {
+                    if (version == _loadVersion)
+                    {
+                        MaterialImg = material;
+                    }
+                }
 
                 GC.Collect();
             }));
@@ -134,8 +146,16 @@ namespace TalmeRen.Extension.Entity.Models3D
 
                 Task task=new Task(() => {
 
-                    RingImg = MaterialHelper.CreateImageMaterialWithWidth(ringPath, 0, 1.0, UriKind.Absolute, true);
-                    RingBackImg = MaterialHelper.CreateImageMaterialWithWidth(ringPath, 0, 1.0, UriKind.Absolute, true);
+                    Material ring = MaterialHelper.CreateImageMaterialWithWidth(ringPath, 0, 1.0, UriKind.Absolute, true);
+                    Material ringBack = MaterialHelper.CreateImageMaterialWithWidth(ringPath, 0, 1.0, UriKind.Absolute, true);
+                    lock (_loadLock)
+                    {
+                        if (version == _loadVersion)
+                        {
+                            RingImg = ring;
+                            RingBackImg = ringBack;
+                        }
+                    }
 
                     GC.Collect();
                 });
