@@ -159,6 +159,7 @@ namespace GarsaVel.NetworkLayer
             int length = message.Length;
             foreach (var key in ComPort.Keys)
             {
+                if (ComPort[key] == null || !ComPort[key].IsOpen) continue;
                 Logging.Info("串口" + key + "发送数据 :" + args.message);
                 for (int i = 0; i < length; i++)
                 {
@@ -176,6 +177,7 @@ namespace GarsaVel.NetworkLayer
             {
                 foreach (var key in ComPort.Keys)
                 {
+                    if (ComPort[key] == null || !ComPort[key].IsOpen) continue;
                     string content = ComPort[key].ReadExisting();
                     if (string.Empty != content)
                     {
