@@ -93,12 +93,13 @@ namespace GarsaVel.UpdateBAL
                 else
                 {
                     Logging.Info("检测结果:无需下载");
+                    file.Status = DownloadStatus.下载成功;
                     GetNextWaitingFile();
                 }
             }
             else
             {
-                if (CheckFileExist(downloadLocationFile) && CheckFileMD5(currentLocationFile, file.Md5))
+                if (CheckFileExist(downloadLocationFile) && CheckFileMD5(downloadLocationFile, file.Md5))
                 {
                     Logging.Info("检测结果:已经下载");
                     file.Status = DownloadStatus.下载成功;
@@ -107,7 +108,7 @@ namespace GarsaVel.UpdateBAL
                 else if (CheckFileMD5(currentLocationFile, file.Md5))
                 {
                     Logging.Info("检测结果:不需要下载,直接拷贝");
-                    File.Copy(currentLocationFile, downloadLocationFile);
+                    File.Copy(currentLocationFile, downloadLocationFile, true);
                     file.Status = DownloadStatus.下载成功;
                     GetNextWaitingFile();
                 }
