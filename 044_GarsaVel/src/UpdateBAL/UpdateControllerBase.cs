@@ -150,6 +150,11 @@ namespace GarsaVel.UpdateBAL
         private void LoadedCompleted(string info)
         {
             CompletedHandle();
+            if (!replaceSucceeded)
+            {
+                UpdateError?.Invoke("替换服务失败");
+                return;
+            }
             UpdateCompleted?.Invoke(info);
         }
 
@@ -163,6 +168,7 @@ namespace GarsaVel.UpdateBAL
         protected void CompletedHandle()
         {
             Logging.Info("更新服务新版本下载完毕，即将开始替换服务。。");
+            replaceSucceeded = true;
             try
             {
                 if (ServerHelper.Instance.IsServiceExisted(serverName))
@@ -194,8 +200,10 @@ namespace GarsaVel.UpdateBAL
             catch (Exception ex)
             {
                 Logging.Error(ex);
+                replaceSucceeded = false;
             }
         }
+        private bool replaceSucceeded;
         private string serverName = "BrasatorUpgrade";
         private int MaxRetryTimes = 3;
     }
