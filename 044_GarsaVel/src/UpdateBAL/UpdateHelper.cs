@@ -51,6 +51,7 @@ namespace GarsaVel.UpdateBAL
             if (ServiceHelper.Instance.IsServiceRunning("BrasatorUpgrade"))
             {
                 Logging.Info("BrasatorUpgrade正在运行");
+                isUpdating = false;
                 return;
             }
             Logging.Info("BrasatorUpgrade没在运行");
