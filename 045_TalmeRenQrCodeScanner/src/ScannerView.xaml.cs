@@ -44,9 +44,9 @@ public partial class ScannerView : UserControl
         var ratio = GetScreenScaleRatio();
         // The canvas size is in device-independent units and is scaled to physical pixels. For
         // example, 300 units at 144 DPI gives a ratio of 1.5 and a 450-pixel capture.
-        var getscreenimg =
+        using var getscreenimg =
             new Bitmap((int)(QrCodeImageWidth * ratio), (int)(QrCodeImageHeight * ratio)); //实际抓到的画面
-        Graphics mygraphics = Graphics.FromImage(getscreenimg);
+        using Graphics mygraphics = Graphics.FromImage(getscreenimg);
         getstaprint.X = (int)QrCodeImagepoint.X;
         getstaprint.Y = (int)QrCodeImagepoint.Y;
 
