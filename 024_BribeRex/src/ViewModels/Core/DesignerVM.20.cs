@@ -1,8 +1,0 @@
-using Microsoft.Practices.Prism.ViewModel;
-
-namespace BribeRex.ViewModels.Core
-{
-    public partial class DesignerVM : NotificationObject
-    {
-    }
-}
