@@ -245,13 +245,13 @@ namespace TalmeRen.Utilities
                 IntPtr hDC = graphics.GetHdc();
                 // HORZSIZE is the physical width in millimetres and HORZRES the width in pixels.
                 // Example: 1920 px over 480 mm gives 4 px per mm.
-                int wl = Win32APIHelper.GetDeviceCaps(hDC, (int)Win32APIHelper.DeviceCap.HORZSIZE);
+                int millimeters = Win32APIHelper.GetDeviceCaps(hDC, (int)Win32APIHelper.DeviceCap.HORZSIZE);
                 int pixels = Win32APIHelper.GetDeviceCaps(hDC, (int)Win32APIHelper.DeviceCap.HORZRES);
                 // The HDC must be released before the Graphics is disposed.
                 graphics.ReleaseHdc(hDC);
                 // A reported size of 0 mm gives an infinite or NaN result rather than an
                 // exception.
-                return (double)pixels / (double)wl * (double)length;
+                return (double)pixels / (double)millimeters * length;
             }
         }
 
@@ -262,10 +262,10 @@ namespace TalmeRen.Utilities
                 IntPtr hDC = graphics.GetHdc();
                 // The inverse of MillimetersToPixelsWidth: millimetres per pixel times length.
                 // Example: 480 mm over 1920 px makes 100 px equal 25 mm.
-                int wl = Win32APIHelper.GetDeviceCaps(hDC, (int)Win32APIHelper.DeviceCap.HORZRES);
-                int pixels = Win32APIHelper.GetDeviceCaps(hDC, (int)Win32APIHelper.DeviceCap.HORZSIZE);
+                int pixels = Win32APIHelper.GetDeviceCaps(hDC, (int)Win32APIHelper.DeviceCap.HORZRES);
+                int millimeters = Win32APIHelper.GetDeviceCaps(hDC, (int)Win32APIHelper.DeviceCap.HORZSIZE);
                 graphics.ReleaseHdc(hDC);
-                return (double)pixels / (double)wl * (double)length;
+                return (double)millimeters / (double)pixels * length;
             }
         }
 
@@ -566,18 +566,18 @@ namespace TalmeRen.Utilities
         /// <returns></returns>
         public WeakList<Window> WinBoardsRemoveEmptyElements()
         {
-            var b = new WeakList<Window>();
+            var liveBoards = new WeakList<Window>();
             // Rebuilds the list from the live entries instead of removing them in place, so
             // counting and indexing are never disturbed mid-loop.
             for (int i = 0; i < winBoards.Count; i++)
             {
-                var t = winBoards[i];
-                if (t != null)
+                var board = winBoards[i];
+                if (board != null)
                 {
-                    b.Add(t);
+                    liveBoards.Add(board);
                 }
             }
-            winBoards = b;
+            winBoards = liveBoards;
             return winBoards;
         }
 
@@ -590,27 +590,27 @@ namespace TalmeRen.Utilities
 
         public int GetWindowsStatus()
         {
-            int statue = 0;
+            int status = 0;
             // An unknown mode (-1) sets none of the mode flags.
             switch (ScreenModeHelper.GetScreen())
             {
                 case 0:
-                    statue |= (int)WindowsStatus.ScreenModeSingle;
+                    status |= (int)WindowsStatus.ScreenModeSingle;
                     break;
                 case 1:
-                    statue |= (int)WindowsStatus.ScreenModeMinor;
+                    status |= (int)WindowsStatus.ScreenModeMinor;
                     break;
                 case 2:
-                    statue |= (int)WindowsStatus.ScreenModeExpanded;
+                    status |= (int)WindowsStatus.ScreenModeExpanded;
                     break;
             }
             if (IsDoubleScreen)
             {
-                statue |= (int)WindowsStatus.IsDoubleScreen;
+                status |= (int)WindowsStatus.IsDoubleScreen;
             }
             else
             {
-                statue |= (int)WindowsStatus.IsSingleScreen;
+                status |= (int)WindowsStatus.IsSingleScreen;
             }
             this.WinBoardsRemoveEmptyElements();
             var visibleCount = this.WinBoards.Count(x => x.Visibility == System.Windows.Visibility.Visible);
@@ -619,11 +619,11 @@ namespace TalmeRen.Utilities
             // count, including zero or three boards, counts as the whole desktop.
             if(count==visibleCount && count == 2)
             {
-                statue |= (int)WindowsStatus.IsNoDesktop;
+                status |= (int)WindowsStatus.IsNoDesktop;
             }
             else if(count != visibleCount && count==2 && visibleCount==1)
             {                
-                statue |= (int)WindowsStatus.IsHalfDesktop;
+                status |= (int)WindowsStatus.IsHalfDesktop;
                 // 显示中的黑板
                 var winfo=this.WinBoards.FirstOrDefault(x => x.Visibility == System.Windows.Visibility.Visible);
                 var screen= GetScreen(winfo);
@@ -632,18 +632,18 @@ namespace TalmeRen.Utilities
                 var index = Screen.AllScreens.OrderBy(x => x.Bounds.Left).ToList().IndexOf(screen);
                 if (index == 0)
                 {
-                    statue |= (int)WindowsStatus.BoardLeftWhenHalfDesktop;
+                    status |= (int)WindowsStatus.BoardLeftWhenHalfDesktop;
                 }
                 else
                 {
-                    statue |= (int)WindowsStatus.BoardRightWhenHalfDesktop;
+                    status |= (int)WindowsStatus.BoardRightWhenHalfDesktop;
                 }
             }
             else
             {
-                statue |= (int)WindowsStatus.IsWholeDesktop;
+                status |= (int)WindowsStatus.IsWholeDesktop;
             }
-            return statue;
+            return status;
         }
     }
 }

@@ -265,7 +265,7 @@ namespace TalmeRen.Utilities
                 new PointF(spacing, size.Height-spacing) });
             g.DrawImage(imgToResize, offsetx, offsety, w, h);
             g.Dispose();
-            return (Bitmap)resizeBitmap;
+            return resizeBitmap;
         }
 
         /// <summary>

@@ -140,13 +140,13 @@ namespace TalmeRen.Utilities.Cloud.Downloader
 
                 //已读数
                 long already = 0;
-                byte[] bb = new byte[1024];
+                byte[] buffer = new byte[1024];
 
                 //数据包读取
-                int readSize = streamInput.Read(bb, 0, bb.Length);
+                int readSize = streamInput.Read(buffer, 0, buffer.Length);
 
                 DateTime progressTime= DateTime.Now;
-                long tmp = 0;
+                long bytesSinceReport = 0;
                 // An empty first read raises DownloadStop with a failure message, not
                 // DownloadError.
                 if (readSize <= 0)
@@ -168,20 +168,20 @@ namespace TalmeRen.Utilities.Cloud.Downloader
 
                     already = readSize + already;
                     //写入文件
-                    streamOutput.Write(bb, 0, readSize);
-                    readSize = streamInput.Read(bb, 0, bb.Length);
-                    // tmp adds up the bytes of each newly read buffer since the last timed event
+                    streamOutput.Write(buffer, 0, readSize);
+                    readSize = streamInput.Read(buffer, 0, buffer.Length);
+                    // bytesSinceReport adds up the bytes of each newly read buffer since the last timed event
                     // and is reported as LastTransferByte.
-                    tmp += readSize;
+                    bytesSinceReport += readSize;
                     double progress = (double)already / fileSize;
                     // An event fires for every buffer, but only one per second carries
                     // LastTransferByte. The others leave it at -1. A 10 MB file read 1024 bytes at
                     // a time raises about 10240 events.
                     if ((DateTime.Now - progressTime).TotalMilliseconds > 1000)
                     {
-                        OnProgressValue(new DownloadFileEventArgs(this, progress, tmp, already, fileSize));
+                        OnProgressValue(new DownloadFileEventArgs(this, progress, bytesSinceReport, already, fileSize));
                         progressTime = DateTime.Now;
-                        tmp = 0;
+                        bytesSinceReport = 0;
                     }
                     else
                     {
