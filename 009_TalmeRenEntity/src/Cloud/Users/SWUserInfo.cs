@@ -120,7 +120,7 @@ namespace TalmeRen.Entity.Cloud.Users
                 if (GradeInfoList != null && GradeInfoList.Count > 0)
                 {
                     //去掉重复班级
-                    strReturnValue = string.Join("|", GradeInfoList.Select(objectSelectionitem => objectSelectionitem.StrGradeName).Distinct());
+                    strReturnValue = string.Join("|", GradeInfoList.Select(gradeInfo => gradeInfo.StrGradeName).Distinct());
                 }
                 else
                 {

@@ -139,15 +139,15 @@ namespace TalmeRen.Entity.Elements.Tables
 		public override SWElement Clone(bool needCreateId = true)
 		{
 			var cloneTable = MemberwiseClone() as SWTable;
-			List<SWTableCell> tlc = new List<SWTableCell>();
+			List<SWTableCell> clonedCells = new List<SWTableCell>();
 			foreach (var cell in Cells)
 			{
 				// Cells are cloned one by one so editing the copy does not touch the original's
 				// cells.
-				tlc.Add(cell.Clone(needCreateId) as SWTableCell);
+				clonedCells.Add(cell.Clone(needCreateId) as SWTableCell);
 			}
 
-			cloneTable.Cells = tlc;
+			cloneTable.Cells = clonedCells;
 
 			var newRowSizeRecords = new List<RowSizeRecord>();
 			foreach (var rowSizeRecord in RowSizeRecords)
