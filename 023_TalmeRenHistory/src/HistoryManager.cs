@@ -105,36 +105,36 @@ namespace TalmeRen.History
         /// </summary>
         private void CheckEnable()
         {
-            bool sign = false;
+            bool undoEnableChanged = false;
             if (UndoOperationRecords.Count == 0 && undoEnable)
             {
                 undoEnable = false;
-                sign = true;
+                undoEnableChanged = true;
             }
             if (UndoOperationRecords.Count > 0 && !undoEnable)
             {
                 undoEnable = true;
-                sign = true;
+                undoEnableChanged = true;
             }
             // Uses the non-short-circuit &, so both operands are evaluated; the result is the same
             // as with &&.
-            if (UndoEventEnable != null & sign)
+            if (UndoEventEnable != null & undoEnableChanged)
             {
                 UndoEventEnable(undoEnable);
             }
 
-            bool sign2 = false;
+            bool redoEnableChanged = false;
             if (RedoOperationRecords.Count == 0 && redoEnable)
             {
                 redoEnable = false;
-                sign2 = true;
+                redoEnableChanged = true;
             }
             if (RedoOperationRecords.Count > 0 && !redoEnable)
             {
                 redoEnable = true;
-                sign2 = true;
+                redoEnableChanged = true;
             }
-            if (RedoEventEnable != null & sign2)
+            if (RedoEventEnable != null & redoEnableChanged)
             {
                 RedoEventEnable(redoEnable);
             }

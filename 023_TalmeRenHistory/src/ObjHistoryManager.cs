@@ -97,34 +97,34 @@ namespace TalmeRen.History
         /// </summary>
         private void CheckEnable()
         {
-            bool sign = false;
+            bool undoEnableChanged = false;
             if (UndoOperationStack.Count == 0 && undoEnable)
             {
                 undoEnable = false;
-                sign = true;
+                undoEnableChanged = true;
             }
             if (UndoOperationStack.Count > 0 && !undoEnable)
             {
                 undoEnable = true;
-                sign = true;
+                undoEnableChanged = true;
             }
-            if (UndoEventEnable != null & sign)
+            if (UndoEventEnable != null & undoEnableChanged)
             {
                 UndoEventEnable(undoEnable);
             }
 
-            bool sign2 = false;
+            bool redoEnableChanged = false;
             if (RedoOperationStack.Count == 0 && redoEnable)
             {
                 redoEnable = false;
-                sign2 = true;
+                redoEnableChanged = true;
             }
             if (RedoOperationStack.Count > 0 && !redoEnable)
             {
                 redoEnable = true;
-                sign2 = true;
+                redoEnableChanged = true;
             }
-            if (RedoEventEnable != null & sign2)
+            if (RedoEventEnable != null & redoEnableChanged)
             {
                 RedoEventEnable(redoEnable);
             }

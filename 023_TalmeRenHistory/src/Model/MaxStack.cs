@@ -40,7 +40,7 @@ namespace TalmeRen.History.Model
             get { return count; }
         }
 
-        public void Push(T name)
+        public void Push(T item)
         {
             T[] tempList = elementArray;
             // When full, copies items 1..count-1 down one place and puts the new item on top, e.g.
@@ -58,13 +58,13 @@ namespace TalmeRen.History.Model
                 {
                     elementArray[i] = tempList[i + 1];
                 }
-                elementArray[count - 1] = name;
+                elementArray[count - 1] = item;
                 count = copacity;
                 return;
             }
             if (count < copacity)
             {
-                elementArray[count] = name;
+                elementArray[count] = item;
                 count = count + 1;
                 return;
             }
@@ -127,13 +127,13 @@ namespace TalmeRen.History.Model
             }
         }
 
-        public bool Contains(T name)
+        public bool Contains(T item)
         {
             for (int i = 0; i < count; i++)
             {
                 // Calls Equals on the stored item, so a null element throws
                 // NullReferenceException.
-                if (elementArray[i].Equals(name))
+                if (elementArray[i].Equals(item))
                 {
                     return true;
                 }
