@@ -50,7 +50,7 @@ namespace GarsaVel.BizlogicLayer
                     SendCommandToApp("teacherAssistant");//启动智能辅教App 
                     break;
                 case "UTSRF!!!":    //关机
-                    bool bSuccss = ComputerBizlogic.PCShutDown();
+                    ComputerBizlogic.PCShutDown();
                     break;
 
                 case "UTSRbw!!":    //六代红外报文

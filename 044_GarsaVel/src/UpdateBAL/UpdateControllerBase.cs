@@ -104,8 +104,8 @@ namespace GarsaVel.UpdateBAL
                 wr.Timeout = 6000;
                 Stream s = wr.GetResponse().GetResponseStream();
                 StreamReader sr = new StreamReader(s);
-                string XmlStr = sr.ReadToEnd();
-                return JsonHelper.ToObject<UpdateConfig>(XmlStr);
+                string json = sr.ReadToEnd();
+                return JsonHelper.ToObject<UpdateConfig>(json);
             }
             catch (Exception ex)
             {
@@ -132,16 +132,16 @@ namespace GarsaVel.UpdateBAL
         /// <returns>大于0有新版本 0当前版本无需更新 小于0当前版本已经大于服务器版本</returns>
         private int CompareVersion(string newV, string currentV)
         {
-            string[] arr1 = newV.Split('.');
-            string[] arr2 = currentV.Split('.');
-            int maxLength = Math.Max(arr1.Length, arr2.Length);
+            string[] newParts = newV.Split('.');
+            string[] currentParts = currentV.Split('.');
+            int maxLength = Math.Max(newParts.Length, currentParts.Length);
             for (int i = 0; i < maxLength; i++)
             {
-                int aVersion = i < arr1.Length ? int.Parse(arr1[i]) : 0;
-                int nVersion = i < arr2.Length ? int.Parse(arr2[i]) : 0;
-                if (aVersion != nVersion)
+                int newPart = i < newParts.Length ? int.Parse(newParts[i]) : 0;
+                int currentPart = i < currentParts.Length ? int.Parse(currentParts[i]) : 0;
+                if (newPart != currentPart)
                 {
-                    return aVersion - nVersion;
+                    return newPart - currentPart;
                 }
             }
             return 0;
