@@ -890,8 +890,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             Point pBottom = new Point(transMinY.X, transMinY.Y + dHeight);
 
             List<Point> ptList = new List<Point> { pMinX, pMaxX, transMinY, pBottom };
-            Rect rectObj = MathUtils.GetRectFromPoints(ptList);
-            return rectObj;
+            return MathUtils.GetRectFromPoints(ptList);
         }
 
         /// <summary>
@@ -916,8 +915,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             Point pBottom = new Point(pMinDown.X, pMinDown.Y + dEllipticalHalfHeight);
 
             List<Point> ptList = new List<Point> { pTop, pLeft, pRight, pBottom };
-            Rect rectObj = MathUtils.GetRectFromPoints(ptList);
-            return rectObj;
+            return MathUtils.GetRectFromPoints(ptList);
         }
 
         /// <summary>
@@ -937,8 +935,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             Point ptBottom = new Point(pMin.X, pMin.Y + dEllipticalHalfHeight);
 
             List<Point> ptList = new List<Point> { pMax, pMinLeft, ptTop, ptBottom };
-            Rect rectObj = MathUtils.GetRectFromPoints(ptList);
-            return rectObj;
+            return MathUtils.GetRectFromPoints(ptList);
         }
 
         /// <summary>

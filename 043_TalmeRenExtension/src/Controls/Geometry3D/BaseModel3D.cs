@@ -356,11 +356,11 @@ namespace TalmeRen.Extension.Controls.Geometry3D
 
             // Rotating by ydot about lookdir × Y aligns the view with the Y axis. When lookdir is
             // parallel to Y, the cross product is zero and Normalize gives NaN.
-            var yy = Vector3D.CrossProduct(lookdir, BaseGeometry3DSetting.yAxis);
-            yy.Normalize();
+            var rotationAxis = Vector3D.CrossProduct(lookdir, BaseGeometry3DSetting.yAxis);
+            rotationAxis.Normalize();
 
             RotateTransform3D rotateTransform3D = new RotateTransform3D();
-            AxisAngleRotation3D axisAnge = new AxisAngleRotation3D(yy, ydot);
+            AxisAngleRotation3D axisAnge = new AxisAngleRotation3D(rotationAxis, ydot);
             rotateTransform3D.Rotation = axisAnge;
             rotateTransform3D.CenterX = 0;
             rotateTransform3D.CenterY = 0;
@@ -1666,8 +1666,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
 
             sortedPoints = RebuildLineModeParseSortedPointInfos(sortedPoints, matrixTransform, normalTransform);
 
-            var reList = BuildWireframeLists(sortedPoints, _wireframeLinePoints);
-            return reList;
+            return BuildWireframeLists(sortedPoints, _wireframeLinePoints);
         }
 
         private List<WireframeLine> BuildWireframeLists(Dictionary<string, List<PointInfo>> points, Dictionary<string, Point3DCollection> point3ds)

@@ -221,8 +221,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             pct.Add(t2dTopPoint);
             List<Point> ps = new List<Point>();
             ps.AddRange(pct);
-            Rect pr = MathUtils.GetRectFromPoints(ps);
-            return pr;
+            return MathUtils.GetRectFromPoints(ps);
         }
 
         /// <summary>
@@ -385,8 +384,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             List<Point> ps = new List<Point>();
             ps.AddRange(bodypPoints);
             ps.AddRange(bottompPoints);
-            Rect pr = MathUtils.GetRectFromPoints(ps);
-            return pr;
+            return MathUtils.GetRectFromPoints(ps);
         }
 
         private Point Get2DTopPoint()
@@ -679,8 +677,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                 ps.Add(new Point(bott2d.X, bott2d.Y));
             }
             ps.RemoveAt(0);
-            Rect rct = MathUtils.GetRectFromPoints(ps);
-            return rct;
+            return MathUtils.GetRectFromPoints(ps);
         }
 
         public override Point TestGetTop()
@@ -773,9 +770,9 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                 {
                     wframe.RemoveLine();
                 }
-                foreach (var sURface in baseData.SurfaceInfos)
+                foreach (var surface in baseData.SurfaceInfos)
                 {
-                    sURface.RemoveSurface();
+                    surface.RemoveSurface();
                 }
             }
             //侧面所有可视点
@@ -1189,8 +1186,8 @@ namespace TalmeRen.Extension.Controls.Geometry3D
         {
             DependencyObject node = this;
             DependencyObject parent = VisualTreeHelper.GetParent(node);
-            Viewport3DVisual vv = parent as Viewport3DVisual;
-            Matrix3D camMatrix = vv.Camera.Transform.Value;
+            Viewport3DVisual viewport = parent as Viewport3DVisual;
+            Matrix3D camMatrix = viewport.Camera.Transform.Value;
 
             Point3D p11 = new Point3D(0, _dMaxY, 0);
             Point3D p21 = new Point3D(0, 0, _dMinX);
@@ -1308,8 +1305,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
         /// <returns></returns>
         private Point3D GetTopPoints()
         {
-            Point3D topPoints = GetPosition(0, _dMaxY);
-            return topPoints;
+            return GetPosition(0, _dMaxY);
         }
 
         private Vector3D GetTopNormal()

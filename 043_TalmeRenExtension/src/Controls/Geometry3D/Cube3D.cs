@@ -372,8 +372,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
         {
             // The bounds of the whole content group, including any fold transforms on the
             // children, so the result depends on the animation state.
-            Rect3D rt = Content.Bounds;
-            return rt;
+            return Content.Bounds;
         }
 
         //展开后返回3D空间的中心点
@@ -876,9 +875,9 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                 {
                     if (group_.Children.Count > 1)
                     {
-                        Transform3D t_ = group_.Children[0].Clone();
+                        Transform3D firstTransform = group_.Children[0].Clone();
                         group_.Children.Clear();
-                        group_.Children.Add(t_);
+                        group_.Children.Add(firstTransform);
                     }
                 }
             }
@@ -942,11 +941,11 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             vcrossNew.Normalize();
             Vector3D vx = BaseGeometry3DSetting.yAxis * matrixCube;
             vx.Normalize();
-            double aa = Vector3D.AngleBetween(vcrossNew, vx);
+            double angleToYAxis = Vector3D.AngleBetween(vcrossNew, vx);
             // vcrossNew is parallel to the cube's Y axis in one of two directions. Angle 0 (within
             // 0.01 degrees) keeps the axis, and otherwise the axis is reversed and the angle sign
             // changes so the turn goes the short way.
-            if (aa > 0.01)
+            if (angleToYAxis > 0.01)
             {
                 vcrossNew = -vcrossNew;
                 dAngle2 = dAngle2 - 180;

@@ -1646,9 +1646,9 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             foreach (var item in lstLeftModels)
             {
                 Model3DGroup ms = item as Model3DGroup;
-                GeometryModel3D kk1 = ms.Children[0] as GeometryModel3D;
-                MeshGeometry3D kk2 = kk1.Geometry as MeshGeometry3D;
-                var pp = kk2.Positions;
+                GeometryModel3D stripModel = ms.Children[0] as GeometryModel3D;
+                MeshGeometry3D stripMesh = stripModel.Geometry as MeshGeometry3D;
+                var pp = stripMesh.Positions;
                 Point3D p1 = new Point3D(pp[1].X, 0, pp[1].Z);
                 int index6 = lstLeftModels.IndexOf(item);
                 string szAnchor1 = szBodyName + szEdgeLeft + index6.ToString();
@@ -1667,9 +1667,9 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             foreach (var item in lstRightModels)
             {
                 Model3DGroup ms = item as Model3DGroup;
-                GeometryModel3D kk1 = ms.Children[0] as GeometryModel3D;
-                MeshGeometry3D kk2 = kk1.Geometry as MeshGeometry3D;
-                var pp = kk2.Positions;
+                GeometryModel3D stripModel = ms.Children[0] as GeometryModel3D;
+                MeshGeometry3D stripMesh = stripModel.Geometry as MeshGeometry3D;
+                var pp = stripMesh.Positions;
                 // Right-side hinges use top vertex index 2, the t1 edge. The right list is
                 // reversed and its strips rotate the opposite way, so the hinge is on that edge.
                 Point3D p1 = new Point3D(pp[2].X, 0, pp[2].Z);

@@ -229,8 +229,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
             // 1 to 0.
             double dx = 1 - t * 1 / (2 * Math.PI);
             double dy = y * (-0.5) + 0.5;
-            Point pt = new Point(dx, dy);
-            return pt;
+            return new Point(dx, dy);
         }
 
         /// <summary>

@@ -149,11 +149,11 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                     {
                         foreach (Model3D model in model3dGroupNew.Children)
                         {
-                            GeometryModel3D goe = model as GeometryModel3D;
-                            if (goe == null)
+                            GeometryModel3D geometryModel = model as GeometryModel3D;
+                            if (geometryModel == null)
                                 continue;
-                            goe.Material = material;
-                            goe.BackMaterial = material;
+                            geometryModel.Material = material;
+                            geometryModel.BackMaterial = material;
                         }
                     }
                 }

@@ -1188,8 +1188,7 @@ namespace TalmeRen.Extension.Controls.MathFunction
                 iTotalCount += iCount;
             }
 
-            List<Point> pointRet = points.Distinct().ToList();
-            return pointRet;
+            return points.Distinct().ToList();
         }
 
         /// <summary>

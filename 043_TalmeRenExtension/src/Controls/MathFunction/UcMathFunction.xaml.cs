@@ -586,9 +586,8 @@ namespace TalmeRen.Extension.Controls.MathFunction
         {
             Data = swExtension;
             this.DataContext = swExtension;
-            // The cast through object throws InvalidCastException if the data is not an
-            // SWMathFunctionEntity.
-            dataContext = (SWMathFunctionEntity)(object)swExtension;
+            // The cast throws InvalidCastException if the data is not an SWMathFunctionEntity.
+            dataContext = (SWMathFunctionEntity)swExtension;
             InitButtonSytle();
 
             funcMgr = dataContext.funcManager;
@@ -939,7 +938,7 @@ namespace TalmeRen.Extension.Controls.MathFunction
             // A rebuilt function is always shown, whatever its dot state was before.
             el.Fill = el.DataContext as Brush;
             curFunc = new Function();
-            curFunc.FuncBrush = (Brush)el.Stroke;
+            curFunc.FuncBrush = el.Stroke;
             curFunc.FuncXMLString = szCurFormula;
             curFunc.FuncName = sp.Name;
             curFunc.ThisFuncCanvas = funcMgr.FuncCanvas;
@@ -1170,7 +1169,7 @@ namespace TalmeRen.Extension.Controls.MathFunction
 
                 editControlStackPanels[0].Visibility = Visibility.Visible;
                 Function curFunc = new Function();
-                curFunc.FuncBrush = (Brush)el.Stroke;
+                curFunc.FuncBrush = el.Stroke;
                 curFunc.FuncXMLString = szEditNull;
                 curFunc.FuncName = sp.Name;
                 curFunc.ThisFuncCanvas = funcMgr.FuncCanvas;

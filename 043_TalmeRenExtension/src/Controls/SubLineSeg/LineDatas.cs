@@ -298,10 +298,10 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
             Dictionary<Point, List<BaseLine>> interlines = new Dictionary<Point, List<BaseLine>>();
 
             List<BaseLine> tmpLines = new List<BaseLine>();
-            foreach (var tmpp in AllLines)
+            foreach (var line in AllLines)
             {
-                BaseLine bl = tmpp.Clone();
-                bl.LineCanvas = tmpp.LineCanvas;
+                BaseLine bl = line.Clone();
+                bl.LineCanvas = line.LineCanvas;
                 tmpLines.Add(bl);
             }
             foreach (var p in allInterPoints)
@@ -339,19 +339,19 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
             {
                 foreach (var l in il.Value)
                 {
-                    List<Point> tmppp = l.DicIntersectionPoint.Keys.ToList();
+                    List<Point> intersectionPoints = l.DicIntersectionPoint.Keys.ToList();
                     // Intersections are ordered by X. The lowest and highest become the trimmed
                     // ends, unless an endpoint is itself a kept corner.
-                    tmppp = tmppp.OrderBy(p => p.X).ToList();
-                    if (!tmppp.Contains(l.StartPoint) && !interlines.ContainsKey(l.StartPoint))
+                    intersectionPoints = intersectionPoints.OrderBy(p => p.X).ToList();
+                    if (!intersectionPoints.Contains(l.StartPoint) && !interlines.ContainsKey(l.StartPoint))
                     {
-                        l.StartPoint = tmppp[0];
+                        l.StartPoint = intersectionPoints[0];
                     }
-                    if (!tmppp.Contains(l.EndPoint) && !interlines.ContainsKey(l.EndPoint))
+                    if (!intersectionPoints.Contains(l.EndPoint) && !interlines.ContainsKey(l.EndPoint))
                     {
-                        l.EndPoint = tmppp.Last();
+                        l.EndPoint = intersectionPoints.Last();
                     }
-                    foreach (Point ipoint in tmppp)
+                    foreach (Point ipoint in intersectionPoints)
                     {
                         // Intersections that are not region corners are removed, so the linked
                         // points hold only corners and kept ends.
@@ -405,13 +405,13 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
             // ParseRegionLines depends on allInterPoints, so BuildAllAngles must run before this.
             CalcAllAnglesForRegion(interlines);  //最终角度组 稍微有效地方是记录与该交点相连的最后一条线段,以便后续构建线段组
 
-            foreach (var testAngles in angleForRegions)  //一个交点任意取
+            foreach (var pointAngles in angleForRegions)  //一个交点任意取
             {
-                foreach (var taa in testAngles.Value)  //A点起始角度
+                foreach (var startAngle in pointAngles.Value)  //A点起始角度
                 {
-                    List<Point> frpoints = new List<Point>() { taa.pTop };
-                    taa.UsedCount = 1;
-                    List<Point> temppointsleft = ParseNextRegionPoint(taa.pTop, taa.pLeft, taa.pTop, angleForRegions);
+                    List<Point> frpoints = new List<Point>() { startAngle.pTop };
+                    startAngle.UsedCount = 1;
+                    List<Point> temppointsleft = ParseNextRegionPoint(startAngle.pTop, startAngle.pLeft, startAngle.pTop, angleForRegions);
                     if (temppointsleft.Count > 0)
                     {
                         foreach (Point temp in temppointsleft)
@@ -421,7 +421,7 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
                         }
                         if (frpoints.Count >= 3)
                         {
-                            frpoints.Add(taa.pTop);
+                            frpoints.Add(startAngle.pTop);
                             FilledRegion fregion = new FilledRegion(frpoints, mainLine.LineCanvas, false);  //新的填充区域 已经绘制
                             regions.Add(fregion);
                         }
@@ -435,20 +435,20 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
             {
                 // Keyed by area, so only the first region of each area enters the table.
                 // Equal-area regions are never the ones removed.
-                Dictionary<double, FilledRegion> tttD = new Dictionary<double, FilledRegion>();
-                foreach (var ttt in regions)
+                Dictionary<double, FilledRegion> regionsByArea = new Dictionary<double, FilledRegion>();
+                foreach (var region in regions)
                 {
-                    double area = ttt.FilledPath.Data.GetArea();
-                    if (!tttD.ContainsKey(area))
+                    double area = region.FilledPath.Data.GetArea();
+                    if (!regionsByArea.ContainsKey(area))
                     {
-                        tttD.Add(area, ttt);
+                        regionsByArea.Add(area, region);
                     }
                 }
-                List<double> sortkey = tttD.Keys.ToList();
+                List<double> sortkey = regionsByArea.Keys.ToList();
                 sortkey.Sort();
                 if (sortkey.Count > 0)
                 {
-                    FilledRegion needremove = tttD[sortkey.Last()];
+                    FilledRegion needremove = regionsByArea[sortkey.Last()];
                     needremove.Remove();
                     regions.Remove(needremove);
                 }
@@ -483,17 +483,17 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
                     //优先查看他是否已经添加
                     foreach (FilledRegion fr in regions)
                     {
-                        Tuple<bool, double> ttt = fr.AlmostEquals(refr);
-                        if (ttt.Item1)
+                        Tuple<bool, double> match = fr.AlmostEquals(refr);
+                        if (match.Item1)
                         {
                             fr.filledBrush = refr.filledBrush;
                             if (frtmpdic.ContainsKey(refr))
-                                frtmpdic[refr].Add(fr, ttt.Item2);
+                                frtmpdic[refr].Add(fr, match.Item2);
                             else
                             {
-                                Dictionary<FilledRegion, double> somedd = new Dictionary<FilledRegion, double>();
-                                somedd.Add(fr, ttt.Item2);
-                                frtmpdic.Add(refr, somedd);
+                                Dictionary<FilledRegion, double> candidateScores = new Dictionary<FilledRegion, double>();
+                                candidateScores.Add(fr, match.Item2);
+                                frtmpdic.Add(refr, candidateScores);
                             }
                         }
                     }
@@ -502,16 +502,16 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
                 List<FilledRegion> finallyNewRegions = new List<FilledRegion>();
                 // For each lost region, picks the candidate with the highest AlmostEquals score.
                 // The first one wins on ties.
-                foreach (var ttt in frtmpdic)
+                foreach (var lostRegion in frtmpdic)
                 {
-                    List<double> suuu = ttt.Value.Values.ToList();
-                    suuu.Sort();
-                    double maxvalue = suuu.Last();
-                    foreach (var ttt2 in ttt.Value)
+                    List<double> scores = lostRegion.Value.Values.ToList();
+                    scores.Sort();
+                    double maxvalue = scores.Last();
+                    foreach (var candidate in lostRegion.Value)
                     {
-                        if (maxvalue == ttt2.Value)
+                        if (maxvalue == candidate.Value)
                         {
-                            finallyNewRegions.Add(ttt2.Key);
+                            finallyNewRegions.Add(candidate.Key);
                             break;
                         }
                     }
@@ -1415,15 +1415,15 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
                 List<Angle> tmplist = new List<Angle>();
                 int index = ipAngle.Value.IndexOf(fristAngle);
 
-                List<Angle> tttt1 = ipAngle.Value.GetRange(index, ipAngle.Value.Count - index);
-                if (tttt1 != null && tttt1.Count > 0)
+                List<Angle> anglesFromFirst = ipAngle.Value.GetRange(index, ipAngle.Value.Count - index);
+                if (anglesFromFirst != null && anglesFromFirst.Count > 0)
                 {
-                    tmplist.AddRange(tttt1);
+                    tmplist.AddRange(anglesFromFirst);
                 }
-                List<Angle> tttt2 = ipAngle.Value.GetRange(0, index);
-                if (tttt2 != null && tttt2.Count > 0)
+                List<Angle> anglesBeforeFirst = ipAngle.Value.GetRange(0, index);
+                if (anglesBeforeFirst != null && anglesBeforeFirst.Count > 0)
                 {
-                    tmplist.AddRange(tttt2);
+                    tmplist.AddRange(anglesBeforeFirst);
                 }
                 if (tmplist.Count > 0)
                 {
@@ -1432,12 +1432,12 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
             }
             //开始结束点 顺时针方向
             angleForRegions.Clear();
-            Dictionary<Point, List<Angle>> testtmpAngles = new Dictionary<Point, List<Angle>>();
+            Dictionary<Point, List<Angle>> regionAngles = new Dictionary<Point, List<Angle>>();
             foreach (var ipAngle in tmpAngles)
             {
                 if (ipAngle.Value.Count < 2 && ipAngle.Value.Count > 0)
                 {
-                    testtmpAngles.Add(ipAngle.Key, ipAngle.Value);
+                    regionAngles.Add(ipAngle.Key, ipAngle.Value);
                 }
                 else
                 {
@@ -1452,9 +1452,9 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
                             tmpAngle.pRight = orangle.pRight;
                             tmpAngle.pTop = orangle.pTop;
                             bool bfound = false;
-                            foreach (var tttaa in tempAngles)
+                            foreach (var existingAngle in tempAngles)
                             {
-                                if (tttaa.Equals(tmpAngle))
+                                if (existingAngle.Equals(tmpAngle))
                                 {
                                     bfound = true;
                                     break;
@@ -1468,10 +1468,10 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
                             pLeftStart = orangle.pRight;
                         }
                     }
-                    testtmpAngles.Add(ipAngle.Key, tempAngles);
+                    regionAngles.Add(ipAngle.Key, tempAngles);
                 }
             }
-            angleForRegions = testtmpAngles;
+            angleForRegions = regionAngles;
         }
 
         /// <summary>
@@ -1497,7 +1497,7 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
             {
                 Point pInter = p.Key;
                 allInterAngles.Add(pInter, new List<Angle>());
-                LinkedList<Point> ColllectPoints = new LinkedList<Point>();
+                LinkedList<Point> neighbourPoints = new LinkedList<Point>();
                 //依然是确认线段
                 foreach (var q in p.Value)
                 {
@@ -1506,7 +1506,7 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
                     LinkedListNode<Point> point = q.thisLineAllPoints.Find(pInter);
                     if (point != null && point.Next != null)
                     {
-                        ColllectPoints.AddLast(point.Next.Value);
+                        neighbourPoints.AddLast(point.Next.Value);
                     }
                 }
                 foreach (var q in p.Value)
@@ -1514,26 +1514,26 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
                     LinkedListNode<Point> point = q.thisLineAllPoints.Find(pInter);
                     if (point != null && point.Previous != null)
                     {
-                        ColllectPoints.AddLast(point.Previous.Value);
+                        neighbourPoints.AddLast(point.Previous.Value);
                     }
                 }
 
-                Console.WriteLine("Point: [{0}] with {1} points.", pInter.ToString(), ColllectPoints.Count);
-                LinkedListNode<Point> tmpPoint = ColllectPoints.First;
+                Console.WriteLine("Point: [{0}] with {1} points.", pInter.ToString(), neighbourPoints.Count);
+                LinkedListNode<Point> tmpPoint = neighbourPoints.First;
                 while (tmpPoint != null)
                 {
                     Point pLeft = tmpPoint.Value;
                     // With no following node this pairs the last neighbour with the first, which
                     // closes the ring of angles around the point.
-                    Point pRight = ColllectPoints.First.Value;
+                    Point pRight = neighbourPoints.First.Value;
                     if (tmpPoint.Next != null)
                         pRight = tmpPoint.Next.Value;
-                    Angle aa = new Angle(pLeft, pInter, pRight, brush, canvas);
-                    aa.OnAngleMarked = OnAngleMarkedProcess;
-                    allInterAngles[pInter].Add(aa);  //得是同一个点
+                    Angle angle = new Angle(pLeft, pInter, pRight, brush, canvas);
+                    angle.OnAngleMarked = OnAngleMarkedProcess;
+                    allInterAngles[pInter].Add(angle);  //得是同一个点
                     // angleidx is the position of the angle in its apex's list, in the order the
                     // ring was built.
-                    aa.angleidx = allInterAngles[pInter].IndexOf(aa);
+                    angle.angleidx = allInterAngles[pInter].IndexOf(angle);
                     tmpPoint = tmpPoint.Next;
                 }
             }
@@ -1636,8 +1636,7 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
             double minX = ctlList[0].X;
             ctlList = ctlList.OrderBy(p => p.Y).ToList();
             double minY = ctlList[0].Y;
-            Point point = new Point(minX, minY);
-            return point;
+            return new Point(minX, minY);
         }
 
 

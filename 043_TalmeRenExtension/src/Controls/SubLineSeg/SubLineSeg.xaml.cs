@@ -1298,7 +1298,7 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
             && OnCtrlRotateBack != null)
             {
                 Rect rect = dataContext.lineData.GetLinesRect();
-                OnCtrlRotateBack((IExtension)this, rect);
+                OnCtrlRotateBack(this, rect);
 
                 // After the data has been rotated back and the caller's rect adjusted, the degree
                 // is zeroed so the rotation is not applied again on the next pass.
