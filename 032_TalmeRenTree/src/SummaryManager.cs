@@ -58,7 +58,7 @@ namespace TalmeRen.Tree
             Rect rect = treeBase.GetBounds(lstAllNode);
             SWSummaryNode swSummaryNode = new SWSummaryNode()
             {
-                DblWidth = 160,
+                DblWidth = SummaryNode.DefaultWidth,
             };
             SummaryNode summaryNode = new SummaryNode(swSummaryNode, treeBase);
 

@@ -34,7 +34,7 @@ namespace TalmeRen.Tree.MindMap
         /// Evaluates to -3840. The root node and ToolsGrid both get this margin on every side, so
         /// they can stay centred while the branches spread far beyond the control's own bounds.
         /// </summary>
-        private const double maxMargin = -(double)16 * 15 * 16;
+        private const double maxMargin = -16 * 15 * 16;
         /// <summary>
         /// 思维导图X方向间隙
         /// </summary>
@@ -749,7 +749,7 @@ namespace TalmeRen.Tree.MindMap
                         //更改目标节点父节点的子节点，之前做了一样的，直接拿过来使用了
                         dragTips.ParentNode.AddNode(dragTips.ParentNode, swNode, nodeNewIndex, dragTips.LayoutDirection);
                         //刷新内部的新的总节点数据
-                        lstParentSummaryNodes = SummaryManager.GetParentSummaryNodes((INodeSelectable)dragTips.ParentNode);
+                        lstParentSummaryNodes = SummaryManager.GetParentSummaryNodes(dragTips.ParentNode);
                         var swNodeCount = dragTips.ParentNode.GetChildCount(dragTips.LayoutDirection);
                         //处理相邻节点的嵌套情况，将相邻的两个的父节点也处理一下
                         if (swNodeCount > 2 && nodeNewIndex > 0 && nodeNewIndex < swNodeCount - 1)
@@ -1712,7 +1712,7 @@ namespace TalmeRen.Tree.MindMap
             #region 历史相关
             //获取当前目标父节点的总节点按照之前一样的方法更改，如果当次父节点有总节点，那么便是由总节点变为了分支节点（在目标父节点添加子节点之后）
             //二开新增，用于修改本次父节点的
-            lstParentSummaryNodes = SummaryManager.GetParentSummaryNodes((INodeSelectable)subNode.ParentNode);
+            lstParentSummaryNodes = SummaryManager.GetParentSummaryNodes(subNode.ParentNode);
             var swNodeCount = subNode.ParentNode.GetChildCount(subNode.SwNode.SwDirection);
             //处理相邻节点的嵌套情况，将相邻的两个的父节点也处理一下
             if (swNodeCount > 2 && newIndex > 0 && newIndex < swNodeCount - 1)
