@@ -1631,10 +1631,10 @@ namespace TalmeRen.ExRichTextBox.UserControls
                 var fontSize = 0.0;
                 // UnsetValue means the range holds more than one value, and the size is then
                 // reported as 0.
-                var f = sel.GetPropertyValue(Inline.FontSizeProperty);
-                if (f != DependencyProperty.UnsetValue)
+                var fontSizeValue = sel.GetPropertyValue(Inline.FontSizeProperty);
+                if (fontSizeValue != DependencyProperty.UnsetValue)
                 {
-                    fontSize = (double)f;
+                    fontSize = (double)fontSizeValue;
                 }
                 SolidColorBrush foreground = sel.GetPropertyValue(Block.ForegroundProperty) as SolidColorBrush;
                 foreground = foreground ?? RichBox.Foreground as SolidColorBrush;
@@ -1718,7 +1718,7 @@ namespace TalmeRen.ExRichTextBox.UserControls
             try
             {
                 TextSelection sel = RichBox.Selection;
-                FontFamily FontFamily = sel.GetPropertyValue(Inline.FontFamilyProperty) as FontFamily;
+                FontFamily fontFamily = sel.GetPropertyValue(Inline.FontFamilyProperty) as FontFamily;
                 var fontSize = 0.0;
                 // Mixed sizes in the selection give a FontSize of 0, and a mixed weight, style or
                 // decoration gives false.
@@ -1773,7 +1773,7 @@ namespace TalmeRen.ExRichTextBox.UserControls
                 FontFormat format = new FontFormat
                 {
                     FontSize = fontSize,
-                    FontFamily = FontFamily,
+                    FontFamily = fontFamily,
                     Background = rbackground,
                     Foreground = foreground,
                     IsBold = isBold,
@@ -3571,10 +3571,10 @@ namespace TalmeRen.ExRichTextBox.UserControls
             // The insertion point is the last caret end recorded by SelectionChanged. When none
             // has been recorded, the current caret is used and kept.
             Paragraph par = _lastEndPointer.Paragraph;
-            Run bun = _lastEndPointer.Parent as Run;
-            if (bun != null)
+            Run run = _lastEndPointer.Parent as Run;
+            if (run != null)
             {
-                return InsertImageToRun(imgSource, imgFileName, bun, par);
+                return InsertImageToRun(imgSource, imgFileName, run, par);
             }
             //TextPointer在图片后面一个空格的时候，_lastEndPointer.Parent是Paragraph
             if (_lastEndPointer.Parent is Paragraph)
