@@ -171,9 +171,9 @@ namespace TalmeRen.Office
         /// WORD文档转换为PDF
         /// </summary>
         /// <param name="sourcePath">文档路径（绝对路径）</param>
-        /// <param name="targetFolder">目标文件路径（绝对路径）</param>
+        /// <param name="targetPath">目标文件路径（绝对路径）</param>
         /// <returns>true or false 代表转换成功或是失败</returns>
-        public bool WordToPDF(string sourcePath, string targetFolder)
+        public bool WordToPDF(string sourcePath, string targetPath)
         {
             bool result = false;
             Microsoft.Office.Interop.Word.WdExportFormat exportFormat = Microsoft.Office.Interop.Word.WdExportFormat.wdExportFormatPDF;
@@ -187,7 +187,7 @@ namespace TalmeRen.Office
                 app = new Microsoft.Office.Interop.Word.Application();
                 app.Visible = false;
                 Documents docs = app.Documents;
-                object filename = (object)sourcePath;
+                object filename = sourcePath;
                 doc = docs.Open(ref filename, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing,
                 ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing
                 , ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
@@ -200,11 +200,11 @@ namespace TalmeRen.Office
                                     ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing,
                                     ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
 
-                // Despite its name, targetFolder is the full path of the PDF file to write;
+                // targetPath is the full path of the PDF file to write;
                 // Word2JPG passes a GUID-named .pdf path. All pages are exported, so the page
                 // range arguments 1 and 1 have no effect with wdExportAllDocument.
-                Directory.CreateDirectory(Path.GetDirectoryName(targetFolder));
-                currentdoc.ExportAsFixedFormat(targetFolder, exportFormat, false,
+                Directory.CreateDirectory(Path.GetDirectoryName(targetPath));
+                currentdoc.ExportAsFixedFormat(targetPath, exportFormat, false,
                 WdExportOptimizeFor.wdExportOptimizeForPrint, WdExportRange.wdExportAllDocument, 1, 1,
                 WdExportItem.wdExportDocumentContent, false, true, WdExportCreateBookmarks.wdExportCreateNoBookmarks,
                 true, true, false, ref oMissing);
