@@ -49,10 +49,9 @@ namespace TalmeRen.ColorPicker
             ReleaseDC(IntPtr.Zero, hdc); //释放掉画板对象 IntPtr.Zero释放整个屏幕的HDC
             // For example, 0x00336699 gives R=0x99, G=0x66, B=0x33. The alpha byte is not read, so
             // the colour is opaque.
-            Color color = Color.FromArgb((int)(pixel & 0x000000FF),
+            return Color.FromArgb((int)(pixel & 0x000000FF),
                           (int)(pixel & 0x0000FF00) >> 8,
                           (int)(pixel & 0x00FF0000) >> 16);
-            return color;
         }
     }
 }

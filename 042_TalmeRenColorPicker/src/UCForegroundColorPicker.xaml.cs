@@ -182,11 +182,11 @@ namespace TalmeRen.ColorPicker
 
         private void rectColor_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            var brsuhColor = (sender as Rectangle)?.Fill as SolidColorBrush;
-            if (brsuhColor == null)
+            var brushColor = (sender as Rectangle)?.Fill as SolidColorBrush;
+            if (brushColor == null)
                 return;
             // The swatch's brush color is copied as-is; a named swatch is always opaque.
-            SelectedColor = brsuhColor.Color;
+            SelectedColor = brushColor.Color;
             SetSelectedColor();
 
             OnSelectColorEnd(SelectedColor);
@@ -223,9 +223,9 @@ namespace TalmeRen.ColorPicker
             }
         }
 
-        private void WinColorPicker_ColorChangedEvent(object sender, Color obj)
+        private void WinColorPicker_ColorChangedEvent(object sender, Color color)
         {
-            rectPicker.Fill = new SolidColorBrush(obj);
+            rectPicker.Fill = new SolidColorBrush(color);
         }
 
         private void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -295,8 +295,8 @@ namespace TalmeRen.ColorPicker
                 byte[] pixels = new byte[4];
                 cb.CopyPixels(pixels, 4, 0);
 
-                ellipsePixel.SetValue(Canvas.LeftProperty, (double)(Mouse.GetPosition(canvasImage).X - ellipsePixel.Width / 2));
-                ellipsePixel.SetValue(Canvas.TopProperty, (double)(Mouse.GetPosition(canvasImage).Y - ellipsePixel.Width / 2));
+                ellipsePixel.SetValue(Canvas.LeftProperty, Mouse.GetPosition(canvasImage).X - ellipsePixel.Width / 2);
+                ellipsePixel.SetValue(Canvas.TopProperty, Mouse.GetPosition(canvasImage).Y - ellipsePixel.Width / 2);
 
                 canvasImage.InvalidateVisual();
 
@@ -361,8 +361,8 @@ namespace TalmeRen.ColorPicker
 
             // Offsets by half the 10-unit marker width to center it on the pixel, e.g. column 75
             // gives Left = 70.
-            ellipsePixel.SetValue(Canvas.LeftProperty, (double)(j - ellipsePixel.Width / 2));
-            ellipsePixel.SetValue(Canvas.TopProperty, (double)(i - ellipsePixel.Width / 2));
+            ellipsePixel.SetValue(Canvas.LeftProperty, j - ellipsePixel.Width / 2);
+            ellipsePixel.SetValue(Canvas.TopProperty, i - ellipsePixel.Width / 2);
         }
 
         private void UpdateTextBoxes()

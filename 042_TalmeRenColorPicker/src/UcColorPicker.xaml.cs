@@ -224,10 +224,10 @@ namespace TalmeRen.ColorPicker
         /// 取色器颜色改变
         /// </summary>
         /// <param name="sender"></param>
-        /// <param name="obj"></param>
-        private void WinColorPicker_ColorChangedEvent(object sender, Color obj)
+        /// <param name="color"></param>
+        private void WinColorPicker_ColorChangedEvent(object sender, Color color)
         {
-            this.rectPicker.Fill = new SolidColorBrush(obj);
+            this.rectPicker.Fill = new SolidColorBrush(color);
         }
 
         /// <summary>
@@ -330,9 +330,9 @@ namespace TalmeRen.ColorPicker
                 // The byte order B, G, R, A read below assumes a 32-bit BGRA-style source image.
                 crop.CopyPixels(pixel, 4, 0);
                 this.ellipsePixel.SetValue(Canvas.LeftProperty,
-                    (double) (Mouse.GetPosition(this.canvasImage).X - this.ellipsePixel.Width / 2));
+                    Mouse.GetPosition(this.canvasImage).X - this.ellipsePixel.Width / 2);
                 this.ellipsePixel.SetValue(Canvas.TopProperty,
-                    (double) (Mouse.GetPosition(this.canvasImage).Y - this.ellipsePixel.Width / 2));
+                    Mouse.GetPosition(this.canvasImage).Y - this.ellipsePixel.Width / 2);
                 this.canvasImage.InvalidateVisual();
                 Color c = Color.FromArgb(pixel[3], pixel[2], pixel[1], pixel[0]);
                 // Change events are raised only when the sampled pixel differs, so slow drags over
@@ -389,8 +389,8 @@ namespace TalmeRen.ColorPicker
                 x = 0;
             }
 
-            this.ellipsePixel.SetValue(Canvas.LeftProperty, (double) (y - this.ellipsePixel.Width / 2));
-            this.ellipsePixel.SetValue(Canvas.TopProperty, (double) (x - this.ellipsePixel.Width / 2));
+            this.ellipsePixel.SetValue(Canvas.LeftProperty, y - this.ellipsePixel.Width / 2);
+            this.ellipsePixel.SetValue(Canvas.TopProperty, x - this.ellipsePixel.Width / 2);
         }
 
         //根据选择的值 更新rgb值

@@ -46,10 +46,10 @@ namespace TalmeRen.ColorPicker
             Left = SystemParameters.VirtualScreenLeft;
             Top = SystemParameters.VirtualScreenTop;
 
-            var toplef = (Width / 2 - plPicker.Width / 2);
-            var toptop = (Height / 2 - plPicker.Height / 2);
-            Canvas.SetTop(plPicker, toptop);
-            Canvas.SetLeft(plPicker, toplef);
+            var pickerLeft = (Width / 2 - plPicker.Width / 2);
+            var pickerTop = (Height / 2 - plPicker.Height / 2);
+            Canvas.SetTop(plPicker, pickerTop);
+            Canvas.SetLeft(plPicker, pickerLeft);
             // Sets the previous colour only after the template exists; the picker stays collapsed
             // until it is positioned.
             UpdateImageColor(this.preColorImg, oldColor);
