@@ -13,7 +13,7 @@ namespace TalmeRen.ExProgressBars.UserControls
         public UcQRCodeBarForEvaluation()
         {
             InitializeComponent();
-            this.Loaded += UcShareQRCode_Loaded;
+            this.Loaded += UcQRCodeBarForEvaluation_Loaded;
         }
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace TalmeRen.ExProgressBars.UserControls
         public UcQRCodeBarForEvaluation(Rect r_owner, Rect r_toolbar)
         {
             InitializeComponent();
-            this.Loaded += UcShareQRCode_Loaded;
+            this.Loaded += UcQRCodeBarForEvaluation_Loaded;
             this.r_toolbar = r_toolbar;
         }
 
@@ -42,7 +42,7 @@ namespace TalmeRen.ExProgressBars.UserControls
             Canvas.SetTop(this.plRoot, top);
         }
 
-        private void UcShareQRCode_Loaded(object sender, RoutedEventArgs e)
+        private void UcQRCodeBarForEvaluation_Loaded(object sender, RoutedEventArgs e)
         {
             // Every load makes the control visible and resets it to the uploading panel.
             OnSharing();

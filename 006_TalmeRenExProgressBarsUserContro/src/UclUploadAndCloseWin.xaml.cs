@@ -13,13 +13,13 @@ namespace TalmeRen.ExProgressBars.UserControls
         public UclUploadAndCloseWin()
         {
             InitializeComponent();
-            this.Loaded += UcUploadShareBar_Loaded;
+            this.Loaded += UclUploadAndCloseWin_Loaded;
         }
 
         /// <summary>
         /// Runs on every Loaded, so each load gets a fresh jumping animation.
         /// </summary>
-        private void UcUploadShareBar_Loaded(object sender, RoutedEventArgs e)
+        private void UclUploadAndCloseWin_Loaded(object sender, RoutedEventArgs e)
         {
             plAnimationContainer.Content = new JumpingAnimation();
         }
