@@ -121,10 +121,10 @@ namespace TalmeRen.ImageEditor
             {
                 var range = this.rangeQueue.Dequeue();
 
-                // The names are swapped: downPxIdx points at row Y - 1 and upPxIdx at row Y + 1.
+                // upPxIdx points at row Y - 1 and downPxIdx at row Y + 1.
                 // Each is paired with the byte index of the same row below.
-                var downPxIdx = (this.pixelWidth * (range.Y - 1)) + range.StartX;
-                var upPxIdx = (this.pixelWidth * (range.Y + 1)) + range.StartX;
+                var upPxIdx = (this.pixelWidth * (range.Y - 1)) + range.StartX;
+                var downPxIdx = (this.pixelWidth * (range.Y + 1)) + range.StartX;
                 var upY = range.Y - 1;
                 var downY = range.Y + 1;
 
@@ -133,16 +133,16 @@ namespace TalmeRen.ImageEditor
                     var bytePxIdx = this.PointToByteIndex(ref i, ref upY);
                     // Clamped so the flag lookup stays inside fillArea on the top and bottom rows;
                     // the row test in the same condition then skips the fill.
-                    downPxIdx = ValidateIndex(downPxIdx, this.fillArea.Length);
+                    upPxIdx = ValidateIndex(upPxIdx, this.fillArea.Length);
                     // A row above is scanned only when this range is not on the region's top row.
-                    if (range.Y > this.FloodFillRegion.Top && !this.fillArea[downPxIdx] && this.CheckPixel(ref bytePxIdx))
+                    if (range.Y > this.FloodFillRegion.Top && !this.fillArea[upPxIdx] && this.CheckPixel(ref bytePxIdx))
                         this.LinearFill(ref i, ref upY);
-                    upPxIdx = ValidateIndex(upPxIdx,this.fillArea.Length);
+                    downPxIdx = ValidateIndex(downPxIdx,this.fillArea.Length);
                     bytePxIdx = this.PointToByteIndex(ref i, ref downY);
-                    if (range.Y < (FloodFillRegion.Bottom - 1) && !this.fillArea[upPxIdx] && this.CheckPixel(ref bytePxIdx))
+                    if (range.Y < (FloodFillRegion.Bottom - 1) && !this.fillArea[downPxIdx] && this.CheckPixel(ref bytePxIdx))
                         this.LinearFill(ref i, ref downY);
-                    downPxIdx++;
                     upPxIdx++;
+                    downPxIdx++;
                 }
             }
 
@@ -175,7 +175,7 @@ namespace TalmeRen.ImageEditor
         {
             var left = x;
             var pxIdx = this.PointToByteIndex(ref x, ref y);
-            var bfa = (this.pixelWidth * y) + x;
+            var fillAreaIdx = (this.pixelWidth * y) + x;
 
             while (true)
             {
@@ -189,12 +189,12 @@ namespace TalmeRen.ImageEditor
                 // values.
                 this.ResultPixels[pxIdx + 3] = 0;
 
-                this.fillArea[bfa] = true;
-                left--; bfa = bfa - 1;
+                this.fillArea[fillAreaIdx] = true;
+                left--; fillAreaIdx = fillAreaIdx - 1;
                 pxIdx -= this.bytesPerPixel;
                 // The region-edge test comes first so the left-boundary case is handled before the
                 // lookups.
-                if (left < this.FloodFillRegion.Left || this.fillArea[bfa] || !this.CheckPixel(ref pxIdx)) break;
+                if (left < this.FloodFillRegion.Left || this.fillArea[fillAreaIdx] || !this.CheckPixel(ref pxIdx)) break;
             }
 
             // left ends one past the last filled pixel and is stepped back, except when it ends at
@@ -204,7 +204,7 @@ namespace TalmeRen.ImageEditor
 
             var right = x;
             pxIdx = this.PointToByteIndex(ref x, ref y);
-            bfa = (this.pixelWidth * y) + x;
+            fillAreaIdx = (this.pixelWidth * y) + x;
             while (true)
             {
                 this.selectedPixels[pxIdx] = this.fillColor[0];
@@ -212,11 +212,11 @@ namespace TalmeRen.ImageEditor
                 this.selectedPixels[pxIdx + 2] = this.fillColor[2];
                 this.selectedPixels[pxIdx + 3] = 255;
                 this.ResultPixels[pxIdx + 3] = 0;
-                this.fillArea[bfa] = true;
-                right++; bfa = bfa + 1;
+                this.fillArea[fillAreaIdx] = true;
+                right++; fillAreaIdx = fillAreaIdx + 1;
                 pxIdx += this.bytesPerPixel;
                 // 超出右侧去掉该值
-                if (!(right < this.FloodFillRegion.Right) || this.fillArea[bfa] || !this.CheckPixel(ref pxIdx)) break;
+                if (!(right < this.FloodFillRegion.Right) || this.fillArea[fillAreaIdx] || !this.CheckPixel(ref pxIdx)) break;
             }
             // right ends one past the last filled pixel, so it is stepped back to make EndX
             // inclusive.
@@ -300,9 +300,9 @@ namespace TalmeRen.ImageEditor
             var end = (int)(FloodFillRegion.Right - 1);
             var endY = (int)(FloodFillRegion.Bottom - 1);
 
-            Action<int> action = (f =>
+            Action<int> processColumn = (f =>
             {
-                Action<int> action2 = (g =>
+                Action<int> processPixel = (g =>
                 {
                     var x = f;
                     var y = g;
@@ -314,9 +314,9 @@ namespace TalmeRen.ImageEditor
                 });
                 // Parallel.For has an exclusive upper bound, so endY = Bottom - 1 stops the last
                 // row one short of the border.
-                Parallel.For(startY, endY, action2);
+                Parallel.For(startY, endY, processPixel);
             });
-            Parallel.For(start, end, action);
+            Parallel.For(start, end, processColumn);
 
         }
 

@@ -390,8 +390,7 @@ namespace TalmeRen.ImageEditor
             NumRect = new Point(endOffset * 2, endOffset * 2);
             // endOffset is at most 255 here, so the byte cast keeps its value. Each move refills
             // from the same base image, not from the previous preview.
-            var imageSource = floodFiller.FloodFill(new System.Drawing.Point((int)point.X, (int)point.Y), (byte)endOffset);
-            imgPic.Source = imageSource;
+            imgPic.Source = floodFiller.FloodFill(new System.Drawing.Point((int)point.X, (int)point.Y), (byte)endOffset);
         }
 
         private void ImgPic_MouseLeave(object sender, MouseEventArgs e)
@@ -480,15 +479,15 @@ namespace TalmeRen.ImageEditor
         /// </summary>
         public Rect GetBounds()
         {
-            double x11 = SwFloodFillerImage.DblX;
-            double y11 = SwFloodFillerImage.DblY;
-            double x22 = SwFloodFillerImage.DblX + SwFloodFillerImage.DblWidth;
-            double y33 = SwFloodFillerImage.DblY + SwFloodFillerImage.DblHeight;
+            double left = SwFloodFillerImage.DblX;
+            double top = SwFloodFillerImage.DblY;
+            double right = SwFloodFillerImage.DblX + SwFloodFillerImage.DblWidth;
+            double bottom = SwFloodFillerImage.DblY + SwFloodFillerImage.DblHeight;
 
-            Point point1 = new Point(x11, y11);
-            Point point2 = new Point(x22, y11);
-            Point point3 = new Point(x11, y33);
-            Point point4 = new Point(x22, y33);
+            Point point1 = new Point(left, top);
+            Point point2 = new Point(right, top);
+            Point point3 = new Point(left, bottom);
+            Point point4 = new Point(right, bottom);
 
             double angle = Rotate;
             double centerX = SwFloodFillerImage.DblX + SwFloodFillerImage.DblWidth / 2;
@@ -504,9 +503,7 @@ namespace TalmeRen.ImageEditor
             double MaxAxisX = Math.Max(Math.Max(Math.Max(point1.X, point2.X), point3.X), point4.X);
             double MaxAxisY = Math.Max(Math.Max(Math.Max(point1.Y, point2.Y), point3.Y), point4.Y);
 
-            Rect bounds = new Rect { X = MinAxisX, Y = MinAxisY, Width = (MaxAxisX - MinAxisX), Height = (MaxAxisY - MinAxisY) };
-
-            return bounds;
+            return new Rect { X = MinAxisX, Y = MinAxisY, Width = (MaxAxisX - MinAxisX), Height = (MaxAxisY - MinAxisY) };
         }
 
         /// <summary>

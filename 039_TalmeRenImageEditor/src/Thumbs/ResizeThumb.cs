@@ -51,7 +51,7 @@ namespace TalmeRen.ImageEditor.Thumbs
                     double angle = 0;
                     // The cursor image is rotated by the element rotation plus the handle's own
                     // angle, so the arrow points along the resize direction.
-                    angle = ((SWElement)clippingArea.SwClippingImage).DblRotate;
+                    angle = clippingArea.SwClippingImage.DblRotate;
 
                     angle += GetCurrentLocation();
                     // Keeps the sum below 360, e.g. 300 + 135 gives 75.
@@ -76,41 +76,41 @@ namespace TalmeRen.ImageEditor.Thumbs
         {
             // Angle per handle position: corners get diagonals, top and bottom get 0, left and
             // right get 90. Any other alignment gets 0.
-            var cursorLoacion = 0.0;
+            var cursorLocation = 0.0;
             if (this.VerticalAlignment == VerticalAlignment.Top && this.HorizontalAlignment == HorizontalAlignment.Left)//左上角
             {
-                cursorLoacion = 135;
+                cursorLocation = 135;
             }
             else if (this.VerticalAlignment == VerticalAlignment.Top && this.HorizontalAlignment == HorizontalAlignment.Right)//右上角
             {
-                cursorLoacion = 225;
+                cursorLocation = 225;
             }
             else if (this.VerticalAlignment == VerticalAlignment.Bottom && this.HorizontalAlignment == HorizontalAlignment.Left)//左下角
             {
-                cursorLoacion = 45;
+                cursorLocation = 45;
             }
             else if (this.VerticalAlignment == VerticalAlignment.Bottom && this.HorizontalAlignment == HorizontalAlignment.Right)//右下角
             {
-                cursorLoacion = 315;
+                cursorLocation = 315;
             }
             else if (this.VerticalAlignment == VerticalAlignment.Top)//上方
             {
-                cursorLoacion = 0;
+                cursorLocation = 0;
             }
             else if (this.VerticalAlignment == VerticalAlignment.Bottom)//下方
             {
-                cursorLoacion = 0;
+                cursorLocation = 0;
             }
             else if (this.HorizontalAlignment == HorizontalAlignment.Left)//左边
             {
-                cursorLoacion = 90;
+                cursorLocation = 90;
             }
             else if (this.HorizontalAlignment == HorizontalAlignment.Right)//右边
             {
-                cursorLoacion = 90;
+                cursorLocation = 90;
             }
 
-            return cursorLoacion;
+            return cursorLocation;
         }
 
         private void ResizeThumb_DragStarted(object sender, DragStartedEventArgs e)
