@@ -276,10 +276,10 @@ namespace Brasator.Controls.FillInBlanksEditor
                         }
                     }
 
-                    var lastParagraph = rtb.Document.Blocks.ToList();
-                    for (var i = lastParagraph.Count - 1; i >= 0; i--)
+                    var blocks = rtb.Document.Blocks.ToList();
+                    for (var i = blocks.Count - 1; i >= 0; i--)
                     {
-                        if (lastParagraph[i] is Paragraph paragraph)
+                        if (blocks[i] is Paragraph paragraph)
                         {
                             if (paragraph.Inlines.LastInline is Run {Text: var text} thisLastRun)
                             {
@@ -399,7 +399,7 @@ namespace Brasator.Controls.FillInBlanksEditor
             var waterMarkTextBox = CreateEmbedTextBox();
             var container = new InlineUIContainer(waterMarkTextBox);
             AddOrRemoveRichTextBoxEvent(false);
-            //②处理选中底部run片段
+            //处理选中底部run片段
             var xmlStr = XamlWriter.Save(runToRemove);
             var runContentBefore =
                 new TextRange(runToRemove.ContentStart, pointer).Text;
@@ -568,8 +568,8 @@ namespace Brasator.Controls.FillInBlanksEditor
 
         private void HandleParseBetweenInlineUiContainer(InlineUIContainer inlineUIContainerToInsert)
         {
-            var indexOfContainerToInsert = rtb.CaretPosition.GetNextInsertionPosition(LogicalDirection.Forward)?.Parent as Inline;
-            if (indexOfContainerToInsert == null)
+            var nextInline = rtb.CaretPosition.GetNextInsertionPosition(LogicalDirection.Forward)?.Parent as Inline;
+            if (nextInline == null)
             {
                 var paragraph = rtb.CaretPosition.Paragraph;
                 if (paragraph != null)
@@ -591,7 +591,7 @@ namespace Brasator.Controls.FillInBlanksEditor
                 return;
             }
 
-            var inlineBefore = indexOfContainerToInsert.PreviousInline;
+            var inlineBefore = nextInline.PreviousInline;
             if (!(inlineBefore?.Parent is Paragraph paragraphContainsText)) return;
             if (inlineBefore is Run runPrevious)
             {
@@ -632,9 +632,9 @@ namespace Brasator.Controls.FillInBlanksEditor
                     paragraphContainsText.Inlines.InsertAfter(prevPrevious, new Run(" "));
                 }
 
-                var t = new Run(" ");
-                paragraphContainsText.Inlines.InsertBefore(ucTextBoxPrevious, t);
-                paragraphContainsText.Inlines.InsertBefore(t, inlineUIContainerToInsert);
+                var spaceRun = new Run(" ");
+                paragraphContainsText.Inlines.InsertBefore(ucTextBoxPrevious, spaceRun);
+                paragraphContainsText.Inlines.InsertBefore(spaceRun, inlineUIContainerToInsert);
             }
         }
 
@@ -746,13 +746,13 @@ namespace Brasator.Controls.FillInBlanksEditor
                 return runXml;
             }
 
-            var i2 = runXml.IndexOf("Text=\"");
-            if (i2 != -1)
+            var textAttrStart = runXml.IndexOf("Text=\"");
+            if (textAttrStart != -1)
             {
-                var i3 = runXml.IndexOf("\"", i2 + "Text=\"".Length);
-                if (i3 != -1)
+                var textAttrEnd = runXml.IndexOf("\"", textAttrStart + "Text=\"".Length);
+                if (textAttrEnd != -1)
                 {
-                    runXml = runXml.Remove(i2, i3 + 1 - i2);
+                    runXml = runXml.Remove(textAttrStart, textAttrEnd + 1 - textAttrStart);
                 }
             }
 

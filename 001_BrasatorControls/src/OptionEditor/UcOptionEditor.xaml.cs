@@ -378,18 +378,18 @@ namespace Brasator.Controls.OptionEditor
 			// into one option.
 			while (firstRun.PreviousInline is Run previousRun)
 			{
-				var previousRunXml = XamlWriter.Save(firstRun);
+				var firstRunXml = XamlWriter.Save(firstRun);
+				firstRunXml = firstRunXml.Replace("xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"", "");
+				firstRunXml = firstRunXml.Replace("xml:space=\"preserve\"", "");
+				firstRunXml = firstRunXml.Replace(" ", "");
+				var previousRunXml = XamlWriter.Save(previousRun);
 				previousRunXml = previousRunXml.Replace("xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"", "");
 				previousRunXml = previousRunXml.Replace("xml:space=\"preserve\"", "");
 				previousRunXml = previousRunXml.Replace(" ", "");
-				var xml = XamlWriter.Save(previousRun);
-				xml = xml.Replace("xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"", "");
-				xml = xml.Replace("xml:space=\"preserve\"", "");
-				xml = xml.Replace(" ", "");
 				// Runs merge only when their XAML opening tags match once the xmlns:x declaration,
 				// xml:space and every space are stripped, so two runs with the same formatting
 				// compare equal whatever their text. A run whose tag differs stops the walk.
-				if (previousRunXml.Substring(0, previousRunXml.IndexOf('>') + 1) != xml.Substring(0, xml.IndexOf('>') + 1))
+				if (firstRunXml.Substring(0, firstRunXml.IndexOf('>') + 1) != previousRunXml.Substring(0, previousRunXml.IndexOf('>') + 1))
 					break;
 				// TextChanged is unhooked around each merge so that changing a run's text and
 				// removing its neighbour does not re-enter the option checks while the paragraph
@@ -403,15 +403,15 @@ namespace Brasator.Controls.OptionEditor
 			var lastRun = firstRun;
 			while (lastRun.NextInline is Run nextRun)
 			{
-				var firstRunXml = XamlWriter.Save(lastRun);
-				firstRunXml = firstRunXml.Replace("xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"", "");
-				firstRunXml = firstRunXml.Replace("xml:space=\"preserve\"", "");
-				firstRunXml = firstRunXml.Replace(" ", "");
-				var xml = XamlWriter.Save(nextRun);
-				xml = xml.Replace("xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"", "");
-				xml = xml.Replace("xml:space=\"preserve\"", "");
-				xml = xml.Replace(" ", "");
-				if (firstRunXml.Substring(0, firstRunXml.IndexOf('>') + 1) != xml.Substring(0, xml.IndexOf('>') + 1))
+				var lastRunXml = XamlWriter.Save(lastRun);
+				lastRunXml = lastRunXml.Replace("xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"", "");
+				lastRunXml = lastRunXml.Replace("xml:space=\"preserve\"", "");
+				lastRunXml = lastRunXml.Replace(" ", "");
+				var nextRunXml = XamlWriter.Save(nextRun);
+				nextRunXml = nextRunXml.Replace("xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"", "");
+				nextRunXml = nextRunXml.Replace("xml:space=\"preserve\"", "");
+				nextRunXml = nextRunXml.Replace(" ", "");
+				if (lastRunXml.Substring(0, lastRunXml.IndexOf('>') + 1) != nextRunXml.Substring(0, nextRunXml.IndexOf('>') + 1))
 					break;
 				rtb.TextChanged -= Rtb_OnTextChanged;
 				lastRun.Text = lastRun.Text + nextRun.Text;
@@ -649,18 +649,18 @@ namespace Brasator.Controls.OptionEditor
 				}
 				if (prevInline is InlineUIContainer)
 				{
-					var prevInline2 = prevInline.PreviousInline;
-					if (prevInline2 is Run prevRun && !prevRun.Text.EndsWith(" "))
+					var prevPrevInline = prevInline.PreviousInline;
+					if (prevPrevInline is Run prevRun && !prevRun.Text.EndsWith(" "))
 					{
 						prevRun.Text = prevRun.Text + " ";
 					}
-					else if (prevInline2 is InlineUIContainer)
+					else if (prevPrevInline is InlineUIContainer)
 					{
-						rtb.CaretPosition.Paragraph.Inlines.InsertAfter(prevInline2, GenerateRunInstance(" "));
+						rtb.CaretPosition.Paragraph.Inlines.InsertAfter(prevPrevInline, GenerateRunInstance(" "));
 					}
-					var newRun1 = GenerateRunInstance(" ");
-					rtb.CaretPosition.Paragraph.Inlines.InsertBefore(prevInline, newRun1);
-					rtb.CaretPosition.Paragraph.Inlines.InsertBefore(newRun1, inlineUIContainerToInsert);
+					var spaceRun = GenerateRunInstance(" ");
+					rtb.CaretPosition.Paragraph.Inlines.InsertBefore(prevInline, spaceRun);
+					rtb.CaretPosition.Paragraph.Inlines.InsertBefore(spaceRun, inlineUIContainerToInsert);
 				}
 			}
 			else
