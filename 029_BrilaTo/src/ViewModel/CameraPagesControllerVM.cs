@@ -187,9 +187,9 @@ namespace BrilaTo.ViewModel
             ServiceRegistry.Get<ElementManager>().Get<UserControls.PageList.UcCameraPagesController>().MultiSelectionChanged += CameraPagesControllerVM_MultiSelectionChanged;
         }
 
-        void CameraPagesControllerVM_MultiSelectionChanged(object page)
+        void CameraPagesControllerVM_MultiSelectionChanged(object selectedPages)
         {
-            List<PageVM> pages = ((IList)page).Cast<PageVM>().ToList();
+            List<PageVM> pages = ((IList)selectedPages).Cast<PageVM>().ToList();
             UpdateMultiSelectedPage(pages);
         }
 
@@ -216,16 +216,16 @@ namespace BrilaTo.ViewModel
             }
         }
 
-        private void UpdateSelected(PageVM obj)
+        private void UpdateSelected(PageVM page)
         {
             //更新页面列表当前选择状态
             if (SelectionChanged != null)
             {
                 // Handlers run before SelectedPageVM is updated, so during the event
                 // SelectedPageVM still holds the previous page.
-                SelectionChanged(obj);
+                SelectionChanged(page);
             }
-            SelectedPageVM = obj;
+            SelectedPageVM = page;
             CheckCameraProperty();
         }
 
@@ -382,13 +382,13 @@ namespace BrilaTo.ViewModel
                             // -90. The value is added to the element's existing rotation, not
                             // assigned to it.
                             double dblRotation = -90;
-                            string dblRotationTmp = IOHelper.Instance.GetIsolatedStorageFileByKey(BrilaToDblRotation);
-                            if (!string.IsNullOrEmpty(dblRotationTmp))
+                            string storedRotation = IOHelper.Instance.GetIsolatedStorageFileByKey(BrilaToDblRotation);
+                            if (!string.IsNullOrEmpty(storedRotation))
                             {
-                                double dblRotationTmpI = 0;
-                                if (double.TryParse(dblRotationTmp, out dblRotationTmpI))
+                                double parsedRotation = 0;
+                                if (double.TryParse(storedRotation, out parsedRotation))
                                 {
-                                    dblRotation = dblRotationTmpI;
+                                    dblRotation = parsedRotation;
                                 }
                             }
                             CurrentCameraItem.SwElement.DblRotate += dblRotation;

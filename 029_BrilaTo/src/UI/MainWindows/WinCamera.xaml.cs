@@ -123,7 +123,7 @@ namespace BrilaTo.UI.MainWindows
                 DesignerMode.SetOperationType(SWOperationType.Comment);
 
                 //默认手势缩放模式
-                ((ToggleButton)this.ucBottomToolBar.rdoGestureZoom).IsChecked = true;
+                this.ucBottomToolBar.rdoGestureZoom.IsChecked = true;
 
                 //异步检测更新
                 var source = PresentationSource.FromVisual(this) as HwndSource;
@@ -138,21 +138,21 @@ namespace BrilaTo.UI.MainWindows
                 // and may start the update.
                 Task.Factory.StartNew(() =>
                 {
-                    var lst = UpdateHelp.Instance.GetUpdateConfig(StartupManager.AppConfig.UpdateConfigUrl);
+                    var updateConfig = UpdateHelp.Instance.GetUpdateConfig(StartupManager.AppConfig.UpdateConfigUrl);
 
                     this.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        if (lst != null)
+                        if (updateConfig != null)
                         {
                             var isNewestVersion = UpdateHelp.Instance.CheckNewestVersion(
                                 StartupManager.AppConfig.Version,
-                                lst.VersionCode);
+                                updateConfig.VersionCode);
                             if (!isNewestVersion)
                             {
                                 // Only a forced update starts straight away; otherwise
                                 // BoolNewestVersion is set to true, because isNewestVersion is
                                 // already known to be false here.
-                                if (lst.ForcedUpdate == true)
+                                if (updateConfig.ForcedUpdate == true)
                                 {
                                     UpdateHelp.Instance.StartUpdate(StartupManager.AppConfig);
                                 }
@@ -486,10 +486,10 @@ namespace BrilaTo.UI.MainWindows
         /// <summary>
         /// 页面对比跳转页面事件
         /// </summary>
-        /// <param name="obj"></param>
-        private void OnJumpToPage(Visual obj)
+        /// <param name="visual"></param>
+        private void OnJumpToPage(Visual visual)
         {
-            DesignerPage page = obj as DesignerPage;
+            DesignerPage page = visual as DesignerPage;
 
             //退出对比界面路由
             this.compareViewID = this.DocumentVM.PageControllerVM.SelectedPageVM.SwPage.Guid;

@@ -144,23 +144,23 @@ namespace BrilaTo.UserControls.PageList
             }
         }
 
-        private void UpdateSelectedObject(object obj)
+        private void UpdateSelectedObject(object item)
         {
             // Listeners run only when the item really changes, and they run before selectedItem is
             // updated, so a handler reading SelectedItem still sees the previous page.
             object lastSelectObj = selectedItem;
-            if (obj != lastSelectObj)
+            if (item != lastSelectObj)
             {
                 if (SelectionChanged != null)
                 {
-                    SelectionChanged(obj);
+                    SelectionChanged(item);
                 } 
-                selectedItem = obj;
+                selectedItem = item;
                 // In multi mode the ListBox selection is kept empty, so it is not written back
                 // here.
                 if (!this.IsMultiType)
                 {
-                    this.pagesContainer.SelectedItem = obj;
+                    this.pagesContainer.SelectedItem = item;
                 }
                 this.pagesContainer.ScrollIntoView(this.selectedItem);
             }
@@ -337,8 +337,7 @@ namespace BrilaTo.UserControls.PageList
             {
                 // topIndex is a running total of scroll deltas, not an item index, and it only
                 // acts as a "scrolled past the top" test in CheckShowCamera.
-                int newV = this.topIndex + (int)e.VerticalChange;
-                this.topIndex = newV;
+                this.topIndex += (int)e.VerticalChange;
                 this.CheckShowCamera();
             }
         }

@@ -742,7 +742,7 @@ namespace BrilaTo.UserControls.ToolBar
                     {
                         if (rdoGestureZoom.IsChecked == false)
                         {
-                            rdoGestureZoom.IsChecked = new bool?(true);
+                            rdoGestureZoom.IsChecked = true;
                         }
                         else
                         {
@@ -763,7 +763,7 @@ namespace BrilaTo.UserControls.ToolBar
                     {
                         if (rdoPreview.IsChecked == false)
                         {
-                            rdoPreview.IsChecked = new bool?(true);
+                            rdoPreview.IsChecked = true;
                         }
                         else
                         {
