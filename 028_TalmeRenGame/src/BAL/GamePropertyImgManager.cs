@@ -71,8 +71,8 @@ namespace TalmeRen.Game.BAL
 				{
 					// Each subdirectory of the type's cache folder is one template, and its
 					// settings live in its template.json.
-					var temp = Path.Combine(dir, "template.json");
-					var item = GameJsonToObject.Instance.ConvertConfigByGameType(temp, type);
+					var templatePath = Path.Combine(dir, "template.json");
+					var item = GameJsonToObject.Instance.ConvertConfigByGameType(templatePath, type);
 					if (item != null)
 					{
 						SWGamePropertyImg img = new SWGamePropertyImg();
@@ -103,8 +103,8 @@ namespace TalmeRen.Game.BAL
 				result = new List<SWGamePropertyImg>();
 				foreach (var dir in templateDirs)
 				{
-					var temp = Path.Combine(dir, "template.json");
-					var item = GameJsonToObject.Instance.ConvertConfigByGameType(temp, type);
+					var templatePath = Path.Combine(dir, "template.json");
+					var item = GameJsonToObject.Instance.ConvertConfigByGameType(templatePath, type);
 					if (item != null)
 					{
 						SWGamePropertyImg img = new SWGamePropertyImg();
@@ -161,8 +161,8 @@ namespace TalmeRen.Game.BAL
 				result = new List<SWGamePropertyImg>();
 				foreach (var dir in templateDirs)
 				{
-					var temp = Path.Combine(dir, "template.json");
-					var item = GameJsonToObject.Instance.ConvertConfigByGameType(temp, type);
+					var templatePath = Path.Combine(dir, "template.json");
+					var item = GameJsonToObject.Instance.ConvertConfigByGameType(templatePath, type);
 					if (item != null)
 					{
 						SWGamePropertyImg img = new SWGamePropertyImg();

@@ -99,7 +99,7 @@ namespace TalmeRen.Game.UI
                 return;
             }
 
-            var flag = false;
+            var isChanged = false;
             SWGameLevel level;
             // This index-to-level order must match the ComboBoxItem order in the XAML (初中, 小学,
             // 高中). The same mapping appears in CmbLevel_SelectionChanged and, reversed, in the
@@ -127,26 +127,26 @@ namespace TalmeRen.Game.UI
             {
                 // Values are compared by position in dictionary enumeration order, so the same
                 // texts in a different order count as a change.
-                for (var i = 0; i < Config.LstAnswers?.Count && !flag; i++)
+                for (var i = 0; i < Config.LstAnswers?.Count && !isChanged; i++)
                 {
                     if (!string.Equals(Config.LstAnswers[i], dicData.Values.ToArray()[i]))
                     {
-                        flag = true;
+                        isChanged = true;
                     }
                 }
-                for (var i = 0; i < Config.LstDisturb?.Count && !flag; i++)
+                for (var i = 0; i < Config.LstDisturb?.Count && !isChanged; i++)
                 {
                     if (!string.Equals(Config.LstDisturb[i], dicDisturb.Values.ToArray()[i]))
                     {
-                        flag = true;
+                        isChanged = true;
                     }
                 }
             }
             else
             {
-                flag = true;
+                isChanged = true;
             }
-            if (flag)
+            if (isChanged)
             {
                 // ConfigKeys is null for a new question or when paramGameEdit was another type.
                 // Existing dictionaries are cleared in place, so the object passed in as

@@ -60,34 +60,34 @@ namespace TalmeRen.Game.UI
             // A new game with nothing entered falls through to ClickOk without writing to Config.
             if (IsEdit || ctitles > 0)
             {
-                var flag = false;
+                var isChanged = false;
                 // Config.LstTitles and LstDisturb must be non-null here and below. Rows are
                 // compared by position, so reordering counts as a change. A new game always counts
                 // as changed.
                 if (IsEdit && Config.LstTitles.Count == titles.Length && Config.LstDisturb.Count == disturbs.Length)
                 {
-                    for (var i = 0; i < Config.LstTitles.Count && !flag; i++)
+                    for (var i = 0; i < Config.LstTitles.Count && !isChanged; i++)
                     {
                         if (!string.Equals(Config.LstTitles[i].StrContent, titles[i].Content) ||
                             !string.Equals(Config.LstTitles[i].StrAnswer, titles[i].Answer))
                         {
-                            flag = true;
+                            isChanged = true;
                         }
                     }
-                    for (var i = 0; i < Config.LstDisturb.Count && !flag; i++)
+                    for (var i = 0; i < Config.LstDisturb.Count && !isChanged; i++)
                     {
                         if (!string.Equals(Config.LstDisturb[i], disturbs[i].Content))
                         {
-                            flag = true;
+                            isChanged = true;
                         }
                     }
 
                 }
                 else
                 {
-                    flag = true;
+                    isChanged = true;
                 }
-                if (flag)
+                if (isChanged)
                 {
                     // Every non-IsEditItem row is saved, including pair rows whose content and
                     // answer are both blank.

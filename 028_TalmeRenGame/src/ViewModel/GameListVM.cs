@@ -277,11 +277,11 @@ namespace TalmeRen.Game.ViewModel
                 void StartDownloadThread()
                 {
 
-                    Thread temp = new Thread(IsoCallBack)
+                    Thread thread = new Thread(IsoCallBack)
                     {
                         IsBackground = true
                     };
-                    temp.Start();
+                    thread.Start();
 
                 }
 

@@ -89,11 +89,11 @@ namespace TalmeRen.Game.BAL.Helper
             cfg.TitleInfo.LstChildren.Clear();
             cfg.TitleInfo.LstChildren.AddRange(dataOld.TitleInfo.LstChildren);
             SWGameEdit edit = null;
-            WinGameEidtBase win1 = WinFactory.Instance.CreateWinInstance(SWGameType.Choice, cfg, true, owner, edit);
-            win1.ShowDialog();
+            WinGameEidtBase win = WinFactory.Instance.CreateWinInstance(SWGameType.Choice, cfg, true, owner, edit);
+            win.ShowDialog();
             // A cancelled edit returns (null, null); callers must treat that as "keep the current
             // game".
-            if (win1.Result != Entitys.WinEditCloseType.OK) { return (null, null); }
+            if (win.Result != Entitys.WinEditCloseType.OK) { return (null, null); }
             SWChoiceGameData data = GetGameDataByConfig(cfg) as SWChoiceGameData;
             data.GameRemainTime = CommonHelper.Instance.GetGameTime(data.Type, data.GameLevel);
             // The music on/off choice is not part of the config, so it is copied over to survive
@@ -116,9 +116,9 @@ namespace TalmeRen.Game.BAL.Helper
                 ucTimer.Margin = new Thickness(0, 0, 0, 0);
             }
             // Only the first player gets a score panel, so LstPlayer must hold at least one entry.
-            UserControls.UCScore u1 = LayoutFactory.Instance.ShowScoreView("LEFT", gameData.LstPlayer[0], canvas);
-            u1.VerticalAlignment = VerticalAlignment.Top;
-            u1.HorizontalAlignment = HorizontalAlignment.Left;
+            UserControls.UCScore ucScore = LayoutFactory.Instance.ShowScoreView("LEFT", gameData.LstPlayer[0], canvas);
+            ucScore.VerticalAlignment = VerticalAlignment.Top;
+            ucScore.HorizontalAlignment = HorizontalAlignment.Left;
         }
 
         /// <summary>

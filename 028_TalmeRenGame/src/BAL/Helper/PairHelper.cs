@@ -344,7 +344,7 @@ namespace TalmeRen.Game.BAL.Helper
 
             // The dialog edits the edit object in place, and the code below reads the result from
             // it.
-            var win = WinFactory.Instance.CreateWinInstance(SWGameType.Pair, config, true, owner, edit) as WinGameEidtBase;
+            var win = WinFactory.Instance.CreateWinInstance(SWGameType.Pair, config, true, owner, edit);
             if (win == null)
             {
                 // Null means nothing changed; this is also returned when the dialog is not closed

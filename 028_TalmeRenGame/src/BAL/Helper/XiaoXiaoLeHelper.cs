@@ -228,13 +228,13 @@ namespace TalmeRen.Game.BAL.Helper
                 timerConation.Margin = new Thickness();
             }
 
-            UCScore scoreConation = LayoutFactory.Instance.ShowScoreView("LEFT", gameData.LstPlayer[0], canvas);
-            scoreConation.VerticalAlignment = VerticalAlignment.Top;
-            scoreConation.HorizontalAlignment = HorizontalAlignment.Left;
+            UCScore scoreLeft = LayoutFactory.Instance.ShowScoreView("LEFT", gameData.LstPlayer[0], canvas);
+            scoreLeft.VerticalAlignment = VerticalAlignment.Top;
+            scoreLeft.HorizontalAlignment = HorizontalAlignment.Left;
 
-            UCScore scoreConation2 = LayoutFactory.Instance.ShowScoreView("RIGHT", gameData.LstPlayer[1], canvas);
-            scoreConation2.VerticalAlignment = VerticalAlignment.Top;
-            scoreConation2.HorizontalAlignment = HorizontalAlignment.Right;
+            UCScore scoreRight = LayoutFactory.Instance.ShowScoreView("RIGHT", gameData.LstPlayer[1], canvas);
+            scoreRight.VerticalAlignment = VerticalAlignment.Top;
+            scoreRight.HorizontalAlignment = HorizontalAlignment.Right;
 
         }
         /// <summary>
