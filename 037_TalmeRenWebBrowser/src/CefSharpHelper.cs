@@ -64,16 +64,16 @@ namespace TalmeRen.WebBrowser
       {
         try
         {
-          string path2 = args.Name.Split(new char[1] { ',' }, 2)[0] + ".dll";
-          string path = System.IO.Path.Combine(AppDomain.CurrentDomain.SetupInformation.ApplicationBase, "x86", path2);
-          return !System.IO.File.Exists(path) ? (System.Reflection.Assembly) null : System.Reflection.Assembly.LoadFile(path);
+          string dllName = args.Name.Split(new char[1] { ',' }, 2)[0] + ".dll";
+          string path = System.IO.Path.Combine(AppDomain.CurrentDomain.SetupInformation.ApplicationBase, "x86", dllName);
+          return !System.IO.File.Exists(path) ? null : System.Reflection.Assembly.LoadFile(path);
         }
         catch (Exception ex)
         {
           ShowMessageBox.ShowError(ex.ToString(), ex, "", "", "");
         }
       }
-      return (System.Reflection.Assembly) null;
+      return null;
     }
 
     public static void Shutdown()

@@ -11,7 +11,7 @@ namespace TalmeRen.WebBrowser
       EventHandler<string> boardByUrlEvent = this.AddToBoardByUrlEvent;
       if (boardByUrlEvent == null)
         return;
-      boardByUrlEvent((object) this, url);
+      boardByUrlEvent(this, url);
     }
 
     public event EventHandler<string> AddToBoardByPPTEvent;
@@ -21,7 +21,7 @@ namespace TalmeRen.WebBrowser
       EventHandler<string> boardByPptEvent = this.AddToBoardByPPTEvent;
       if (boardByPptEvent == null)
         return;
-      boardByPptEvent((object) this, url);
+      boardByPptEvent(this, url);
     }
 
     public event EventHandler<string> AddToBoardByStreamEvent;
@@ -31,7 +31,7 @@ namespace TalmeRen.WebBrowser
       EventHandler<string> boardByStreamEvent = this.AddToBoardByStreamEvent;
       if (boardByStreamEvent == null)
         return;
-      boardByStreamEvent((object) this, url);
+      boardByStreamEvent(this, url);
     }
 
     public event EventHandler<string> HomeworkCompareEvent;
@@ -41,7 +41,7 @@ namespace TalmeRen.WebBrowser
       EventHandler<string> homeworkCompareEvent = this.HomeworkCompareEvent;
       if (homeworkCompareEvent == null)
         return;
-      homeworkCompareEvent((object) this, data);
+      homeworkCompareEvent(this, data);
     }
 
     public void ScanCode(string ticket, string ckey)
@@ -55,7 +55,7 @@ namespace TalmeRen.WebBrowser
       EventHandler<string> boardForPoetryEvent = this.AddToBoardForPoetryEvent;
       if (boardForPoetryEvent == null)
         return;
-      boardForPoetryEvent((object) this, url);
+      boardForPoetryEvent(this, url);
     }
 
     public event EventHandler<string> PageEndEvent;
@@ -65,7 +65,7 @@ namespace TalmeRen.WebBrowser
       EventHandler<string> pageEndEvent = this.PageEndEvent;
       if (pageEndEvent == null)
         return;
-      pageEndEvent((object) this, url);
+      pageEndEvent(this, url);
     }
   }
 }

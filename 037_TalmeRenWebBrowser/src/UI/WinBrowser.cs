@@ -25,7 +25,7 @@ namespace TalmeRen.WebBrowser.UI
     private int timer_to_close_count;
     private const int timer_to_close_max = 59;
     private bool is_end_loaded;
-    private WeakReference wr = new WeakReference((object) null);
+    private WeakReference wr = new WeakReference(null);
 
     public CefSharp.Wpf.ChromiumWebBrowser Browser { get; set; }
 
@@ -42,7 +42,7 @@ namespace TalmeRen.WebBrowser.UI
       EventHandler<CommonEventArgs> startDownload = this.StartDownload;
       if (startDownload == null)
         return;
-      startDownload((object) this, new CommonEventArgs(args));
+      startDownload(this, new CommonEventArgs(args));
     }
 
     public event EventHandler<CommonEventArgs> DownloadError;
@@ -52,7 +52,7 @@ namespace TalmeRen.WebBrowser.UI
       EventHandler<CommonEventArgs> downloadError = this.DownloadError;
       if (downloadError == null)
         return;
-      downloadError((object) this, new CommonEventArgs((object) tips));
+      downloadError(this, new CommonEventArgs(tips));
     }
 
     public event EventHandler<CommonEventArgs> ImportFiles;
@@ -62,7 +62,7 @@ namespace TalmeRen.WebBrowser.UI
       EventHandler<CommonEventArgs> importFiles = this.ImportFiles;
       if (importFiles == null)
         return;
-      importFiles((object) this, new CommonEventArgs(args, name));
+      importFiles(this, new CommonEventArgs(args, name));
     }
 
     public event EventHandler<CommonEventArgs> ImportPPT;
@@ -72,7 +72,7 @@ namespace TalmeRen.WebBrowser.UI
       EventHandler<CommonEventArgs> importPpt = this.ImportPPT;
       if (importPpt == null)
         return;
-      importPpt((object) this, new CommonEventArgs(args));
+      importPpt(this, new CommonEventArgs(args));
     }
 
     public event EventHandler<DownloadEventArgs> DownloadFileAndInsertEvent;
@@ -86,7 +86,7 @@ namespace TalmeRen.WebBrowser.UI
       EventHandler<DownloadEventArgs> insertEvent = this.DownloadFileAndInsertEvent;
       if (insertEvent == null)
         return;
-      insertEvent((object) this, new DownloadEventArgs(url, fileName, saveDirectory, experimentData));
+      insertEvent(this, new DownloadEventArgs(url, fileName, saveDirectory, experimentData));
     }
 
     public event EventHandler<DownloadEventArgs> DownloadStreamAndInsertEvent;
@@ -96,7 +96,7 @@ namespace TalmeRen.WebBrowser.UI
       EventHandler<DownloadEventArgs> streamAndInsertEvent = this.DownloadStreamAndInsertEvent;
       if (streamAndInsertEvent == null)
         return;
-      streamAndInsertEvent((object) this, new DownloadEventArgs(url, "", saveDirectory, ""));
+      streamAndInsertEvent(this, new DownloadEventArgs(url, "", saveDirectory, ""));
     }
 
     public event EventHandler<string> PoetryIDRecivedEvent;
@@ -106,14 +106,14 @@ namespace TalmeRen.WebBrowser.UI
       EventHandler<string> poetryIdRecivedEvent = this.PoetryIDRecivedEvent;
       if (poetryIdRecivedEvent == null)
         return;
-      poetryIdRecivedEvent((object) this, id);
+      poetryIdRecivedEvent(this, id);
     }
 
     public TransformAnimation UcAnimation { get; set; }
 
     public WinBrowser(string url)
     {
-      FlashPlayerRegistryHelper.Instance.IsInstalled(FlashPlayerRegistryHelper.FlashPlayerTypeEnums.Any, (Version) null);
+      FlashPlayerRegistryHelper.Instance.IsInstalled(FlashPlayerRegistryHelper.FlashPlayerTypeEnums.Any, null);
       CefSharpHelper.Initialize();
       this.JSCallback = new JSObjectCallback();
       this.Url = url;
@@ -125,35 +125,35 @@ namespace TalmeRen.WebBrowser.UI
       try
       {
         this.RootGrid = new Grid();
-        this.Content = (object) this.RootGrid;
+        this.Content = this.RootGrid;
         this.Browser = new CefSharp.Wpf.ChromiumWebBrowser();
         this.Browser.Address = this.Url;
-        this.Browser.MenuHandler = (IContextMenuHandler) new MenuHandler();
-        this.Browser.DownloadHandler = (IDownloadHandler) new DownloadHandler();
+        this.Browser.MenuHandler = new MenuHandler();
+        this.Browser.DownloadHandler = new DownloadHandler();
         CefSharpSettings.LegacyJavascriptBindingEnabled = true;
-        this.Browser.RegisterJsObject("JSCallback", (object) this.JSCallback, new BindingOptions()
+        this.Browser.RegisterJsObject("JSCallback", this.JSCallback, new BindingOptions()
         {
           CamelCaseJavascriptNames = false
         });
         this.Browser.FrameLoadEnd += new EventHandler<FrameLoadEndEventArgs>(this.Browser_FrameLoadEnd);
-        this.Browser.LoadError += (EventHandler<LoadErrorEventArgs>) ((ss, ee) => { });
+        this.Browser.LoadError += (ss, ee) => { };
         if (this.is_start_timer_to_close)
           this.Start_timer_to_close();
         double? winBrowserWidth = this.GetWinBrowserWidth();
         double? winBrowserHeight = this.GetWinBrowserHeight();
         if (winBrowserWidth.HasValue && winBrowserHeight.HasValue)
         {
-          ((FrameworkElement) this.Browser).Width = winBrowserWidth.Value;
-          ((FrameworkElement) this.Browser).Height = winBrowserHeight.Value;
+          this.Browser.Width = winBrowserWidth.Value;
+          this.Browser.Height = winBrowserHeight.Value;
         }
-        Tuple<TransformGroup, double?, double?> transformGroup = this.GetTransformGroup(((FrameworkElement) this.Browser).Width, ((FrameworkElement) this.Browser).Height);
+        Tuple<TransformGroup, double?, double?> transformGroup = this.GetTransformGroup(this.Browser.Width, this.Browser.Height);
         if (transformGroup.Item1 != null)
-          ((FrameworkElement) this.Browser).LayoutTransform = (Transform) transformGroup.Item1;
-        this.RootGrid.Children.Add((UIElement) this.Browser);
+          this.Browser.LayoutTransform = transformGroup.Item1;
+        this.RootGrid.Children.Add(this.Browser);
         this.UcAnimation = new TransformAnimation();
-        ((FrameworkElement) this.UcAnimation).Width = 56.0;
-        ((FrameworkElement) this.UcAnimation).Height = 56.0;
-        this.RootGrid.Children.Add((UIElement) this.UcAnimation);
+        this.UcAnimation.Width = 56.0;
+        this.UcAnimation.Height = 56.0;
+        this.RootGrid.Children.Add(this.UcAnimation);
         this.UcAnimation.Play();
         this.Topmost = ScreenHelper.Instance.IsDoubleScreen;
       }
@@ -168,26 +168,26 @@ namespace TalmeRen.WebBrowser.UI
       try
       {
         this.Dispose_timer_to_close();
-        this.wr = new WeakReference((object) this);
+        this.wr = new WeakReference(this);
         this.timer_to_close = new Timer();
         this.timer_to_close.Interval = 500.0;
         this.timer_to_close_count = 0;
-        this.timer_to_close.Elapsed += (ElapsedEventHandler) ((ss, ee) =>
+        this.timer_to_close.Elapsed += (ss, ee) =>
         {
           WinBrowser target = this.wr.Target as WinBrowser;
-          if (59 <= this.timer_to_close_count)
+          if (timer_to_close_max <= this.timer_to_close_count)
           {
             if (this.timer_to_close != null)
             {
               target.timer_to_close.Stop();
               target.timer_to_close.Dispose();
-              target.timer_to_close = (Timer) null;
+              target.timer_to_close = null;
             }
-            WeakReference _wr = new WeakReference((object) this);
+            WeakReference _wr = new WeakReference(this);
             this.Dispatcher.Invoke(new Action(() => CloseWindowWithOfflineMsg(_wr.Target as WinBrowser)));
           }
           ++this.timer_to_close_count;
-        });
+        };
         this.timer_to_close.Start();
       }
       catch (Exception ex)
@@ -198,7 +198,7 @@ namespace TalmeRen.WebBrowser.UI
 
     private static void CloseWindowWithOfflineMsg(WinBrowser wb)
     {
-      ShowMessageBox.Show((Window) wb, "网络异常，请检查网络设置。");
+      ShowMessageBox.Show(wb, "网络异常，请检查网络设置。");
       wb.Close();
     }
 
@@ -210,7 +210,7 @@ namespace TalmeRen.WebBrowser.UI
           return;
         this.timer_to_close.Stop();
         this.timer_to_close.Dispose();
-        this.timer_to_close = (Timer) null;
+        this.timer_to_close = null;
       }
       catch (Exception ex)
       {
@@ -231,17 +231,17 @@ namespace TalmeRen.WebBrowser.UI
         double dpiRatio = ScreenHelper.GetDpiRatio();
         double height = this.Height;
         double width = this.Width;
-        System.Windows.Interop.WindowInteropHelper windowInteropHelper = new System.Windows.Interop.WindowInteropHelper((Window) this);
+        System.Windows.Interop.WindowInteropHelper windowInteropHelper = new System.Windows.Interop.WindowInteropHelper(this);
         if (this.Owner != null)
           windowInteropHelper = new System.Windows.Interop.WindowInteropHelper(this.Owner);
         System.Windows.Forms.Screen.FromHandle(windowInteropHelper.Handle);
-        double num1 = (double) System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height / dpiRatio;
-        double num2 = (double) System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width / dpiRatio;
-        if (num1 < height)
+        double workAreaHeight = (double) System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height / dpiRatio;
+        double workAreaWidth = (double) System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width / dpiRatio;
+        if (workAreaHeight < height)
         {
-          if (this.MinHeight > num1)
+          if (this.MinHeight > workAreaHeight)
             this.MinHeight = 640.0 / dpiRatio;
-          this.Height = num1;
+          this.Height = workAreaHeight;
         }
         else
         {
@@ -249,11 +249,11 @@ namespace TalmeRen.WebBrowser.UI
             this.MinHeight = 640.0 / dpiRatio;
           this.Height = height;
         }
-        if (num2 < width)
+        if (workAreaWidth < width)
         {
-          if (this.MinWidth > num2)
+          if (this.MinWidth > workAreaWidth)
             this.MinWidth = 1200.0 / dpiRatio;
-          this.Width = num2;
+          this.Width = workAreaWidth;
         }
         else
         {
@@ -263,8 +263,8 @@ namespace TalmeRen.WebBrowser.UI
         }
         this.TheScaleTransform.ScaleX = 1.0 / dpiRatio;
         this.TheScaleTransform.ScaleY = 1.0 / dpiRatio;
-        this.Left = (this.Owner != null ? this.Owner.Left : 0.0) + (num2 - this.Width) / 2.0;
-        this.Top = (this.Owner != null ? this.Owner.Top : 0.0) + (num1 - this.Height) / 2.0;
+        this.Left = (this.Owner != null ? this.Owner.Left : 0.0) + (workAreaWidth - this.Width) / 2.0;
+        this.Top = (this.Owner != null ? this.Owner.Top : 0.0) + (workAreaHeight - this.Height) / 2.0;
       }
       catch
       {
@@ -278,7 +278,7 @@ namespace TalmeRen.WebBrowser.UI
       if (e.HttpStatusCode == 0)
       {
         this.Dispose_timer_to_close();
-        WeakReference _wr = new WeakReference((object) this);
+        WeakReference _wr = new WeakReference(this);
         this.Dispatcher.Invoke(new Action(() => CloseWindowWithOfflineMsg(_wr.Target as WinBrowser)));
       }
       else
@@ -290,7 +290,7 @@ namespace TalmeRen.WebBrowser.UI
           {
             this.Browser.FrameLoadEnd -= new EventHandler<FrameLoadEndEventArgs>(this.Browser_FrameLoadEnd);
             this.UcAnimation.Stop();
-            this.RootGrid.Children.Remove((UIElement) this.UcAnimation);
+            this.RootGrid.Children.Remove(this.UcAnimation);
           }
           catch (Exception ex)
           {
@@ -312,7 +312,7 @@ namespace TalmeRen.WebBrowser.UI
 
     public virtual Tuple<TransformGroup, double?, double?> GetTransformGroup(double width, double height)
     {
-      return new Tuple<TransformGroup, double?, double?>((TransformGroup) null, new double?(), new double?());
+      return new Tuple<TransformGroup, double?, double?>(null, new double?(), new double?());
     }
   }
 }

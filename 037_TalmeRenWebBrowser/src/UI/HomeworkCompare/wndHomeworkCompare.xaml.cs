@@ -27,10 +27,10 @@ namespace TalmeRen.WebBrowser.UI.HomeworkCompare
             // then centred on the owner.
             this.Width = Height / 680 * 1000;
             this.Owner = w;
-            var lW = w.Left + w.Width * 0.5 - this.Width * 0.5;
-            var lH = w.Top + w.Height * 0.5 - this.Height * 0.5;
-            this.Left = lW;
-            this.Top = lH;
+            var left = w.Left + w.Width * 0.5 - this.Width * 0.5;
+            var top = w.Top + w.Height * 0.5 - this.Height * 0.5;
+            this.Left = left;
+            this.Top = top;
             JSCallback.HomeworkCompareEvent += HomeworkCompare;
         }
 

@@ -40,10 +40,10 @@ namespace TalmeRen.WebBrowser.UI.ResourceCenter
       this.Width = w.Width * 0.8;
       this.Height = w.Height * 0.8;
       this.Owner = w;
-      double num1 = w.Left + w.Width * 0.5 - this.Width * 0.5;
-      double num2 = w.Top + w.Height * 0.5 - this.Height * 0.5;
-      this.Left = num1;
-      this.Top = num2;
+      double left = w.Left + w.Width * 0.5 - this.Width * 0.5;
+      double top = w.Top + w.Height * 0.5 - this.Height * 0.5;
+      this.Left = left;
+      this.Top = top;
       this.is_start_timer_to_close = true;
     }
 
@@ -122,7 +122,7 @@ namespace TalmeRen.WebBrowser.UI.ResourceCenter
         }
         if (match.Value.StartsWith("&shiyanName="))
         {
-          string str = HttpUtility.UrlDecode(Encoding.Default.GetString(Convert.FromBase64String(match.Value.Replace("&shiyanName=", ""))));
+          string experimentName = HttpUtility.UrlDecode(Encoding.Default.GetString(Convert.FromBase64String(match.Value.Replace("&shiyanName=", ""))));
           downloadUrl = Regex.Replace(downloadUrl, pattern, "");
           if (url.Contains("/lab/chx/"))
             subject = "chx";
@@ -136,7 +136,7 @@ namespace TalmeRen.WebBrowser.UI.ResourceCenter
             subject = "gsw";
           else if (url.Contains("/lab/gwl/"))
             subject = "gwl";
-          experimentData = "#" + subject + "##" + str + "#";
+          experimentData = "#" + subject + "##" + experimentName + "#";
         }
       }
       return Tuple.Create<string, string, string>(downloadUrl, filename, experimentData);
@@ -145,7 +145,7 @@ namespace TalmeRen.WebBrowser.UI.ResourceCenter
     private void WinBrowser_PreviewTouchDown(object sender, TouchEventArgs e)
     {
       this.isTouchDown = true;
-      this.startPoint = e.GetTouchPoint((IInputElement) this).Position;
+      this.startPoint = e.GetTouchPoint(this).Position;
     }
 
     private void WinBrowser_PreviewMouseDown(object sender, MouseButtonEventArgs e)
@@ -157,16 +157,15 @@ namespace TalmeRen.WebBrowser.UI.ResourceCenter
     {
       if (!this.isTouchDown || this.currentMouse == null)
         return;
-      Point position = e.GetTouchPoint((IInputElement) this).Position;
-      double num1 = position.Y - this.startPoint.Y;
-      double num2 = Math.Abs(num1);
-      if (num2 < 5.0 || this.Width - position.X < 30.0)
+      Point position = e.GetTouchPoint(this).Position;
+      double deltaY = position.Y - this.startPoint.Y;
+      if (Math.Abs(deltaY) < 5.0 || this.Width - position.X < 30.0)
         return;
       this.startPoint = position;
-      MouseWheelEventArgs mouseWheelEventArgs = new MouseWheelEventArgs(this.currentMouse, e.Timestamp, (int) num1 * 3);
+      MouseWheelEventArgs mouseWheelEventArgs = new MouseWheelEventArgs(this.currentMouse, e.Timestamp, (int) deltaY * 3);
       mouseWheelEventArgs.RoutedEvent = UIElement.MouseWheelEvent;
-      mouseWheelEventArgs.Source = (object) this.Browser;
-      ((UIElement) this.Browser).RaiseEvent((RoutedEventArgs) mouseWheelEventArgs);
+      mouseWheelEventArgs.Source = this.Browser;
+      this.Browser.RaiseEvent(mouseWheelEventArgs);
     }
 
     private void WinBrowser_TouchUp(object sender, TouchEventArgs e)
@@ -178,19 +177,19 @@ namespace TalmeRen.WebBrowser.UI.ResourceCenter
       double width,
       double height)
     {
-      double num1 = 1500.0;
-      double num2 = 792.0;
+      double baseWidth = 1500.0;
+      double baseHeight = 792.0;
       return new Tuple<TransformGroup, double?, double?>(new TransformGroup()
       {
-        Children = new TransformCollection((System.Collections.Generic.IEnumerable<Transform>) new Transform[1]
+        Children = new TransformCollection(new Transform[1]
         {
-          (Transform) new ScaleTransform()
+          new ScaleTransform()
           {
-            ScaleX = (this.Width / num1),
-            ScaleY = (this.Height / num2)
+            ScaleX = (this.Width / baseWidth),
+            ScaleY = (this.Height / baseHeight)
           }
         })
-      }, new double?(num1), new double?(num2));
+      }, new double?(baseWidth), new double?(baseHeight));
     }
   }
 }
