@@ -26,8 +26,7 @@ namespace CyraVo.Converters
 
             ExecutionState state;
             // The value is parsed from its text, so a state name held as a string also converts.
-            bool b = Enum.TryParse(value.ToString(), out state);//尝试获取当前的状态
-            if (!b)
+            if (!Enum.TryParse(value.ToString(), out state))//尝试获取当前的状态
                 return Visibility.Collapsed;
 
             return HandleStateChange(strParam, state);

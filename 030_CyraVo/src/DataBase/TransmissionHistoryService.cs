@@ -237,9 +237,9 @@ namespace CyraVo.DataBase
         /// <returns></returns>
         public bool AddOrUpdateRecord(string taskId, string bucketName, string objectKey, string localFileName, string state, string userId, string taskName)
         {
-            var strSql0 = string.Format("select * from LessonRecorder where TaskId='{0}'", EscapeSql(taskId));
+            var selectSql = string.Format("select * from LessonRecorder where TaskId='{0}'", EscapeSql(taskId));
 
-            var dataReader = AccessDBHelper.Instance.ExecuteReader(strSql0, ConnString);
+            var dataReader = AccessDBHelper.Instance.ExecuteReader(selectSql, ConnString);
             // A null reader is treated as failure and nothing is inserted.
             if (dataReader == null)
             {
@@ -252,8 +252,7 @@ namespace CyraVo.DataBase
                 if (dataReader.HasRows)
                 {
                     ///更新数据
-                    rtn = UpdateRecord(taskId, state);
-                    return rtn;
+                    return UpdateRecord(taskId, state);
 
                 }
                 ///写入数据

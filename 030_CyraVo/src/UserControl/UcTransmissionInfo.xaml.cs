@@ -83,10 +83,10 @@ namespace CyraVo.UserControl
                 // count leaves the target unchanged.
                 if (values.Length != 2)
                     return Binding.DoNothing;
-                object obj1 = values[0];
-                if (!(obj1 is bool))
+                object isUploadTaskValue = values[0];
+                if (!(isUploadTaskValue is bool))
                     return Binding.DoNothing;
-                bool isUploadTask = (bool)obj1;
+                bool isUploadTask = (bool)isUploadTaskValue;
                 // Only download names are shortened; upload names are shown exactly as bound.
                 if (!isUploadTask)
                 {
