@@ -1382,9 +1382,9 @@ namespace TalmeRen.Cloud
                 // is reported as failed with empty ID and file code, even though the server may
                 // have added the item.
                 string id = ob["id"].ToString();
-                string fileCode1 = ob["fileCode"].ToString();
+                string returnedFileCode = ob["fileCode"].ToString();
                 var isSuceed = WebHelper.Instance.statusCode == HttpStatusCode.OK;
-                return new SWStatusMessage { Result = isSuceed, ID = id, FileCode = fileCode1, StrMsg = result };
+                return new SWStatusMessage { Result = isSuceed, ID = id, FileCode = returnedFileCode, StrMsg = result };
 
             }
             catch (Exception ex)
@@ -1970,8 +1970,7 @@ namespace TalmeRen.Cloud
         {
             var dicHeaders = new Dictionary<string, string>();
             dicHeaders.Add("ticket", HttpUtility.UrlEncode(this.swUserInfo.StrTicket));
-            var result = WebHelper.Instance.GetServerResult(dicHeaders, apiUrl, "GET", 20000);
-            return result;
+            return WebHelper.Instance.GetServerResult(dicHeaders, apiUrl, "GET", 20000);
         }
 
         public string DownloadPptFile(string url)
@@ -2103,13 +2102,13 @@ namespace TalmeRen.Cloud
                 return 0;
             }
             // The name must split into exactly two parts on spaces. A title containing its own
-            // space makes temp.Length greater than 2 and the result 0.
-            var temp = taskName.Split(' ');
-            if (temp.Length != 2)
+            // space makes nameParts.Length greater than 2 and the result 0.
+            var nameParts = taskName.Split(' ');
+            if (nameParts.Length != 2)
             {
                 return 0;
             }
-            var time = temp[1].Split('-');
+            var time = nameParts[1].Split('-');
             if (time.Length != 2)
             {
                 return 0;
@@ -2142,8 +2141,7 @@ namespace TalmeRen.Cloud
                 dictionaryHead.Add("ticket", strTicket);
 
                 string result = WebHelper.Instance.GetServerJson(getSubjectListUrl, dictionaryHead, 6000);
-                var response = JsonConvert.DeserializeObject<List<SWSubject>>(result);
-                return response;
+                return JsonConvert.DeserializeObject<List<SWSubject>>(result);
 
             }
             catch (Exception ex)
@@ -2165,8 +2163,7 @@ namespace TalmeRen.Cloud
                 dictionaryHead.Add("ticket", strTicket);
 
                 string result = WebHelper.Instance.GetServerJson(getGradeUrl, dictionaryHead, 6000);
-                var response = JsonConvert.DeserializeObject<List<SWGradeInfo>>(result);
-                return response;
+                return JsonConvert.DeserializeObject<List<SWGradeInfo>>(result);
 
             }
             catch (Exception ex)
@@ -2189,8 +2186,7 @@ namespace TalmeRen.Cloud
                 dictionaryHead.Add("ticket", strTicket);
 
                 string result = WebHelper.Instance.GetServerJson(getUserAssessmentUrl, dictionaryHead, 6000);
-                var response = JsonConvert.DeserializeObject<List<SWUserAssessment>>(result);
-                return response;
+                return JsonConvert.DeserializeObject<List<SWUserAssessment>>(result);
             }
             catch (Exception ex)
             {
@@ -2211,8 +2207,7 @@ namespace TalmeRen.Cloud
                 dictionaryHead.Add("ticket", strTicket);
 
                 string result = WebHelper.Instance.GetServerJson(getUserInfoUrl, dictionaryHead, 6000);
-                var response = JsonConvert.DeserializeObject<SWUserInfo>(result);
-                return response;
+                return JsonConvert.DeserializeObject<SWUserInfo>(result);
             }
             catch (Exception ex)
             {
@@ -2233,8 +2228,7 @@ namespace TalmeRen.Cloud
                 dictionaryHead.Add("ticket", strTicket);
 
                 string result = WebHelper.Instance.GetServerJson(getUserInfoUrl, dictionaryHead, 6000);
-                var response = JsonConvert.DeserializeObject<SWUserInfo>(result);
-                return response;
+                return JsonConvert.DeserializeObject<SWUserInfo>(result);
             }
             catch (Exception ex)
             {

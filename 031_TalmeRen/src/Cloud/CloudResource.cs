@@ -136,20 +136,20 @@ namespace TalmeRen.Cloud
                 {
                     if (LibPlatformHome != null)
                     {
-                        string picres = ProcessHelper.Instance.GetProId();
-                        string res = "";
-                        if (!string.IsNullOrEmpty(picres))
+                        string progId = ProcessHelper.Instance.GetProId();
+                        string browserPath = "";
+                        if (!string.IsNullOrEmpty(progId))
                         {
-                            res = ProcessHelper.Instance.GetBrowserPath(picres);
+                            browserPath = ProcessHelper.Instance.GetBrowserPath(progId);
                         }
                         //如果都未取到浏览器信息就默认打开
-                        if (string.IsNullOrEmpty(picres) && string.IsNullOrEmpty(res))
+                        if (string.IsNullOrEmpty(progId) && string.IsNullOrEmpty(browserPath))
                         {
                             System.Diagnostics.Process.Start(LibPlatformHome);
                         }
                         else
                         {
-                            System.Diagnostics.Process.Start(res, LibPlatformHome);
+                            System.Diagnostics.Process.Start(browserPath, LibPlatformHome);
 
                         }
                     }

@@ -112,8 +112,8 @@ namespace TalmeRen.Cloud.AliYun
                     // 如果源类型是cache-control、expires，目标类型未设置，会导致原类型被丢弃。 可以通过NewObjectMetadata单独设置目标类型。
                     NewObjectMetadata = null,
                 };
-                var result2 = _ossClient.CopyObject(request);
-                result = result2.HttpStatusCode == System.Net.HttpStatusCode.OK;
+                var copyResult = _ossClient.CopyObject(request);
+                result = copyResult.HttpStatusCode == System.Net.HttpStatusCode.OK;
             }
             catch (OssException)
             {

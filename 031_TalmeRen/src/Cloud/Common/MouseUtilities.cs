@@ -51,7 +51,7 @@ namespace TalmeRen.Cloud.Common
             GetCursorPos(ref mouse);
 
             // Using PointFromScreen instead of ScreenToClient
-            return relativeTo.PointFromScreen(new Point((double)mouse.X, (double)mouse.Y));
+            return relativeTo.PointFromScreen(new Point(mouse.X, mouse.Y));
         }
     }
 }

@@ -20,14 +20,14 @@ namespace TalmeRen.Cloud.Converters
         {
             if (values.Length > 1)
             {
-                var ArrayAll = values[0];
-                var ArrayFileId = values[1];
+                var allFiles = values[0];
+                var fileIdValue = values[1];
 
-                if (ArrayAll is List<SWCloudFile> && ArrayFileId != null)
+                if (allFiles is List<SWCloudFile> && fileIdValue != null)
                 {
-                    List<SWCloudFile> List_CloudFile = (List<SWCloudFile>)ArrayAll;
+                    List<SWCloudFile> List_CloudFile = (List<SWCloudFile>)allFiles;
 
-                    string StrFileId = ArrayFileId.ToString();
+                    string StrFileId = fileIdValue.ToString();
 
 
                     // An unknown id makes FirstOrDefault return null and IndexOf return -1; -1 % 2
@@ -49,11 +49,11 @@ namespace TalmeRen.Cloud.Converters
                         return Brushes.Transparent;
                     }
                 }
-                else if (ArrayAll is List<SWWebCloudFile> && ArrayFileId != null)
+                else if (allFiles is List<SWWebCloudFile> && fileIdValue != null)
                 {
-                    List<SWWebCloudFile> List_CloudFile = (List<SWWebCloudFile>)ArrayAll;
+                    List<SWWebCloudFile> List_CloudFile = (List<SWWebCloudFile>)allFiles;
 
-                    string StrFileId = ArrayFileId.ToString();
+                    string StrFileId = fileIdValue.ToString();
 
 
                     var index = List_CloudFile.IndexOf(List_CloudFile.FirstOrDefault(item => item.Id == StrFileId));

@@ -105,8 +105,7 @@ namespace TalmeRen.UserControls.GarravikCloud
         /// </summary>
         private void TextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            object obj = this.DataContext;
-            RegisterLoginViewModel _ViewModel = obj as RegisterLoginViewModel;
+            RegisterLoginViewModel _ViewModel = this.DataContext as RegisterLoginViewModel;
 
             if (_ViewModel != null)
             {
