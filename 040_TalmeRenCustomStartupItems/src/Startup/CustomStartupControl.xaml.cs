@@ -212,10 +212,10 @@ namespace TalmeRen.CustomStartupItems.Startup
         {
             // Keeps the last path segment. A name longer than 6 characters becomes its first 5
             // plus "...", so "notepad.exe" becomes "notep...".
-            var dress = filePath.Split('\\');
-            if (dress.Length > 0)
+            var segments = filePath.Split('\\');
+            if (segments.Length > 0)
             {
-                var name = dress[dress.Length - 1];
+                var name = segments[segments.Length - 1];
                 if (name.Length <= 6) return name;
                 return name.Substring(0, 5) + "...";
             }

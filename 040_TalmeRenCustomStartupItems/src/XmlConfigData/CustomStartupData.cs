@@ -24,7 +24,7 @@ namespace TalmeRen.CustomStartupItems.XmlConfigData
         /// <returns></returns>
         public static CustomStartupData LoadCustomStartupData(string path)
         {
-            var xmlInstallDoc_OEM = new XmlDocument();
+            var xmlDoc = new XmlDocument();
             if (!File.Exists(path))
             {
                 // A missing file returns null, just as a file that fails to parse does. Callers
@@ -34,17 +34,17 @@ namespace TalmeRen.CustomStartupItems.XmlConfigData
 
             try
             {
-                xmlInstallDoc_OEM.Load(path);
-                var strWriter_Test = new StringWriter();
-                var xmlWriter_Test = new XmlTextWriter(strWriter_Test);
-                xmlInstallDoc_OEM.WriteTo(xmlWriter_Test);
+                xmlDoc.Load(path);
+                var stringWriter = new StringWriter();
+                var xmlWriter = new XmlTextWriter(stringWriter);
+                xmlDoc.WriteTo(xmlWriter);
                 // The document is loaded, then written back to a string before it is deserialized.
                 // Any load or deserialize failure ends in the catch and returns null.
-                var cutsomData= XmlHelper.DESerializer<CustomStartupData>(strWriter_Test.ToString());
+                var customData= XmlHelper.DESerializer<CustomStartupData>(stringWriter.ToString());
                 // The path is set after deserialization, so a later save with no argument writes
                 // back to the file this was loaded from.
-                cutsomData.CustomStartupDataFilePath = path;
-                return cutsomData;
+                customData.CustomStartupDataFilePath = path;
+                return customData;
             }
             catch (Exception ex)
             {
