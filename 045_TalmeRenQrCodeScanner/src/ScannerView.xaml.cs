@@ -29,7 +29,7 @@ public partial class ScannerView : UserControl
 
     private void ScanQrCode(object sender, EventArgs e)
     {
-        var getstaprint = new Point();
+        var sourcePoint = new Point();
         var QrCodeImageWidth = QrCodeImage.Width;
         var QrCodeImageHeight = QrCodeImage.Height;
         // PointToScreen returns physical screen pixels, so the origin is not multiplied by the
@@ -37,8 +37,8 @@ public partial class ScannerView : UserControl
         System.Windows.Point QrCodeImagepoint = QrCodeImage.PointToScreen(new System.Windows.Point(0, 0));
 
         _ = GetScreenScaleRatio();
-        var screenHideen = new Getrelsize();
-        Size screensize = screenHideen.Getsize();
+        var relSize = new Getrelsize();
+        Size screensize = relSize.Getsize();
 
         //缩放比
         var ratio = GetScreenScaleRatio();
@@ -47,12 +47,12 @@ public partial class ScannerView : UserControl
         using var getscreenimg =
             new Bitmap((int)(QrCodeImageWidth * ratio), (int)(QrCodeImageHeight * ratio)); //实际抓到的画面
         using Graphics mygraphics = Graphics.FromImage(getscreenimg);
-        getstaprint.X = (int)QrCodeImagepoint.X;
-        getstaprint.Y = (int)QrCodeImagepoint.Y;
+        sourcePoint.X = (int)QrCodeImagepoint.X;
+        sourcePoint.Y = (int)QrCodeImagepoint.Y;
 
         try
         {
-            mygraphics.CopyFromScreen(getstaprint, new Point(0, 0), new Size(
+            mygraphics.CopyFromScreen(sourcePoint, new Point(0, 0), new Size(
                 (int)(QrCodeImageWidth * ratio), (int)(QrCodeImage.Height * ratio)));
         }
         catch (Exception)
