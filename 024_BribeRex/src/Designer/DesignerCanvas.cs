@@ -176,8 +176,8 @@ namespace BribeRex.Designer
                 {
                     // The part of the name after the type prefix is read as the number. This
                     // assumes every name of this type starts with the type name.
-                    var val = o.SwElement.StrItemName.Substring(typeName.Length);
-                    result = Math.Max(result, val.ToInt32());
+                    var suffix = o.SwElement.StrItemName.Substring(typeName.Length);
+                    result = Math.Max(result, suffix.ToInt32());
                 }
             }
             
@@ -632,36 +632,36 @@ namespace BribeRex.Designer
                 // matching "new" values are filled in when the gesture completes.
                 foreach (var member in lstMembers)
                 {
-                    DesignerItem member2 = member as DesignerItem;
-                    if (member2 is PenStrokeItem)
+                    DesignerItem memberItem = member as DesignerItem;
+                    if (memberItem is PenStrokeItem)
                     {
                         // Moving or resizing a stroke rewrites its points. The point list is saved
                         // as JSON so undo can restore the exact stroke.
                         historyParams.Add(new SWStrokeBoundsOperaterParam()
                         {
-                            ID = member2.ID,
-                            Type = member2.SwElement.SwElementType,
-                            OldX = member2.SwElement.DblX,
-                            OldY = member2.SwElement.DblY,
-                            OldWidth = member2.SwElement.DblWidth,
-                            OldHeight = member2.SwElement.DblHeight,
-                            OldRotate = member2.SwElement.DblRotate,
-                            OldStylusPoints = JsonHelper.ToJson((member2.SwElement as SWStroke).StylusPoints)
+                            ID = memberItem.ID,
+                            Type = memberItem.SwElement.SwElementType,
+                            OldX = memberItem.SwElement.DblX,
+                            OldY = memberItem.SwElement.DblY,
+                            OldWidth = memberItem.SwElement.DblWidth,
+                            OldHeight = memberItem.SwElement.DblHeight,
+                            OldRotate = memberItem.SwElement.DblRotate,
+                            OldStylusPoints = JsonHelper.ToJson((memberItem.SwElement as SWStroke).StylusPoints)
                         });
                     }
-                    else if (!(member2 is LineSegmentItem))
+                    else if (!(memberItem is LineSegmentItem))
                     {
                         historyParams.Add(new MoveResizeRotateOperaterParam()
                         {
 
-                            ID = member2.ID,
-                            Type = member2.SwElement.SwElementType,
+                            ID = memberItem.ID,
+                            Type = memberItem.SwElement.SwElementType,
                             Action = SWOperationAction.MoveResizeRotate,
-                            DblLocationXOld = member2.SwElement.DblX,
-                            DblLocationYOld = member2.SwElement.DblY,
-                            DblWidthOld = member2.SwElement.DblWidth,
-                            DblHeightOld = member2.SwElement.DblHeight,
-                            RotateAngelOld = member2.SwElement.DblRotate
+                            DblLocationXOld = memberItem.SwElement.DblX,
+                            DblLocationYOld = memberItem.SwElement.DblY,
+                            DblWidthOld = memberItem.SwElement.DblWidth,
+                            DblHeightOld = memberItem.SwElement.DblHeight,
+                            RotateAngelOld = memberItem.SwElement.DblRotate
                         });
                     }
                 }
@@ -785,56 +785,56 @@ namespace BribeRex.Designer
                             var members = SelectionService.GetGroupMembers(item);
                             foreach (var member in members)
                             {
-                                DesignerItem member2 = member as DesignerItem;
-                                member2.IsHoldOnPressed = false;
-                                if (member2 is PenStrokeItem)
+                                DesignerItem memberItem = member as DesignerItem;
+                                memberItem.IsHoldOnPressed = false;
+                                if (memberItem is PenStrokeItem)
                                 {
                                     // New values are matched to the old ones by member ID. A
                                     // member with no captured entry is skipped.
-                                    SWStrokeBoundsOperaterParam optParm = historyParams.FirstOrDefault(p => p.ID.Equals(member2.ID)) as SWStrokeBoundsOperaterParam;
+                                    SWStrokeBoundsOperaterParam optParm = historyParams.FirstOrDefault(p => p.ID.Equals(memberItem.ID)) as SWStrokeBoundsOperaterParam;
                                     if (optParm != null)
                                     {
-                                        optParm.NewX = member2.SwElement.DblX;
-                                        optParm.NewY = member2.SwElement.DblY;
-                                        optParm.NewWidth = member2.SwElement.DblWidth;
-                                        optParm.NewHeight = member2.SwElement.DblHeight;
-                                        optParm.NewRotate = member2.SwElement.DblRotate;
-                                        optParm.NewStylusPoints = JsonHelper.ToJson((member2.SwElement as SWStroke).StylusPoints);
+                                        optParm.NewX = memberItem.SwElement.DblX;
+                                        optParm.NewY = memberItem.SwElement.DblY;
+                                        optParm.NewWidth = memberItem.SwElement.DblWidth;
+                                        optParm.NewHeight = memberItem.SwElement.DblHeight;
+                                        optParm.NewRotate = memberItem.SwElement.DblRotate;
+                                        optParm.NewStylusPoints = JsonHelper.ToJson((memberItem.SwElement as SWStroke).StylusPoints);
                                     }
                                 }
-                                else if (!(member2 is LineSegmentItem))
+                                else if (!(memberItem is LineSegmentItem))
                                 {
-                                    MoveResizeRotateOperaterParam optParm = historyParams.FirstOrDefault(p => p.ID.Equals(member2.ID)) as MoveResizeRotateOperaterParam;
+                                    MoveResizeRotateOperaterParam optParm = historyParams.FirstOrDefault(p => p.ID.Equals(memberItem.ID)) as MoveResizeRotateOperaterParam;
                                     if (optParm != null)
                                     {
-                                        optParm.DblLocationXNew = member2.SwElement.DblX;
-                                        optParm.DblLocationYNew = member2.SwElement.DblY;
-                                        optParm.DblWidthNew = member2.SwElement.DblWidth;
-                                        optParm.DblHeightNew = member2.SwElement.DblHeight;
-                                        optParm.RotateAngelNew = member2.SwElement.DblRotate;
+                                        optParm.DblLocationXNew = memberItem.SwElement.DblX;
+                                        optParm.DblLocationYNew = memberItem.SwElement.DblY;
+                                        optParm.DblWidthNew = memberItem.SwElement.DblWidth;
+                                        optParm.DblHeightNew = memberItem.SwElement.DblHeight;
+                                        optParm.RotateAngelNew = memberItem.SwElement.DblRotate;
                                         // IsMoved is read before and after OnDragCompleted so undo
                                         // can restore the flag that the drag handler may change.
-                                        optParm.IsMovedOld = member2.SwElement.IsMoved;
+                                        optParm.IsMovedOld = memberItem.SwElement.IsMoved;
                                         if (optParm.IsMoved)
                                         {
-                                            member2.OnDragCompleted();
+                                            memberItem.OnDragCompleted();
                                         }
-                                        optParm.IsMovedNew = member2.SwElement.IsMoved;
+                                        optParm.IsMovedNew = memberItem.SwElement.IsMoved;
                                     }
                                 }
                                 // A member marked as dragged to another window is handed off to
                                 // the second screen, and its flag is reset so the hand-off happens
                                 // once.
-                                if (member2.IsDragToOtherWindows != 0)
+                                if (memberItem.IsDragToOtherWindows != 0)
                                 {
-                                    ScreenHelper.Instance.ThrowMinorScreen?.Invoke(member2);
-                                    member2.IsHoldOnPressed = false;
-                                    member2.IsDragToOtherWindows = 0;
+                                    ScreenHelper.Instance.ThrowMinorScreen?.Invoke(memberItem);
+                                    memberItem.IsHoldOnPressed = false;
+                                    memberItem.IsDragToOtherWindows = 0;
                                     isThrowMinor = true;
                                 }
                                 else
                                 {
-                                    member2.IsHoldOnPressed = false;
+                                    memberItem.IsHoldOnPressed = false;
                                 }
                             }
 

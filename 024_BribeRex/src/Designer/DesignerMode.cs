@@ -305,12 +305,12 @@ namespace BribeRex.Designer
                 {
                     // The pen size comes from the toolbar as a decimal-like value and is cast to
                     // double for the canvas.
-                    inkPanel.Children.Add(penAndEraserCanvas = new PenAndEraserCanvas((double)ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize, ServiceRegistry.DocumentVM.ToolBarVM.PenColor, type));
+                    inkPanel.Children.Add(penAndEraserCanvas = new PenAndEraserCanvas(ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize, ServiceRegistry.DocumentVM.ToolBarVM.PenColor, type));
                     InitPenAndEraserCanvasEvent();
                 }
                 else
                 {
-                    inkPanel.Children.Add(penCanvas = new PenCanvas((double)ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize, ServiceRegistry.DocumentVM.ToolBarVM.PenColor, type));
+                    inkPanel.Children.Add(penCanvas = new PenCanvas(ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize, ServiceRegistry.DocumentVM.ToolBarVM.PenColor, type));
                     InitPenCanvasEvent();
                 }
             }
@@ -369,7 +369,7 @@ namespace BribeRex.Designer
                 var imageWpfSource = brush.ImageSource;
                 inkPanel.IsHitTestVisible = true;
                 // Texture strokes use the object-size scale, so a toolbar size of 16 draws at 63.
-                inkPanel.Children.Add(penCanvas = new PenCanvas(GetObjectPenSize((double)ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize), ServiceRegistry.DocumentVM.ToolBarVM.PenColor, SWOperationType.TexturePen,
+                inkPanel.Children.Add(penCanvas = new PenCanvas(GetObjectPenSize(ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize), ServiceRegistry.DocumentVM.ToolBarVM.PenColor, SWOperationType.TexturePen,
                     ServiceRegistry.DocumentVM.ToolBarVM.TexturePenFile, imageWpfSource));
                 InitPenCanvasEvent();
             }
@@ -390,7 +390,7 @@ namespace BribeRex.Designer
                 var imageWpfSource = brush.ImageSource;
                 inkPanel.IsHitTestVisible = true;
                 // Image-pen strokes use the same object-size scale as texture strokes.
-                inkPanel.Children.Add(penCanvas = new PenCanvas(GetObjectPenSize((double)ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize), ServiceRegistry.DocumentVM.ToolBarVM.PenColor, SWOperationType.ImagePen,
+                inkPanel.Children.Add(penCanvas = new PenCanvas(GetObjectPenSize(ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize), ServiceRegistry.DocumentVM.ToolBarVM.PenColor, SWOperationType.ImagePen,
                     ServiceRegistry.DocumentVM.ToolBarVM.ImagePenFile, imageWpfSource));
                 InitPenCanvasEvent();
             }
@@ -1033,7 +1033,7 @@ namespace BribeRex.Designer
         private void OnShapeRecognition()
         {
             Release(true);
-            shapeRecognitionCanvas = new ShapeRecognitionCanvas(GetShapeRecognitionPenSize((double)ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize), ServiceRegistry.DocumentVM.ToolBarVM.PenColor);
+            shapeRecognitionCanvas = new ShapeRecognitionCanvas(GetShapeRecognitionPenSize(ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize), ServiceRegistry.DocumentVM.ToolBarVM.PenColor);
             inkPanel.IsHitTestVisible = true;
             inkPanel.Children.Add(shapeRecognitionCanvas);
             // Shape recognition shares the pen writing start and end handlers so the document sees
@@ -1046,7 +1046,7 @@ namespace BribeRex.Designer
         private void OnShapeRecognitionControl()
         {
             Release(true);
-            shapeRecognitionCanvas = new ShapeRecognitionCanvas(GetShapeRecognitionPenSize((double)ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize), ServiceRegistry.DocumentVM.ToolBarVM.PenColor);
+            shapeRecognitionCanvas = new ShapeRecognitionCanvas(GetShapeRecognitionPenSize(ServiceRegistry.DocumentVM.ToolBarVM.DblPenSize), ServiceRegistry.DocumentVM.ToolBarVM.PenColor);
             inkPanel.IsHitTestVisible = true;
             inkPanel.Children.Add(shapeRecognitionCanvas);
             shapeRecognitionCanvas.WritingVerified += PenCanvas_WritingVerified;

@@ -533,7 +533,7 @@ namespace BribeRex.Designer
         /// </summary>
         private bool? IsShow3DMenu()
         {
-            var flag = true;
+            var showTo3D = true;
             var charts = ServiceRegistry.Selection.OfType<ChartItem>().ToList();
             if(charts.Count <= 0)
             {
@@ -555,18 +555,18 @@ namespace BribeRex.Designer
             {
                 if(first)
                 {
-                    flag = false;
+                    showTo3D = false;
                 }
                 else
                 {
-                    flag = true;
+                    showTo3D = true;
                 }
             }
             else
             {
-                flag = true;
+                showTo3D = true;
             }
-            return flag;
+            return showTo3D;
         }
 
         private void SetClearAnimationMenu()
@@ -1643,8 +1643,8 @@ namespace BribeRex.Designer
                 // Adds "-副本" before the extension and checks again until the name is unique.
                 // Example: "a.mp3" becomes "a-副本.mp3", then "a-副本-副本.mp3".
                 int i = name.LastIndexOf(".");
-                string str = name.Substring(i, name.Length - i);
-                name = name.Replace(str, "") + "-副本" + str;
+                string extension = name.Substring(i, name.Length - i);
+                name = name.Replace(extension, "") + "-副本" + extension;
                 return GetMusicFileName(lstName, name);
             }
             else

@@ -228,12 +228,12 @@ namespace BribeRex.Designer
             }
             else
             {
-                var oldparam2 = this.historyParams.FirstOrDefault(p => p.ID.Equals(item.ID)) as MoveResizeRotateOperaterParam;
-                oldparam2.DblLocationXNew = item.SwElement.DblX;
-                oldparam2.DblLocationYNew = item.SwElement.DblY;
-                oldparam2.DblWidthNew = item.SwElement.DblWidth;
-                oldparam2.DblHeightNew = item.SwElement.DblHeight;
-                oldparam2.RotateAngelNew = item.SwElement.DblRotate;
+                var moveParam = this.historyParams.FirstOrDefault(p => p.ID.Equals(item.ID)) as MoveResizeRotateOperaterParam;
+                moveParam.DblLocationXNew = item.SwElement.DblX;
+                moveParam.DblLocationYNew = item.SwElement.DblY;
+                moveParam.DblWidthNew = item.SwElement.DblWidth;
+                moveParam.DblHeightNew = item.SwElement.DblHeight;
+                moveParam.RotateAngelNew = item.SwElement.DblRotate;
             }
         }
 

@@ -74,19 +74,19 @@ namespace BribeRex.Designer.Adorners
             if (startPoint.HasValue && endPoint.HasValue)
             {
                 Rect rubberBand = new Rect(startPoint.Value, endPoint.Value);
-                List<DesignerItem> list = null;
+                List<DesignerItem> topLevelItems = null;
                 if(StartupManager.Instance.Mode == Enumerates.AppStartupMode.Play)
                 {
                     // Only top-level items (ParentID empty) are considered. In play mode, game
                     // items cannot be box-selected.
-                    list = designerCanvas.Children.OfType<DesignerItem>().Where(o => o.ParentID == Guid.Empty && !(o is DesignerItems.Game.GameItem)).ToList();
+                    topLevelItems = designerCanvas.Children.OfType<DesignerItem>().Where(o => o.ParentID == Guid.Empty && !(o is DesignerItems.Game.GameItem)).ToList();
 
                 }
                 else
                 {
-                    list = designerCanvas.Children.OfType<DesignerItem>().Where(o => o.ParentID == Guid.Empty).ToList();
+                    topLevelItems = designerCanvas.Children.OfType<DesignerItem>().Where(o => o.ParentID == Guid.Empty).ToList();
                 }
-                foreach (DesignerItem item in list)
+                foreach (DesignerItem item in topLevelItems)
                 {
                     if (item.CanSelection)
                     {

@@ -91,7 +91,7 @@ namespace BribeRex.Designer.DesignerItems
             // The page scale is reset to 1 first, because CheckSize sizes against the page
             // content's own width and height.
             ServiceRegistry.DesignerPage.PageScale = 1;
-            (this.CameraElement as WPFMediaKit.DirectShow.Controls.VideoCaptureElement).SetVideoResolution((int)e.Width, (int)e.Height);
+            this.CameraElement.SetVideoResolution((int)e.Width, (int)e.Height);
             this.currentResolution = new Size((int)e.Width, (int)e.Height); ;
             this.CheckSize(this.currentResolution.Width, this.currentResolution.Height);
             

@@ -134,14 +134,14 @@ namespace BribeRex.Designer.DesignerItems
             }
         }
 
-        private void UcChsTable_RemoveCharacterEvent(object sender, SWChsCharacter obj)
+        private void UcChsTable_RemoveCharacterEvent(object sender, SWChsCharacter character)
         {
             // Searches from the end and stops at the first overlay canvas bound to the removed
             // character, so only one overlay is removed. Every child is expected to be a Canvas.
             for (int i = plCharacter.Children.Count - 1; i >= 0; i--)
             {
                 Canvas cas = plCharacter.Children[i] as Canvas;
-                if (cas.DataContext == obj)
+                if (cas.DataContext == character)
                 {
                     plCharacter.Children.Remove(cas);
                     break;
@@ -155,7 +155,7 @@ namespace BribeRex.Designer.DesignerItems
         /// the character, which lets the buttons find it. The UniformGrid keeps the overlays in the
         /// same order as the cells.
         /// </summary>
-        private void UcChsTable_AddCharacterEvent(object sender, SWChsCharacter obj)
+        private void UcChsTable_AddCharacterEvent(object sender, SWChsCharacter character)
         {
             Button btnSound = new Button();
             btnSound.Style = this.FindResource("SoundStyle") as Style;
@@ -183,7 +183,7 @@ namespace BribeRex.Designer.DesignerItems
             Canvas cas = new Canvas();
             cas.Width = 234;
             cas.Height = 350;
-            cas.DataContext = obj;
+            cas.DataContext = character;
             cas.Children.Add(btnSound);
             cas.Children.Add(btnBook);
             plCharacter.Children.Add(cas);
@@ -198,8 +198,8 @@ namespace BribeRex.Designer.DesignerItems
         {
             if (WinInterpretation == null)
             {
-                SWChsCharacter obj = (sender as FrameworkElement).DataContext as SWChsCharacter;
-                WinInterpretation = new WinChsInterpretation(obj);
+                SWChsCharacter character = (sender as FrameworkElement).DataContext as SWChsCharacter;
+                WinInterpretation = new WinChsInterpretation(character);
                 WinInterpretation.Owner = ServiceRegistry.WinBase;
                 WinInterpretation.Show();
                 WinInterpretation.Closed += (s, e1) => { WinInterpretation = null; };
@@ -208,14 +208,14 @@ namespace BribeRex.Designer.DesignerItems
         }
         private void BtnSound_Click(object sender, RoutedEventArgs e)
         {
-            SWChsCharacter obj = (sender as FrameworkElement).DataContext as SWChsCharacter;
+            SWChsCharacter character = (sender as FrameworkElement).DataContext as SWChsCharacter;
             // Speech runs off the UI thread so the designer does not freeze while a character is
             // read aloud. The rate is -5.
             Task.Factory.StartNew(() =>
             {
                 try
                 {
-                    SpeakHelper.Instance.Speak(obj.StrCharacter, -5);
+                    SpeakHelper.Instance.Speak(character.StrCharacter, -5);
                 }
                 catch (Exception ex)
                 {

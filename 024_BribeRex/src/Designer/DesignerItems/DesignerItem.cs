@@ -321,7 +321,6 @@ namespace BribeRex.Designer.DesignerItems
                 // The side effects run before SetValue. Leaving edit mode, hiding the move thumb
                 // and clearing the animation selection happen on every deselect, even when the
                 // item was already deselected.
-                bool meSelected = value;
                 if (value == false)
                 {
                     SetEditMode(false);
@@ -334,7 +333,7 @@ namespace BribeRex.Designer.DesignerItems
                 }
                 // The old and new values are compared before SetValue, so SelectionChanged is
                 // raised only on a real transition. Assigning false twice raises it once.
-                bool meChange = (meSelected != IsSelected);
+                bool meChange = (value != IsSelected);
                 SetValue(IsSelectedProperty, value);
                 if (meChange)
                 {
@@ -1263,9 +1262,7 @@ namespace BribeRex.Designer.DesignerItems
         {
             // The copy is built from a deep clone of the SwElement through the factory. It gets a
             // new control, with state carried only through SwElement.
-            var ret = DesignerItemFactory.Create(SwElement.Clone(true));
-
-            return ret;
+            return DesignerItemFactory.Create(SwElement.Clone(true));
         }
 
         /// <summary>

@@ -62,8 +62,8 @@ namespace BribeRex.Designer.DesignerItems
                             // marshals back to the main window's dispatcher before showing any UI.
                             FlashPlayerRegistryHelper.Instance.Install(() =>
                             {
-                                var resultItem2 = FlashPlayerRegistryHelper.Instance.IsInstalled(FlashPlayerRegistryHelper.FlashPlayerTypeEnums.Flash);
-                                if (resultItem2.Item1)
+                                var installCheck = FlashPlayerRegistryHelper.Instance.IsInstalled(FlashPlayerRegistryHelper.FlashPlayerTypeEnums.Flash);
+                                if (installCheck.Item1)
                                 {
                                     ServiceRegistry.WinBase.Dispatcher.Invoke(() =>
                                     {

@@ -148,9 +148,9 @@ namespace BribeRex.Designer.DesignerItems
         /// <summary>
         /// 当前3D Object绘制完成（包括原型绘制，展开过程），展开/合拢操作可以通过次方法获取信息
         /// </summary>
-        /// <param name="arg1">当前3D Object控件对象（首先判断类型是否为Geometry3D，否则不做处理）</param>
-        /// <param name="arg2">真实的包围矩形</param>
-        private void UcGeometry3D_DrawCompleted(IExtension arg1, Rect arg2)
+        /// <param name="extension">当前3D Object控件对象（首先判断类型是否为Geometry3D，否则不做处理）</param>
+        /// <param name="drawnBounds">真实的包围矩形</param>
+        private void UcGeometry3D_DrawCompleted(IExtension extension, Rect drawnBounds)
         {
             /*****************************************处理绘制完成的大小和位置****************************************/
 
@@ -158,12 +158,12 @@ namespace BribeRex.Designer.DesignerItems
             // This must be computed before the four assignments below overwrite X, Y, width and
             // height. Later steps use it to decide whether to resave the packed rotation centre
             // and whether to reset the option panel.
-            var sizeChanged = !_swGeometry3D.DblX.Equal(arg2.X, 0.0000001) || !_swGeometry3D.DblY.Equal(arg2.Y, 0.0000001) ||
-                              !_swGeometry3D.DblWidth.Equal(arg2.Width, 0.0000001) || !_swGeometry3D.DblHeight.Equal(arg2.Height, 0.0000001);
-            _swGeometry3D.DblX = arg2.X;
-            _swGeometry3D.DblY = arg2.Y;
-            _swGeometry3D.DblWidth = arg2.Width;
-            _swGeometry3D.DblHeight = arg2.Height;
+            var sizeChanged = !_swGeometry3D.DblX.Equal(drawnBounds.X, 0.0000001) || !_swGeometry3D.DblY.Equal(drawnBounds.Y, 0.0000001) ||
+                              !_swGeometry3D.DblWidth.Equal(drawnBounds.Width, 0.0000001) || !_swGeometry3D.DblHeight.Equal(drawnBounds.Height, 0.0000001);
+            _swGeometry3D.DblX = drawnBounds.X;
+            _swGeometry3D.DblY = drawnBounds.Y;
+            _swGeometry3D.DblWidth = drawnBounds.Width;
+            _swGeometry3D.DblHeight = drawnBounds.Height;
             // For a rotated cone drawn during an edit, the reported rect is unrotated. X and Y are
             // replaced with the rotated bounds around the saved centre. Width and height keep the
             // unrotated values.
@@ -183,7 +183,7 @@ namespace BribeRex.Designer.DesignerItems
             }
 
             /*******************************************更新信息集合***************************************************/
-            var geometry3DCtrl = arg1 as Geometry3D;
+            var geometry3DCtrl = extension as Geometry3D;
             // Only a Geometry3D sender updates data and state. Any other IExtension stops here,
             // after only the position and size have been written back.
             if (geometry3DCtrl == null) return;

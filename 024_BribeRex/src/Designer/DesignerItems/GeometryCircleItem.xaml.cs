@@ -339,21 +339,21 @@ public partial class GeometryCircleItem : DesignerItem
         // from being scaled twice; for example, scale 2 applied twice would give 4.
         SWGeometryCircle geometryCircle = this.SwElement as SWGeometryCircle;
 
-        List<SWPoint> list = new ();
+        List<SWPoint> scaledPoints = new ();
         foreach (SWCircle circle in geometryCircle.CircleList)
             {
             circle.Radius *= dblScale;
-            if (!list.Contains(circle.CenterPoint))
+            if (!scaledPoints.Contains(circle.CenterPoint))
                 {
                 circle.CenterPoint.DblX *= dblScale;
                 circle.CenterPoint.DblY *= dblScale;
-                list.Add(circle.CenterPoint);
+                scaledPoints.Add(circle.CenterPoint);
                 }
-            if (!list.Contains(circle.EndPoint))
+            if (!scaledPoints.Contains(circle.EndPoint))
                 {
                 circle.EndPoint.DblX *= dblScale;
                 circle.EndPoint.DblY *= dblScale;
-                list.Add(circle.EndPoint);
+                scaledPoints.Add(circle.EndPoint);
                 }
             }
 
@@ -429,8 +429,8 @@ public partial class GeometryCircleItem : DesignerItem
             // A shared centre gets only one dot, although every circle still adds its own ring.
             if (!existedList.Contains(circle.CenterPoint))
                 {
-                Point point1 = circle.CenterPoint.ToPoint();
-                EllipseGeometry ellipseGemtry = new (point1, pointPathRadius, pointPathRadius);
+                Point center = circle.CenterPoint.ToPoint();
+                EllipseGeometry ellipseGemtry = new (center, pointPathRadius, pointPathRadius);
                 pointGmtryGroup.Children.Add(ellipseGemtry);
                 existedList.Add(circle.CenterPoint);
                 }
@@ -440,8 +440,8 @@ public partial class GeometryCircleItem : DesignerItem
             // An end point gets a dot only when it is itself the centre of other circles.
             if (swGeometryCircle.DicCenterPointIdAndCirclesRelation.Keys.Contains(circle.EndPoint.ID) && !existedList.Contains(circle.EndPoint))
                 {
-                Point point2 = circle.EndPoint.ToPoint();
-                EllipseGeometry ellipseGemtry = new (point2, pointPathRadius, pointPathRadius);
+                Point end = circle.EndPoint.ToPoint();
+                EllipseGeometry ellipseGemtry = new (end, pointPathRadius, pointPathRadius);
                 pointGmtryGroup.Children.Add(ellipseGemtry);
                 existedList.Add(circle.EndPoint);
                 }

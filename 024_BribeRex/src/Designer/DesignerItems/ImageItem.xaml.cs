@@ -470,12 +470,12 @@ namespace BribeRex.Designer.DesignerItems
                 actualHeight = SwElement.DblHeight;
             }
 
-            RectangleGeometry geometry1 = new RectangleGeometry(new Rect(new Point(0, 0), new System.Windows.Size(actualWidth, actualHeight)));
+            RectangleGeometry rectGeometry = new RectangleGeometry(new Rect(new Point(0, 0), new System.Windows.Size(actualWidth, actualHeight)));
 
             // The render bounds include the stroke, so the area grows by the pen thickness around
             // the rectangle. The origin is then reset to (0,0) and only the width and height are
             // kept.
-            Rect actualBounds = geometry1.GetRenderBounds(new Pen(TalmeRen.Utilities.ColorHelper.ConvertToSolidColorBrush(SwElement.StrStrokeColor), SwElement.IntStrokeThickness));
+            Rect actualBounds = rectGeometry.GetRenderBounds(new Pen(TalmeRen.Utilities.ColorHelper.ConvertToSolidColorBrush(SwElement.StrStrokeColor), SwElement.IntStrokeThickness));
             Rect realBounds = new Rect(new Point(0, 0), new System.Windows.Size(actualBounds.Width, actualBounds.Height));
 
 

@@ -1094,7 +1094,7 @@ namespace BribeRex.Designer.DesignerItems
             });
         }
 
-        private void SubLineSeg_OnDrawCompleted(IExtension arg1, Rect arg2)
+        private void SubLineSeg_OnDrawCompleted(IExtension extension, Rect drawnBounds)
         {
             bool wasFillRegion = _editMode == LineSegmentOprMode.FillRegion;
             SetEditMode(LineSegmentOprMode.None);
@@ -1103,12 +1103,12 @@ namespace BribeRex.Designer.DesignerItems
             Cursor = Cursors.Arrow;
 
             // The item box is taken from the rectangle reported by the control after drawing.
-            _swLineSegment.DblX = arg2.X;
-            _swLineSegment.DblY = arg2.Y;
-            _swLineSegment.DblWidth = arg2.Width;
-            _swLineSegment.DblHeight = arg2.Height;
+            _swLineSegment.DblX = drawnBounds.X;
+            _swLineSegment.DblY = drawnBounds.Y;
+            _swLineSegment.DblWidth = drawnBounds.Width;
+            _swLineSegment.DblHeight = drawnBounds.Height;
 
-            if (arg1 is SubLineSeg ctrl)
+            if (extension is SubLineSeg ctrl)
             {
                 // This is true only on the first draw that adds helper lines. It is read before
                 // HasSubLine is overwritten on the next line, so the two lines must keep this

@@ -257,8 +257,8 @@ namespace BribeRex.Designer.DesignerItems
                     swList.IsWaiting = true;
                     TimeSpan ts = TimeSpan.FromMilliseconds(waitTime);
                     // Only the seconds field is shown, e.g. 2500 ms shows "02".
-                    string str = ts.ToString(@"ss");
-                    ShowPlayingTitle($"等待下一段( {str} s)");
+                    string seconds = ts.ToString(@"ss");
+                    ShowPlayingTitle($"等待下一段( {seconds} s)");
                   
                     Thread.Sleep(100);
                     waitTime -= 100;
@@ -299,11 +299,11 @@ namespace BribeRex.Designer.DesignerItems
             task.Start();
         }
 
-        private void ShowPlayingTitle(string str)
+        private void ShowPlayingTitle(string title)
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
-                swList.IntCurrentPlayTitle = str;
+                swList.IntCurrentPlayTitle = title;
 
             });
         }

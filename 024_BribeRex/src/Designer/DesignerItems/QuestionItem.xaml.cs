@@ -39,8 +39,8 @@ namespace BribeRex.Designer.DesignerItems
             var sWQuestion = SwElement as SWQuestion;
             double size = sWQuestion.FontSize;
             UpdateFontSize(size);
-            double c1 = sWQuestion.FontSizeCollection.FirstOrDefault(x => x.Value == sWQuestion.FontSize).Key;
-            int index = Array.IndexOf(sWQuestion.FontSizeCollection.Keys.ToArray(), c1);
+            double fontSizeKey = sWQuestion.FontSizeCollection.FirstOrDefault(x => x.Value == sWQuestion.FontSize).Key;
+            int index = Array.IndexOf(sWQuestion.FontSizeCollection.Keys.ToArray(), fontSizeKey);
             sWQuestion.FontIndex = index;
             // Subscribed after the first resize so loading doesn't count as a user change.
             sWQuestion.PropertyChanged += QuestionItem_PropertyChanged;
@@ -53,11 +53,11 @@ namespace BribeRex.Designer.DesignerItems
         {
             if (e.PropertyName == "FontSize")
             {
-                var size = (double)(SwElement as SWQuestion).FontSize;                
+                var size = (SwElement as SWQuestion).FontSize;                
                 UpdateFontSize(size);
             }else if(e.PropertyName=="ShowAnswer")
             {
-                var size = (double)(SwElement as SWQuestion).FontSize;
+                var size = (SwElement as SWQuestion).FontSize;
                 UpdateFontSize(size);
             }
         }
@@ -164,69 +164,69 @@ namespace BribeRex.Designer.DesignerItems
                 if (sWQuestion.choice)
                 {
                     this.tbOptions.Visibility = Visibility.Visible;
-                    var text = this.HtmlToText(sWQuestion.options);
+                    var optionsText = this.HtmlToText(sWQuestion.options);
                     // Options arrive as one text, split by comma; if there is no comma they are
                     // split by space. The first item loses its opening character and the last
                     // loses its final three characters.
-                    string[] ans = text.Split(',');
+                    string[] optionTexts = optionsText.Split(',');
                     // Only seven letters are available; more options throw, and the error is shown
                     // by the catch below.
                     char[] option = new char[] { 'A', 'B', 'C', 'D', 'E', 'F', 'G' };
 
-                    if (ans.Count() == 1)
+                    if (optionTexts.Count() == 1)
                     {
                         string xuanxiang = "";
-                        // num starts at 0 and is raised before use; the first token lowers it
-                        // first, so lettering starts at A.
-                        int num = 0;
-                        string[] qwe = ans[0].Split(' ');
+                        // optionIndex starts at 0 and is raised before use; the first token lowers
+                        // it first, so lettering starts at A.
+                        int optionIndex = 0;
+                        string[] spaceParts = optionTexts[0].Split(' ');
 
-                        for (int i = 0; i < qwe.Count(); i++)
+                        for (int i = 0; i < spaceParts.Count(); i++)
                         {
-                            string str = qwe[i];
+                            string optionText = spaceParts[i];
                             if (i == 0)
                             {
-                                // A lone "[" as the first token is skipped, and num drops to -1 so
-                                // the next option is lettered A.
-                                if (str == "[")
+                                // A lone "[" as the first token is skipped, and optionIndex drops
+                                // to -1 so the next option is lettered A.
+                                if (optionText == "[")
                                 {
-                                    num--;
+                                    optionIndex--;
                                     continue;
                                 }
                                 else
                                 {
-                                    str = str.Substring(1);
-                                    num--;
+                                    optionText = optionText.Substring(1);
+                                    optionIndex--;
                                 }
                             }
 
-                            if (i == qwe.Count() - 1)
+                            if (i == spaceParts.Count() - 1)
                             {
-                                str = str.Substring(0, str.Length - 3);
+                                optionText = optionText.Substring(0, optionText.Length - 3);
                             }
-                            num = num + 1;
-                            xuanxiang = xuanxiang + option[num] + ". " + str + "\n";
+                            optionIndex = optionIndex + 1;
+                            xuanxiang = xuanxiang + option[optionIndex] + ". " + optionText + "\n";
                         }
                         this.tbOptions.Text = xuanxiang;
                     }
 
-                    if (ans.Count() > 1)
+                    if (optionTexts.Count() > 1)
                     {
                         string xuanxiang = "";
 
-                        for (int i = 0; i < ans.Count(); i++)
+                        for (int i = 0; i < optionTexts.Count(); i++)
                         {
-                            string str = ans[i];
+                            string optionText = optionTexts[i];
                             if (i == 0)
                             {
-                                str = str.Substring(1);
+                                optionText = optionText.Substring(1);
                             }
 
-                            if (i == ans.Count() - 1)
+                            if (i == optionTexts.Count() - 1)
                             {
-                                str = str.Substring(0, str.Length - 3);
+                                optionText = optionText.Substring(0, optionText.Length - 3);
                             }
-                            xuanxiang = xuanxiang + option[i] + ". " + str + "\n";
+                            xuanxiang = xuanxiang + option[i] + ". " + optionText + "\n";
                         }
                         this.tbOptions.Text = xuanxiang;
                     }

@@ -44,7 +44,7 @@ namespace BribeRex.Designer.DesignerItems
             GeometryGroup geometryGroup = new GeometryGroup();
             // Tiny circles at each end are kept as children 0 and 2 around the polyline, which is
             // child 1; UpdatePointCollection depends on this order.
-            EllipseGeometry ellipse1 = new EllipseGeometry(swRainbowPen.PolylinePoints[0], (double)0.1, (double)0.1);//起始端的小圆
+            EllipseGeometry ellipse1 = new EllipseGeometry(swRainbowPen.PolylinePoints[0], 0.1, 0.1);//起始端的小圆
             geometryGroup.Children.Add(ellipse1);
 
             PathFigure pathFigure = new PathFigure();
@@ -60,7 +60,7 @@ namespace BribeRex.Designer.DesignerItems
             pathGeometry.Figures.Add(pathFigure);
             geometryGroup.Children.Add(pathGeometry);
 
-            EllipseGeometry ellipse2 = new EllipseGeometry(swRainbowPen.PolylinePoints.Last(), (double)0.1, (double)0.1);//结束端的小圆
+            EllipseGeometry ellipse2 = new EllipseGeometry(swRainbowPen.PolylinePoints.Last(), 0.1, 0.1);//结束端的小圆
             geometryGroup.Children.Add(ellipse2);
 
             this.path.Data = geometryGroup;

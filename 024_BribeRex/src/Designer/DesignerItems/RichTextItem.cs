@@ -113,9 +113,9 @@ namespace BribeRex.Designer.DesignerItems
 
         #region 私有方法
 
-        private void Box_MarkerStyleChanged(UcExRichTextBox arg1, TextMarkerStyle arg2)
+        private void Box_MarkerStyleChanged(UcExRichTextBox box, TextMarkerStyle markerStyle)
         {
-            MarkerStyleChanged?.Invoke(this, arg2);
+            MarkerStyleChanged?.Invoke(this, markerStyle);
         }
 
         public virtual void OnDocumentChanged(string oldDocument, string newDocument)
@@ -123,14 +123,14 @@ namespace BribeRex.Designer.DesignerItems
         }
 
 
-        private void Box_BaselineAlignmentStateChanged(UcExRichTextBox arg1, BaselineAlignment arg2)
+        private void Box_BaselineAlignmentStateChanged(UcExRichTextBox box, BaselineAlignment alignment)
         {
-            BaselineAlignmentChanged?.Invoke(this, arg2);
+            BaselineAlignmentChanged?.Invoke(this, alignment);
         }
 
-        private void Box_LineSpaceChanged(UcExRichTextBox arg1, double arg2)
+        private void Box_LineSpaceChanged(UcExRichTextBox box, double lineSpace)
         {
-            LineSpaceChanged?.Invoke(this, arg2);
+            LineSpaceChanged?.Invoke(this, lineSpace);
         }
 
 

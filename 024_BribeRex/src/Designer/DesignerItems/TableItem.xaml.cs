@@ -851,9 +851,9 @@ namespace BribeRex.Designer.DesignerItems
                     return;
                 }
 
-                foreach (object obj in CurrentCanvas.Children)
+                foreach (object child in CurrentCanvas.Children)
                 {
-                    TalmeRen.Interface.Text.ITextInputable inputItem = obj as TalmeRen.Interface.Text.ITextInputable;
+                    TalmeRen.Interface.Text.ITextInputable inputItem = child as TalmeRen.Interface.Text.ITextInputable;
                     if (inputItem != null)
                     {
                         inputItem.SetFormatBrush(null);

@@ -414,22 +414,22 @@ namespace BribeRex.Designer.DesignerItems
             downCount++;
             hasMouseDowned = true;
 
-            var v = Mouse.GetPosition(e.Source as FrameworkElement);
-            this.originalPosition = (e.Source as FrameworkElement).PointToScreen(v);
+            var position = Mouse.GetPosition(e.Source as FrameworkElement);
+            this.originalPosition = (e.Source as FrameworkElement).PointToScreen(position);
         }
 
         protected override void OnPreviewMouseMove(MouseEventArgs e)
         {
             base.OnPreviewMouseMove(e);
 
-            var v = Mouse.GetPosition(e.Source as FrameworkElement);
-            var v1 = (e.Source as FrameworkElement).PointToScreen(v);
+            var position = Mouse.GetPosition(e.Source as FrameworkElement);
+            var screenPosition = (e.Source as FrameworkElement).PointToScreen(position);
             if (hasMouseDowned && e.LeftButton == MouseButtonState.Pressed)
             {
                 // A drag of more than 5 screen pixels in either direction counts as a move, not a
                 // click. The counter drops back to 1 so releasing after a drag never enters edit
                 // mode.
-                if (Math.Abs(v1.X - originalPosition.X) > 5 || Math.Abs(v1.Y - originalPosition.Y) > 5)
+                if (Math.Abs(screenPosition.X - originalPosition.X) > 5 || Math.Abs(screenPosition.Y - originalPosition.Y) > 5)
                 {
                     downCount = 1;
                 }

@@ -87,7 +87,7 @@ namespace BribeRex.Designer.DesignerItems
         }
 
         public static readonly DependencyProperty OpenVoicePopupProperty =
-            DependencyProperty.Register("OpenVoicePopup", typeof(bool), typeof(VideoItem), new PropertyMetadata((object)false));
+            DependencyProperty.Register("OpenVoicePopup", typeof(bool), typeof(VideoItem), new PropertyMetadata(false));
 
 
         public double TimePosition
@@ -650,16 +650,15 @@ namespace BribeRex.Designer.DesignerItems
 
         string CatchImg(string fileName, string imgFile, int width, int height)
         {
-            var str = imgFile;
-            var str1 = width.ToString() + "*" + height.ToString();
+            var frameSize = width.ToString() + "*" + height.ToString();
             // FFmpeg grabs one frame at 2 s, scaled to width*height, and overwrites any older file
             // (-y); quotes are stripped from the paths so they cannot break the quoted arguments.
-            var str2 = "   -i   \"" + fileName.Replace("\"", "") + "\"  -y  -f  image2   -ss 2 -vframes 1  -s   " + str1 + "   \"" + str.Replace("\"", "") + "\"";
+            var ffmpegArgs = "   -i   \"" + fileName.Replace("\"", "") + "\"  -y  -f  image2   -ss 2 -vframes 1  -s   " + frameSize + "   \"" + imgFile.Replace("\"", "") + "\"";
 
             try
             {
                 //2秒的时候截图
-                FFmpegControler.Instance.StartFFmpeg(str2, false);
+                FFmpegControler.Instance.StartFFmpeg(ffmpegArgs, false);
             }
             catch
             {
@@ -667,8 +666,8 @@ namespace BribeRex.Designer.DesignerItems
                 // cover.
                 return "";
             }
-            if (File.Exists(str))
-                return str;
+            if (File.Exists(imgFile))
+                return imgFile;
             else
                 return "";
         }
@@ -754,8 +753,7 @@ namespace BribeRex.Designer.DesignerItems
 
         public override Size GetDefaultSize()
         {
-            var size = new Size(ScreenHelper.Instance.ScreenWidth / 2, ScreenHelper.Instance.ScreenHeight / 2);
-            return size;
+            return new Size(ScreenHelper.Instance.ScreenWidth / 2, ScreenHelper.Instance.ScreenHeight / 2);
         }
 
         public override void Frozen()

@@ -51,7 +51,7 @@ namespace BribeRex.Designer.SelectorDecorator
         private GroupsItem selectorGroupsItem;
 
         /// <summary>
-        /// Manipulation是否改变  bug2958891  若改变了Manipulation  则不走mouseup事件
+        /// Manipulation是否改变  若改变了Manipulation  则不走mouseup事件
         /// </summary>
         private bool isManipulationChanged;
 
@@ -434,7 +434,7 @@ namespace BribeRex.Designer.SelectorDecorator
                 return;
             }
 
-            bool showMove2 = false;
+            bool showMoveHandle = false;
             //父类ID，只有当拉选的元素只有一个画布的时候才设置父类ID
             Guid parentId = Guid.Empty;
             // Only top-level groups are counted. With exactly one, its ID is used below to spot
@@ -447,7 +447,7 @@ namespace BribeRex.Designer.SelectorDecorator
             else
             {
                 // With zero or several top-level groups the move handle is always shown.
-                showMove2 = true;
+                showMoveHandle = true;
             }
             foreach (var item in LstSelectedItem)
             {
@@ -464,16 +464,16 @@ namespace BribeRex.Designer.SelectorDecorator
                 }
                 // Per-element edit frames are hidden while the shared frame stands in for them.
                 // Close turns them back on.
-                item.ShowDecorator = false;//bug2935898 不显示画布上的编辑框   用拉选框代替
+                item.ShowDecorator = false;//不显示画布上的编辑框   用拉选框代替
 
                 // The move handle is shown when some other ungrouped top-level element sits beside
                 // the single root group.
-                if (parentId != Guid.Empty && item.ID != parentId && item.ParentID == Guid.Empty && !showMove2)
+                if (parentId != Guid.Empty && item.ID != parentId && item.ParentID == Guid.Empty && !showMoveHandle)
                 {
-                    showMove2 = true;
+                    showMoveHandle = true;
                 }
             }
-            elementSelector.ShowMove = showMove2;
+            elementSelector.ShowMove = showMoveHandle;
             elementSelector.AllowRotate = allowRotate;
             elementSelector.AllowResize = allowResize;
         }
@@ -583,7 +583,7 @@ namespace BribeRex.Designer.SelectorDecorator
             {
                 dictionary[SelectorViewTool.AdjustLineSegmentPoints] = false;
             }
-            //bug2875280 如果是组合元素，则保留底回调整按钮显示
+            //如果是组合元素，则保留底回调整按钮显示
             if (dictionary[SelectorViewTool.FillG3DSurface])
             {
                 CheckGeometry3DSetting(LstSelectedItem.Where(s => !s.IsTempItem).ToList(), dictionary);
@@ -758,7 +758,6 @@ namespace BribeRex.Designer.SelectorDecorator
 
         private void CheckGeometry3DSetting(List<DesignerItem> designerItems, Dictionary<SelectorViewTool, bool> dic)
         {
-            //20181213 bug2803811
             if (designerItems.Count == 1)
             {
                 Geometry3DItem geoItem = designerItems[0] as Geometry3DItem;
@@ -767,7 +766,7 @@ namespace BribeRex.Designer.SelectorDecorator
                     SetSingleGeometry3DSelectorBtn(geoItem, dic);
                 }
             }
-            //bug2875280 如果是组合元素，则保留底回调整按钮显示
+            //如果是组合元素，则保留底回调整按钮显示
             else if (designerItems.Count > 1)
             {
                 // For several 3D elements only surface fill is kept; every other 3D button is
@@ -795,7 +794,7 @@ namespace BribeRex.Designer.SelectorDecorator
         /// <returns></returns>
         private Dictionary<SelectorViewTool, bool> GetToolsDictionaryByType(SWElement swElement = null)
         {
-            //bug2893601 借画布元素的右键菜单修复一部分拉选框菜单的功能，没有注释的都是拉选框能显示出来的按钮
+            //借画布元素的右键菜单修复一部分拉选框菜单的功能，没有注释的都是拉选框能显示出来的按钮
             Dictionary<SelectorViewTool, bool> dictionary = new Dictionary<SelectorViewTool, bool>();
 
             // Every button starts allowed. Each element type then switches off what it does not
@@ -1361,7 +1360,6 @@ namespace BribeRex.Designer.SelectorDecorator
 
         private void SetG3DBtnVisibilityByFrustumStatus(Dictionary<SelectorViewTool, bool> dictionary)
         {
-            //20181213 bug2803811
             if (LstSelectedItem.Count(s => !s.IsTempItem) == 1)
             {
                 Geometry3DItem geoItem = LstSelectedItem[0] as Geometry3DItem;

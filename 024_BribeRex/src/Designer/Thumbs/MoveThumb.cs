@@ -135,7 +135,7 @@ namespace BribeRex.Designer.Thumbs
             }
 
             if (designerCanvas == null) return;
-            var flag = true;
+            var canDragClones = true;
             // designerCanvas is only set above when the item sits directly on a DesignerCanvas;
             // otherwise it keeps its earlier value.
             foreach (FrameworkElement fe in designerCanvas.Children)
@@ -145,12 +145,12 @@ namespace BribeRex.Designer.Thumbs
                 {
                     if (item.SwElement.IsLock || !item.SwElement.IsClone)
                     {
-                        flag = false;
+                        canDragClones = false;
                         break;
                     }
                 }
             }
-            if (flag && StartupManager.Instance.Mode == TalmeRen.Enumerates.AppStartupMode.STU1号机)
+            if (canDragClones && StartupManager.Instance.Mode == TalmeRen.Enumerates.AppStartupMode.STU1号机)
             {
                 MoveCloneHelper.Instance.MoveType = TouchType.Mouse;
                 MoveCloneHelper.Instance.DragStart(null);

@@ -449,14 +449,14 @@ namespace BribeRex.Designer.Thumbs
                             {
                                 case System.Windows.HorizontalAlignment.Left:
 
-                                    var widtemp1 = designerItem.Width;
+                                    var oldWidthLB = designerItem.Width;
                                     var lefttemp1 = Canvas.GetLeft(designerItem);
 
                                     var deltaXLB = e.HorizontalChange;
                                     var deltaYLB = e.VerticalChange;
                                     ChangeByBottomLeft(designerItem, ref deltaXLB, ref deltaYLB, fMinStep);
 
-                                    var widN1 = designerItem.Width;
+                                    var newWidthLB = designerItem.Width;
                                     DrawResizeLine(designerItem, UcReferenceLine.EnumEdgeTypeToResize.LeftBottom);
 
                                     foreach (DesignerItem item in lstSelectionItems)
@@ -465,7 +465,7 @@ namespace BribeRex.Designer.Thumbs
                                         {
                                             fMinStep = item.Height / item.Width;
 
-                                            var f = widN1 / widtemp1;
+                                            var f = newWidthLB / oldWidthLB;
 
                                             ChangeOtherLeftBottomEqualSize(item, fMinStep, f);
                                         }
@@ -473,7 +473,7 @@ namespace BribeRex.Designer.Thumbs
                                     break;
                                 case System.Windows.HorizontalAlignment.Right:
 
-                                    var widtemp2 = designerItem.Width;
+                                    var oldWidthRB = designerItem.Width;
                                     var lefttemp2 = Canvas.GetLeft(designerItem);
                                     var wid2 = designerItem.Width;
 
@@ -481,7 +481,7 @@ namespace BribeRex.Designer.Thumbs
                                     var deltaYRB = e.VerticalChange;
                                     ChangeByBottomRight(designerItem, ref deltaXRB, ref deltaYRB, fMinStep);
 
-                                    var widN2 = designerItem.Width;
+                                    var newWidthRB = designerItem.Width;
                                     DrawResizeLine(designerItem, UcReferenceLine.EnumEdgeTypeToResize.RightBottom);
 
                                     foreach (DesignerItem item in lstSelectionItems)
@@ -490,7 +490,7 @@ namespace BribeRex.Designer.Thumbs
                                         {
                                             fMinStep = item.Height / item.Width;
 
-                                            var f = widN2 / widtemp2;
+                                            var f = newWidthRB / oldWidthRB;
 
                                             ChangeOtherRightBottomEqualSize(item, fMinStep, f);
                                         }

@@ -212,9 +212,9 @@ namespace BribeRex.Designer.Thumbs
 
                         // Each item keeps its own starting angle plus the shared delta, normalised
                         // into the 0–360 range.
-                        double a = dictInitialInfo[dItem.ID].Angle + bestAngle * 180 / Math.PI;
-                        a = ConvertToValidAngle(a);
-                        dItem.CurrentRotate.Angle = a;
+                        double itemAngle = dictInitialInfo[dItem.ID].Angle + bestAngle * 180 / Math.PI;
+                        itemAngle = ConvertToValidAngle(itemAngle);
+                        dItem.CurrentRotate.Angle = itemAngle;
                         dItem.InvalidateMeasure();
                     }
 

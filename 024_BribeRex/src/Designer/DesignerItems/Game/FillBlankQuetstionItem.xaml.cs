@@ -369,10 +369,10 @@ namespace BribeRex.Designer.DesignerItems.Game
                     }
                     else
                     {
-                        Border obj = item as Border;
-                        if (obj != null)
+                        Border blankBorder = item as Border;
+                        if (blankBorder != null)
                         {
-                            BlankData bData = obj.Tag as BlankData;
+                            BlankData bData = blankBorder.Tag as BlankData;
                             sb.Append("$#[" + bData.StrKey + "]#$");
                         }
                     }

@@ -133,7 +133,7 @@ namespace BribeRex.Designer.Thumbs.SelectorDecorator
                             if (item is PenStrokeItem)
                             {
                                 //记录笔迹操作至历史记录中心
-                                SWStrokeBoundsOperaterParam param3 = new SWStrokeBoundsOperaterParam()
+                                SWStrokeBoundsOperaterParam strokeParam = new SWStrokeBoundsOperaterParam()
                                 {
                                     ID = item.ID,
                                     Type = item.SwElement.SwElementType,
@@ -145,11 +145,11 @@ namespace BribeRex.Designer.Thumbs.SelectorDecorator
                                     OldStylusPoints = JsonHelper.ToJson((item.SwElement as TalmeRen.Entity.Elements.Pen.SWStroke).StylusPoints)
                                 };
 
-                                historyParams.Add(param3);
+                                historyParams.Add(strokeParam);
                             }
                             else if (!(item is LineSegmentItem))
                             {
-                                MoveResizeRotateOperaterParam param2 = new MoveResizeRotateOperaterParam()
+                                MoveResizeRotateOperaterParam moveParam = new MoveResizeRotateOperaterParam()
                                 {
                                     ID = item.ID,
                                     Type = item.SwElement.SwElementType,
@@ -161,7 +161,7 @@ namespace BribeRex.Designer.Thumbs.SelectorDecorator
                                     RotateAngelOld = item.SwElement.DblRotate
                                 };
 
-                                historyParams.Add(param2);
+                                historyParams.Add(moveParam);
                             }
                         }
                     }
@@ -768,9 +768,9 @@ namespace BribeRex.Designer.Thumbs.SelectorDecorator
                             {
                                 if (item is LineSegmentItem lineItem)
                                 {
-                                    var param4 = lineItem.EndRoomCtrl();
-                                    if (param4 != null)
-                                        historyParams.Add(param4);
+                                    var lineParam = lineItem.EndRoomCtrl();
+                                    if (lineParam != null)
+                                        historyParams.Add(lineParam);
                                 }
                                 else
                                 {
