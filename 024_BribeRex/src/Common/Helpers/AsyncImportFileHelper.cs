@@ -143,8 +143,8 @@ namespace BribeRex.Common.Helpers
                                 break;
                             //视频
                             case SWElementType.Video:
-                                List<DesignerItem> tDesignerItem1 = pageVM.PageContent.CreateMultiMediaItem(FilePathOldAndNews, SWElementType.Video, new string[0]);
-                                if (tDesignerItem1 == null || !tDesignerItem1.Any())
+                                List<DesignerItem> videoItems = pageVM.PageContent.CreateMultiMediaItem(FilePathOldAndNews, SWElementType.Video, new string[0]);
+                                if (videoItems == null || !videoItems.Any())
                                 {
                                     ShowMessageBox.Show("文件：" + fileName + "导入失败");
                                     return;
@@ -154,8 +154,8 @@ namespace BribeRex.Common.Helpers
                             //音频
                             case SWElementType.Sound:
                                 // Only sound items receive the caller's args.
-                                List<DesignerItem> tDesignerItem2 = pageVM.PageContent.CreateMultiMediaItem(FilePathOldAndNews, SWElementType.Sound, (string[])sourceParam[2]);
-                                if (tDesignerItem2 == null || !tDesignerItem2.Any())
+                                List<DesignerItem> soundItems = pageVM.PageContent.CreateMultiMediaItem(FilePathOldAndNews, SWElementType.Sound, (string[])sourceParam[2]);
+                                if (soundItems == null || !soundItems.Any())
                                 {
                                     ShowMessageBox.Show("文件：" + fileName + "导入失败");
                                     return;
@@ -164,8 +164,8 @@ namespace BribeRex.Common.Helpers
 
                             //FLASH
                             case SWElementType.Flash:
-                                List<DesignerItem> tDesignerItem = pageVM.PageContent.CreateMultiMediaItem(FilePathOldAndNews, SWElementType.Flash, new string[0]);
-                                if (tDesignerItem == null || !tDesignerItem.Any())
+                                List<DesignerItem> flashItems = pageVM.PageContent.CreateMultiMediaItem(FilePathOldAndNews, SWElementType.Flash, new string[0]);
+                                if (flashItems == null || !flashItems.Any())
                                 {
                                     ShowMessageBox.Show("文件：" + fileName + "导入失败");
                                     return;

@@ -110,7 +110,7 @@ namespace BribeRex.Common.Helpers
                         penRenderRect = ServiceRegistry.DesignerCanvas.GetBoundingRectangle(_penStrokes, renderRect);
                     }
 
-                    string filePath1 = IOHelper.Instance.CombinePath(GlobalVariables.SWAppPath.TempFilesPath, Guid.NewGuid().ToString() + ".png");
+                    string croppedFilePath = IOHelper.Instance.CombinePath(GlobalVariables.SWAppPath.TempFilesPath, Guid.NewGuid().ToString() + ".png");
                     // The crop is the part of the stroke bounds inside the requested rectangle; if
                     // nothing overlaps, the page is skipped and its entry keeps no file.
                     renderRect.Intersect(penRenderRect);
@@ -118,9 +118,9 @@ namespace BribeRex.Common.Helpers
                         continue;
                     // The crop is taken from a copy, so the full-page render at filePath stays
                     // uncropped.
-                    File.Copy(filePath, filePath1);
-                    ImageHelper.Instance.CaptureImg(filePath1, renderRect.X.ToInt32(), renderRect.Y.ToInt32(), renderRect.Width.ToInt32(), renderRect.Height.ToInt32());
-                    annotationInfo.FilePath = filePath1;
+                    File.Copy(filePath, croppedFilePath);
+                    ImageHelper.Instance.CaptureImg(croppedFilePath, renderRect.X.ToInt32(), renderRect.Y.ToInt32(), renderRect.Width.ToInt32(), renderRect.Height.ToInt32());
+                    annotationInfo.FilePath = croppedFilePath;
                     // The location is relative to the requested rectangle. For example, a crop at
                     // (150,80) inside a rect at (100,50) gives (50,30).
                     annotationInfo.LocationX = renderRect.X.ToFloat() - originRect.X.ToFloat();

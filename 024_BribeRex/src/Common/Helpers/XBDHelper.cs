@@ -352,7 +352,7 @@ namespace BribeRex.Common.Helpers {
                                 case SWElementType.SWMusicList:
                                 {
                                     foreach (var swMusic in ((SWMusicList)currentSwElement).LstSwMusic)
-                                        ((SWMusic)swMusic).StrPath = this.CollectFileToDocPath(((SWMusic)swMusic).StrPath, strDocFolder, strSaveFolder);
+                                        swMusic.StrPath = this.CollectFileToDocPath(swMusic.StrPath, strDocFolder, strSaveFolder);
                                 }
                                 break;
 
@@ -378,7 +378,7 @@ namespace BribeRex.Common.Helpers {
                                 case SWElementType.SWMusicPartList:
                                 {
                                     foreach (var swMusic in ((SWMusicPartList)currentSwElement).LstSwMusicPart)
-                                        ((SWMusicPart)swMusic).StrPath = this.CollectFileToDocPath(((SWMusicPart)swMusic).StrPath, strDocFolder, strSaveFolder);
+                                        swMusic.StrPath = this.CollectFileToDocPath(swMusic.StrPath, strDocFolder, strSaveFolder);
                                 }
                                 break;
 
@@ -647,17 +647,17 @@ namespace BribeRex.Common.Helpers {
         /// <param name="strSaveFolder">要保存的文件的原路径 </param> 
         /// <returns>全局相对路径</returns>
         private string CollectGameFileToDocPath(string strPath, string strDocFolder, string strSaveFolder) {
-            var folderName = IOHelper.Instance.GetFileName(strPath);
+            var fileName = IOHelper.Instance.GetFileName(strPath);
             var targetFolderPath = IOHelper.Instance.CombinePath(strSaveFolder, "Files/GameConfig");
 
-            var resultPath = IOHelper.Instance.FindFileWithReturn(targetFolderPath, folderName);
+            var resultPath = IOHelper.Instance.FindFileWithReturn(targetFolderPath, fileName);
             if (string.IsNullOrEmpty(resultPath)) {
                 //添加到扩展目录
                 var dirExtensionPath = IOHelper.Instance.CombinePath(targetFolderPath, "Extension/");
                 IOHelper.Instance.CreateDir(dirExtensionPath);
 
                 //复制
-                resultPath = IOHelper.Instance.CombinePath(dirExtensionPath, folderName);
+                resultPath = IOHelper.Instance.CombinePath(dirExtensionPath, fileName);
                 IOHelper.Instance.CopyFile(strPath, resultPath);
             }
 

@@ -60,8 +60,8 @@ namespace BribeRex.Controls.Panels
         protected virtual PointThumb AddThumb(SWPoint point)
         {
             // Only the first thumb gets the flag set, marking the start point.
-            var flag = Children.OfType<PointThumb>().Count() == 0 ? true : false;
-            PointThumb thumb = new PointThumb(point, flag);
+            var isStartPoint = Children.OfType<PointThumb>().Count() == 0 ? true : false;
+            PointThumb thumb = new PointThumb(point, isStartPoint);
 
             // Thumbs ignore hits so clicks reach the canvas and keep adding points.
             thumb.IsHitTestVisible = false;

@@ -314,7 +314,7 @@ namespace BribeRex.Controls.Panels
             // 平移后端
             swRainbowPen.PolylinePoints = TranslateAllPoints(points, -bounds.X, -bounds.Y);
             swRainbowPen.StrStrokeColor = path.Stroke.ToString();
-            swRainbowPen.IntStrokeThickness = (int)path.StrokeThickness.ToInt32();
+            swRainbowPen.IntStrokeThickness = path.StrokeThickness.ToInt32();
             swRainbowPen.DblX = bounds.X;
             swRainbowPen.DblY = bounds.Y;
             swRainbowPen.DblWidth = bounds.Width;

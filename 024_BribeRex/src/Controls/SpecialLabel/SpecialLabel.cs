@@ -97,14 +97,14 @@ namespace BribeRex.Controls.SpecialLabel
             Orientation = TextOrientation;
             for (int r = 0; r < _allRunDatas.Count; r++)
             {
-                var r1 = _allRunDatas[r];
-                if (!string.IsNullOrEmpty(r1.Text))
+                var runData = _allRunDatas[r];
+                if (!string.IsNullOrEmpty(runData.Text))
                 {
-                    for (int i = 0; i < r1.Text.Length; i++)
+                    for (int i = 0; i < runData.Text.Length; i++)
                     {
                         bool ignoreCharSpace =  false;
                         
-                        AddChar(r1.Text[i], r1, ignoreCharSpace);
+                        AddChar(runData.Text[i], runData, ignoreCharSpace);
                     }
                 }
             }

@@ -160,21 +160,21 @@ namespace BribeRex.HistoryCenter.OperaterParameter
         {
             try
             {
-                string[] arr = OldAttribute.SplitArray();
-                string[] arr1 = NewAttribute.SplitArray();
-                this.DblWidthNew = arr1[0].ToDouble();
-                this.DblHeightNew = arr1[1].ToDouble();
-                this.DblLocationXNew = arr1[2].ToDouble();
-                this.DblLocationYNew = arr1[3].ToDouble();
-                this.RotateAngelNew = arr1[4].ToDouble();
-                this.IsMovedNew = arr1[5].ToBool();
+                string[] oldAttr = OldAttribute.SplitArray();
+                string[] newAttr = NewAttribute.SplitArray();
+                this.DblWidthNew = newAttr[0].ToDouble();
+                this.DblHeightNew = newAttr[1].ToDouble();
+                this.DblLocationXNew = newAttr[2].ToDouble();
+                this.DblLocationYNew = newAttr[3].ToDouble();
+                this.RotateAngelNew = newAttr[4].ToDouble();
+                this.IsMovedNew = newAttr[5].ToBool();
                 
-                this.DblWidthOld = arr[0].ToDouble();
-                this.DblHeightOld = arr[1].ToDouble();
-                this.DblLocationXOld = arr[2].ToDouble();
-                this.DblLocationYOld = arr[3].ToDouble();
-                this.RotateAngelOld = arr[4].ToDouble();
-                this.IsMovedOld = arr[5].ToBool();
+                this.DblWidthOld = oldAttr[0].ToDouble();
+                this.DblHeightOld = oldAttr[1].ToDouble();
+                this.DblLocationXOld = oldAttr[2].ToDouble();
+                this.DblLocationYOld = oldAttr[3].ToDouble();
+                this.RotateAngelOld = oldAttr[4].ToDouble();
+                this.IsMovedOld = oldAttr[5].ToBool();
             }
             catch (Exception ex)
             {

@@ -62,15 +62,15 @@ namespace BribeRex.HistoryCenter.OperaterParameter
         {
             // Path is taken from the third field only, so a path containing the separator loses
             // its remainder; fewer than three fields throws and is not caught.
-            string[] arr = this.OldAttribute.Split(new string[] { "!&#" }, StringSplitOptions.None);
-            this.oldName = arr[0];
-            this.oldLocation = arr[1].ToInt32();
-            this.oldPath = arr[2];
+            string[] oldAttr = this.OldAttribute.Split(new string[] { "!&#" }, StringSplitOptions.None);
+            this.oldName = oldAttr[0];
+            this.oldLocation = oldAttr[1].ToInt32();
+            this.oldPath = oldAttr[2];
 
-            string[] arr1 = this.NewAttribute.Split(new string[] { "!&#" }, StringSplitOptions.None);
-            this.newName = arr1[0];
-            this.newLocation = arr1[1].ToInt32();
-            this.newPath = arr1[2];
+            string[] newAttr = this.NewAttribute.Split(new string[] { "!&#" }, StringSplitOptions.None);
+            this.newName = newAttr[0];
+            this.newLocation = newAttr[1].ToInt32();
+            this.newPath = newAttr[2];
         }
     }
 }

@@ -62,8 +62,8 @@ namespace BribeRex.HistoryCenter.OperaterParameter
 
             if (!string.IsNullOrEmpty(NewAttribute))
             {
-                var oldStr = NewAttribute.SplitArray();
-                var enumInt = EnumHelper.GetEnumValue(typeof(InvertedType), oldStr[0]);
+                var newStr = NewAttribute.SplitArray();
+                var enumInt = EnumHelper.GetEnumValue(typeof(InvertedType), newStr[0]);
                 if (enumInt > 0 && enumInt < 10)
                 {
                     this.NewType = (InvertedType)enumInt;

@@ -50,14 +50,14 @@ namespace BribeRex.UI.Capture
             string value = ini.IniReadValue("Screenshot", "Default");
             if (!string.IsNullOrEmpty(value))
             {
-                bool isBool = false;
-                // isBool receives the parsed value, and b tells whether parsing succeeded;
+                bool parsedValue = false;
+                // parsedValue receives the parsed value, and parsed tells whether parsing succeeded;
                 // IsChecked therefore gets true only when the stored value parses as true. An
                 // empty or unparsable value is reset to "false".
-                bool b = bool.TryParse(value, out isBool);
-                if (isBool)
+                bool parsed = bool.TryParse(value, out parsedValue);
+                if (parsedValue)
                 {
-                    this.cbHideMainWin.IsChecked = b;
+                    this.cbHideMainWin.IsChecked = parsed;
                 }
                 else
                 {

@@ -992,11 +992,11 @@ namespace BribeRex.UI.MainWindows
             {
                 this.WindowState = WindowState.Maximized;
             }
-            int ep = ScreenModeHelper.GetScreen();
+            int screenMode = ScreenModeHelper.GetScreen();
 
             // Only a GetScreen result of 2 hides the window from the taskbar. Every other value
             // shows it.
-            if(ep == 2)
+            if(screenMode == 2)
             {
                 this.ShowInTaskbar = false;
             }

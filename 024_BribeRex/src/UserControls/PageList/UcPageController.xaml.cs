@@ -507,15 +507,15 @@ namespace BribeRex.UserControls.PageList
         {
             if (isDisCon)return;
 
-            var curX = e.GetTouchPoint(plPageList).Bounds.Center().Y;
-            var startX = startPoint.Bounds.Center().Y;
+            var curY = e.GetTouchPoint(plPageList).Bounds.Center().Y;
+            var startY = startPoint.Bounds.Center().Y;
 
-            var delta =Math.Abs( curX - startX);
+            var delta =Math.Abs( curY - startY);
 
             // PageActionCompleted fires only when the dragged page's number actually changed. The
             // layout is updated first so handlers see the reordered containers.
-            var delta1 = ScreenHelper.ScreenAreaRatio * 5;
-            if(delta > delta1)
+            var moveThreshold = ScreenHelper.ScreenAreaRatio * 5;
+            if(delta > moveThreshold)
             {
                 isMoved = true;
             }

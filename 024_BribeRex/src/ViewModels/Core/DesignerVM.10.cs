@@ -176,12 +176,12 @@ namespace BribeRex.ViewModels.Core
         /// <summary>
         /// 加载布局
         /// </summary>
-        /// <param name="layout1"></param>
-        private void ApplySimpleLayout (string layout1)
+        /// <param name="layoutJson"></param>
+        private void ApplySimpleLayout (string layoutJson)
        {
                 // A null or empty list from the JSON leaves the canvas unchanged. Removals already
                 // done by ClearLayoutItem stay in place.
-                List<SWPageTemplate> elementList = JsonHelper.ToObject<List<SWPageTemplate>>((string)layout1);//把layout1从给定的json转化为模板元素集合
+                List<SWPageTemplate> elementList = JsonHelper.ToObject<List<SWPageTemplate>>(layoutJson);//把layoutJson从给定的json转化为模板元素集合
                 if (elementList != null && elementList.Count > 0)
                 {
                         UpdateLayout(elementList);//应用锡剧只到画布上

@@ -683,12 +683,12 @@ namespace BribeRex.ViewModels.Core
             this.SetTextOptionValue(textFormats);
         }
 
-        private void RichTextItem_MarkerStyleChanged(RichTextItem arg1, TextMarkerStyle markerStyle)
+        private void RichTextItem_MarkerStyleChanged(RichTextItem richTextItem, TextMarkerStyle markerStyle)
         {
             this.ChangeTextMarkerStyleSelectedIndex(markerStyle);
         }
 
-        private void RichTextItem_LineSpaceChanged(RichTextItem arg1, double times)
+        private void RichTextItem_LineSpaceChanged(RichTextItem richTextItem, double times)
         {
             ChangeLineSpaceSelectedIndex(times);
         }

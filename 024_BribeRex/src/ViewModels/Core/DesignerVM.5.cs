@@ -268,12 +268,12 @@ namespace BribeRex.ViewModels.Core
 			var rect = ServiceRegistry.DesignerCanvas.GetBoundingRectangle(lstItems);
 
 			//创建组合图元
-			var item2 = DesignerItem.CreateDesignerItemByType(SWElementType.GroupItem) as GroupsItem;
-			item2.IsGroup = true;
-			item2.Width = rect.Width;
-			item2.Height = rect.Height;
-			Canvas.SetLeft(item2, rect.Left);
-			Canvas.SetTop(item2, rect.Top);
+			var groupItem = DesignerItem.CreateDesignerItemByType(SWElementType.GroupItem) as GroupsItem;
+			groupItem.IsGroup = true;
+			groupItem.Width = rect.Width;
+			groupItem.Height = rect.Height;
+			Canvas.SetLeft(groupItem, rect.Left);
+			Canvas.SetTop(groupItem, rect.Top);
 
 			// lstItems is ordered by z-index, so its last element is the topmost selected item; an
 			// empty selection throws here, which Group_Enabled prevents by requiring more than one
@@ -295,9 +295,9 @@ namespace BribeRex.ViewModels.Core
 				{
 					if (Panel.GetZIndex(item) == itemTopZIndex)
 					{
-						foreach (var item1 in lstItems)
+						foreach (var selectedItem in lstItems)
 						{
-							item1.SwElement.IntZIndex = index++;
+							selectedItem.SwElement.IntZIndex = index++;
 						}
 						// length records the free slot above the packed children; index skips it
 						// so the unselected items above the group keep their order.
@@ -322,7 +322,7 @@ namespace BribeRex.ViewModels.Core
 			}
 			// The group can rotate or resize only if every member can, and the members are then
 			// given the same restriction.
-			item2.AllowRotate = allowRotate;
+			groupItem.AllowRotate = allowRotate;
 
 			bool allowResize = true;
 			foreach (var item in lstItems)
@@ -333,22 +333,22 @@ namespace BribeRex.ViewModels.Core
 					break;
 				}
 			}
-			item2.AllowResize = allowResize;
+			groupItem.AllowResize = allowResize;
 			//给子元素设置父元素
 			foreach (DesignerItem item in lstItems)
 			{
-				item.ParentID = item2.ID;
+				item.ParentID = groupItem.ID;
 				item.AllowRotate = allowRotate;
 				item.AllowResize = allowResize;
 			}
 
-			ServiceRegistry.DesignerPage.AddDesignerItem(item2);
+			ServiceRegistry.DesignerPage.AddDesignerItem(groupItem);
 
 			// Set after AddDesignerItem so the group takes the reserved slot directly above its
 			// children.
-			item2.SwElement.IntZIndex = length;
+			groupItem.SwElement.IntZIndex = length;
 
-			return item2;
+			return groupItem;
 		}
 
 		/// <summary>

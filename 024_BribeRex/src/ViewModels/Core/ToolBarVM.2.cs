@@ -446,8 +446,7 @@ namespace BribeRex.ViewModels.Core
             // The match is on the last occurrence of "\TextureImage" anywhere in the path, so a
             // path that merely contains that segment deeper down also counts as editable; an empty
             // or whitespace path gives -1 and so false.
-            bool result = (string.IsNullOrWhiteSpace(paramPath) ? -1 : paramPath.LastIndexOf("\\TextureImage")) > -1;            
-            return result;
+            return (string.IsNullOrWhiteSpace(paramPath) ? -1 : paramPath.LastIndexOf("\\TextureImage")) > -1;
         }
 
         /// <summary>

@@ -214,12 +214,12 @@ namespace BribeRex.ViewModels.Core
                 SWElementFactory.Create(SWElementType.SWStarModel) as SWStarModel;
             //星球数据
 
-            starModelItem.StarType = ((object)starType.ObjParameter).ToString().StringToEnum<SWStarType>();
+            starModelItem.StarType = starType.ObjParameter.ToString().StringToEnum<SWStarType>();
             // The star data uses Guid.Empty as its ID. StarType is stored as the raw parameter
             // string, and the same string also picks the texture files below.
             var starData = new SWStar();
             starData.ID = Guid.Empty;
-            starData.StarType = ((object)starType.ObjParameter).ToString();
+            starData.StarType = starType.ObjParameter.ToString();
             //星球贴图
             var starImgPath = GetStarImageByType(starData.StarType);
             // Textures are copied into the document's own storage, and only the copied path is
@@ -535,8 +535,7 @@ namespace BribeRex.ViewModels.Core
             if (!string.IsNullOrEmpty(type))
             {
                 bool result = false;
-                bool pareseResult = bool.TryParse(type, out result);
-                if (pareseResult)
+                if (bool.TryParse(type, out result))
                 {
                     return result;
                 }

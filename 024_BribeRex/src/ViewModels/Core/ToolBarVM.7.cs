@@ -375,9 +375,9 @@ namespace BribeRex.ViewModels.Core
             SWChart swChart = SWElementFactory.Create(SWElementType.Chart) as SWChart;
             // ObjParameter text must match an SWChartType name; the same text is also stored on
             // the extension data as its chart type.
-            swChart.ChartType = ((object)sw.ObjParameter).ToString().StringToEnum<SWChartType>();
+            swChart.ChartType = sw.ObjParameter.ToString().StringToEnum<SWChartType>();
             // new Guid() is the all-zero value, not a random one.
-            var chart = new SWExtensionChart { ID = new Guid(), Is3D = false, ChartType = ((object)sw.ObjParameter).ToString() };
+            var chart = new SWExtensionChart { ID = new Guid(), Is3D = false, ChartType = sw.ObjParameter.ToString() };
             swChart.Data = chart;
             ServiceRegistry.DesignerPage.CreateChart(swChart);
         }

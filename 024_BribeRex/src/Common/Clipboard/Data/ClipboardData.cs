@@ -165,12 +165,12 @@ namespace BribeRex.Common.Clipboard.Data
                     // The item's centre relative to the copy centre. Example: with the centre at
                     // 100, X 50 and width 40, the offset is -30, and a paste point at 300 gives an
                     // X of -30 + 300 - 20 = 250.
-                    var _cx = diItem.SwElement.DblX + (double)diItem.SwElement.DblWidth / 2 -
+                    var _cx = diItem.SwElement.DblX + diItem.SwElement.DblWidth / 2 -
                               ServiceRegistry.Clipboard.CopyCenter.X;
-                    var _cy = diItem.SwElement.DblY + (double)diItem.SwElement.DblHeight / 2 -
+                    var _cy = diItem.SwElement.DblY + diItem.SwElement.DblHeight / 2 -
                               ServiceRegistry.Clipboard.CopyCenter.Y;
-                    point.X = _cx + (ServiceRegistry.Clipboard.PastePoint.Value.X - (double)diItem.SwElement.DblWidth / 2);
-                    point.Y = _cy + (ServiceRegistry.Clipboard.PastePoint.Value.Y - (double)diItem.SwElement.DblHeight / 2);
+                    point.X = _cx + (ServiceRegistry.Clipboard.PastePoint.Value.X - diItem.SwElement.DblWidth / 2);
+                    point.Y = _cy + (ServiceRegistry.Clipboard.PastePoint.Value.Y - diItem.SwElement.DblHeight / 2);
                 }
                 else
                 {

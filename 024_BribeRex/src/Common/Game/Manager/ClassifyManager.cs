@@ -240,7 +240,7 @@ namespace BribeRex.Common.Game.Manager
                     news.Add(s.Clone(false) as SWGameItemBase);
                 }
             });
-            var entity = CurrentHelper.EditGame(gameData, news, new Size((double) ServiceRegistry.DesignerPage.SwPage.DblWidth,(double) ServiceRegistry.DesignerPage.SwPage.DblHeight), ServiceRegistry.WinBase);
+            var entity = CurrentHelper.EditGame(gameData, news, new Size(ServiceRegistry.DesignerPage.SwPage.DblWidth,ServiceRegistry.DesignerPage.SwPage.DblHeight), ServiceRegistry.WinBase);
             // A null result from the editor means no change. Nothing is removed and no history is
             // recorded.
             if (entity == null) return;

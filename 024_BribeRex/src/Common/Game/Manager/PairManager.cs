@@ -23,7 +23,7 @@ namespace BribeRex.Common.Game.Manager
     public class PairManager : GameManager
     {
         #region 拖放辅助
-        Dictionary<PairQuestionItem, Rect> dic;
+        Dictionary<PairQuestionItem, Rect> dropRects;
         PairQuestionItem currentOverDI;
         bool isFirstDrag;
 
@@ -139,9 +139,9 @@ namespace BribeRex.Common.Game.Manager
             // throws here instead of skipping. The background of the first answer card styles all
             // the placeholder adorners.
             SWPairAnswer answer = ((PairAnswerItem)ServiceRegistry.DesignerCanvas.Children.OfType<PairAnswerItem>().FirstOrDefault()).SwElement as SWPairAnswer;
-            if (answer != null && dic.Count > 0)
+            if (answer != null && dropRects.Count > 0)
             {
-                foreach (KeyValuePair<PairQuestionItem, Rect> item in dic)
+                foreach (KeyValuePair<PairQuestionItem, Rect> item in dropRects)
                 {
                     pairAdornerManager.AddPairTempAdorner(ServiceRegistry.DesignerPage.GameCanvas, answer.StrBackgroundKey, item.Value);
                 }
@@ -513,16 +513,16 @@ namespace BribeRex.Common.Game.Manager
                 return;
             }
             // The map only exists after Activate. Before that, drags are ignored.
-            if (dic == null)
+            if (dropRects == null)
             {
                 return;
             }
             SWPairAnswer answer = di.SwElement as SWPairAnswer;
 
             //首先查找之前拖动到哪个框上面，有之前的情况进行移除
-            if (currentOverDI != null && dic.Keys.Contains(currentOverDI))
+            if (currentOverDI != null && dropRects.Keys.Contains(currentOverDI))
             {
-                if (rec.IntersectsWith(dic[currentOverDI]))
+                if (rec.IntersectsWith(dropRects[currentOverDI]))
                 {
                     return;
                 }
@@ -534,7 +534,7 @@ namespace BribeRex.Common.Game.Manager
             }
             // Only the first intersecting slot in dictionary order is taken, so overlapping slots
             // never both react.
-            foreach (var item in dic)
+            foreach (var item in dropRects)
             {
                 if (item.Value.IntersectsWith(rec))
                 {
@@ -637,7 +637,7 @@ namespace BribeRex.Common.Game.Manager
             // Rebuilt on every activation from the current canvas, so drop targets always match
             // the question cards now shown. If the game data is not pair data the map stays empty,
             // and drag handling then finds no target.
-            dic = new Dictionary<PairQuestionItem, Rect>();
+            dropRects = new Dictionary<PairQuestionItem, Rect>();
             var _gameDate = ServiceRegistry.DesignerPage.SwPage.GameData as SWPairGameData;
             if (_gameDate != null)
             {
@@ -674,7 +674,7 @@ namespace BribeRex.Common.Game.Manager
                         // the corner position depends on the direction.
                         rec.Width = _gameDate.DropRect.Width;
                         rec.Height = _gameDate.DropRect.Height;
-                        dic.Add(item, rec);
+                        dropRects.Add(item, rec);
                     }
                 }
             }
@@ -695,23 +695,23 @@ namespace BribeRex.Common.Game.Manager
                 switch (gameData.TitleDirection)
                 {
                     case SWGameDirection.Bottom:
-                        // currentOverDI must still be a key of dic here, or the indexer throws.
+                        // currentOverDI must still be a key of dropRects here, or the indexer throws.
                         // The caller only reaches this point after setting an answer on a question
-                        // found in dic.
-                        answerDI.SwElement.DblX = dic[currentOverDI].X - (answerDI.SwElement.DblWidth - dic[currentOverDI].Width) / 2;
-                        answerDI.SwElement.DblY = dic[currentOverDI].Y;
+                        // found in dropRects.
+                        answerDI.SwElement.DblX = dropRects[currentOverDI].X - (answerDI.SwElement.DblWidth - dropRects[currentOverDI].Width) / 2;
+                        answerDI.SwElement.DblY = dropRects[currentOverDI].Y;
                         break;
                     case SWGameDirection.Top:
-                        answerDI.SwElement.DblX = dic[currentOverDI].X - (answerDI.SwElement.DblWidth - dic[currentOverDI].Width) / 2;
-                        answerDI.SwElement.DblY = dic[currentOverDI].Y + dic[currentOverDI].Height - answerDI.SwElement.DblHeight;
+                        answerDI.SwElement.DblX = dropRects[currentOverDI].X - (answerDI.SwElement.DblWidth - dropRects[currentOverDI].Width) / 2;
+                        answerDI.SwElement.DblY = dropRects[currentOverDI].Y + dropRects[currentOverDI].Height - answerDI.SwElement.DblHeight;
                         break;
                     case SWGameDirection.Right:
-                        answerDI.SwElement.DblX = dic[currentOverDI].X;
-                        answerDI.SwElement.DblY = dic[currentOverDI].Y - (answerDI.SwElement.DblHeight - dic[currentOverDI].Height) / 2;
+                        answerDI.SwElement.DblX = dropRects[currentOverDI].X;
+                        answerDI.SwElement.DblY = dropRects[currentOverDI].Y - (answerDI.SwElement.DblHeight - dropRects[currentOverDI].Height) / 2;
                         break;
                     case SWGameDirection.Left:
-                        answerDI.SwElement.DblX = dic[currentOverDI].X + dic[currentOverDI].Width - answerDI.SwElement.DblWidth;
-                        answerDI.SwElement.DblY = dic[currentOverDI].Y - (answerDI.SwElement.DblHeight - dic[currentOverDI].Height) / 2;
+                        answerDI.SwElement.DblX = dropRects[currentOverDI].X + dropRects[currentOverDI].Width - answerDI.SwElement.DblWidth;
+                        answerDI.SwElement.DblY = dropRects[currentOverDI].Y - (answerDI.SwElement.DblHeight - dropRects[currentOverDI].Height) / 2;
                         break;
                 }
 

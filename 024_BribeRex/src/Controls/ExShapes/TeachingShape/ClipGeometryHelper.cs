@@ -96,7 +96,7 @@ namespace BribeRex.Controls.ExShapes.TeachingShape
             PointCollection tempPointCollection = new PointCollection();
             foreach (Point point in KeyPoints)
             {
-                tempPointCollection.Add(new Point((double)(point.X * widthScale), (double)(point.Y * heightScale)));
+                tempPointCollection.Add(new Point(point.X * widthScale, point.Y * heightScale));
             }
 
             KeyPoints = tempPointCollection;//构造的时候重新进行贝塞尔拟合

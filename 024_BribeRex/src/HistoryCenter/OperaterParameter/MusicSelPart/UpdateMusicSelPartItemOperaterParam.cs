@@ -94,21 +94,21 @@ namespace BribeRex.HistoryCenter.OperaterParameter.MusicSelPart
             {
                 // Values are parsed with int/double/decimal.Parse on the current culture, so the
                 // text must have been written under the same culture.
-                var array = OldAttribute.SplitArray();
-                OldIndex = int.Parse(array[1]);
-                OldStartTime = double.Parse(array[2]);
-                OldEndTime = double.Parse(array[3]);
-                OldPlayInterval = decimal.Parse(array[4]);
+                var oldAttr = OldAttribute.SplitArray();
+                OldIndex = int.Parse(oldAttr[1]);
+                OldStartTime = double.Parse(oldAttr[2]);
+                OldEndTime = double.Parse(oldAttr[3]);
+                OldPlayInterval = decimal.Parse(oldAttr[4]);
 
-                var array1 = NewAttribute.SplitArray();
-                NewIndex = int.Parse(array1[1]);
-                NewStartTime = double.Parse(array1[2]);
-                NewEndTime = double.Parse(array1[3]);
-                NewPlayInterval = decimal.Parse(array1[4]);
+                var newAttr = NewAttribute.SplitArray();
+                NewIndex = int.Parse(newAttr[1]);
+                NewStartTime = double.Parse(newAttr[2]);
+                NewEndTime = double.Parse(newAttr[3]);
+                NewPlayInterval = decimal.Parse(newAttr[4]);
 
                 // The ID is read last, so a parse error on an earlier field leaves ID unchanged.
                 // The message box then swallows the error.
-                ID = Guid.Parse(array1[0]);
+                ID = Guid.Parse(newAttr[0]);
             }
             catch (System.Exception ex)
             {

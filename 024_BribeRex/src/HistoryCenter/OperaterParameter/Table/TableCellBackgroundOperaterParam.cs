@@ -60,17 +60,17 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Table
             try
             {
                 //历史记录的信息转换  
-                var strArray = OldAttribute.SplitArray();
-                RowIndex = int.Parse(strArray[0]);
-                ColumnIndex = int.Parse(strArray[1]);
+                var oldAttr = OldAttribute.SplitArray();
+                RowIndex = int.Parse(oldAttr[0]);
+                ColumnIndex = int.Parse(oldAttr[1]);
                 // The brush is always rebuilt as a SolidColorBrush, so only the color is restored,
                 // whatever kind of brush was saved.
-                OldBackground = new SolidColorBrush((Color)ColorConverter.ConvertFromString(strArray[2]));
+                OldBackground = new SolidColorBrush((Color)ColorConverter.ConvertFromString(oldAttr[2]));
 
                 // Only the third field of NewAttribute is used, because the row and column were
                 // already read from OldAttribute.
-                var strArray2 = NewAttribute.SplitArray();
-                NewBackground = new SolidColorBrush((Color)ColorConverter.ConvertFromString(strArray2[2]));
+                var newAttr = NewAttribute.SplitArray();
+                NewBackground = new SolidColorBrush((Color)ColorConverter.ConvertFromString(newAttr[2]));
             }
             catch (System.Exception ex)
             {

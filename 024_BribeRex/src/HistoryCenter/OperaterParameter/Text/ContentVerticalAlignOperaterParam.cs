@@ -49,11 +49,11 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Text
             // the old alignment unchanged.
             if (!string.IsNullOrEmpty(NewAttribute))
             {
-                var array = NewAttribute.SplitArray();
-                NewContentVerticalAlignment = array[0].StringToEnum<VerticalAlignment>();
+                var newAttr = NewAttribute.SplitArray();
+                NewContentVerticalAlignment = newAttr[0].StringToEnum<VerticalAlignment>();
 
-                var array1 = OldAttribute.SplitArray();
-                OldContentVerticalAlignment = array1[0].StringToEnum<VerticalAlignment>();
+                var oldAttr = OldAttribute.SplitArray();
+                OldContentVerticalAlignment = oldAttr[0].StringToEnum<VerticalAlignment>();
             }
         }
     }

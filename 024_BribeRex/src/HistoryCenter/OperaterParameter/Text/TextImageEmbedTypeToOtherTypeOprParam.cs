@@ -120,26 +120,26 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Text
         {
             // There is no empty check: both attributes must hold their full field counts, or
             // indexing fails.
-            var array = OldAttribute.SplitArray();
-            OldDocument = array[0];
-            OldItemWidth = array[1].ToDouble();
-            OldItemHeight = array[2].ToDouble();
-            OldImageType = array[3].StringToEnum<TextItemImageType>();
+            var oldAttr = OldAttribute.SplitArray();
+            OldDocument = oldAttr[0];
+            OldItemWidth = oldAttr[1].ToDouble();
+            OldItemHeight = oldAttr[2].ToDouble();
+            OldImageType = oldAttr[3].StringToEnum<TextItemImageType>();
 
-            var array1 = NewAttribute.SplitArray();
-            NewDocument = array1[0];
-            NewItemWidth = array1[1].ToDouble();
-            NewItemHeight = array1[2].ToDouble();
-            NewImageType = array1[3].StringToEnum<TextItemImageType>();
-            ImagePath = array1[4];
+            var newAttr = NewAttribute.SplitArray();
+            NewDocument = newAttr[0];
+            NewItemWidth = newAttr[1].ToDouble();
+            NewItemHeight = newAttr[2].ToDouble();
+            NewImageType = newAttr[3].StringToEnum<TextItemImageType>();
+            ImagePath = newAttr[4];
             ThicknessConverter thicknessConverter = new ThicknessConverter();
             // ConvertFromString returns an object, so the cast to Thickness is required.
-            ImageMargin = (Thickness) thicknessConverter.ConvertFromString(array1[5]);
-            ImageWidth = array1[6].ToDouble();
-            ImageHeight = array1[7].ToDouble();
+            ImageMargin = (Thickness) thicknessConverter.ConvertFromString(newAttr[5]);
+            ImageWidth = newAttr[6].ToDouble();
+            ImageHeight = newAttr[7].ToDouble();
             // new Guid throws on text that is not a GUID, so index 8 must hold the ID exactly as
             // written.
-            ImageId = new Guid(array1[8]);
+            ImageId = new Guid(newAttr[8]);
         }
     }
 }

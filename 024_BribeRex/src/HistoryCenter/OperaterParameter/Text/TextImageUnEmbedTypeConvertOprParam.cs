@@ -52,15 +52,15 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Text
 
         public override void Parse()
         {
-            var array = OldAttribute.SplitArray();
-            ImageId = new Guid(array[0]);
-            OldImageType = array[1].StringToEnum<TextItemImageType>();
+            var oldAttr = OldAttribute.SplitArray();
+            ImageId = new Guid(oldAttr[0]);
+            OldImageType = oldAttr[1].StringToEnum<TextItemImageType>();
 
-            var array1 = NewAttribute.SplitArray();
+            var newAttr = NewAttribute.SplitArray();
             // The ID is read again from the new side and overwrites the old side's value. Both
             // hold the same ID.
-            ImageId = new Guid(array1[0]);
-            NewImageType = array1[1].StringToEnum<TextItemImageType>();
+            ImageId = new Guid(newAttr[0]);
+            NewImageType = newAttr[1].StringToEnum<TextItemImageType>();
         }
     }
 }

@@ -89,17 +89,17 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Text
         public override void Parse()
         {
             // Both sides are read without an empty check and need all four fields.
-            var oldSrray = OldAttribute.SplitArray();
-            OldDocument = oldSrray[0];
-            OldWidth = oldSrray[1].ToDouble();
-            OldHeight = oldSrray[2].ToDouble();
-            OldVerticalContentAlign = oldSrray[3].StringToEnum<VerticalAlignment>();
+            var oldAttr = OldAttribute.SplitArray();
+            OldDocument = oldAttr[0];
+            OldWidth = oldAttr[1].ToDouble();
+            OldHeight = oldAttr[2].ToDouble();
+            OldVerticalContentAlign = oldAttr[3].StringToEnum<VerticalAlignment>();
 
-            var array = NewAttribute.SplitArray();
-            NewDocument = array[0];
-            NewWidth = array[1].ToDouble();
-            NewHeight = array[2].ToDouble();
-            NewVerticalContentAlign = array[3].StringToEnum<VerticalAlignment>();
+            var newAttr = NewAttribute.SplitArray();
+            NewDocument = newAttr[0];
+            NewWidth = newAttr[1].ToDouble();
+            NewHeight = newAttr[2].ToDouble();
+            NewVerticalContentAlign = newAttr[3].StringToEnum<VerticalAlignment>();
         }
     }
 }

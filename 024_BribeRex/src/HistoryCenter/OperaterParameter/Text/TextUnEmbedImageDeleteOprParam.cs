@@ -94,24 +94,24 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Text
 
         public override void Parse()
         {
-            var array = OldAttribute.SplitArray();
-            OldItemWidth = array[0].ToDouble();
-            OldItemHeight = array[1].ToDouble();
-            ImageType = array[2].StringToEnum<TextItemImageType>();
-            ImagePath = array[3];
+            var oldAttr = OldAttribute.SplitArray();
+            OldItemWidth = oldAttr[0].ToDouble();
+            OldItemHeight = oldAttr[1].ToDouble();
+            ImageType = oldAttr[2].StringToEnum<TextItemImageType>();
+            ImagePath = oldAttr[3];
             ThicknessConverter thicknessConverter = new ThicknessConverter();
             // The margin text is whatever Thickness.ToString produced. ThicknessConverter must be
             // able to read it back, and it must not contain SP.
-            ImageMargin = (Thickness)thicknessConverter.ConvertFromString(array[4]);
-            ImageWidth = array[5].ToDouble();
-            ImageHeight = array[6].ToDouble();
-            ImageId = new Guid(array[7]);
+            ImageMargin = (Thickness)thicknessConverter.ConvertFromString(oldAttr[4]);
+            ImageWidth = oldAttr[5].ToDouble();
+            ImageHeight = oldAttr[6].ToDouble();
+            ImageId = new Guid(oldAttr[7]);
 
             // The new side is read only after all eight old fields succeed. A bad old field stops
             // Parse before the new size is read.
-            var array1 = NewAttribute.SplitArray();
-            NewItemWidth = array1[0].ToDouble();
-            NewItemHeight = array1[1].ToDouble();
+            var newAttr = NewAttribute.SplitArray();
+            NewItemWidth = newAttr[0].ToDouble();
+            NewItemHeight = newAttr[1].ToDouble();
         }
     }
 }

@@ -60,14 +60,14 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Text
             this.OldImageWidth = strs[3].ToDouble();
             this.OldImageHeight = strs[4].ToDouble();
             var conv = new ThicknessConverter();
-            this.OldImageMargin = (Thickness)conv.ConvertFromString((string)strs[5]);
+            this.OldImageMargin = (Thickness)conv.ConvertFromString(strs[5]);
 
             strs = NewAttribute.SplitArray();
             this.NewItemWidth = strs[0].ToDouble();
             this.NewItemHeight = strs[1].ToDouble();
             this.NewImageWidth = strs[2].ToDouble();
             this.NewImageHeight = strs[3].ToDouble();
-            this.NewImageMargin = (Thickness)conv.ConvertFromString((string)strs[4]);
+            this.NewImageMargin = (Thickness)conv.ConvertFromString(strs[4]);
         }
     }
 }

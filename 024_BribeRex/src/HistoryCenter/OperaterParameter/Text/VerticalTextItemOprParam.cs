@@ -99,22 +99,22 @@ namespace BribeRex.HistoryCenter.OperaterParameter.Text
         {
             // There is no empty check here, so both attributes must have been filled by
             // ConvertToHistoryInfo before Parse runs.
-            var array = OldAttribute.SplitArray();
-            OldDocument = array[0];
-            OldItemWidth = array[1].ToDouble();
-            OldItemHeight = array[2].ToDouble();
-            OldCharSpace = array[3].ToDouble();
-            OldLineSpace = array[4].ToDouble();
+            var oldAttr = OldAttribute.SplitArray();
+            OldDocument = oldAttr[0];
+            OldItemWidth = oldAttr[1].ToDouble();
+            OldItemHeight = oldAttr[2].ToDouble();
+            OldCharSpace = oldAttr[3].ToDouble();
+            OldLineSpace = oldAttr[4].ToDouble();
             // Index 5 is the last field, matching the six fields written above.
-            OldIsRightToLeft = array[5].ToBool();
+            OldIsRightToLeft = oldAttr[5].ToBool();
 
-            var array1 = NewAttribute.SplitArray();
-            NewDocument = array1[0];
-            NewItemWidth = array1[1].ToDouble();
-            NewItemHeight = array1[2].ToDouble();
-            NewCharSpace = array1[3].ToDouble();
-            NewLineSpace = array1[4].ToDouble();
-            NewIsRightToLeft = array1[5].ToBool();
+            var newAttr = NewAttribute.SplitArray();
+            NewDocument = newAttr[0];
+            NewItemWidth = newAttr[1].ToDouble();
+            NewItemHeight = newAttr[2].ToDouble();
+            NewCharSpace = newAttr[3].ToDouble();
+            NewLineSpace = newAttr[4].ToDouble();
+            NewIsRightToLeft = newAttr[5].ToBool();
         }
     }
 }

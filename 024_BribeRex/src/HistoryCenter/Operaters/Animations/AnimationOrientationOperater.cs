@@ -21,10 +21,10 @@ namespace BribeRex.HistoryCenter.Operaters.Animations
                 var animation = ServiceRegistry.Animation.GetItemAnimationById(iap.ID);
                 if (animation != null)
                 {
-                    var ifd = animation as IOrientation;
-                    if (ifd != null)
+                    var orientable = animation as IOrientation;
+                    if (orientable != null)
                     {
-                        ifd.Orientation = iap.OrientationNew;
+                        orientable.Orientation = iap.OrientationNew;
                     }
                 }
             }
@@ -40,10 +40,10 @@ namespace BribeRex.HistoryCenter.Operaters.Animations
                 var animation = ServiceRegistry.Animation.GetItemAnimationById(iap.ID);
                 if (animation != null)
                 {
-                    var ifd = animation as IOrientation;
-                    if (ifd != null)
+                    var orientable = animation as IOrientation;
+                    if (orientable != null)
                     {
-                        ifd.Orientation = iap.OrientationOld;
+                        orientable.Orientation = iap.OrientationOld;
                     }
                 }
             }

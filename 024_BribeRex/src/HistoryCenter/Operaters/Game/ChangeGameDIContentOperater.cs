@@ -41,14 +41,14 @@ namespace BribeRex.HistoryCenter.Operaters.Game
             SWClassifyAnswer swClassifyAnswer = item.SwElement as SWClassifyAnswer;
             if (swClassifyAnswer != null)
             {
-                ((SWGameItemBase)swClassifyAnswer).StrContent = content;
+                swClassifyAnswer.StrContent = content;
 
                 SWClassifyQuestion question = ServiceRegistry.DesignerPage.SwPage.LstSwElement.FirstOrDefault(p => p.ID == swClassifyAnswer.QuestionId) as SWClassifyQuestion;
                 // Only an existing key is overwritten, so this step never adds an answer the
                 // question did not already list.
                 if (question != null && question.DicAnswer.Keys.Contains(swClassifyAnswer.ID))
                 {
-                    question.DicAnswer[swClassifyAnswer.ID] = ((SWGameItemBase)swClassifyAnswer).StrContent;
+                    question.DicAnswer[swClassifyAnswer.ID] = swClassifyAnswer.StrContent;
                 }
             }
             else
@@ -56,12 +56,12 @@ namespace BribeRex.HistoryCenter.Operaters.Game
                 SWPairAnswer swPairAnswer = item.SwElement as SWPairAnswer;
                 if (swPairAnswer != null)
                 {
-                    ((SWGameItemBase)swPairAnswer).StrContent = content;
+                    swPairAnswer.StrContent = content;
                     SWPairQuestion question = ServiceRegistry.DesignerPage.SwPage.LstSwElement.FirstOrDefault(p => p.ID == swPairAnswer.QuestionId) as SWPairQuestion;
                     if (question != null)
                     {
                         // A pair question holds a single answer string, so it is replaced whole.
-                        question.StrAnswer = ((SWGameItemBase)swPairAnswer).StrContent;
+                        question.StrAnswer = swPairAnswer.StrContent;
                     }
                 }
                 else
@@ -69,7 +69,7 @@ namespace BribeRex.HistoryCenter.Operaters.Game
                     SWFillBlankAnswer swFillBlankAnswer = item.SwElement as SWFillBlankAnswer;
                     if (swFillBlankAnswer != null)
                     {
-                        ((SWGameItemBase)swFillBlankAnswer).StrContent = content;
+                        swFillBlankAnswer.StrContent = content;
                         SWFillBlankGameData gameData = ServiceRegistry.DesignerPage.SwPage.GameData as SWFillBlankGameData;
                         if (gameData != null)
                         {
@@ -78,7 +78,7 @@ namespace BribeRex.HistoryCenter.Operaters.Game
                             SWFillBlankItem answer = gameData.LstAnswer.FirstOrDefault(p => p.StrKey == swFillBlankAnswer.StrKey);
                             if (answer != null)
                             {
-                                answer.StrValue = ((SWGameItemBase)swFillBlankAnswer).StrContent;
+                                answer.StrValue = swFillBlankAnswer.StrContent;
                             }
                         }
                     }

@@ -38,9 +38,9 @@ namespace BribeRex.HistoryCenter.Operaters.Tree
                     // Nodes are grouped by parent and sorted before insertion, so each parent
                     // receives its children in one call and in their recorded order.
                     Dictionary<Guid, List<SWMapTreeNode>> dicGroupNodes = SWMapTreeNode.GroupAndSort(cs.LstNewNode);
-                    foreach (var item1 in dicGroupNodes)
+                    foreach (var nodeGroup in dicGroupNodes)
                     {
-                        item.TreeBase.AddSubNode(item1.Key, item1.Value);
+                        item.TreeBase.AddSubNode(nodeGroup.Key, nodeGroup.Value);
                     }
                 }
 
@@ -98,9 +98,9 @@ namespace BribeRex.HistoryCenter.Operaters.Tree
                 {
                     // Restores deleted nodes grouped by parent, in their recorded order.
                     Dictionary<Guid, List<SWMapTreeNode>> dicGroupNodes = SWMapTreeNode.GroupAndSort(cs.LstOldNode);
-                    foreach (var item1 in dicGroupNodes)
+                    foreach (var nodeGroup in dicGroupNodes)
                     {
-                        item.TreeBase.AddSubNode(item1.Key, item1.Value);
+                        item.TreeBase.AddSubNode(nodeGroup.Key, nodeGroup.Value);
                     }
                 }
 
