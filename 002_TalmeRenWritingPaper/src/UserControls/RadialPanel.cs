@@ -35,7 +35,7 @@ namespace TalmeRen.WritingPaper.UserControls
             }
 
             double angle = 0;
-            double step = Math.PI * 2 / (double)Children.Count;
+            double step = Math.PI * 2 / Children.Count;
             // For a width of 480, radiusX is 200, so centres sit 40 px in from each edge.
             double radiusX = finalSize.Width / 2.4;
             double radiusY = finalSize.Height / 2.4;
