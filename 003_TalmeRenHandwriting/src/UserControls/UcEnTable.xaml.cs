@@ -218,9 +218,9 @@ namespace TalmeRen.Handwriting.UserControls
                 }
 
                 var foreground = this.txtContent.GetValue(TextElement.ForegroundProperty) as SolidColorBrush;
-                var background1 = this.txtContent.GetValue(TextElement.BackgroundProperty) as SolidColorBrush;
+                var backgroundBrush = this.txtContent.GetValue(TextElement.BackgroundProperty) as SolidColorBrush;
                 // A missing background is reported as transparent.
-                SolidColorBrush background = background1 == null ? Brushes.Transparent : background1;
+                SolidColorBrush background = backgroundBrush == null ? Brushes.Transparent : backgroundBrush;
 
 
                 bool isBold = false;
