@@ -985,11 +985,11 @@ namespace TalmeRen.FileExplorer.ViewModel
                             if (File.Exists(fromPath))
                             {
                                 string toPath = string.Format("{0}\\{1}", obj.StrPath, Path.GetFileName(fromPath));
-                                int num = 1;
+                                int copyNumber = 1;
                                 while (File.Exists(toPath))
                                 {
-                                    toPath = obj.StrPath + "\\" + Path.GetFileNameWithoutExtension(fromPath) + " (" + num + ")" + Path.GetExtension(fromPath);
-                                    num++;
+                                    toPath = obj.StrPath + "\\" + Path.GetFileNameWithoutExtension(fromPath) + " (" + copyNumber + ")" + Path.GetExtension(fromPath);
+                                    copyNumber++;
                                 }
                                 try
                                 {
