@@ -230,20 +230,20 @@ namespace TalmeRen.SmallTools.UI.MainWindow
 			{
 				if (Owner == null) return;
 
-				Type resourcesType;
+				Type agentType;
 				var coreAssembly = Assembly.LoadFrom("BribeRex.dll");
 				if (coreAssembly == null) return;
 
-				resourcesType = coreAssembly.GetType("BribeRex.ViewModels.Core.SmallToolsAgent");
-				if (resourcesType == null) return;
+				agentType = coreAssembly.GetType("BribeRex.ViewModels.Core.SmallToolsAgent");
+				if (agentType == null) return;
 
-				var ins = resourcesType.GetProperty("Instance")?.GetValue(null);
-				var eventInfo = resourcesType.GetField(eventName, BindingFlags.NonPublic | BindingFlags.Instance);
-				if (ins == null || eventInfo == null) return;
+				var instance = agentType.GetProperty("Instance")?.GetValue(null);
+				var eventInfo = agentType.GetField(eventName, BindingFlags.NonPublic | BindingFlags.Instance);
+				if (instance == null || eventInfo == null) return;
 				// The field must hold an EventHandler<object>; any other delegate type gives null
 				// and nothing is raised.
-				var onPring = eventInfo.GetValue(ins) as EventHandler<object>;
-				onPring?.Invoke(this, obj);
+				var handler = eventInfo.GetValue(instance) as EventHandler<object>;
+				handler?.Invoke(this, obj);
 			}
 			catch (Exception)
 			{
@@ -297,9 +297,9 @@ namespace TalmeRen.SmallTools.UI.MainWindow
 			SetBackgroundLight(btnOffLight.IsChecked.GetValueOrDefault());
 		}
 
-		private void SetBackgroundLight(bool flag)
+		private void SetBackgroundLight(bool isLightOff)
 		{
-			if (flag)
+			if (isLightOff)
 			{
 				CanvasBg.Fill = new SolidColorBrush(Colors.Black);
 				InvokeToolbarVMEvent("MagnifierToggleLightEvent", Colors.Black);
@@ -393,17 +393,17 @@ namespace TalmeRen.SmallTools.UI.MainWindow
 				var child = (Border)popup.Child;
 				if (child != null)
 				{
-					var setting = grdContainer.TransformToAncestor(canContainer).Transform(new Point(0, 0));
-					var xx = Math.Abs(popup.HorizontalOffset);
-					if (canContainer.ActualWidth - setting.X - grdContainer.ActualWidth <= child.Width + xx * 2)
+					var lensPosition = grdContainer.TransformToAncestor(canContainer).Transform(new Point(0, 0));
+					var horizontalOffset = Math.Abs(popup.HorizontalOffset);
+					if (canContainer.ActualWidth - lensPosition.X - grdContainer.ActualWidth <= child.Width + horizontalOffset * 2)
 					{
 						popup.Placement = PlacementMode.Left;
-						popup.HorizontalOffset = -xx;
+						popup.HorizontalOffset = -horizontalOffset;
 					}
 					else
 					{
 						popup.Placement = PlacementMode.Right;
-						popup.HorizontalOffset = xx;
+						popup.HorizontalOffset = horizontalOffset;
 					}
 				}
 			}
@@ -439,12 +439,12 @@ namespace TalmeRen.SmallTools.UI.MainWindow
 			{
 				// MoveThumb's actual size is used rather than grdContainer's, so the result
 				// follows the laid-out lens and not the requested width.
-				var visualBrushWidth1 = MoveThumb.ActualWidth / MagnifierProportion;
-				var visualBrushHeight1 = MoveThumb.ActualHeight / MagnifierProportion;
-				pWidth = visualBrushWidth1;
-				pHeight = visualBrushHeight1;
-				objLeft = Canvas.GetLeft(grdContainer) + MoveThumb.ActualWidth / 2 - visualBrushWidth1 / 2;
-				objTop = Canvas.GetTop(grdContainer) + MoveThumb.ActualHeight / 2 - visualBrushHeight1 / 2;
+				var sourceWidth = MoveThumb.ActualWidth / MagnifierProportion;
+				var sourceHeight = MoveThumb.ActualHeight / MagnifierProportion;
+				pWidth = sourceWidth;
+				pHeight = sourceHeight;
+				objLeft = Canvas.GetLeft(grdContainer) + MoveThumb.ActualWidth / 2 - sourceWidth / 2;
+				objTop = Canvas.GetTop(grdContainer) + MoveThumb.ActualHeight / 2 - sourceHeight / 2;
 			}
 			else if (IsSpotlight)
 			{
@@ -684,11 +684,11 @@ namespace TalmeRen.SmallTools.UI.MainWindow
 			{
 				if (Owner == window)
 				{
-					var s = ScreenHelper.Instance.GetScreen(window);
-					this.Left = s.Bounds.Left;
-					this.Top = s.Bounds.Top;
-					this.Width = s.Bounds.Width;
-					this.Height = s.Bounds.Height;
+					var screen = ScreenHelper.Instance.GetScreen(window);
+					this.Left = screen.Bounds.Left;
+					this.Top = screen.Bounds.Top;
+					this.Width = screen.Bounds.Width;
+					this.Height = screen.Bounds.Height;
 				}
 			}
 		}
@@ -709,21 +709,21 @@ namespace TalmeRen.SmallTools.UI.MainWindow
 			{
 				// Which edge is checked depends on separate bits of this status value. Any
 				// exception skips the adjustment.
-				int flag = ScreenHelper.Instance.GetWindowsStatus();
-				const int IsMenuDrop = 32;
-				const int Surprise = 64;
-				const int SM_CXSCREEN = 512;
-				const int SM_CXMAXIMIZED = 256;
-				if ((flag & IsMenuDrop) <= 0 && (flag & Surprise) > 0)
+				int status = ScreenHelper.Instance.GetWindowsStatus();
+				const int IsNoDesktop = (int)ScreenHelper.WindowsStatus.IsNoDesktop;
+				const int IsHalfDesktop = (int)ScreenHelper.WindowsStatus.IsHalfDesktop;
+				const int BoardRightWhenHalfDesktop = (int)ScreenHelper.WindowsStatus.BoardRightWhenHalfDesktop;
+				const int BoardLeftWhenHalfDesktop = (int)ScreenHelper.WindowsStatus.BoardLeftWhenHalfDesktop;
+				if ((status & IsNoDesktop) <= 0 && (status & IsHalfDesktop) > 0)
 				{
-					if ((flag & SM_CXSCREEN) > 0 && Canvas.GetLeft(grdContainer) <= -0.5 * grdContainer.Width)
+					if ((status & BoardRightWhenHalfDesktop) > 0 && Canvas.GetLeft(grdContainer) <= -0.5 * grdContainer.Width)
 					{
 						Canvas.SetLeft(grdContainer, -0.5 * grdContainer.Width);
 						SetViewBox();
 						InvokeToolbarVMEvent("MagnifierMoveThumbEvent", new Point(Canvas.GetLeft(grdContainer), Canvas.GetTop(grdContainer)));
 						InvokeToolbarVMEvent("MagnifierResizeThumbEvent", new System.Windows.Size(grdContainer.Width, grdContainer.Height));
 					}
-					else if ((flag & SM_CXMAXIMIZED) > 0 && Canvas.GetLeft(grdContainer) >= canContainer.ActualWidth - 0.5 * grdContainer.Width)
+					else if ((status & BoardLeftWhenHalfDesktop) > 0 && Canvas.GetLeft(grdContainer) >= canContainer.ActualWidth - 0.5 * grdContainer.Width)
 					{
 						Canvas.SetLeft(grdContainer, canContainer.ActualWidth - 0.5 * grdContainer.Width);
 						SetViewBox();

@@ -154,19 +154,19 @@ namespace TalmeRen.SmallTools.UI.MainWindow
             // Layers are recounted first, so ZIndex already names a layer under the lens when the
             // viewbox moves.
             XRayedModel.NewBrushZIndex();
-            double tempsize = ((XRayedModel.Width) - VisualBrushStrokeThickness * 2);
-            double tempsize2 = ((XRayedModel.Height) - VisualBrushStrokeThickness * 2);
+            double innerWidth = ((XRayedModel.Width) - VisualBrushStrokeThickness * 2);
+            double innerHeight = ((XRayedModel.Height) - VisualBrushStrokeThickness * 2);
             double width = 0;
             double height = 0;
             double x = 0;
             double y = 0;
 
-            width = tempsize;
-            height = tempsize2;
-            // Since width equals tempsize, x works out to Left. Example: Left 100, Width 400 and
+            width = innerWidth;
+            height = innerHeight;
+            // Since width equals innerWidth, x works out to Left. Example: Left 100, Width 400 and
             // stroke 4 give a viewbox at 100 - OffsetVector.X, 392 wide.
-            x = XRayedModel.Left + (tempsize) / 2 - width / 2;
-            y = XRayedModel.Top + (tempsize2) / 2 - height / 2;
+            x = XRayedModel.Left + (innerWidth) / 2 - width / 2;
+            y = XRayedModel.Top + (innerHeight) / 2 - height / 2;
             visualBrush.Viewbox = new Rect(x - OffsetVector.X, y + OffsetVector.Y, width, height);
             if (VisualBrushBackground != null)
             {
@@ -393,19 +393,19 @@ namespace TalmeRen.SmallTools.UI.MainWindow
         public void OnXRayedMoveThumbRaised(object winOriginalSource, object e)
         {
             
-            var temp = (Rect)e;
-            XRayedModel.Left = temp.X;
-            XRayedModel.Top = temp.Y;
-            XRayedModel.Width = temp.Width;
-            XRayedModel.Height = temp.Height;
+            var lensRect = (Rect)e;
+            XRayedModel.Left = lensRect.X;
+            XRayedModel.Top = lensRect.Y;
+            XRayedModel.Width = lensRect.Width;
+            XRayedModel.Height = lensRect.Height;
             var rect = ((XRayed)winOriginalSource).GetRect();
             // Moves the rect from the sender's window space into this one's. Example at ratio 1:
             // this Left 1920 and sender Left 0 give an offset of 1920, so a lens at X 2000 lands
             // at 80 here.
             double offsetX = Left - rect.X;
             double offsetY = Top - rect.Y;
-            XRayedModel.Left = temp.X - offsetX;
-            XRayedModel.Top = temp.Y - offsetY;
+            XRayedModel.Left = lensRect.X - offsetX;
+            XRayedModel.Top = lensRect.Y - offsetY;
             SetViewBox();
         }
 
@@ -420,14 +420,14 @@ namespace TalmeRen.SmallTools.UI.MainWindow
             {
                 return;
             }
-            var temp = (Rect)e;
+            var lensRect = (Rect)e;
             var rect = ((XRayed)sender).GetRect();
             double offsetX = Left- rect.X;
             double offsetY = Top - rect.Y;
-            XRayedModel.Width = temp.Width;
-            XRayedModel.Height = temp.Height;
-            XRayedModel.Left = temp.X - offsetX;
-            XRayedModel.Top = temp.Top - offsetY;
+            XRayedModel.Width = lensRect.Width;
+            XRayedModel.Height = lensRect.Height;
+            XRayedModel.Left = lensRect.X - offsetX;
+            XRayedModel.Top = lensRect.Top - offsetY;
             SetViewBox();
 
         }
