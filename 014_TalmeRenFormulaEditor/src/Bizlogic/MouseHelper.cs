@@ -39,7 +39,7 @@ namespace TalmeRen.FormulaEditor.Bizlogic {
           double middle = (symbol.Location.X + symbol.Location.X + symbol.Width) / 2;
 
           // A click left of the centre puts the caret before the symbol, otherwise after it.
-          bool isLeft = middle > (double)position.X ? true : false;
+          bool isLeft = middle > position.X ? true : false;
           if (symbol is InsertSymbol) {
             // An insert placeholder takes the caret at index -1 of its own row.
             this.editorContainer.FormulaCursor.Position.CurrentIndex = -1;

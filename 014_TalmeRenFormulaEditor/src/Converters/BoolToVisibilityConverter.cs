@@ -17,12 +17,12 @@ namespace TalmeRen.FormulaEditor.Converters
             {
                 // The value is read through its string form, so a string such as "True" works as
                 // well as a bool; any other text throws FormatException.
-                bool flag = Boolean.Parse(value.ToString());
+                bool boolValue = Boolean.Parse(value.ToString());
                 if (parameter != null)
                 {
                     if (parameter.ToString() == "invert")
                     {
-                        if (flag)
+                        if (boolValue)
                         {
                             visible = Visibility.Collapsed;
                         }
@@ -34,7 +34,7 @@ namespace TalmeRen.FormulaEditor.Converters
                 }
                 else
                 {
-                    if (flag)
+                    if (boolValue)
                     {
                         visible = Visibility.Visible;
                     }

@@ -75,20 +75,20 @@ namespace TalmeRen.FormulaEditor.Model
         public List<ISymbol> RemoveCaretAnchor()
         {
             // Copy taken before Clear, so the returned children survive emptying this slot.
-            var subs2 = this.Contents.ToList();
+            var subs = this.Contents.ToList();
 
-            var father1 = this.Father;
+            var father = this.Father;
             // Children take this slot's place in the parent at the same index, keeping order.
-            var index1 = father1.Contents.IndexOf(this);
-            father1.Contents.Remove(this);
-            father1.Contents.InsertRange(index1, subs2);
-            foreach (var item in subs2)
+            var index = father.Contents.IndexOf(this);
+            father.Contents.Remove(this);
+            father.Contents.InsertRange(index, subs);
+            foreach (var item in subs)
             {
-                item.Father = father1;
+                item.Father = father;
             }
             this.Contents.Clear();
 
-            return subs2;
+            return subs;
         }
 
         /// <summary>  
@@ -98,7 +98,7 @@ namespace TalmeRen.FormulaEditor.Model
         {
             // Precondition: sons are non-empty, share one parent and lie contiguously in it
             // starting at the first son.
-            var father1 = sons.First().Father;
+            var father = sons.First().Father;
             this.Contents.AddRange(sons);
             foreach (var son in sons)
             {
@@ -106,10 +106,10 @@ namespace TalmeRen.FormulaEditor.Model
             }
             // The index is read from the old parent, which still lists the sons; the slot replaces
             // that run of children.
-            var index1 = father1.Contents.IndexOf(sons.First());
-            father1.Contents.RemoveRange(index1, sons.Count);
-            father1.Contents.Insert(index1, this);
-            this.Father = father1;
+            var index = father.Contents.IndexOf(sons.First());
+            father.Contents.RemoveRange(index, sons.Count);
+            father.Contents.Insert(index, this);
+            this.Father = father;
         }
 
         /// <summary>

@@ -167,11 +167,11 @@ namespace TalmeRen.FormulaEditor.Model
                 }
                 else
                 {
-                    var currMath1 = symbols[currIndex - 1];
+                    var previousSlot = symbols[currIndex - 1];
                     // Entering the previous slot puts the caret after its last symbol, or at -1
                     // when the slot is empty.
-                    this.Position.CurrentIndex = currMath1.Contents.Any() ? currMath1.Contents.Count - 1 : -1;
-                    this.Position.CurrentMathRow = currMath1;
+                    this.Position.CurrentIndex = previousSlot.Contents.Any() ? previousSlot.Contents.Count - 1 : -1;
+                    this.Position.CurrentMathRow = previousSlot;
                 }
             }
             else
@@ -427,17 +427,17 @@ namespace TalmeRen.FormulaEditor.Model
                 item = item.Father;
             }
 
-            var array = new List<ISymbol>();
+            var nodes = new List<ISymbol>();
             var sets = new List<ISymbol> { item };
             // Breadth-first order; List.RemoveAt(0) makes this quadratic in node count.
             while (sets.Count > 0)
             {
-                var sm = sets[0];
-                array.Add(sm);
+                var node = sets[0];
+                nodes.Add(node);
                 sets.RemoveAt(0);
-                sets.AddRange(sm.Contents);
+                sets.AddRange(node.Contents);
             }
-            return array;
+            return nodes;
         }
         /// <summary>
         /// 获得渲染树
@@ -449,16 +449,16 @@ namespace TalmeRen.FormulaEditor.Model
                 item = item.Father;
             }
 
-            var array = new List<BaseSymbol>();
+            var nodes = new List<BaseSymbol>();
             var sets = new List<BaseSymbol> { item };
             while (sets.Count > 0)
             {
-                var sm = sets[0];
-                array.Add(sm);
+                var node = sets[0];
+                nodes.Add(node);
                 sets.RemoveAt(0);
-                sets.AddRange(sm.Contents);
+                sets.AddRange(node.Contents);
             }
-            return array;
+            return nodes;
         }
 
         public static ISymbol GetWhichContainsICaretAnchor(ISymbol math)

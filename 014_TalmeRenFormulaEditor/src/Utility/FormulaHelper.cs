@@ -284,8 +284,7 @@ namespace TalmeRen.FormulaEditor.Utility
             var rootarea = XElement.Parse(r.content, LoadOptions.PreserveWhitespace);
             var areamodel = Deserializer(rootarea);
             // Returns the parsed symbol, now attached under its rebuilt ancestors.
-            var math = FindMainModel(areamodel, item);
-            return math;
+            return FindMainModel(areamodel, item);
         }
 
         /// <summary>

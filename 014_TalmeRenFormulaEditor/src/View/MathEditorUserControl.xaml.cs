@@ -187,9 +187,9 @@ namespace TalmeRen.FormulaEditor.View
                 // Nudging the offset and restoring it makes the popup recompute its placement
                 // after the border is resized; assigning the same value alone would not trigger
                 // this.
-                double temp = PopKey.VerticalOffset;
-                PopKey.VerticalOffset = temp + 1;
-                PopKey.VerticalOffset = temp;
+                double verticalOffset = PopKey.VerticalOffset;
+                PopKey.VerticalOffset = verticalOffset + 1;
+                PopKey.VerticalOffset = verticalOffset;
             }
         }
 
