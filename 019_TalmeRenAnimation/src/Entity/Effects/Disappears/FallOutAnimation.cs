@@ -77,7 +77,7 @@ namespace TalmeRen.Animation.Entity.Effects.Disappears
                 BeginTime = TimeSpan.FromSeconds(Delay + Duration - Duration / 5),
                 Duration = TimeSpan.FromSeconds(Duration / 5)
             };
-            var opacitt2Animation = new DoubleAnimation
+            var opacity2Animation = new DoubleAnimation
             {
                 From = 1,
                 To = 0,
@@ -88,13 +88,13 @@ namespace TalmeRen.Animation.Entity.Effects.Disappears
             Storyboard.SetTarget(yAnimation, ele);
             Storyboard.SetTarget(xAnimation, ele);
             Storyboard.SetTarget(opacity1Animation, ele);
-            Storyboard.SetTarget(opacitt2Animation, ele);
+            Storyboard.SetTarget(opacity2Animation, ele);
 
             Storyboard.SetTargetProperty(yAnimation, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[" + index + "].(TranslateTransform.Y)"));
             Storyboard.SetTargetProperty(xAnimation, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[" + index + "].(TranslateTransform.X)"));
             // GradientStops[0] and [1] are stop1 and stop2 in the order they were added above.
             Storyboard.SetTargetProperty(opacity1Animation, new PropertyPath("OpacityMask.GradientStops[0].Offset"));
-            Storyboard.SetTargetProperty(opacitt2Animation, new PropertyPath("OpacityMask.GradientStops[1].Offset"));
+            Storyboard.SetTargetProperty(opacity2Animation, new PropertyPath("OpacityMask.GradientStops[1].Offset"));
 
             // Completion goes through Stop so the original OpacityMask is put back.
             Storyboard.Completed += (o, e) =>
@@ -105,7 +105,7 @@ namespace TalmeRen.Animation.Entity.Effects.Disappears
             Storyboard.Children.Add(yAnimation);
             Storyboard.Children.Add(xAnimation);
             Storyboard.Children.Add(opacity1Animation);
-            Storyboard.Children.Add(opacitt2Animation);
+            Storyboard.Children.Add(opacity2Animation);
             Storyboard.Begin();
         }
 

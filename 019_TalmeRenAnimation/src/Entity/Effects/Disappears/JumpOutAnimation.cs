@@ -34,12 +34,12 @@ namespace TalmeRen.Animation.Entity.Effects.Disappears
             {
                 return;
             }
-            var trá = 0.0;
-            var trb = -30.0;
+            var hopDuration = 0.0;
+            var skewAngle = -30.0;
             // The value is negative because the hop goes upward.
-            var trc = -fedata.DblHeight * 2;
+            var hopHeight = -fedata.DblHeight * 2;
             var bounces = 2;
-            var trd = 0.0;
+            var moveX = 0.0;
             var ope = new Point(fedata.DblWidth / 2, fedata.DblHeight / 2);
             AnimationOwner = ele;
             OnStarted();
@@ -51,16 +51,16 @@ namespace TalmeRen.Animation.Entity.Effects.Disappears
 
             // RightToLeft moves left by X plus 1.5 widths. For example, X 100 and width 200 give
             // -400. LeftToRight moves to past the canvas's right edge: canvas 800, X 100, width
-            // 200 give 800. Any other direction leaves trd at 0, so the element hops in place.
+            // 200 give 800. Any other direction leaves moveX at 0, so the element hops in place.
             switch (FlowDirection)
             {
                 case AnimationFlowDirection.RightToLeft:
-                    trd = -fedata.DblX - fedata.DblWidth * 3 / 2;
+                    moveX = -fedata.DblX - fedata.DblWidth * 3 / 2;
                     break;
 
                 case AnimationFlowDirection.LeftToRight:
-                    trd = canvas.ActualWidth - fedata.DblX + fedata.DblWidth / 2;
-                    trb = -30;
+                    moveX = canvas.ActualWidth - fedata.DblX + fedata.DblWidth / 2;
+                    skewAngle = -30;
                     break;
             }
             // Under 4 seconds there are always 2 hops. From 4 seconds on there is one hop per
@@ -74,12 +74,12 @@ namespace TalmeRen.Animation.Entity.Effects.Disappears
                 bounces = (int)Duration;
             }
             // Time per hop. For example, 5.5 / 5 = 1.1 s, or 3 / 2 = 1.5 s.
-            trá = Duration / bounces;
+            hopDuration = Duration / bounces;
             var myDoubleAnimation0 = new DoubleAnimation()
             {
                 Duration = TimeSpan.FromSeconds(Duration),
                 BeginTime = TimeSpan.FromSeconds(Delay),
-                To = trd,
+                To = moveX,
                 From = 0,
             };
             // Each repeat rises for half a hop and falls back for the other half. The hops
@@ -87,37 +87,37 @@ namespace TalmeRen.Animation.Entity.Effects.Disappears
             var myDoubleAnimation1 = new DoubleAnimation()
             {
                 From = 0,
-                To = trc,
+                To = hopHeight,
                 BeginTime = TimeSpan.FromSeconds(Delay),
-                Duration = new Duration(TimeSpan.FromSeconds(trá / 2)),
+                Duration = new Duration(TimeSpan.FromSeconds(hopDuration / 2)),
                 RepeatBehavior = new RepeatBehavior(bounces),
                 AutoReverse = true,
             };
             // The skew leans to 30 degrees in the first quarter hop, rocks between 30 and -30 on
             // each hop, and settles to 0 at the end. All three skew animations drive the same
             // AngleX.
-            var myDoubleaAnimation2 = new DoubleAnimation()
+            var myDoubleAnimation2 = new DoubleAnimation()
             {
                 From = 0,
-                To = -trb,
+                To = -skewAngle,
                 BeginTime = TimeSpan.FromSeconds(Delay),
-                Duration = new Duration(TimeSpan.FromSeconds(trá / 4)),
+                Duration = new Duration(TimeSpan.FromSeconds(hopDuration / 4)),
             };
             var myDoubleAnimation3 = new DoubleAnimation()
             {
-                From = -trb,
-                To = trb,
-                BeginTime = TimeSpan.FromSeconds(Delay + trá / 4),
-                Duration = new Duration(TimeSpan.FromSeconds(trá / 2)),
+                From = -skewAngle,
+                To = skewAngle,
+                BeginTime = TimeSpan.FromSeconds(Delay + hopDuration / 4),
+                Duration = new Duration(TimeSpan.FromSeconds(hopDuration / 2)),
                 RepeatBehavior = new RepeatBehavior(bounces),
                 AutoReverse = true,
             };
             var myDoubleAnimation4 = new DoubleAnimation()
             {
-                From = trb,
+                From = skewAngle,
                 To = 0,
-                BeginTime = TimeSpan.FromSeconds(Delay + Duration - trá / 4),
-                Duration = new Duration(TimeSpan.FromSeconds(trá / 2)),
+                BeginTime = TimeSpan.FromSeconds(Delay + Duration - hopDuration / 4),
+                Duration = new Duration(TimeSpan.FromSeconds(hopDuration / 2)),
             };
             // Each quarter hop squashes ScaleY to 0.7 and back. Twice as many repeats as hops make
             // this span the same time as the jumps.
@@ -125,14 +125,14 @@ namespace TalmeRen.Animation.Entity.Effects.Disappears
             {
                 From = 1,
                 To = 0.7,
-                BeginTime = TimeSpan.FromSeconds(Delay + trá / 4),
-                Duration = new Duration(TimeSpan.FromSeconds(trá / 4)),
+                BeginTime = TimeSpan.FromSeconds(Delay + hopDuration / 4),
+                Duration = new Duration(TimeSpan.FromSeconds(hopDuration / 4)),
                 RepeatBehavior = new RepeatBehavior(bounces * 2),
                 AutoReverse = true,
             };
             Storyboard.SetTarget(myDoubleAnimation0, ele);
             Storyboard.SetTarget(myDoubleAnimation1, ele);
-            Storyboard.SetTarget(myDoubleaAnimation2, ele);
+            Storyboard.SetTarget(myDoubleAnimation2, ele);
             Storyboard.SetTarget(myDoubleAnimation3, ele);
             Storyboard.SetTarget(myDoubleAnimation4, ele);
             Storyboard.SetTarget(myDoubleAnimation5, ele);
@@ -143,13 +143,13 @@ namespace TalmeRen.Animation.Entity.Effects.Disappears
             var index3 = GetRenderTransformIndex(trans, typeof(ScaleTransform));
             Storyboard.SetTargetProperty(myDoubleAnimation0, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[" + index1 + "].(TranslateTransform.X)"));
             Storyboard.SetTargetProperty(myDoubleAnimation1, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[" + index1 + "].(TranslateTransform.Y)"));
-            Storyboard.SetTargetProperty(myDoubleaAnimation2, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[" + index2 + "].(SkewTransform.AngleX)"));
+            Storyboard.SetTargetProperty(myDoubleAnimation2, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[" + index2 + "].(SkewTransform.AngleX)"));
             Storyboard.SetTargetProperty(myDoubleAnimation3, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[" + index2 + "].(SkewTransform.AngleX)"));
             Storyboard.SetTargetProperty(myDoubleAnimation4, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[" + index2 + "].(SkewTransform.AngleX)"));
             Storyboard.SetTargetProperty(myDoubleAnimation5, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[" + index3 + "].(ScaleTransform.ScaleY)"));
             Storyboard.Children.Add(myDoubleAnimation0);
             Storyboard.Children.Add(myDoubleAnimation1);
-            Storyboard.Children.Add(myDoubleaAnimation2);
+            Storyboard.Children.Add(myDoubleAnimation2);
             Storyboard.Children.Add(myDoubleAnimation3);
             Storyboard.Children.Add(myDoubleAnimation4);
             Storyboard.Children.Add(myDoubleAnimation5);
