@@ -65,8 +65,7 @@ namespace BrabeRen
             {
                 PreviousScreenIndex = 0;
             }
-            var PreviousScreen = System.Windows.Forms.Screen.AllScreens[PreviousScreenIndex];
-            return PreviousScreen;
+            return System.Windows.Forms.Screen.AllScreens[PreviousScreenIndex];
         }
     }
 }
