@@ -1752,14 +1752,14 @@ namespace TalmeRen.Table
             foreach (RowDefinition rd in tableGrid.RowDefinitions)
             {
                 int rowIndex = tableGrid.RowDefinitions.IndexOf(rd);
-                var r = rowSizeRecordList.FirstOrDefault(p => p.RowIndex == rowIndex);
-                if (r != null)
+                var savedRecord = rowSizeRecordList.FirstOrDefault(p => p.RowIndex == rowIndex);
+                if (savedRecord != null)
                 {
-                    rd.Height = new GridLength(Math.Max(r.ManualSettingHeight, r.MaxDocumentHeight));
-                    var r2 = SwTable.RowSizeRecords.First(p => p.RowIndex == rowIndex);
-                    r2.ManualSettingHeight = r.ManualSettingHeight;
-                    r2.MaxDocumentHeight = r.MaxDocumentHeight;
-                    r2.MaxDocumentHeightColumn = r.MaxDocumentHeightColumn;
+                    rd.Height = new GridLength(Math.Max(savedRecord.ManualSettingHeight, savedRecord.MaxDocumentHeight));
+                    var tableRecord = SwTable.RowSizeRecords.First(p => p.RowIndex == rowIndex);
+                    tableRecord.ManualSettingHeight = savedRecord.ManualSettingHeight;
+                    tableRecord.MaxDocumentHeight = savedRecord.MaxDocumentHeight;
+                    tableRecord.MaxDocumentHeightColumn = savedRecord.MaxDocumentHeightColumn;
                 }
             }
             Recorder.RecordTableDefinitions();
@@ -2305,7 +2305,7 @@ namespace TalmeRen.Table
                 newRowIndexDicList.Add(newRowIndexDic);
             }
             Dictionary<int, int> dic = new Dictionary<int, int>();
-            Dictionary<int, int> dic2 = new Dictionary<int, int>();
+            Dictionary<int, int> previousDic = new Dictionary<int, int>();
             foreach (RowDefinition rd in tableGrid.RowDefinitions)
             {
                 int rowIndex = tableGrid.RowDefinitions.IndexOf(rd);
@@ -2313,10 +2313,10 @@ namespace TalmeRen.Table
             }
             foreach (var item in newRowIndexDicList)
             {
-                dic2.Clear();
+                previousDic.Clear();
                 foreach (var item1 in dic)
                 {
-                    dic2.Add(item1.Key, item1.Value);
+                    previousDic.Add(item1.Key, item1.Value);
                 }
                 if (newRowIndexDicList.IndexOf(item) == 0)
                 {
@@ -2329,7 +2329,7 @@ namespace TalmeRen.Table
                 {
                     for (int i = 0; i < dic.Count; i++)
                     {
-                        dic[i] = item[dic2[i]];
+                        dic[i] = item[previousDic[i]];
                     }
                 }
             }
@@ -2384,7 +2384,7 @@ namespace TalmeRen.Table
                 newColumnIndexDicList.Add(newColumnIndexDic);
             }
             Dictionary<int, int> dic = new Dictionary<int, int>();
-            Dictionary<int, int> dic2 = new Dictionary<int, int>();
+            Dictionary<int, int> previousDic = new Dictionary<int, int>();
             foreach (ColumnDefinition cd in tableGrid.ColumnDefinitions)
             {
                 int columnIndex = tableGrid.ColumnDefinitions.IndexOf(cd);
@@ -2392,10 +2392,10 @@ namespace TalmeRen.Table
             }
             foreach (var item in newColumnIndexDicList)
             {
-                dic2.Clear();
+                previousDic.Clear();
                 foreach (var item1 in dic)
                 {
-                    dic2.Add(item1.Key, item1.Value);
+                    previousDic.Add(item1.Key, item1.Value);
                 }
                 if (newColumnIndexDicList.IndexOf(item) == 0)
                 {
@@ -2408,7 +2408,7 @@ namespace TalmeRen.Table
                 {
                     for (int i = 0; i < dic.Count; i++)
                     {
-                        dic[i] = item[dic2[i]];
+                        dic[i] = item[previousDic[i]];
                     }
                 }
             }
@@ -2502,7 +2502,7 @@ namespace TalmeRen.Table
                 newRowIndexDicList.Add(newRowIndexDic);
             }
             Dictionary<int, int> dic = new Dictionary<int, int>();
-            Dictionary<int, int> dic2 = new Dictionary<int, int>();
+            Dictionary<int, int> previousDic = new Dictionary<int, int>();
             foreach (RowDefinition rd in tableGrid.RowDefinitions)
             {
                 int rowIndex = tableGrid.RowDefinitions.IndexOf(rd);
@@ -2510,10 +2510,10 @@ namespace TalmeRen.Table
             }
             foreach (var item in newRowIndexDicList)
             {
-                dic2.Clear();
+                previousDic.Clear();
                 foreach (var item1 in dic)
                 {
-                    dic2.Add(item1.Key, item1.Value);
+                    previousDic.Add(item1.Key, item1.Value);
                 }
                 if (newRowIndexDicList.IndexOf(item) == 0)
                 {
@@ -2526,7 +2526,7 @@ namespace TalmeRen.Table
                 {
                     for (int i = 0; i < dic.Count; i++)
                     {
-                        dic[i] = item[dic2[i]];
+                        dic[i] = item[previousDic[i]];
                     }
                 }
             }
@@ -2583,7 +2583,7 @@ namespace TalmeRen.Table
                 newColumnIndexDicList.Add(newColumnIndexDic);
             }
             Dictionary<int, int> dic = new Dictionary<int, int>();
-            Dictionary<int, int> dic2 = new Dictionary<int, int>();
+            Dictionary<int, int> previousDic = new Dictionary<int, int>();
             foreach (ColumnDefinition cd in tableGrid.ColumnDefinitions)
             {
                 int columnIndex = tableGrid.ColumnDefinitions.IndexOf(cd);
@@ -2591,10 +2591,10 @@ namespace TalmeRen.Table
             }
             foreach (var item in newColumnIndexDicList)
             {
-                dic2.Clear();
+                previousDic.Clear();
                 foreach (var item1 in dic)
                 {
-                    dic2.Add(item1.Key, item1.Value);
+                    previousDic.Add(item1.Key, item1.Value);
                 }
                 if (newColumnIndexDicList.IndexOf(item) == 0)
                 {
@@ -2607,7 +2607,7 @@ namespace TalmeRen.Table
                 {
                     for (int i = 0; i < dic.Count; i++)
                     {
-                        dic[i] = item[dic2[i]];
+                        dic[i] = item[previousDic[i]];
                     }
                 }
             }
