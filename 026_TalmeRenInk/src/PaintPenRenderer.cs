@@ -39,13 +39,13 @@ namespace TalmeRen.Ink
         {
             if (stylusPoints.Count > 0)
             {
-                int flag = 0;
+                int stage = 0;
                 try
                 {
-                    flag = 1;
+                    stage = 1;
                     var points = CaculatePoints(stylusPoints);
 
-                    flag = 1;
+                    stage = 1;
                     for (int i = 0; i < points.Count; i++)
                     {
                         drawingContext.DrawImage(ImageSource, new Rect(points[i].X - ImageSource.Width / 2, points[i].Y - ImageSource.Height / 2, ImageSource.Width, ImageSource.Height));
@@ -53,7 +53,7 @@ namespace TalmeRen.Ink
                 }
                 catch (Exception ex)
                 {
-                    BrasatorLog.LogManager.WriteErrorLog("", nameof(PaintPenRenderer), $"OnDraw【{flag}】", ex);
+                    BrasatorLog.LogManager.WriteErrorLog("", nameof(PaintPenRenderer), $"OnDraw【{stage}】", ex);
                 }
             }
         }

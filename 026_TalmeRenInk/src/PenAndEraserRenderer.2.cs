@@ -202,7 +202,7 @@ namespace TalmeRen.Ink
         {
             // The strEraser label is set but not read in this method.
             string strEraser = string.Empty;
-            bool bln = false;
+            bool isEraser = false;
             Point eraseringPoint = new Point(stylusPoints[0].X, stylusPoints[0].Y);
             Size eraserSize = new Size();
 
@@ -211,7 +211,7 @@ namespace TalmeRen.Ink
             // match.
             if (this.EraserHelper.CheckEraseDevice(eraseringPoint))
             {
-                bln = true;
+                isEraser = true;
                 strEraser = "Near";
             }
             #endregion
@@ -226,12 +226,12 @@ namespace TalmeRen.Ink
                 if (eraserInfo != null)
                 {
                     eraserSize = new Size(eraserInfo.Width, eraserInfo.Height);
-                    bln = true;
+                    isEraser = true;
                     strEraser = "NewEraser";
                 }
             }
             #endregion
-            if (bln)
+            if (isEraser)
             {
                 // Once Erasing is set the contact stays an eraser until it ends; Move and Up take
                 // the eraser branch.

@@ -724,7 +724,7 @@ namespace TalmeRen.Ink
             bool first = true;
             int prev_n = 0;
             int size = 1;
-            int num = 8;
+            int directionCount = 8;
             int preX = startx;
             int preY = starty;
             bool bBreakWhile = false;
@@ -736,13 +736,13 @@ namespace TalmeRen.Ink
                 if (first)
                 {
                     first = false;
-                    num = 8;
+                    directionCount = 8;
                 }
                 else
                 {
-                    num = 7;
+                    directionCount = 7;
                 }
-                for (int j = 0; j < num; j++)
+                for (int j = 0; j < directionCount; j++)
                 {
                     if (8 == n)
                     {
@@ -906,7 +906,7 @@ namespace TalmeRen.Ink
                     break;
                 }
                 // Every tried neighbour was white, so the walk has reached the end of the segment.
-                if (size == num)
+                if (size == directionCount)
                 {
                     bBreakWhile = true;
                 }

@@ -105,10 +105,10 @@ namespace TalmeRen.Ink
                     foreach (var point in allPoints)
                     {
                         //反射算出软笔的压力值
-                        var ara = StylusHelper.GetArea(point);
+                        var area = StylusHelper.GetArea(point);
                         // A zero area means the device reports no contact size, so a neutral 0.5
                         // is used.
-                        var pressStylus = ara > 0 ? mSimulatePressure.GetPressureFactor(ara) : 0.5f;
+                        var pressStylus = area > 0 ? mSimulatePressure.GetPressureFactor(area) : 0.5f;
 
                         var stylusPointTemp = new StylusPoint(point.X, point.Y, pressStylus);
 
@@ -117,25 +117,25 @@ namespace TalmeRen.Ink
 
                         // StylusPoint is a struct, so the copy is edited and put back instead of
                         // changed in place.
-                        var sp1 = pointCopy.FirstOrDefault(i => i.Equals(point));
+                        var adjustedPoint = pointCopy.FirstOrDefault(i => i.Equals(point));
 
-                        sp1.X = newPoint.X;
-                        sp1.Y = newPoint.Y;
-                        sp1.PressureFactor = newPoint.PressureFactor;
+                        adjustedPoint.X = newPoint.X;
+                        adjustedPoint.Y = newPoint.Y;
+                        adjustedPoint.PressureFactor = newPoint.PressureFactor;
 
                         // Removing and re-adding moves the point to the end; with several points
                         // the output order can differ from input order.
                         pointCopy.Remove(point);
-                        pointCopy.Add(sp1);
+                        pointCopy.Add(adjustedPoint);
                     }
 
                     rawStylusInput.SetStylusPoints(pointCopy);
 
-                    var nResult = bezierFilter.FilterPoints(rawStylusInput, DrawingAttributes);
+                    var handledByFilter = bezierFilter.FilterPoints(rawStylusInput, DrawingAttributes);
 
                     // When the curve filter returns true the packet is left to it, and neither
                     // stored nor timestamped here.
-                    if (nResult == true) return;//笔移动触点大于2，绘制曲线
+                    if (handledByFilter == true) return;//笔移动触点大于2，绘制曲线
 
                     LstStylusPoint.Add(rawStylusInput.GetStylusPoints());
 
