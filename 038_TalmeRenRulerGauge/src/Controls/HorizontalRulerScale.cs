@@ -59,14 +59,14 @@ namespace TalmeRen.RulerGauge.Controls
         protected override void OnRender(DrawingContext drawingContext)
         {
             double txtTopDistance = 30;
-            int num = 0;
+            int labelNumber = 0;
             // Ticks are 4 pixels apart, starting at x = 1.
-            int totalWidth = 4;
+            int tickSpacing = 4;
             int drawPoint = 1;//+1开始绘制
             // HorizontalScale is the length in pixels; for example 404 gives (404 - 4) / 4 = 100,
             // so 101 ticks are drawn, 0 to 100 inclusive.
-            int scaleTotal = ((int)this.HorizontalScale - totalWidth) / totalWidth;
-            for (int i = 0; i <= scaleTotal; i++)//绘制三角尺最后一个刻度 i<=len/totalWidth
+            int scaleTotal = ((int)this.HorizontalScale - tickSpacing) / tickSpacing;
+            for (int i = 0; i <= scaleTotal; i++)//绘制三角尺最后一个刻度 i<=len/tickSpacing
             {
                 double dot = 10;
                 // Every 5th tick is longer, 23 pixels on even multiples of five (every 10th tick)
@@ -84,7 +84,7 @@ namespace TalmeRen.RulerGauge.Controls
                     if (i % 10 == 0)
                     {
                         // The label is the index divided by 10, so one label unit spans 40 pixels.
-                        num = i / 10;
+                        labelNumber = i / 10;
                     }
                 }
                 //开始画
@@ -99,14 +99,14 @@ namespace TalmeRen.RulerGauge.Controls
                 //画线
                 drawingContext.DrawLine(new Pen(ScaleBrush, 2), new Point(drawPoint, 0F), new Point(drawPoint, dot));
                 // Only the 23-pixel ticks get a number, and 0 is skipped.
-                if (dot == 23 && num != 0)
+                if (dot == 23 && labelNumber != 0)
                 {
                     Typeface typeface = new Typeface(new FontFamily("微软雅黑"), FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
-                    FormattedText ft = new FormattedText(num.ToString(), new CultureInfo("zh-cn"), FlowDirection.LeftToRight, typeface, 16, ScaleBrush);
+                    FormattedText ft = new FormattedText(labelNumber.ToString(), new CultureInfo("zh-cn"), FlowDirection.LeftToRight, typeface, 16, ScaleBrush);
                     // The text is centred horizontally on its tick.
                     drawingContext.DrawText(ft, new Point(drawPoint - ft.Width / 2, txtTopDistance));
                 }
-                drawPoint = drawPoint + totalWidth;
+                drawPoint = drawPoint + tickSpacing;
             }
         }
     }

@@ -113,17 +113,17 @@ namespace TalmeRen.RulerGauge.Controls
             }
 
 
-            int showVaue = 0;
+            int labelNumber = 0;
             int intervalPX = 4;
             double startLeft = 24;
-            int iCout = 0;
+            int tickCount = 0;
 
 
             if (Is45TriangleRuler)
             {
                 // Ticks fill the edge minus 70 reserved px: a height of 470 gives (470 - 70) / 4 =
                 // 100, so ticks 0 to 100. A negative count, as with the default 0, draws no ticks.
-                iCout = (int)(VerticalAlignmentScale - (10 + 20 + 40)) / intervalPX;
+                tickCount = (int)(VerticalAlignmentScale - (10 + 20 + 40)) / intervalPX;
             }
             else if (Is30TriangleRuler)
             {
@@ -131,17 +131,17 @@ namespace TalmeRen.RulerGauge.Controls
                 {
                     // The bottom edge of the 30° ruler reserves 90 px, so a width of 490 gives
                     // 100.
-                    iCout = (int)(HorizontalScale - (10 + 20 + 40 + 4) - 8 - 8) / intervalPX;
+                    tickCount = (int)(HorizontalScale - (10 + 20 + 40 + 4) - 8 - 8) / intervalPX;
                 }
                 else if (BoolDrawLeftScale)
                 {
-                    iCout = (int)(VerticalAlignmentScale - (10 + 20 + 40)) / intervalPX;
+                    tickCount = (int)(VerticalAlignmentScale - (10 + 20 + 40)) / intervalPX;
                 }
             }
 
 
             // With neither ruler type set, the count stays 0 and only the tick at 0 is considered.
-            for (int Range = 0; Range <= iCout; Range++)
+            for (int Range = 0; Range <= tickCount; Range++)
             {
 
                 var varLen = 10;
@@ -160,7 +160,7 @@ namespace TalmeRen.RulerGauge.Controls
 
                     if (Range % 10 == 0)
                     {
-                        showVaue = Range / 10;
+                        labelNumber = Range / 10;
                     }
                 }
 
@@ -197,10 +197,10 @@ namespace TalmeRen.RulerGauge.Controls
                 pGeometry.Figures.Add(pF);
 
                 // The 0 mark gets a tick but no label.
-                if (varLen == 20 && showVaue != 0)
+                if (varLen == 20 && labelNumber != 0)
                 {
                     var typeface = new Typeface(new FontFamily("微软雅黑"), FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
-                    var ft = new FormattedText(showVaue.ToString(), new System.Globalization.CultureInfo("zh-cn"), FlowDirection.LeftToRight, typeface, 16, TriangleRulerScaleBrush);
+                    var ft = new FormattedText(labelNumber.ToString(), new System.Globalization.CultureInfo("zh-cn"), FlowDirection.LeftToRight, typeface, 16, TriangleRulerScaleBrush);
                     if (BoolDrawLeftScale)
                     {
                         drawingContext.DrawText(ft, new Point(varLen + 8, varTop - 8));
