@@ -774,7 +774,7 @@ namespace TalmeRen
                             // is refused while it is open. The window is maximized whatever the
                             // answer.
                             IsAsking = true;
-                            var f = CheckToOpenXbdxFile(arg);
+                            var willOpen = CheckToOpenXbdxFile(arg);
                             IsAsking = false;
                             if (StartupManager.Instance.Mode == AppStartupMode.Desktop)
                             {
@@ -784,7 +784,7 @@ namespace TalmeRen
                             {
                                 ServiceRegistry.WinBase.Maximized();
                             }
-                            if (f) return true;
+                            if (willOpen) return true;
                         }
                         else if (arg.StartsWith("ExportPageToWhiteBoard&"))
                         {

@@ -1429,10 +1429,10 @@ namespace TalmeRen.UI.MainWindows
             {
                 // The subject is the last space-separated word of the item text, so "Grade 3 Math"
                 // gives "Math".
-                var s = cbSubjectNames.SelectedItem.ToString().Split(' ');
-                if (s.Length > 0)
+                var words = cbSubjectNames.SelectedItem.ToString().Split(' ');
+                if (words.Length > 0)
                 {
-                    vm.StrCurrentSubjectName = s[s.Length - 1];
+                    vm.StrCurrentSubjectName = words[words.Length - 1];
                     StaticSession.CurrentSelSubjectName = vm.StrCurrentSubjectName;
                     vm.UpdateCurrentSubjectByUserName();
                 }

@@ -918,16 +918,15 @@ namespace TalmeRen.UI.MainWindows
             {
                 Owner = ServiceRegistry.WinBase
             };
-            bool? flag = fileExploreWindow.ShowDialog();
-            bool flag2 = flag.HasValue && !flag.Value;
-            if (flag2)
+            bool? dialogResult = fileExploreWindow.ShowDialog();
+            if (dialogResult.HasValue && !dialogResult.Value)
             {
                 return;
             }
-            string arrayChosedFile = fileExploreWindow.ArrayChosedFiles[0];
+            string chosenFile = fileExploreWindow.ArrayChosedFiles[0];
             // The Office helper is installed beside the program, in the folder the EDU install path
             // (registry) gives.
-            ProcessHelper.Instance.Start(System.IO.Path.Combine(GlobalVariables.SWAppPath.AppDoaminPath, "BrasatorOfficeApp", "BrasatorOfficeApp.exe"), arrayChosedFile);
+            ProcessHelper.Instance.Start(System.IO.Path.Combine(GlobalVariables.SWAppPath.AppDoaminPath, "BrasatorOfficeApp", "BrasatorOfficeApp.exe"), chosenFile);
         }
     }
 }

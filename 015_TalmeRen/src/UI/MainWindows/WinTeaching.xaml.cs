@@ -580,8 +580,7 @@ namespace TalmeRen.UI.MainWindows
         public override void DesktopShowTeachingCopyAndExtende()
         {
             // The copy and extend buttons are shown only when this window has no small tools open.
-            bool tmp = SmallToolsAgent.Instance.IsContainsSmallTools(this);
-            if (tmp == false)
+            if (SmallToolsAgent.Instance.IsContainsSmallTools(this) == false)
             {
                 UcSwitchScreen.Visibility = Visibility.Visible;
             }
@@ -598,7 +597,7 @@ namespace TalmeRen.UI.MainWindows
             {
                 if (Math.Abs(this.Left) - ScreenHelper.Instance.WorkingMainArea().Left > 10)
                 {
-                    (ServiceRegistry.WinBase as Window).WindowStartupLocation = WindowStartupLocation.Manual;
+                    ServiceRegistry.WinBase.WindowStartupLocation = WindowStartupLocation.Manual;
                     ScreenHelper.Instance.WinBaseSecondary = winEasyBoard;
                     ScreenHelper.Instance.WinBaseSecondary.Show();
                     ScreenHelper.Instance.WinBaseSecondary.WindowState = WindowState.Normal;
@@ -610,7 +609,7 @@ namespace TalmeRen.UI.MainWindows
                 }
                 else if (Math.Abs(this.Left) - ScreenHelper.Instance.WorkingMainArea().Left < 10)
                 {
-                    (ServiceRegistry.WinBase as Window).WindowStartupLocation = WindowStartupLocation.Manual;
+                    ServiceRegistry.WinBase.WindowStartupLocation = WindowStartupLocation.Manual;
                     ScreenHelper.Instance.WinBaseSecondary = winEasyBoard;
                     ScreenHelper.Instance.WinBaseSecondary.Show();
                     ScreenHelper.Instance.WinBaseSecondary.WindowState = WindowState.Normal;
@@ -648,7 +647,7 @@ namespace TalmeRen.UI.MainWindows
                     // working area and is maximized 0.2 s later.
                     if (ScreenModeHelper.GetScreen() == 1 || ScreenModeHelper.GetScreen() == 0)
                     {
-                        (ServiceRegistry.WinBase as Window).WindowStartupLocation = WindowStartupLocation.Manual;
+                        ServiceRegistry.WinBase.WindowStartupLocation = WindowStartupLocation.Manual;
                         ScreenHelper.Instance.WinBaseSecondary = winEasyBoard;
                         ScreenHelper.Instance.WinBaseSecondary.Show();
                         ScreenHelper.Instance.WinBaseSecondary.WindowState = WindowState.Normal;
@@ -670,7 +669,7 @@ namespace TalmeRen.UI.MainWindows
                         {
                             if (Math.Abs(this.Left) - ScreenHelper.Instance.WorkingMainArea().Left < 10)
                             {
-                                (ServiceRegistry.WinBase as Window).WindowStartupLocation = WindowStartupLocation.Manual;
+                                ServiceRegistry.WinBase.WindowStartupLocation = WindowStartupLocation.Manual;
                                 ScreenHelper.Instance.WinBaseSecondary = winEasyBoard;
                                 ScreenHelper.Instance.WinBaseSecondary.Show();
                                 ScreenHelper.Instance.WinBaseSecondary.WindowState = WindowState.Normal;
@@ -681,7 +680,7 @@ namespace TalmeRen.UI.MainWindows
                             }
                             else if (Math.Abs(this.Left) - ScreenHelper.Instance.WorkingMainArea().Left > 10)
                             {
-                                (ServiceRegistry.WinBase as Window).WindowStartupLocation = WindowStartupLocation.Manual;
+                                ServiceRegistry.WinBase.WindowStartupLocation = WindowStartupLocation.Manual;
                                 ScreenHelper.Instance.WinBaseSecondary = winEasyBoard;
                                 ScreenHelper.Instance.WinBaseSecondary.Show();
                                 ScreenHelper.Instance.WinBaseSecondary.WindowState = WindowState.Normal;
@@ -696,7 +695,7 @@ namespace TalmeRen.UI.MainWindows
 
                             if (Math.Abs(this.Left) - ScreenHelper.Instance.WorkingMainArea().Left < 10)
                             {
-                                (ServiceRegistry.WinBase as Window).WindowStartupLocation = WindowStartupLocation.Manual;
+                                ServiceRegistry.WinBase.WindowStartupLocation = WindowStartupLocation.Manual;
                                 ScreenHelper.Instance.WinBaseSecondary = winEasyBoard;
                                 ScreenHelper.Instance.WinBaseSecondary.Show();
                                 ScreenHelper.Instance.WinBaseSecondary.WindowState = WindowState.Normal;
@@ -707,7 +706,7 @@ namespace TalmeRen.UI.MainWindows
                             }
                             else if (Math.Abs(this.Left) - ScreenHelper.Instance.WorkingMainArea().Left > 10)
                             {
-                                (ServiceRegistry.WinBase as Window).WindowStartupLocation = WindowStartupLocation.Manual;
+                                ServiceRegistry.WinBase.WindowStartupLocation = WindowStartupLocation.Manual;
                                 ScreenHelper.Instance.WinBaseSecondary = winEasyBoard;
                                 ScreenHelper.Instance.WinBaseSecondary.Show();
                                 ScreenHelper.Instance.WinBaseSecondary.WindowState = WindowState.Normal;
@@ -805,7 +804,7 @@ namespace TalmeRen.UI.MainWindows
             {
                 if (Math.Abs(winEasyBoard.Left) - ScreenHelper.Instance.WorkingMainArea().Left < 10)
                 {
-                    (ServiceRegistry.WinBase as Window).WindowStartupLocation = WindowStartupLocation.Manual;
+                    ServiceRegistry.WinBase.WindowStartupLocation = WindowStartupLocation.Manual;
                     ScreenHelper.Instance.WinBaseSecondary = winEasyBoard;
                     ScreenHelper.Instance.WinBaseSecondary.Show();
                     ScreenHelper.Instance.WinBaseSecondary.WindowState = WindowState.Normal;
@@ -841,10 +840,10 @@ namespace TalmeRen.UI.MainWindows
                     if (winBase == this)
                     {
                         canBottomToolBar.Visibility = Visibility.Visible;
-                        int windows_staus = ScreenHelper.Instance.GetWindowsStatus();
+                        int windowsStatus = ScreenHelper.Instance.GetWindowsStatus();
                         // The switch-screen bar reappears only when all three of these status bits
                         // are set.
-                        if ((windows_staus & 0x10) > 0 && (windows_staus & 4) > 0 && (windows_staus & 0x20) > 0)
+                        if ((windowsStatus & 0x10) > 0 && (windowsStatus & 4) > 0 && (windowsStatus & 0x20) > 0)
                         {
                             UcSwitchScreen.Visibility = Visibility.Visible;
                         }
@@ -1079,29 +1078,29 @@ namespace TalmeRen.UI.MainWindows
         private void ShowWndHomeworkCompare()
         {
 
-            var b = false;
+            var isOpen = false;
             // The scan stops at the first homework-compare window. If one exists, no second window
             // is opened and the existing one is left as it is.
             foreach (var window in System.Windows.Application.Current.Windows)
             {
-                b = typeof(WebBrowser.UI.HomeworkCompare.WndHomeworkCompare).IsAssignableFrom(window.GetType());
-                if (b)
+                isOpen = typeof(WebBrowser.UI.HomeworkCompare.WndHomeworkCompare).IsAssignableFrom(window.GetType());
+                if (isOpen)
                 {
                     break;
                 }
             }
-            if (b == false)
+            if (isOpen == false)
             {
                 // The window is owned by ServiceRegistry.WinBase, and its import and download
                 // events feed the shared toolbar VM.
-                var wndResource = new WebBrowser.UI.HomeworkCompare.WndHomeworkCompare(CloudCenter.Instance.GetHomeworkCompareUrl(), ServiceRegistry.WinBase)
+                var wndHomeworkCompare = new WebBrowser.UI.HomeworkCompare.WndHomeworkCompare(CloudCenter.Instance.GetHomeworkCompareUrl(), ServiceRegistry.WinBase)
                 {
                     ShowInTaskbar = false
                 };
-                wndResource.ImportFiles += ServiceRegistry.DocumentVM.ToolBarVM.HomeworkCompare;
-                wndResource.StartDownload += ServiceRegistry.DocumentVM.ToolBarVM.WndResource_StartDownload;
-                wndResource.DownloadError += ServiceRegistry.DocumentVM.ToolBarVM.WndResource_ErrorEnd;
-                wndResource.Show();
+                wndHomeworkCompare.ImportFiles += ServiceRegistry.DocumentVM.ToolBarVM.HomeworkCompare;
+                wndHomeworkCompare.StartDownload += ServiceRegistry.DocumentVM.ToolBarVM.WndResource_StartDownload;
+                wndHomeworkCompare.DownloadError += ServiceRegistry.DocumentVM.ToolBarVM.WndResource_ErrorEnd;
+                wndHomeworkCompare.Show();
 
                 CentralizedControlHelper.AddEnd(OperationInteractiveType.打开作业比较, CloudCenter.Instance.SwUserInfo?.StrPhone,
                     CloudCenter.Instance.SwUserInfo?.GradeNames, CloudCenter.Instance.SwUserInfo?.SubjectNames);
@@ -1144,18 +1143,18 @@ namespace TalmeRen.UI.MainWindows
 
         private static void ShowWndResourceCenter(WinTeaching winTeaching)
         {
-            var b = false;
+            var isOpen = false;
             // At most one resource-centre window exists at a time. This one is owned by the given
             // teaching window.
             foreach (var window in System.Windows.Application.Current.Windows)
             {
-                b = typeof(WebBrowser.UI.ResourceCenter.WndResourceCenter).IsAssignableFrom(window.GetType());
-                if (b)
+                isOpen = typeof(WebBrowser.UI.ResourceCenter.WndResourceCenter).IsAssignableFrom(window.GetType());
+                if (isOpen)
                 {
                     break;
                 }
             }
-            if (b == false)
+            if (isOpen == false)
             {
                 var wndResource = new WebBrowser.UI.ResourceCenter.WndResourceCenter(CloudCenter.Instance.GetResourceCenterUrl(), winTeaching)
                 {

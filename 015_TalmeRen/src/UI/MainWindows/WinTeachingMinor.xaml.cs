@@ -117,7 +117,7 @@ namespace TalmeRen.UI.MainWindows
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
-                        ((App.DesktopWindow as WinDesktop))?.Hide();
+                        App.DesktopWindow?.Hide();
                     }));
                 }).Start();
             }
@@ -848,17 +848,17 @@ namespace TalmeRen.UI.MainWindows
             if (!isOpen)
             {
                 // Owned by the main lesson window rather than by this window.
-                var wndr = new WndResourceCenter(CloudCenter.Instance.GetResourceCenterUrl(), winTeaching)
+                var wndResourceCenter = new WndResourceCenter(CloudCenter.Instance.GetResourceCenterUrl(), winTeaching)
                 {
                     ShowInTaskbar = false,
                 };
                 var tools = ServiceRegistry.DocumentVM.ToolBarVM;
-                wndr.DownloadStreamAndInsertEvent += tools.ResourceCenterDownloadStreamAndInsert;
-                wndr.DownloadFileAndInsertEvent += tools.ResourceCenterDownloadFileAndInsert;
-                wndr.PoetryIDRecivedEvent += tools.ResourceCenterPoetryInsert;
+                wndResourceCenter.DownloadStreamAndInsertEvent += tools.ResourceCenterDownloadStreamAndInsert;
+                wndResourceCenter.DownloadFileAndInsertEvent += tools.ResourceCenterDownloadFileAndInsert;
+                wndResourceCenter.PoetryIDRecivedEvent += tools.ResourceCenterPoetryInsert;
                 try
                 {
-                    wndr.Show();
+                    wndResourceCenter.Show();
                 }
                 catch
                 {

@@ -483,7 +483,7 @@ namespace TalmeRen.UserControls.AnimationViews
                 var oldTriggerTime = itemAnimation.TriggerTime;
                 // Index is captured before any move because the record stores both old and new
                 // position.
-                var oldIndex1 = itemAnimation.Index;
+                var oldAnimationIndex = itemAnimation.Index;
 
                 var preItemAnimation = animationPlayer.Items[oldIndex - 1];
                 if (itemAnimation.Trigger == AnimationTrigger.TurnPage)
@@ -518,7 +518,7 @@ namespace TalmeRen.UserControls.AnimationViews
                     OldTargetID = oldTargetID,
                     OldTargetName = oldTargetName,
                     OldTriggerTime = oldTriggerTime,
-                    OldIndex = oldIndex1,
+                    OldIndex = oldAnimationIndex,
                     NewTrigger = itemAnimation.Trigger,
                     NewTargetID = itemAnimation.TargetID,
                     NewTargetName = itemAnimation.TargetName,
@@ -614,7 +614,7 @@ namespace TalmeRen.UserControls.AnimationViews
                 var oldTargetID = itemAnimation.TargetID;
                 var oldTargetName = itemAnimation.TargetName;
                 var oldTriggerTime = itemAnimation.TriggerTime;
-                var oldIndex1 = itemAnimation.Index;
+                var oldAnimationIndex = itemAnimation.Index;
 
                 // Same rule as moving up, mirrored onto the following animation.
                 var nextAnimation = animationPlayer.Items[oldIndex + 1];
@@ -650,7 +650,7 @@ namespace TalmeRen.UserControls.AnimationViews
                     OldTargetID = oldTargetID,
                     OldTargetName = oldTargetName,
                     OldTriggerTime = oldTriggerTime,
-                    OldIndex = oldIndex1,
+                    OldIndex = oldAnimationIndex,
                     NewTrigger = itemAnimation.Trigger,
                     NewTargetID = itemAnimation.TargetID,
                     NewTargetName = itemAnimation.TargetName,
@@ -881,7 +881,7 @@ namespace TalmeRen.UserControls.AnimationViews
             var oldTargetID = itemAnimation.TargetID;
             var oldTargetName = itemAnimation.TargetName;
             var oldTriggerTime = itemAnimation.TriggerTime;
-            var oldIndex1 = itemAnimation.Index;
+            var oldAnimationIndex = itemAnimation.Index;
             List<OperaterParamBase> operaterParamBases = new List<OperaterParamBase>();
 
             var gridArea = sender as Grid;
@@ -889,7 +889,7 @@ namespace TalmeRen.UserControls.AnimationViews
             {
                 var animation = gridArea.DataContext as ItemAnimation;
                 var newIndex = animationPlayer.Items.IndexOf(animation);
-                var oldTriggerTime2 = animation.TriggerTime;
+                var targetOldTriggerTime = animation.TriggerTime;
 
                 //禁止拖动出现类动画触发源为自身
                 if (CheckTriggerSourceIsSelf(itemAnimation, animation))
@@ -955,7 +955,7 @@ namespace TalmeRen.UserControls.AnimationViews
                     operaterParamBases.Add(new UpdateTriggerTimeOperaterParam()
                     {
                         ID = animation.ID,
-                        OldTriggerTime = oldTriggerTime2,
+                        OldTriggerTime = targetOldTriggerTime,
                         NewTriggerTime = animation.TriggerTime
                     });
                 }
@@ -999,7 +999,7 @@ namespace TalmeRen.UserControls.AnimationViews
                 {
                     ItemAnimation animation = collectionViewGroup.Items[0] as ItemAnimation;
                     var newIndex = animationPlayer.Items.IndexOf(animation);
-                    var oldTriggerTime2 = animation.TriggerTime;
+                    var targetOldTriggerTime = animation.TriggerTime;
 
                     //禁止拖动出现类动画触发源为自身
                     if (CheckTriggerSourceIsSelf(itemAnimation, animation))
@@ -1026,7 +1026,7 @@ namespace TalmeRen.UserControls.AnimationViews
                         operaterParamBases.Add(new UpdateTriggerTimeOperaterParam()
                         {
                             ID = animation.ID,
-                            OldTriggerTime = oldTriggerTime2,
+                            OldTriggerTime = targetOldTriggerTime,
                             NewTriggerTime = animation.TriggerTime
                         });
                     }
@@ -1071,7 +1071,7 @@ namespace TalmeRen.UserControls.AnimationViews
                 OldTargetID = oldTargetID,
                 OldTargetName = oldTargetName,
                 OldTriggerTime = oldTriggerTime,
-                OldIndex = oldIndex1,
+                OldIndex = oldAnimationIndex,
                 NewTrigger = itemAnimation.Trigger,
                 NewTargetID = itemAnimation.TargetID,
                 NewTargetName = itemAnimation.TargetName,

@@ -405,17 +405,17 @@ namespace TalmeRen.UserControls.ToolBar
                 else
                 {
                     var index = item.StrGroupName.LastIndexOf("_Min");
-                    var num = "";
+                    var showName = "";
                     // A new group gets StrShowName "1" only when its first picture has no "_Min".
                     // A group started by a "_Min" picture gets an empty string.
                     if (index < 0)
                     {
-                        num = "1";
+                        showName = "1";
                     }
                     ucToolVM.LstPic.Add(new ToolBarPicGroup
                     {
                         StrGroupName = item.StrGroupName.Replace("_Min", ""),
-                        StrShowName = num,
+                        StrShowName = showName,
                         LstPics = new ObservableCollection<ToolBarPicEntity>
                         {
                             item

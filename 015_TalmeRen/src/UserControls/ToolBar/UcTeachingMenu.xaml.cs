@@ -98,7 +98,7 @@ namespace TalmeRen.UserControls.ToolBar
             ServiceRegistry.DocumentVM.ToolBarVM.IsCheckedSelector = true;
             ServiceRegistry.WinBase.CloseAllPopup();
             WinTeachingCustomizedToolBar win = new WinTeachingCustomizedToolBar();
-            win.Owner = (Window)ServiceRegistry.WinBase;
+            win.Owner = ServiceRegistry.WinBase;
             win.ShowDialog();
         }
 
@@ -117,7 +117,7 @@ namespace TalmeRen.UserControls.ToolBar
                 string tempSubject = CloudCenter.Instance.SchoolPhaseSubject();
                 List<SWGradeInfo> lstSchoolGrade = JsonConvert.DeserializeObject<List<SWGradeInfo>>(CloudCenter.Instance.SchoolGrade()); ;
                 List<SWSubject> lstSchoolSubjectInfo = JsonConvert.DeserializeObject<List<SWSubject>>(tempSubject);
-                WinUploadFilesForEvaluationOptions w = new WinUploadFilesForEvaluationOptions((Window)ServiceRegistry.WinBase, lstSchoolGrade, lstSchoolSubjectInfo);
+                WinUploadFilesForEvaluationOptions w = new WinUploadFilesForEvaluationOptions(ServiceRegistry.WinBase, lstSchoolGrade, lstSchoolSubjectInfo);
                 w.ShowDialog();
             }
             catch (Exception ex)

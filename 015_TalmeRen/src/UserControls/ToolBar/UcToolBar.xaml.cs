@@ -195,10 +195,10 @@ namespace TalmeRen.UserControls.ToolBar
         {
             var pTools = splTools.ActualWidth;
             var pRight = splRight.Width;
-            var c = Window.GetWindow(this);
+            var window = Window.GetWindow(this);
             // The right-hand panel is hidden when it no longer fits beside the tool strip in the
             // window.
-            if ((pTools + pRight) > c.ActualWidth)
+            if ((pTools + pRight) > window.ActualWidth)
             {
                 splRight.Visibility = Visibility.Collapsed;
             }
@@ -235,7 +235,7 @@ namespace TalmeRen.UserControls.ToolBar
             //将已经添加过的自定义功能设为“不显示在工具箱” 
             foreach (var item in toolBarVM.DicPrepareToolBar.Where(a => DicCustomizedToolBar.Select(b => b.Key).Contains(a.Key)))
             {
-                ((TeachingToolBar)item.Value).Custom = true;
+                item.Value.Custom = true;
             }
 
             //显示备课的学科工具条
@@ -261,7 +261,7 @@ namespace TalmeRen.UserControls.ToolBar
                     // Any other ControlType still inserts an empty ContentControl and records it,
                     // so the removal pass can take it out later.
                     ContentControl control = new ContentControl();
-                    switch (((TeachingToolBarBase)item.Value).ControlType)
+                    switch (item.Value.ControlType)
                     {
                         case "Button":
                             control = new Button { Style = (Style)this.TryFindResource("CustomizedButton.Style"), DataContext = item.Value };

@@ -198,10 +198,10 @@ namespace TalmeRen.UserControls.ToolBar
                     // Each heading is expected to be followed by one element and then its
                     // separator Line. The Line at index + 2 is shown or hidden together with the
                     // heading.
-                    var cot = index + 2;
-                    if (StackPanelMore.Children.Count > cot && StackPanelMore.Children[cot] is Line)
+                    var lineIndex = index + 2;
+                    if (StackPanelMore.Children.Count > lineIndex && StackPanelMore.Children[lineIndex] is Line)
                     {
-                        line = (Line)StackPanelMore.Children[cot];
+                        line = (Line)StackPanelMore.Children[lineIndex];
                     }
 
                     if (query.Count() > 0)
@@ -1316,7 +1316,7 @@ namespace TalmeRen.UserControls.ToolBar
                     if (!newColor.Equals(ServiceRegistry.DocumentVM.ToolBarVM.SelectedColor))
                     {
                         ServiceRegistry.DocumentVM.ToolBarVM.SelectedColor = newColor;
-                        (ServiceRegistry.DocumentVM.ToolBarVM.ChangedPenColorCommand as DelegateCommand<object>)?.Execute(newColor.ToString());
+                        ServiceRegistry.DocumentVM.ToolBarVM.ChangedPenColorCommand?.Execute(newColor.ToString());
                     }
                 }
             }

@@ -242,11 +242,11 @@ namespace TalmeRen.UserControls.AnimationViews.Propertys
                 if (animation != null)
                 {
                     //根据物件类型隐藏或显示设置属性
-                    var h3 = ServiceRegistry.Animation.GetAnimationByOwner(item.ID, AnimationType.Disappear);
-                    var z = ServiceRegistry.Animation.GetAnimationByOwner(item.ID, AnimationType.Emphasis);
+                    var disappearAnimation = ServiceRegistry.Animation.GetAnimationByOwner(item.ID, AnimationType.Disappear);
+                    var emphasisAnimation = ServiceRegistry.Animation.GetAnimationByOwner(item.ID, AnimationType.Emphasis);
                     // IsAnimationHidden is set only when the item has neither a disappear nor an
                     // emphasis animation. This branch never clears it.
-                    if (h3 == null && z == null)
+                    if (disappearAnimation == null && emphasisAnimation == null)
                     {
                         item.IsAnimationHidden = true;
                     }
@@ -571,38 +571,38 @@ namespace TalmeRen.UserControls.AnimationViews.Propertys
 
             //设置选中物件对应的属性界面可见性
 
-            int count1 = (from p in lstItemAnimation
+            int delayValueCount = (from p in lstItemAnimation
                           group p by p.Delay).Count();
-            if (count1 == 1)
+            if (delayValueCount == 1)
             {
                 plDelay.Visibility = Visibility.Visible;
                 // The common value goes through DesignerVM together with currentType.
                 DesignerVM.SetDelay(lstItemAnimation[0].Delay, currentType);
             }
 
-            int count2 = (from p in lstItemAnimation
+            int durationValueCount = (from p in lstItemAnimation
                           group p by p.Duration).Count();
-            if (count2 == 1)
+            if (durationValueCount == 1)
             {
                 plDuration.Visibility = Visibility.Visible;
                 DesignerVM.SetDuration(lstItemAnimation[0].Duration, currentType);
             }
 
             var animationAudio = lstItemAnimation.Where(item => item.Audio != null);
-            int count3 = animationAudio.Count();
+            int audioCount = animationAudio.Count();
 
             // Audio is shown when no animation has audio, or when all have audio with one name.
             // For example, two of three with audio keeps the panel hidden.
-            if (count3 == 0)
+            if (audioCount == 0)
             {
                 plAudio.Visibility = Visibility.Visible;
                 SetAudioProperty(lstItemAnimation);
             }
-            else if (count3 == lstItemAnimation.Count())
+            else if (audioCount == lstItemAnimation.Count())
             {
-                int count4 = animationAudio.GroupBy(p => p.Audio.Name).Count();
+                int audioNameCount = animationAudio.GroupBy(p => p.Audio.Name).Count();
 
-                if (count4 == 1)
+                if (audioNameCount == 1)
                 {
                     plAudio.Visibility = Visibility.Visible;
                     SetAudioProperty(lstItemAnimation);
@@ -1261,10 +1261,9 @@ namespace TalmeRen.UserControls.AnimationViews.Propertys
                 var lstAll = new List<ItemAnimation>();
                 foreach (var item in GetSelItemAnimation())
                 {
-                    var item2 = item as ItemAnimation;
-                    if (item2 != null)
+                    if (item != null)
                     {
-                        lstAll.Add(item2);
+                        lstAll.Add(item);
                     }
                     // Each animation gets its own AnimationAudio built from the chosen entry's
                     // name, custom flag and path, not the list entry itself.
@@ -1468,7 +1467,7 @@ namespace TalmeRen.UserControls.AnimationViews.Propertys
             // duration.
             if (txtDuration.Value.HasValue)
             {
-                SetDuration((double)txtDuration.Value.Value);
+                SetDuration(txtDuration.Value.Value);
             }
         }
 
@@ -1491,7 +1490,7 @@ namespace TalmeRen.UserControls.AnimationViews.Propertys
             // An empty box is ignored, so the delay stays unchanged.
             if (txtDelay.Value.HasValue)
             {
-                SetDelay((double)txtDelay.Value.Value);
+                SetDelay(txtDelay.Value.Value);
             }
         }
 
@@ -1542,10 +1541,9 @@ namespace TalmeRen.UserControls.AnimationViews.Propertys
             List<ItemAnimation> lstAll = new List<ItemAnimation>();
             foreach (var item in GetSelItemAnimation())
             {
-                var item2 = item as ItemAnimation;
-                if (item2 != null)
+                if (item != null)
                 {
-                    lstAll.Add(item2);
+                    lstAll.Add(item);
                 }
                 if (item != null)
                 {
@@ -1589,14 +1587,13 @@ namespace TalmeRen.UserControls.AnimationViews.Propertys
             List<ItemAnimation> lstAll = new List<ItemAnimation>();
             foreach (var item in GetSelItemAnimation())
             {
-                var item2 = item as ItemAnimation;
-                if (item2 != null)
+                if (item != null)
                 {
-                    lstAll.Add(item2);
+                    lstAll.Add(item);
                 }
                 if (item != null)
                 {
-                    item2.Delay = delay;
+                    item.Delay = delay;
                 }
             }
 

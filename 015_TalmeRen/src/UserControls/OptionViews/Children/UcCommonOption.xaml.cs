@@ -261,7 +261,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
             {
                 foreach (var selection in ServiceRegistry.Selection)
                 {
-                    (selection as DesignerItem).SwElement.DblOpacity = ((double)e.NewValue).ToDouble();
+                    (selection as DesignerItem).SwElement.DblOpacity = e.NewValue.ToDouble();
                 }
             }
         }
@@ -271,7 +271,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
         {
             foreach (var selection in ServiceRegistry.Selection)
             {
-                (selection as DesignerItem).SwElement.IntShadowDepth = ((double)e.NewValue).ToInt32();
+                (selection as DesignerItem).SwElement.IntShadowDepth = e.NewValue.ToInt32();
             }
         }
 
@@ -280,7 +280,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
         {
             foreach (var selection in ServiceRegistry.Selection)
             {
-                (selection as DesignerItem).SwElement.DblShadowOpacity = ((double)e.NewValue).ToDouble();
+                (selection as DesignerItem).SwElement.DblShadowOpacity = e.NewValue.ToDouble();
             }
         }
 
@@ -289,7 +289,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
         {
             foreach (var selection in ServiceRegistry.Selection)
             {
-                (selection as DesignerItem).SwElement.IntShadowDirection = ((double)e.NewValue).ToInt32();
+                (selection as DesignerItem).SwElement.IntShadowDirection = e.NewValue.ToInt32();
             }
         }
 
@@ -298,7 +298,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
         {
             foreach (var selection in ServiceRegistry.Selection)
             {
-                (selection as DesignerItem).SwElement.IntShadowBlurRadius = ((double)e.NewValue).ToInt32();
+                (selection as DesignerItem).SwElement.IntShadowBlurRadius = e.NewValue.ToInt32();
             }
         }
 
@@ -484,16 +484,16 @@ namespace TalmeRen.UserControls.OptionViews.Children
                 switch (numericUpDown.Name)
                 {
                     case "NumericUpDownShadowDirection":
-                        tempItem.SwElement.IntShadowDirection = ((double?)numericUpDown.Value).ToInt32();
+                        tempItem.SwElement.IntShadowDirection = numericUpDown.Value.ToInt32();
                         break;
                     case "NumericUpDownShadowOpacity":
-                        tempItem.SwElement.DblShadowOpacity = ((double?)numericUpDown.Value).ToDouble();
+                        tempItem.SwElement.DblShadowOpacity = numericUpDown.Value.ToDouble();
                         break;
                     case "NumericUpDownShadowBlurRadius":
-                        tempItem.SwElement.IntShadowBlurRadius = ((double?)numericUpDown.Value).ToInt32();
+                        tempItem.SwElement.IntShadowBlurRadius = numericUpDown.Value.ToInt32();
                         break;
                     case "NumericUpDownShadowDepth":
-                        tempItem.SwElement.IntShadowDepth = ((double?)numericUpDown.Value).ToInt32();
+                        tempItem.SwElement.IntShadowDepth = numericUpDown.Value.ToInt32();
                         break;
                 }
             }
@@ -530,7 +530,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
             foreach (var selection in ServiceRegistry.Selection)
             {
                 var tempItem = selection as DesignerItem;
-                tempItem.SwElement.DblOpacity = ((double?)numericUpDown.Value).ToDouble();
+                tempItem.SwElement.DblOpacity = numericUpDown.Value.ToDouble();
             }
 
             DesignerVM.OpacityLayerLockHistoryEnd();

@@ -200,7 +200,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
             {
                 if (item is ImageItem)
                 {
-                    (((item as DesignerItem).SwElement as SWImage) as SWElement).DblRotate = ctrl.Value.ToInt32();
+                    ((item as DesignerItem).SwElement as SWImage).DblRotate = ctrl.Value.ToInt32();
                 }
             }
             DesignerVM.ItemRotateResizeMoveHistoryEnd();
@@ -247,8 +247,8 @@ namespace TalmeRen.UserControls.OptionViews.Children
             foreach (var item in lstSelection)
             {
                 var historyTool = new SetInvertedOperaterParam();
-                var ti = (item as DesignerItem).SwElement as SWImage;
-                historyTool.ID = (item as DesignerItem).ID;
+                var ti = item.SwElement as SWImage;
+                historyTool.ID = item.ID;
                 historyTool.OldType = ti.EnumInvertedType;
                 if (ti != null)
                 {
@@ -284,8 +284,8 @@ namespace TalmeRen.UserControls.OptionViews.Children
             foreach (var item in lstSelection)
             {
                 var historyTool = new SetInvertedOperaterParam();
-                var ti = (item as DesignerItem).SwElement as SWImage;
-                historyTool.ID = (item as DesignerItem).ID;
+                var ti = item.SwElement as SWImage;
+                historyTool.ID = item.ID;
                 historyTool.OldType = ti.EnumInvertedType;
                 if (ti != null)
                 {
@@ -403,7 +403,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
         {
             foreach (var item in ServiceRegistry.Selection.OfType<ImageItem>())
             {
-                var ti = (item as DesignerItem).SwElement as SWImage;
+                var ti = item.SwElement as SWImage;
                 // The ListBox selects on mouse-down, so SelectedItem is already the clicked frame.
                 // Its Tag must match an SWImageFrameStyle name.
                 ti.SwImageFrameStyle = (lstImageFrameBox.SelectedItem as Image).Tag.ToString().StringToEnum<SWImageFrameStyle>();

@@ -114,25 +114,25 @@ namespace TalmeRen.UserControls.OptionViews.Children
                     DisableAll();
                     return;
                 }
-                // b is true only when at most one node is selected. Media, remark and moves need
+                // singleSelection is true only when at most one node is selected. Media, remark and moves need
                 // that.
-                bool b = item.TreeBase.Selection.Count > 1 ? false : true;
+                bool singleSelection = item.TreeBase.Selection.Count > 1 ? false : true;
                 btnConnection.IsEnabled = true;
                 btnAddRight.IsEnabled = true;
-                bool b1 = true;
-                // b1 becomes false when the level-0 node is selected. SingleOrDefault throws if
+                bool rootNotSelected = true;
+                // rootNotSelected becomes false when the level-0 node is selected. SingleOrDefault throws if
                 // two selected nodes have level 0.
                 if (item.TreeBase.Selection.SingleOrDefault(o => o.SwMapTreeNode.IntLevel == 0) != null)
                 {
-                    b1 = false;
+                    rootNotSelected = false;
                 }
-                btnAddLeft.IsEnabled = b1;
-                btnAddDown.IsEnabled = b1;
-                btnSummary.IsEnabled = b1;
-                btnMedia.IsEnabled = b;
-                btnRemark.IsEnabled = b;
-                btnMoveUp.IsEnabled = b1 && b;
-                btnMoveDown.IsEnabled = b1 && b;
+                btnAddLeft.IsEnabled = rootNotSelected;
+                btnAddDown.IsEnabled = rootNotSelected;
+                btnSummary.IsEnabled = rootNotSelected;
+                btnMedia.IsEnabled = singleSelection;
+                btnRemark.IsEnabled = singleSelection;
+                btnMoveUp.IsEnabled = rootNotSelected && singleSelection;
+                btnMoveDown.IsEnabled = rootNotSelected && singleSelection;
             }
         }
 

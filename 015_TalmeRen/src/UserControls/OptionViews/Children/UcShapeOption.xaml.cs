@@ -299,7 +299,7 @@ namespace TalmeRen.UserControls.OptionViews.Children
                 SWShape stroke = DesignerItem.SwElement as SWShape;
                 if (stroke != null)
                 {
-                    ((SWElement)stroke).DblRotate = numRotate.Value.ToInt32();
+                    stroke.DblRotate = numRotate.Value.ToInt32();
                 }
             }
 
