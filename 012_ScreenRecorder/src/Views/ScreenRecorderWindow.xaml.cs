@@ -336,8 +336,7 @@ namespace ScreenRecorder.Views
             try
             {
                 //更新系统声音控件状态
-                var ss = SystemVolume.GetMasterVolume();
-                slider.Value = ss;
+                slider.Value = SystemVolume.GetMasterVolume();
                 // Subscribed only after the current master volume is loaded, so the initial value
                 // is not written back.
                 slider.ValueChanged += SystemAudioSlider_ValueChanged;

@@ -178,8 +178,7 @@ namespace ScreenRecorder.Bizlogic.Services
             }
             // false, false: keep the stored parameters and skip DPI scaling, which they already
             // carry.
-            var result = StartRecord(clonedRecordParameter, false, false);
-            return result;
+            return StartRecord(clonedRecordParameter, false, false);
         }
 
         /// <summary>
@@ -299,15 +298,15 @@ namespace ScreenRecorder.Bizlogic.Services
         /// </summary>
         /// <param name="parameter"></param>
         /// <param name="filepath"></param>
-        /// <param name="flag"></param>
+        /// <param name="adjustSizeBaseOnDpi"></param>
         /// <returns></returns>
-        private bool startFFmpeg(RecordParameter parameter, string filepath, bool flag = true)
+        private bool startFFmpeg(RecordParameter parameter, string filepath, bool adjustSizeBaseOnDpi = true)
         {
             var result = 0;
             var dpi = ScreenHelper.DpiX;
             // Scales by DPI/96, e.g. 144 DPI gives 1.5 and turns 1280x720 into 1920x1080. The rect
             // is scaled as well.
-            if (parameter.EnableHighDpiRecord & flag)
+            if (parameter.EnableHighDpiRecord & adjustSizeBaseOnDpi)
             {
                 var ratio = dpi / 96.0;
                 var recordRect = parameter.RecordRect;
@@ -324,18 +323,18 @@ namespace ScreenRecorder.Bizlogic.Services
                 {
                     // The size is then capped while keeping its aspect. Width is capped first,
                     // then height: 2560x1600 (ratio 1.6) becomes 1920x1200, then 1728x1080.
-                    var ratio1 = (double)parameter.RecordVideoWidth / parameter.RecordVideoHeight;
+                    var aspectRatio = (double)parameter.RecordVideoWidth / parameter.RecordVideoHeight;
                     if (parameter.RecordVideoWidth > 1920)
                     {
                         parameter.RecordVideoWidth = 1920;
-                        parameter.RecordVideoHeight = (int)(parameter.RecordVideoWidth / ratio1);
+                        parameter.RecordVideoHeight = (int)(parameter.RecordVideoWidth / aspectRatio);
                     }
 
 
                     if (parameter.RecordVideoHeight > 1080)
                     {
                         parameter.RecordVideoHeight = 1080;
-                        parameter.RecordVideoWidth = (int)(parameter.RecordVideoHeight * ratio1);
+                        parameter.RecordVideoWidth = (int)(parameter.RecordVideoHeight * aspectRatio);
                     }
                 }
             }

@@ -76,14 +76,14 @@ namespace ScreenRecorder.Bizlogic.Services
                 for (var i = 0; i < vedioNums; i++)
                 {
                     var inputFile = videoPaths.ElementAt(i);
-                    var f1 = Path.GetFileNameWithoutExtension(inputFile) + postfix;
-                    var f11 = Path.Combine(Path.GetDirectoryName(inputFile) ?? string.Empty, f1);
-                    videoList.Add(f11);
-                    string convArg1 = " -i \"" + inputFile + "\" -vcodec copy -acodec copy -vbsf h264_mp4toannexb -y \"" + f11 + "\"";
+                    var tsFileName = Path.GetFileNameWithoutExtension(inputFile) + postfix;
+                    var tsFilePath = Path.Combine(Path.GetDirectoryName(inputFile) ?? string.Empty, tsFileName);
+                    videoList.Add(tsFilePath);
+                    string convArg1 = " -i \"" + inputFile + "\" -vcodec copy -acodec copy -vbsf h264_mp4toannexb -y \"" + tsFilePath + "\"";
                     result = ServiceManager.FFmpegControlerService.StartFFmpeg(convArg1) ? 1: 0;
                     if (result == 1)
                     {
-                        conPara += f11;
+                        conPara += tsFilePath;
                         if (i < vedioNums - 1)
                         {
                             conPara += @"|";
