@@ -232,8 +232,8 @@ namespace Update.Controller
                 }
 
                 sr = new StreamReader(s);
-                var te = sr.ReadToEnd();
-                ServerConfig = JsonHelper.ToObject<UpdateConfig>(te);
+                var configJson = sr.ReadToEnd();
+                ServerConfig = JsonHelper.ToObject<UpdateConfig>(configJson);
 
                 Logging.Info("获取配置信息成功");
 
