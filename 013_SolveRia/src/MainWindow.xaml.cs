@@ -62,9 +62,9 @@ namespace SolveRia
                 // respond until stop has had time to finish.
                 Thread.Sleep(20000);//等待20s关闭
                 //开启一个重新启动服务的定时器
-                 System.Timers.Timer _timerCheckUpdate = new System.Timers.Timer(20 * 1000);
-                _timerCheckUpdate.Elapsed += _timerCheckUpdate_Elapsed;
-                _timerCheckUpdate.Start();
+                 System.Timers.Timer restartTimer = new System.Timers.Timer(20 * 1000);
+                restartTimer.Elapsed += RestartTimer_Elapsed;
+                restartTimer.Start();
             }
             catch(Exception ex)
             {
@@ -76,7 +76,7 @@ namespace SolveRia
             }
         }
 
-        private void _timerCheckUpdate_Elapsed(object sender, ElapsedEventArgs e)
+        private void RestartTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             try
             {
