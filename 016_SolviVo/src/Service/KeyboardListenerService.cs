@@ -85,9 +85,9 @@ namespace SolviVo.Service
                             objs.Add(modifierKey);
                             continue;
                         }
-                        if (Enum.TryParse(str, out Key key2))
+                        if (Enum.TryParse(str, out Key parsedKey))
                         {
-                            objs.Add(key2);
+                            objs.Add(parsedKey);
                             continue;
                         }
                     }

@@ -56,7 +56,7 @@ namespace SolviVo.Utils
                 throw new ArgumentNullException("dispatcherObject");
             if (invokeAction == null)
                 throw new ArgumentNullException("invokeAction");
-            dispatcherObject.Dispatcher.BeginInvoke(priority, (Delegate)invokeAction);
+            dispatcherObject.Dispatcher.BeginInvoke(priority, invokeAction);
     
         }
     }
