@@ -843,7 +843,7 @@ namespace TalmeRen.UI.MainWindows
                         int windowsStatus = ScreenHelper.Instance.GetWindowsStatus();
                         // The switch-screen bar reappears only when all three of these status bits
                         // are set.
-                        if ((windowsStatus & 0x10) > 0 && (windowsStatus & 4) > 0 && (windowsStatus & 0x20) > 0)
+                        if ((windowsStatus & (int)ScreenHelper.WindowsStatus.IsDoubleScreen) > 0 && (windowsStatus & (int)ScreenHelper.WindowsStatus.ScreenModeExpanded) > 0 && (windowsStatus & (int)ScreenHelper.WindowsStatus.IsNoDesktop) > 0)
                         {
                             UcSwitchScreen.Visibility = Visibility.Visible;
                         }

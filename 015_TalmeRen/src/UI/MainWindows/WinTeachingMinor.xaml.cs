@@ -477,7 +477,7 @@ namespace TalmeRen.UI.MainWindows
                         int windowsStatus = ScreenHelper.Instance.GetWindowsStatus();
                         // All three bits must be set. For example, status 52 (4 + 16 + 32) shows
                         // the switch-screen control, while 48 does not.
-                        if ((windowsStatus & 16) > 0 && (windowsStatus & 4) > 0 && (windowsStatus & 32) > 0)
+                        if ((windowsStatus & (int)ScreenHelper.WindowsStatus.IsDoubleScreen) > 0 && (windowsStatus & (int)ScreenHelper.WindowsStatus.ScreenModeExpanded) > 0 && (windowsStatus & (int)ScreenHelper.WindowsStatus.IsNoDesktop) > 0)
                         {
                             this.UcSwitchScreen.Visibility = Visibility.Visible;
                         }
