@@ -532,12 +532,12 @@ namespace TalmeRen.SmallTools.UI.MainWindow
         {
             try
             {
-                int stasus = ScreenHelper.Instance.GetWindowsStatus();
+                int status = ScreenHelper.Instance.GetWindowsStatus();
                 // Snapping happens only when the status has the Full flag and not the Mini flag.
-                if ((stasus & (int)ScreenHelper.WindowState.Mini) <= 0 && (stasus & (int)ScreenHelper.WindowState.Full) > 0)
+                if ((status & (int)ScreenHelper.WindowState.Mini) <= 0 && (status & (int)ScreenHelper.WindowState.Full) > 0)
                 {
                     //左侧小于0.5个 
-                    if ((stasus & (int)ScreenHelper.ExclusionType.OnLeft) > 0 && XRayedModel.Left <= -0.5 * XRayedModel.Width)
+                    if ((status & (int)ScreenHelper.ExclusionType.OnLeft) > 0 && XRayedModel.Left <= -0.5 * XRayedModel.Width)
                     {
                         // Half the lens is kept on screen. Example: Width 400 and Left -300 snap
                         // to -200.
@@ -546,7 +546,7 @@ namespace TalmeRen.SmallTools.UI.MainWindow
 
                         InvokeToolbarVMEvent("XRayedMoveThumbEvent", new Rect(XRayedModel.Left, XRayedModel.Top, XRayedModel.Width, XRayedModel.Height));
                     }
-                    else if ((stasus & (int)ScreenHelper.ExclusionType.OnRight) > 0 && XRayedModel.Left >= canContainer.ActualWidth - 0.5 * XRayedModel.Width)
+                    else if ((status & (int)ScreenHelper.ExclusionType.OnRight) > 0 && XRayedModel.Left >= canContainer.ActualWidth - 0.5 * XRayedModel.Width)
                     {
                         // This mirrors the left case. With a canvas 1920 wide and a lens 400 wide,
                         // Left snaps to 1720.
