@@ -2598,7 +2598,7 @@ namespace BribeRex.Designer
             var operater = new CreateOrDeleteStrokeCurtainOperaterParam
             {
                 ID = penStrokeItem.Element.ID,
-                NewStroke = penStrokeItem.Element.Clone(true) as StrokeElement,
+                NewStroke = penStrokeItem.Element.Clone(true),
             };
             operater.NewStroke.ID = penStrokeItem.Element.ID;
             ServiceRegistry.HistoryHelper.AddHistory(operater);
@@ -2612,7 +2612,7 @@ namespace BribeRex.Designer
             var operater = new CreateOrDeleteStrokeCurtainOperaterParam
             {
                 ID = penStrokeItem.Element.ID,
-                OldStroke = penStrokeItem.Element.Clone(true) as StrokeElement,
+                OldStroke = penStrokeItem.Element.Clone(true),
             };
             operater.OldStroke.ID = penStrokeItem.Element.ID;
             ServiceRegistry.HistoryHelper.AddHistory(operater);
@@ -2663,7 +2663,7 @@ namespace BribeRex.Designer
                             var operater = new CreateOrDeleteStrokeCurtainOperaterParam
                             {
                                 ID = strokeItemNew.Element.ID,
-                                NewStroke = strokeItemNew.Element.Clone(true) as StrokeElement,
+                                NewStroke = strokeItemNew.Element.Clone(true),
                             };
                             operater.NewStroke.ID = strokeItemNew.Element.ID;
                             CurtainOperaterParamList.Add(operater);

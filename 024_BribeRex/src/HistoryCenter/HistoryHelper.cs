@@ -313,7 +313,7 @@ namespace BribeRex.HistoryCenter
         /// </summary>
         private OperaterBase CreateOperate(ElementRecord record)
         {
-            switch ((SWOperationAction)record.Action)
+            switch (record.Action)
             {
                 case SWOperationAction.LineItemCreate:
                     return new CreateDeleteItemOperater();
@@ -614,7 +614,7 @@ namespace BribeRex.HistoryCenter
         /// </summary>
         private OperaterParamBase MapOperaterParam(ElementRecord record)
         {
-            switch ((SWOperationAction)record.Action)
+            switch (record.Action)
             {
                 case SWOperationAction.LineItemCreate:
                     return Mapper.Map<CreateDeleteItemOperaterParam>(record);

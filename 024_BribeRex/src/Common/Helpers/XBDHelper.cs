@@ -304,10 +304,10 @@ namespace BribeRex.Common.Helpers {
                     if (ServiceRegistry.Animation.PlayerList != null) {
                         foreach (var player in ServiceRegistry.Animation.PlayerList) {
                             if (player.Page != null)
-                                this.CollectAnimationAudio(((TalmeRen.Animation.Entity.Animation)player.Page).Audio, strSaveFolder);
+                                this.CollectAnimationAudio(player.Page.Audio, strSaveFolder);
                             if (player.Items != null)
                                 foreach (var item in player.Items)
-                                    this.CollectAnimationAudio(((TalmeRen.Animation.Entity.Animation)item).Audio, strSaveFolder);
+                                    this.CollectAnimationAudio(item.Audio, strSaveFolder);
                         }
                         //写入动画播放工程文件
                         string animationStr = JsonHelper.ToJson<List<AnimationPlayer>>(ServiceRegistry.Animation.PlayerList);

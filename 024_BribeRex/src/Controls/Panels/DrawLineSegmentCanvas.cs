@@ -146,7 +146,7 @@ namespace BribeRex.Controls.Panels
         /// </summary>
         private void InitialTipAdorner()
         {
-            var parent = ((ContentControl)ServiceRegistry.WinBase).Content as Panel;
+            var parent = ServiceRegistry.WinBase.Content as Panel;
             var layer = AdornerLayer.GetAdornerLayer(parent);
             _tipAdorner = new TipAdorner(parent);
             layer.Add(_tipAdorner);
@@ -162,7 +162,7 @@ namespace BribeRex.Controls.Panels
             // is measured against the x axis.
             var startPoint = new Point(_startPoint.Value.X + 100, _startPoint.Value.Y);
             var angle = (int)MathHelper.GetAngle(_startPoint.Value, startPoint, lastPoint);
-            _tipAdorner.Update(Mouse.GetPosition(((ContentControl)ServiceRegistry.WinBase).Content as Panel), string.Format("角度: {0}°   长度: {1}", angle, length));
+            _tipAdorner.Update(Mouse.GetPosition(ServiceRegistry.WinBase.Content as Panel), string.Format("角度: {0}°   长度: {1}", angle, length));
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace BribeRex.Controls.Panels
             this.ReleaseMouseCapture();
             if (_tipAdorner != null)
             {
-                var layer = AdornerLayer.GetAdornerLayer(((ContentControl)ServiceRegistry.WinBase).Content as Panel);
+                var layer = AdornerLayer.GetAdornerLayer(ServiceRegistry.WinBase.Content as Panel);
                 layer.Remove(_tipAdorner);
                 this._tipAdorner = null;
             }

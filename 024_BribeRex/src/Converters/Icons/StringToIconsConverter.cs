@@ -26,7 +26,7 @@ namespace BribeRex.Converters.Icons
                 {
                     // Resource lookup failures are ignored, so the value falls through to the file
                     // and text checks.
-                    resourceValue = (ServiceRegistry.WinBase as System.Windows.Window).TryFindResource(value);
+                    resourceValue = ServiceRegistry.WinBase.TryFindResource(value);
                 }
                 catch
                 {
@@ -75,9 +75,9 @@ namespace BribeRex.Converters.Icons
                         // A target ending in ":\" is a drive root and gets the drive icon; other
                         // folders get the folder icon.
                         if (Shortcut.TargetPath.EndsWith(@":\"))
-                            source = (ServiceRegistry.WinBase as System.Windows.Window).TryFindResource("drawingImage_icon_bendicp") as System.Windows.Media.DrawingImage;
+                            source = ServiceRegistry.WinBase.TryFindResource("drawingImage_icon_bendicp") as System.Windows.Media.DrawingImage;
                         else
-                            source = (ServiceRegistry.WinBase as System.Windows.Window).TryFindResource("drawingImage_icon_wenjj") as System.Windows.Media.DrawingImage;
+                            source = ServiceRegistry.WinBase.TryFindResource("drawingImage_icon_wenjj") as System.Windows.Media.DrawingImage;
                     }
                     else
                     {

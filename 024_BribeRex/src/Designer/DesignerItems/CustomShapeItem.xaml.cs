@@ -201,7 +201,7 @@ namespace BribeRex.Designer.DesignerItems
                 {
                     // Assumes the copied foreground is a SolidColorBrush; any other brush type
                     // makes the cast return null here.
-                    txtContent.ForegroundBrushMode((fontFormat.Foreground as SolidColorBrush).Color);
+                    txtContent.ForegroundBrushMode(fontFormat.Foreground.Color);
                 }
                 txtContent.SetBaselineAlignByBrushMode(fontFormat.BaselineAlignment);
                 txtContent.BoldBrushMode(fontFormat.IsBold);

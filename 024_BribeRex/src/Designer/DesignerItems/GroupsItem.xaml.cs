@@ -97,8 +97,8 @@ namespace BribeRex.Designer.DesignerItems
             {
                 ServiceRegistry.DesignerCanvas.Children.Remove(item);
                 this.plRoot.Children.Add(item);
-                item.SwElement.DblX -= (this.SwElement as SWElement).DblX;
-                item.SwElement.DblY -= (this.SwElement as SWElement).DblY;
+                item.SwElement.DblX -= this.SwElement.DblX;
+                item.SwElement.DblY -= this.SwElement.DblY;
             });
         }
 
@@ -112,8 +112,8 @@ namespace BribeRex.Designer.DesignerItems
             List<DesignerItem> childs = plRoot.Children.OfType<DesignerItem>().ToList();
             childs.ForEach(item =>
             {
-                item.SwElement.DblX += (this.SwElement as SWElement).DblX;
-                item.SwElement.DblY += (this.SwElement as SWElement).DblY;
+                item.SwElement.DblX += this.SwElement.DblX;
+                item.SwElement.DblY += this.SwElement.DblY;
                 lstChild.Add(item);
             });
             lstChild.ForEach(item =>

@@ -78,7 +78,7 @@ namespace BribeRex.Designer.DesignerItems
             set { this.SetValue(ShowByTimerProperty, value); }
         }
 
-        public static readonly DependencyProperty ShowByTimerProperty = DependencyProperty.Register("ShowByTimer", typeof(double), typeof(VideoItem), new PropertyMetadata((object)0.0));
+        public static readonly DependencyProperty ShowByTimerProperty = DependencyProperty.Register("ShowByTimer", typeof(double), typeof(VideoItem), new PropertyMetadata(0.0));
 
         public bool OpenVoicePopup
         {
@@ -96,7 +96,7 @@ namespace BribeRex.Designer.DesignerItems
             set { this.SetValue(TimePositionProperty, value); }
         }
 
-        public static readonly DependencyProperty TimePositionProperty = DependencyProperty.Register("TimePosition", typeof(double), typeof(VideoItem), new PropertyMetadata((object)0.0));
+        public static readonly DependencyProperty TimePositionProperty = DependencyProperty.Register("TimePosition", typeof(double), typeof(VideoItem), new PropertyMetadata(0.0));
 
         public double TotalTimePosition
         {
@@ -104,7 +104,7 @@ namespace BribeRex.Designer.DesignerItems
             set { this.SetValue(TotalTimePositionProperty, value); }
         }
 
-        public static readonly DependencyProperty TotalTimePositionProperty = DependencyProperty.Register("TotalTimePosition", typeof(double), typeof(VideoItem), new PropertyMetadata((object)0.0));
+        public static readonly DependencyProperty TotalTimePositionProperty = DependencyProperty.Register("TotalTimePosition", typeof(double), typeof(VideoItem), new PropertyMetadata(0.0));
 
         public double VolumePosition
         {
@@ -112,7 +112,7 @@ namespace BribeRex.Designer.DesignerItems
             set { this.SetValue(VolumePositionProperty, value); }
         }
 
-        public static readonly DependencyProperty VolumePositionProperty = DependencyProperty.Register("VolumePosition", typeof(double), typeof(VideoItem), new PropertyMetadata((object)0.0));
+        public static readonly DependencyProperty VolumePositionProperty = DependencyProperty.Register("VolumePosition", typeof(double), typeof(VideoItem), new PropertyMetadata(0.0));
 
 
         public Visual PlayActionVisual

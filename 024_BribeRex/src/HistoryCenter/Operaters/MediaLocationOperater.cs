@@ -32,7 +32,7 @@ namespace BribeRex.HistoryCenter.Operaters
                 {
                     // For a music list, the bookmark belongs to the track whose file name matches
                     // MediaName exactly (ordinal string comparison).
-                    var lstLocation = ((element as SWMusicList).LstSwMusic.FirstOrDefault(p => string.Equals(p.StrFileName, operateParam.MediaName)) as SWMusic).LstLocation;
+                    var lstLocation = (element as SWMusicList).LstSwMusic.FirstOrDefault(p => string.Equals(p.StrFileName, operateParam.MediaName)).LstLocation;
                     foreach (var location in lstLocation)
                     {
                         // Positions are doubles, so a match within 0.0001 counts as equal; for
@@ -65,7 +65,7 @@ namespace BribeRex.HistoryCenter.Operaters
                 //删除的撤销为增加
                 if (element.SwElementType == SWElementType.Music)
                 {
-                    (((element as SWMusicList).LstSwMusic.FirstOrDefault(p => string.Equals(p.StrFileName, operateParam.MediaName)) as SWMusic).LstLocation).Add(operateParam.Location);
+                    (element as SWMusicList).LstSwMusic.FirstOrDefault(p => string.Equals(p.StrFileName, operateParam.MediaName)).LstLocation.Add(operateParam.Location);
                 }
                 else
                 {
@@ -88,7 +88,7 @@ namespace BribeRex.HistoryCenter.Operaters
                 //增加的重做是添加
                 if (element.SwElementType == SWElementType.Music)
                 {
-                    (((element as SWMusicList).LstSwMusic.FirstOrDefault(p => string.Equals(p.StrFileName, operateParam.MediaName)) as SWMusic).LstLocation).Add(operateParam.Location);
+                    (element as SWMusicList).LstSwMusic.FirstOrDefault(p => string.Equals(p.StrFileName, operateParam.MediaName)).LstLocation.Add(operateParam.Location);
                 }
                 else
                 {
@@ -100,7 +100,7 @@ namespace BribeRex.HistoryCenter.Operaters
                 //删除的重做是删除
                 if (element.SwElementType == SWElementType.Music)
                 {
-                    var lstLocation = ((element as SWMusicList).LstSwMusic.FirstOrDefault(p => string.Equals(p.StrFileName, operateParam.MediaName)) as SWMusic).LstLocation;
+                    var lstLocation = (element as SWMusicList).LstSwMusic.FirstOrDefault(p => string.Equals(p.StrFileName, operateParam.MediaName)).LstLocation;
                     foreach (var location in lstLocation)
                     {
                         // Same tolerance as in Undo, so a position added by one direction can be

@@ -174,7 +174,7 @@ namespace BribeRex.UserControls.PageList
             if(item != this.SelectedItem)
                 this.UpdateSelectedObject(item);
 
-            UIElement focusTarget = (UIElement)(sender as DragablzItem);
+            UIElement focusTarget = sender as DragablzItem;
             PageGotFocus?.Invoke(null, item);
             focusTarget.LostFocus -= Item_LostFocus;
             focusTarget.LostFocus += Item_LostFocus;

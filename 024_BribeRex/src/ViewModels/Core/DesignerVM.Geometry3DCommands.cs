@@ -131,7 +131,7 @@ namespace BribeRex.ViewModels.Core
                 var historyData = item?.EndChangeBorderThickness();
                 if (historyData != null)
                 {
-                    historyDataList.Add((OperaterParamBase) historyData);
+                    historyDataList.Add(historyData);
                 }
             }
 
@@ -180,7 +180,7 @@ namespace BribeRex.ViewModels.Core
                 var historyData = item?.EndChangeBorderColor();
                 if (historyData != null)
                 {
-                    historyDataList.Add((OperaterParamBase) historyData);
+                    historyDataList.Add(historyData);
                 }
             }
 

@@ -229,7 +229,7 @@ namespace BribeRex.ViewModels.Core
                             RotateAngelNew = 0
                         });
                         (designerItem as TextItem).Tips = item.TipText;
-                        (designerItem as TextItem).TipFontSize = (item as SWPageTemplate).TipFontSize;//提示文本的字体大小与布局模板的大小设为同一大小
+                        (designerItem as TextItem).TipFontSize = item.TipFontSize;//提示文本的字体大小与布局模板的大小设为同一大小
                         (designerItem as TextItem).IsShowStroke = true;
                         (designerItem as TextItem).SwElement.DblHeight = item.Item.DblHeight;//？设置宽度、高度和坐标？
                         (designerItem as TextItem).SwElement.DblWidth = item.Item.DblWidth;
@@ -256,7 +256,7 @@ namespace BribeRex.ViewModels.Core
                     if (designerItem is TextItem)
                     {
                         (designerItem as TextItem).Tips = item.TipText;
-                        (designerItem as TextItem).TipFontSize = (item as SWPageTemplate).TipFontSize;
+                        (designerItem as TextItem).TipFontSize = item.TipFontSize;
                         (designerItem as TextItem).IsShowStroke = true;
                         (designerItem as TextItem).SetFontFamily(item.TipFontFamily);
                         (designerItem as TextItem).SetFontSize(item.TipFontSize);
@@ -290,7 +290,7 @@ namespace BribeRex.ViewModels.Core
                         if (items.Any(s => s.ID == item.Item.ID && s is TextItem))
                         {
                             (items.First(s => s.ID == item.Item.ID && s is TextItem) as TextItem).Tips = item.TipText;
-                            (items.First(s => s.ID == item.Item.ID && s is TextItem) as TextItem).TipFontSize = (item as SWPageTemplate).TipFontSize;//提示文本的字体大小变为布局模板上的文本字体大小
+                            (items.First(s => s.ID == item.Item.ID && s is TextItem) as TextItem).TipFontSize = item.TipFontSize;//提示文本的字体大小变为布局模板上的文本字体大小
                             (items.First(s => s.ID == item.Item.ID && s is TextItem) as TextItem).IsShowStroke = true;//文本显示边框？
                         }        
                     }

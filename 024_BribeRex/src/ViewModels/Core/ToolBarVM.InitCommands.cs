@@ -374,7 +374,7 @@ namespace BribeRex.ViewModels.Core
                 // the flash item straight on the designer page.
                 WinExperimentMain winExperimentMain = new WinExperimentMain();
                 winExperimentMain.ExperimentView.InsertToBoardAction = ServiceRegistry.DesignerPage.CreateExperimentFlashItem;
-                winExperimentMain.Owner = (Window)ServiceRegistry.WinBase;
+                winExperimentMain.Owner = ServiceRegistry.WinBase;
                 winExperimentMain.ShowDialog();
 
             }
@@ -402,13 +402,13 @@ namespace BribeRex.ViewModels.Core
                 // place.
                 if (ServiceRegistry.WinBase.IsTools)
                 {
-                    (ServiceRegistry.WinBase as Window).Hide();
+                    ServiceRegistry.WinBase.Hide();
                     if (StartupManager.Instance.Mode != AppStartupMode.EducationAssistant && ScreenModeHelper.GetScreen() == 2)
                         ServiceRegistry.WinBase.ShowMinorTeaching();
                 }
                 else
                 {
-                    (ServiceRegistry.WinBase as Window).Close();
+                    ServiceRegistry.WinBase.Close();
                 }
             }
             catch (Exception ex)
@@ -483,7 +483,7 @@ namespace BribeRex.ViewModels.Core
             if (winCapture == null)
             {
                 winCapture = new WinChooseCapture();
-                winCapture.Owner = (Window)ServiceRegistry.WinBase;
+                winCapture.Owner = ServiceRegistry.WinBase;
                 // Handlers are removed before they are added, so a chooser never gets the same
                 // handler twice.
                 winCapture.Closed -= WinCapture_Closed;

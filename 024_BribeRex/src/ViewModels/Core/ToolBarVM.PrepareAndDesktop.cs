@@ -691,7 +691,7 @@ namespace BribeRex.ViewModels.Core
         {
             // isAllDesktop decides whether ChangeDesktopExecuted does anything.
             isAllDesktop = true;
-            if (((Window)BribeRex.Common.ServiceRegistry.WinBase.GetWinTeaching()).WindowState != WindowState.Minimized)
+            if (BribeRex.Common.ServiceRegistry.WinBase.GetWinTeaching().WindowState != WindowState.Minimized)
             {
                 BribeRex.Common.ServiceRegistry.WinBase.GetWinTeaching().Minimized(false);
             }
@@ -700,9 +700,9 @@ namespace BribeRex.ViewModels.Core
             // which runs after the screen switch above has been made.
             TimeHelper.Instance.WaitSomeTimeRun(System.TimeSpan.FromSeconds(0.2), () =>
             {
-                if (((Window)BribeRex.Common.ServiceRegistry.WinBase).WindowState != WindowState.Normal)
+                if (BribeRex.Common.ServiceRegistry.WinBase.WindowState != WindowState.Normal)
                 {
-                    ((Window)BribeRex.Common.ServiceRegistry.WinBase).WindowState = WindowState.Normal;
+                    BribeRex.Common.ServiceRegistry.WinBase.WindowState = WindowState.Normal;
                 }
                 BribeRex.Common.ServiceRegistry.WinBase.AllShowDesktop();
             });

@@ -165,8 +165,8 @@ namespace BribeRex.ViewModels.Core
             //先导出pdf到本地temp文件夹下
             Application.Current.Dispatcher.Invoke((Action)delegate
             {
-                Rect toolbarScreen = GetToolbarScreen(ServiceRegistry.WinBase.GetWinTeaching() as Window);
-                double scrRect = ScreenHelper.GetDpiRatio(ServiceRegistry.WinBase.GetWinTeaching() as Window);
+                Rect toolbarScreen = GetToolbarScreen(ServiceRegistry.WinBase.GetWinTeaching());
+                double scrRect = ScreenHelper.GetDpiRatio(ServiceRegistry.WinBase.GetWinTeaching());
                 // Only the toolbar's X, width and height are used. Y is always 0, so the animation
                 // area is pinned to the top edge of the screen.
                 System.Drawing.Rectangle rect = new System.Drawing.Rectangle()
@@ -236,7 +236,7 @@ namespace BribeRex.ViewModels.Core
             ServiceRegistry.WinBase.CloseAllPopup();
 
             MathFormulaWin win = new MathFormulaWin(ServiceRegistry.DesignerPage.IsColorDepth);
-            win.Owner = ServiceRegistry.WinBase as Window;
+            win.Owner = ServiceRegistry.WinBase;
 
             win.Canceled += EditorWindow_Canceled;
             win.ImportFormulaToApp += EditorWindow_ImportFormulaToApp;
@@ -272,7 +272,7 @@ namespace BribeRex.ViewModels.Core
                 mode = EditorMode.ChemicalEquationEditor;
             }
             ChemistryEditorWindow win = new ChemistryEditorWindow(mode, ServiceRegistry.DesignerPage.IsColorDepth);
-            win.Owner = ServiceRegistry.WinBase as Window;
+            win.Owner = ServiceRegistry.WinBase;
 
             win.Canceled += ChemistryWindow_Canceled;
             win.ImportFormulaToApp += ChemistryWindow_ImportFormulaToApp;

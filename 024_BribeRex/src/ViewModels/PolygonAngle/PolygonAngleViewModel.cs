@@ -100,7 +100,7 @@ namespace BribeRex.ViewModels.PolygonAngle
             //当前 绘制的item
             currentPolygonItem = item;
             // 获取 所有的点
-            LstPoint = ((currentPolygonItem.SwElement as SWPolygon) as SWGeometry).LstPoint;
+            LstPoint = (currentPolygonItem.SwElement as SWPolygon).LstPoint;
             // 保存所有点的 初始角度信息
             AllAngleDic = new Dictionary<Guid, int>();
             // Point IDs must be unique; a duplicate makes Add throw.
@@ -273,7 +273,7 @@ namespace BribeRex.ViewModels.PolygonAngle
             (this.currentPolygonItem as IGeomtry).EndDrawing();
             (this.currentPolygonItem as IGeomtry).InitAngular();
             // 获取当前 图元的 所有边界
-            var rect = ((currentPolygonItem.SwElement as SWPolygon) as SWGeometry).GetBounds();
+            var rect = (currentPolygonItem.SwElement as SWPolygon).GetBounds();
             // 平移到 0.0 起始点
             (this.currentPolygonItem as IGeomtry).TransformPoint(-rect.X, -rect.Y, 0);
             // After the points are moved so their bounds start at 0,0, the element size is set to

@@ -53,7 +53,7 @@ namespace BribeRex.Common.Game.Manager
             // are loaded before play shows them.
             designerPage.SwPage.LstSwElement.OfType<SWGroupAnswer>().ToList().ForEach(item =>
             {
-                ImageResourceManager.Instance.SetImageSourceAsync((item as SWGameItemBase).StrBackgroundKey);
+                ImageResourceManager.Instance.SetImageSourceAsync(item.StrBackgroundKey);
                 CommonHelper.Instance.SetPngSourceAsync(item.StrRightImagePath);
                 CommonHelper.Instance.SetPngSourceAsync(item.StrWrongImagePath);
             });

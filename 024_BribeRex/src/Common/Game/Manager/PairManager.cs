@@ -138,7 +138,7 @@ namespace BribeRex.Common.Game.Manager
             // The cast runs on the result of FirstOrDefault, so a canvas with no answer card
             // throws here instead of skipping. The background of the first answer card styles all
             // the placeholder adorners.
-            SWPairAnswer answer = ((PairAnswerItem)ServiceRegistry.DesignerCanvas.Children.OfType<PairAnswerItem>().FirstOrDefault()).SwElement as SWPairAnswer;
+            SWPairAnswer answer = ServiceRegistry.DesignerCanvas.Children.OfType<PairAnswerItem>().FirstOrDefault().SwElement as SWPairAnswer;
             if (answer != null && dropRects.Count > 0)
             {
                 foreach (KeyValuePair<PairQuestionItem, Rect> item in dropRects)

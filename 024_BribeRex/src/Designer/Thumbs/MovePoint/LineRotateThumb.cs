@@ -182,8 +182,8 @@ namespace BribeRex.Designer.Thumbs.MovePoint
                 _swLine.EndSwPoint.DblX -= minX;
                 _swLine.StartSwPoint.DblY -= minY;
                 _swLine.EndSwPoint.DblY -= minY;
-                left = ((SWElement)_swLine).DblX + minX;
-                top = ((SWElement)_swLine).DblY + minY;
+                left = _swLine.DblX + minX;
+                top = _swLine.DblY + minY;
                 width = System.Math.Abs(_swLine.StartSwPoint.DblX - _swLine.EndSwPoint.DblX);
                 height = System.Math.Abs(_swLine.StartSwPoint.DblY - _swLine.EndSwPoint.DblY);
                 _designerItem.SetItemRect(left, top, width, height);
@@ -201,7 +201,7 @@ namespace BribeRex.Designer.Thumbs.MovePoint
             }
             else if (_designerItem is ArrowLineItem && _linePointChangeOprParam != null)
             {
-                _linePointChangeOprParam.NewLine = ((SWElement)_swLine).Clone(true) as SWLine;
+                _linePointChangeOprParam.NewLine = _swLine.Clone(true) as SWLine;
                 ServiceRegistry.HistoryHelper.AddHistory(_linePointChangeOprParam);
             }
             else 
@@ -213,7 +213,7 @@ namespace BribeRex.Designer.Thumbs.MovePoint
             if (_tipAdorner != null)
             {
                 AdornerLayer.GetAdornerLayer(
-                        (Visual)(ServiceRegistry.WinBase.Content as Panel)).Remove(_tipAdorner);
+                        ServiceRegistry.WinBase.Content as Panel).Remove(_tipAdorner);
                 this._tipAdorner = null;
             }
 
@@ -228,7 +228,7 @@ namespace BribeRex.Designer.Thumbs.MovePoint
         {
             AdornerLayer layer =
                 AdornerLayer.GetAdornerLayer(
-                    (Visual)(ServiceRegistry.WinBase.Content as Panel));
+                    ServiceRegistry.WinBase.Content as Panel);
             _tipAdorner = new TipAdorner((ServiceRegistry.WinBase.Content as Panel));
 
             layer.Add(_tipAdorner);
@@ -339,9 +339,9 @@ namespace BribeRex.Designer.Thumbs.MovePoint
                 {
                     _linePointChangeOprParam = new SWLinePointChangeOperaterParam
                     {
-                        ID = ((SWElement)_swLine).ID,
-                        Type = ((SWElement)_swLine).SwElementType,
-                        OldLine = ((SWElement)_swLine).Clone(true) as SWLine
+                        ID = _swLine.ID,
+                        Type = _swLine.SwElementType,
+                        OldLine = _swLine.Clone(true) as SWLine
                     };
                 }
                 else if (_designerItem is LineSegmentItem segmentItem)

@@ -226,7 +226,7 @@ namespace BribeRex.Designer.Thumbs.MovePoint
             if (_tipAdorner != null)
             {
                 var designerWindow = ServiceRegistry.WinBase;
-                AdornerLayer layer = AdornerLayer.GetAdornerLayer((designerWindow as ContentControl).Content as Panel);
+                AdornerLayer layer = AdornerLayer.GetAdornerLayer(designerWindow.Content as Panel);
                 layer.Remove(_tipAdorner);
                 _tipAdorner = null;
             }

@@ -215,7 +215,7 @@ namespace BribeRex.Designer.Thumbs.SelectorDecorator
                     {
                         // A nonzero flag means the item was dragged toward another screen; it is
                         // handed to the handler and the flag is cleared.
-                        ScreenHelper.Instance.ThrowMinorScreen?.Invoke(p as UserControl);
+                        ScreenHelper.Instance.ThrowMinorScreen?.Invoke(p);
                         p.IsDragToOtherWindows = 0;
                         p.IsHoldOnPressed = false;
                         isThrow = true;

@@ -47,7 +47,7 @@ namespace BribeRex.Designer.Thumbs.SelectorDecorator
             // diagonal arrow.
             double activeAngle = GetCurrentLocation() % 360;
             BitmapFrame frame = BitmapFrame.Create(new Uri("pack://application:,,,/Images/Cursors/resizecur.png"), BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
-            Cursor = BitmapCursor.CreateBmpCursor(ImageHelper.Instance.BitmapSourceToBitmap((BitmapSource)frame, activeAngle));
+            Cursor = BitmapCursor.CreateBmpCursor(ImageHelper.Instance.BitmapSourceToBitmap(frame, activeAngle));
         }
 
         private double GetCurrentLocation()

@@ -31,7 +31,7 @@ namespace BribeRex.HistoryCenter.Operaters.Tree
                     // without error.
                     if (node != null)
                     {
-                        ((SWShadableElement)node.SwNode).ShadeVisibility = param.NewShadeVisibility;
+                        node.SwNode.ShadeVisibility = param.NewShadeVisibility;
                     }
                 }
             }
@@ -49,7 +49,7 @@ namespace BribeRex.HistoryCenter.Operaters.Tree
                     var node = treeBase?.FindNode(param.NodeID);
                     if (node != null)
                     {
-                        ((SWShadableElement)node.SwNode).ShadeVisibility = param.OldShadeVisibility;
+                        node.SwNode.ShadeVisibility = param.OldShadeVisibility;
                     }
                 }
             }
