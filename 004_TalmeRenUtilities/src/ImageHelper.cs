@@ -1264,7 +1264,7 @@ namespace TalmeRen.Utilities
             IntPtr hBitmap = bmp.GetHbitmap();
             try
             {
-                return new ImageBrush((BitmapSource)Imaging.CreateBitmapSourceFromHBitmap(
+                return new ImageBrush(Imaging.CreateBitmapSourceFromHBitmap(
                       hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty,
                       BitmapSizeOptions.FromEmptyOptions()));
             }

@@ -53,8 +53,8 @@ namespace WpfAnimatedGif
             var animation = new ObjectAnimationUsingKeyFrames { RepeatBehavior = RepeatBehavior.Forever };
             int width = decoder.Frames[0].PixelWidth;
             int height = decoder.Frames[0].PixelHeight;
-            ushort screenWidth = GetMetadata<ushort>(decoder.Metadata as BitmapMetadata, "/logscrdesc/Width");
-            ushort screenHeight = GetMetadata<ushort>(decoder.Metadata as BitmapMetadata, "/logscrdesc/Height");
+            ushort screenWidth = GetMetadata<ushort>(decoder.Metadata, "/logscrdesc/Width");
+            ushort screenHeight = GetMetadata<ushort>(decoder.Metadata, "/logscrdesc/Height");
             if (screenWidth > 0 && screenHeight > 0)
             {
                 width = screenWidth;

@@ -176,7 +176,7 @@ namespace TalmeRen.WritingPaper.UserControls
             List<StrokeItem> items = this.Children.OfType<StrokeItem>().ToList();
             foreach (Guid guid in ids)
             {
-                StrokeItem strokeItem = items.Find(i => (i.Element as StrokeElement).ID == guid);
+                StrokeItem strokeItem = items.Find(i => i.Element.ID == guid);
                 if (strokeItem != null)
                 {
                     this.Children.Remove(strokeItem);

@@ -506,7 +506,7 @@ namespace TalmeRen.WritingPaper.UserControls
                           // same second, or twelve hours apart, give the same path.
                           string filePath = IOHelper.Instance.CombinePath(strFolder, DateTime.Now.ToString("yyyy_MM_dd hh_mm_ss") + ".jpg");
 
-                          ImageHelper.Instance.SaveVisualToImage(pageContainer, (int)pageContainer.ActualWidth.ToInt32(), (int)pageContainer.ActualHeight.ToInt32(), filePath, ImageHelper.ImageFormat.Jpg);
+                          ImageHelper.Instance.SaveVisualToImage(pageContainer, pageContainer.ActualWidth.ToInt32(), pageContainer.ActualHeight.ToInt32(), filePath, ImageHelper.ImageFormat.Jpg);
                           ShowMessageBox.Show("保存成功！");
                       });
                       }

@@ -504,7 +504,7 @@ namespace TalmeRen.FormulaEditor.Bizlogic
 
             // The picture is rendered at the editor container's actual size, truncated to whole
             // pixels. A width of 412.7 becomes 412.
-            var bitmap = ImageHelper.Instance.RenderVisaulToBitmap(Owner.EditorContainer.FormulaView as Visual, (int)Owner.EditorContainer.ActualWidth, (int)Owner.EditorContainer.ActualHeight);
+            var bitmap = ImageHelper.Instance.RenderVisaulToBitmap(Owner.EditorContainer.FormulaView, (int)Owner.EditorContainer.ActualWidth, (int)Owner.EditorContainer.ActualHeight);
 
             //公式图片的宽度和高度
             double bitmapWidth = bitmap.Width, bitmapHeight = bitmap.Height;

@@ -319,7 +319,7 @@ namespace TalmeRen.FormulaEditor.View
                     // CommandParameter holds the XML form of a symbol, which is deserialized and
                     // inserted at the editor's cursor.
                     XElement rootNode = XElement.Parse(btn.CommandParameter as string, LoadOptions.PreserveWhitespace);
-                    EditorContainer.InputSymbol((ISymbol)(FormulaHelper.Deserializer(rootNode) as MainModel));
+                    EditorContainer.InputSymbol(FormulaHelper.Deserializer(rootNode) as MainModel);
                 }
                 catch (Exception)
                 {

@@ -43,7 +43,7 @@ namespace TalmeRen.TestQuestion.UserControls
 
         public Object QuestionData
         {
-            get { return (Object)GetValue(QuestionDataProperty); }
+            get { return GetValue(QuestionDataProperty); }
             set { SetValue(QuestionDataProperty, value); }
         }
 

@@ -45,7 +45,7 @@ namespace TalmeRen.Game.Controls
         public void SetResourceImage(string sourcePath)
         {
             StopPlay();
-            this.Source = (ImageSource)Utilities.ImageHelper.Instance.GetImageSourceFromResource(sourcePath);
+            this.Source = Utilities.ImageHelper.Instance.GetImageSourceFromResource(sourcePath);
         }
         public void SetDynamicPNG(string path, int playCount = 1, int delay = 0, bool holdOn = false)
         {

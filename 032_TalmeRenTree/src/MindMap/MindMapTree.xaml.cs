@@ -166,9 +166,9 @@ namespace TalmeRen.Tree.MindMap
             UcMindMapRootNode = new MindMapRootNode(SwMindMapTree.RootNode, null, this);
             UcMindMapRootNode.VerticalAlignment = VerticalAlignment.Center;
             UcMindMapRootNode.HorizontalAlignment = HorizontalAlignment.Center;
-            UcMindMapRootNode.Margin = new Thickness((double)maxMargin);
+            UcMindMapRootNode.Margin = new Thickness(maxMargin);
             rootNode = UcMindMapRootNode;
-            ToolsGrid.Margin = new Thickness((double)maxMargin);
+            ToolsGrid.Margin = new Thickness(maxMargin);
             RootGrid.Children.Add(UcMindMapRootNode);
             UcMindMapRootNode.SizeChanged += (sender, e) =>
             {

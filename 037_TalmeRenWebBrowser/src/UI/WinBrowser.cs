@@ -235,8 +235,8 @@ namespace TalmeRen.WebBrowser.UI
         if (this.Owner != null)
           windowInteropHelper = new System.Windows.Interop.WindowInteropHelper(this.Owner);
         System.Windows.Forms.Screen.FromHandle(windowInteropHelper.Handle);
-        double workAreaHeight = (double) System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height / dpiRatio;
-        double workAreaWidth = (double) System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width / dpiRatio;
+        double workAreaHeight = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height / dpiRatio;
+        double workAreaWidth = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width / dpiRatio;
         if (workAreaHeight < height)
         {
           if (this.MinHeight > workAreaHeight)

@@ -403,7 +403,7 @@ namespace TalmeRen.Utilities.Cloud.Uploader{
 			finally
 			{
                 DisposeHepler.DisposeObject(r);
-                DisposeHepler.DisposeObject(fs as System.IO.Stream);
+                DisposeHepler.DisposeObject(fs);
                 DisposeHepler.DisposeObject(stream);
                 DisposeHepler.DisposeObject(hwr);
                 DisposeHepler.DisposeObject(myRequest);

@@ -281,7 +281,7 @@ namespace BrabeRen.ViewModel
 
                 bigImgPath = saveBigImg = folder + guid + "_big.jpg";
 
-                ((Slide)presentation.Slides[pagenum]).Export(saveBigImg, "jpg", PPTWidth, PPTHeight);
+                presentation.Slides[pagenum].Export(saveBigImg, "jpg", PPTWidth, PPTHeight);
 
                 // The thumbnail is scaled from the exported large image, so the export must run
                 // first.

@@ -238,7 +238,7 @@ namespace TalmeRen.Game.BAL.Helper
 			// The list is copied before the dialog, so titles the dialog adds to editData.LstData
 			// are absent here and are treated as new below.
 			editDataSelect.LstData = new List<SWClassifyEditTitle>(editData.LstData);
-			var winData = WinFactory.Instance.CreateWinInstance(SWGameType.趣味分类, config, true, owner, editData) as WinGameEidtBase;
+			var winData = WinFactory.Instance.CreateWinInstance(SWGameType.趣味分类, config, true, owner, editData);
 			if (winData == null)
 			{
 				return null;

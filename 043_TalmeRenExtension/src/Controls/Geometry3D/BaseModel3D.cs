@@ -595,7 +595,7 @@ namespace TalmeRen.Extension.Controls.Geometry3D
                     // instance as the one being removed.
                     var tmp = group.Children[0].Clone();
                     group.Children.Clear();
-                    group.Children.Add(tmp as Transform3D);
+                    group.Children.Add(tmp);
                 }
             }
             foreach (var item in animationInfos)

@@ -810,7 +810,7 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
                 return (double)LineThick + LineVerticalWidth;
             }
             else
-                return (double)LineThick * (double)2 + LineTerminalEllipseWidth;
+                return LineThick * 2 + LineTerminalEllipseWidth;
 
         }
 

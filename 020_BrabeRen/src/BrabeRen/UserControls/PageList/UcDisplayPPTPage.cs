@@ -183,8 +183,8 @@ namespace BrabeRen.UserControls.PageList
                                 var cloneitem = item.Clone();
                                 // The (int) cast drops fractions of the bounds offset. The shift
                                 // mirrors the +X/+Y used in the opposite direction.
-                                Canvas.SetLeft(cloneitem, Canvas.GetLeft(cloneitem) - (int)PPTScreen.Bounds.X);
-                                Canvas.SetTop(cloneitem, Canvas.GetTop(cloneitem) - (int)PPTScreen.Bounds.Y);
+                                Canvas.SetLeft(cloneitem, Canvas.GetLeft(cloneitem) - PPTScreen.Bounds.X);
+                                Canvas.SetTop(cloneitem, Canvas.GetTop(cloneitem) - PPTScreen.Bounds.Y);
                                 (cloneitem as PenStrokeItem)?.UpdateStrokeVisual();
                                 page.AddDesignerItem(cloneitem);
                             }
@@ -204,8 +204,8 @@ namespace BrabeRen.UserControls.PageList
                             if (item != null)
                             {
                                 var cloneitem = item.Clone();
-                                Canvas.SetLeft(cloneitem, Canvas.GetLeft(cloneitem) + (int)PPTScreen.Bounds.X);
-                                Canvas.SetTop(cloneitem, Canvas.GetTop(cloneitem) + (int)PPTScreen.Bounds.Y);
+                                Canvas.SetLeft(cloneitem, Canvas.GetLeft(cloneitem) + PPTScreen.Bounds.X);
+                                Canvas.SetTop(cloneitem, Canvas.GetTop(cloneitem) + PPTScreen.Bounds.Y);
                                 (cloneitem as PenStrokeItem)?.UpdateStrokeVisual();
                                 page.AddDesignerItem(cloneitem);
                             }
@@ -245,8 +245,8 @@ namespace BrabeRen.UserControls.PageList
                 if (item != null)
                 {
                     var cloneitem = item.Clone();
-                    Canvas.SetLeft(cloneitem, Canvas.GetLeft(cloneitem) + (int)PPTScreen.Bounds.X);
-                    Canvas.SetTop(cloneitem, Canvas.GetTop(cloneitem) + (int)PPTScreen.Bounds.Y);
+                    Canvas.SetLeft(cloneitem, Canvas.GetLeft(cloneitem) + PPTScreen.Bounds.X);
+                    Canvas.SetTop(cloneitem, Canvas.GetTop(cloneitem) + PPTScreen.Bounds.Y);
                     (cloneitem as PenStrokeItem)?.UpdateStrokeVisual();
                     oldPre.AddDesignerItem(cloneitem);
                 }

@@ -92,7 +92,7 @@ namespace TalmeRen.Game.UserControls.GameContentArea.Group
         }
         private void DispatcherTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {            
-            if (!(bool)Dispatcher.Invoke(new Func<bool>(CreateAnswer)))
+            if (!Dispatcher.Invoke(new Func<bool>(CreateAnswer)))
             {
                 dispatcherTimer.Elapsed -= DispatcherTimer_Elapsed;
                 dispatcherTimer.Stop();                
