@@ -367,8 +367,7 @@ namespace TalmeRen.Utilities
 
         public System.Windows.Rect[] OthersScreens()
         {
-            var t=System.Windows.Forms.Screen.AllScreens.Where(s => s.Primary==false).Select(s=> { return new System.Windows.Rect(s.Bounds.X, s.Bounds.Y, s.Bounds.Width, s.Bounds.Height); }).ToArray();
-            return t;
+            return System.Windows.Forms.Screen.AllScreens.Where(s => s.Primary==false).Select(s=> { return new System.Windows.Rect(s.Bounds.X, s.Bounds.Y, s.Bounds.Width, s.Bounds.Height); }).ToArray();
         }
 
         public System.Windows.Rect PrimaryScreen()

@@ -251,9 +251,7 @@ namespace TalmeRen.Entity.Elements.Tables
         {
             // JSON null gives null; existingValue is ignored, so any list already there is
             // replaced.
-            var result = serializer.Deserialize<List<string>>(reader);
-
-            return result;
+            return serializer.Deserialize<List<string>>(reader);
         }
 
         public override void WriteJson(JsonWriter writer, List<string> value, JsonSerializer serializer)

@@ -1140,9 +1140,7 @@ namespace TalmeRen.Extension.Controls.MathFunction
                 iTotalCount += iCount;
             }
 
-            List<Point> pointRet = points.Distinct().ToList();
-
-            return pointRet;
+            return points.Distinct().ToList();
         }
 
         private List<Point> NewtonFuncsIntersectionPoints(Func<double, double> func1, Func<double, double> func2, double dMin, double dMax, double dStep)

@@ -110,9 +110,7 @@ namespace TalmeRen.Extension.Controls.SubLineSeg
                 d = 1;
             }
 
-            double e = Math.Acos(d) * 180 / (Math.PI);
-
-            return e;
+            return Math.Acos(d) * 180 / (Math.PI);
         }
 
         /// <summary>

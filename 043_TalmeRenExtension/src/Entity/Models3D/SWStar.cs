@@ -48,9 +48,7 @@ namespace TalmeRen.Extension.Entity.Models3D
         {
             // MemberwiseClone copies the ID too, unlike the other entities, so a copy shares the
             // source's ID; the texture paths are strings and need no deeper copy.
-            SWStar sw = this.MemberwiseClone() as SWStar;
-
-            return sw;
+            return this.MemberwiseClone() as SWStar;
         }
     }
 }
