@@ -1,9 +1,0 @@
-using System.Collections.Generic;
-
-namespace Microsoft.Shell
-{
-    public interface ISingleInstanceApp
-    {
-        bool SignalExternalCommandLineArgs(IList<string> args);
-    }
-}
