@@ -51,10 +51,12 @@ namespace TalmeRen.Game.Common
                     }
                     else
                     {
-                        Application.Current.Dispatcher.Invoke(() => { soundPlayer.StopMedia(); });
+                        Application.Current.Dispatcher.Invoke(() => { soundPlayer?.StopMedia(); });
                     }
                     Application.Current.Dispatcher.Invoke(() =>
                     {
+                        // StopAudio may have cleared the player since the check above: the stop wins.
+                        if (soundPlayer == null) return;
                         soundPlayer.InitialPlay(path, 0);
                         soundPlayer.PlayMedia(repeat);
                     });
