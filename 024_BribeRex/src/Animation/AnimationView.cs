@@ -97,6 +97,23 @@ namespace BribeRex.Animation
                 {
                     return;
                 }
+                if (e.RemovedItems.Count > 0)
+                {
+                    // Deselecting any motion item drops the current mirror, whichever animation it
+                    // was built for. This runs before the added items, so switching from one motion
+                    // item to another builds the new mirror after the old one is gone.
+                    foreach (object item in e.RemovedItems)
+                    {
+                        AnimationEffect effect = (item as ItemAnimation).Effect;
+                        switch (effect)
+                        {
+                            case AnimationEffect.CustomMotion:
+                            case AnimationEffect.PathMotion:
+                                Release();
+                                break;
+                        }
+                    }
+                }
                 if (e.AddedItems.Count > 0)
                 {
                     // Only one mirror is created, because Init does nothing while Mirror is
@@ -113,22 +130,6 @@ namespace BribeRex.Animation
                                 break;
                             case AnimationEffect.PathMotion:
                                 Init(itemAnimation as PathAnimation);
-                                break;
-                        }
-                    }
-                }
-                if (e.RemovedItems.Count > 0)
-                {
-                    // Deselecting any motion item drops the current mirror, whichever animation it
-                    // was built for.
-                    foreach (object item in e.RemovedItems)
-                    {
-                        AnimationEffect effect = (item as ItemAnimation).Effect;
-                        switch (effect)
-                        {
-                            case AnimationEffect.CustomMotion:
-                            case AnimationEffect.PathMotion:
-                                Release();
                                 break;
                         }
                     }

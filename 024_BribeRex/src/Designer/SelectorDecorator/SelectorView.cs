@@ -209,9 +209,9 @@ namespace BribeRex.Designer.SelectorDecorator
                 // The selection is wrapped in a temporary group so that one ManipulationService
                 // moves, scales and rotates every element together.
                 selectorGroupsItem = DesignerVM.GroupSelectedItems();
-                selectorGroupsItem.IsTempItem = true;
                 if (selectorGroupsItem != null)
                 {
+                    selectorGroupsItem.IsTempItem = true;
                     //设置OperaterParamBase
                     foreach (var item in LstSelectedItem)
                     {

@@ -509,14 +509,15 @@ namespace BribeRex.ViewModels.Core
                 string strPath = IOHelper.Instance.SaveFileDialog("课件文件(*.xbdx)|*.xbdx", "保存课件", ServiceRegistry.SwDocument.StrTitle);
                 if (!string.IsNullOrEmpty(strPath))
                 {
-                    xbdHelper.Export(ServiceRegistry.SwDocument, JsonHelper.ToJson(lstSwPage), lstSwPage.Count, strPath);
                     // The copy gets a new ID, and its cloud ID and file code are cleared, so it no
-                    // longer shares identity with the source.
+                    // longer shares identity with the source. This is done before Export, so the
+                    // saved file already carries the new identity.
                     ServiceRegistry.SwDocument.DocumentID = Guid.NewGuid();
                     ServiceRegistry.SwDocument.IsSaved = true;
                     ServiceRegistry.SwDocument.StrTitle = IOHelper.Instance.GetFileNameWithoutExtension(strPath);
                     ServiceRegistry.SwDocument.StrID = string.Empty;
                     ServiceRegistry.SwDocument.StrFileCode = string.Empty;
+                    xbdHelper.Export(ServiceRegistry.SwDocument, JsonHelper.ToJson(lstSwPage), lstSwPage.Count, strPath);
 
                     ServiceRegistry.SwDocument.DocumentPath = strPath;
                     ServiceRegistry.SwDocument.IsSavedLocally = true;

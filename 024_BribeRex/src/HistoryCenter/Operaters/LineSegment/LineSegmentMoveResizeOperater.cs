@@ -26,15 +26,15 @@ namespace BribeRex.HistoryCenter.Operaters.LineSegment {
             dataContext.SwElement.DblHeight = operaterParam.DblHeightNew;
             dataContext.SwElement.IsMoved = operaterParam.IsMovedNew;
             // The resize hooks only run when width or height really changed, compared with Equal.
-            // This also keeps the ratio below from dividing by an unchanged or zero old size in
-            // the common move-only case.
+            // An axis that did not change gets a scale of 1, so a zero height or width that stayed
+            // zero (a horizontal or vertical line) is never divided by.
             if (!(operaterParam.DblHeightNew.Equal(operaterParam.DblHeightOld) &&
                   operaterParam.DblWidthNew.Equal(operaterParam.DblWidthOld))) {
                 dataContext.OnSizeChangeStart();
                 // The scale factors are new over old. For example, an old width of 100 and a new
                 // width of 150 give 1.5.
-                dataContext.OnSizeChange(operaterParam.DblWidthNew / operaterParam.DblWidthOld,
-                    operaterParam.DblHeightNew / operaterParam.DblHeightOld);
+                dataContext.OnSizeChange(operaterParam.DblWidthNew.Equal(operaterParam.DblWidthOld) ? 1 : operaterParam.DblWidthNew / operaterParam.DblWidthOld,
+                    operaterParam.DblHeightNew.Equal(operaterParam.DblHeightOld) ? 1 : operaterParam.DblHeightNew / operaterParam.DblHeightOld);
 
                 (dataContext as LineSegmentItem).EndRoomCtrl();
             }
@@ -68,8 +68,8 @@ namespace BribeRex.HistoryCenter.Operaters.LineSegment {
                 dataContext.OnSizeChangeStart();
                 // The factors are old over new, the inverse of Redo. For example, 100 over 150
                 // gives about 0.667.
-                dataContext.OnSizeChange(operaterParam.DblWidthOld / operaterParam.DblWidthNew,
-                    operaterParam.DblHeightOld / operaterParam.DblHeightNew);
+                dataContext.OnSizeChange(operaterParam.DblWidthNew.Equal(operaterParam.DblWidthOld) ? 1 : operaterParam.DblWidthOld / operaterParam.DblWidthNew,
+                    operaterParam.DblHeightNew.Equal(operaterParam.DblHeightOld) ? 1 : operaterParam.DblHeightOld / operaterParam.DblHeightNew);
 
                 (dataContext as LineSegmentItem).EndRoomCtrl();
             }
