@@ -147,7 +147,7 @@ namespace TalmeRen.WritingPaper.UserControls
 
             Matrix matrix = new Matrix();
             matrix.Translate(Element.X, Element.Y);
-            matrix.RotateAt(Element.Rotate, Element.Width / 2, Element.Height / 2);
+            matrix.RotateAt(Element.Rotate, Element.X + Element.Width / 2, Element.Y + Element.Height / 2);
 
             OutsideStroke.Transform(matrix, false);
         }
@@ -204,6 +204,8 @@ namespace TalmeRen.WritingPaper.UserControls
                     Element.Y += rect.Top;
                     Element.Width = rect.Width;
                     Element.Height = rect.Height;
+                    // The rotation is now in the points; clearing it keeps the next erase from applying it again.
+                    Element.Rotate = 0;
 
                     matrix = new Matrix();
                     matrix.Translate(-rect.Left, -rect.Top);

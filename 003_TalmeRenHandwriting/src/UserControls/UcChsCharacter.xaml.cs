@@ -398,9 +398,9 @@ namespace TalmeRen.Handwriting.UserControls
         {
             FontFormat format = new FontFormat();
 
-            // This doubles the text box size once more. A cell set to 40 has a box size of 80 and
-            // reports 160.
-            format.FontSize = this.txtCharacter.FontSize * 2;
+            // The text box shows twice the set size, so halving it reports the size that was set:
+            // a cell set to 40 has a box size of 80 and reports 40.
+            format.FontSize = this.txtCharacter.FontSize / 2;
             format.FontFamily = this.txtCharacter.FontFamily;
             format.Foreground = this.txtCharacter.Foreground as SolidColorBrush;
             object ob = this.txtCharacter.GetValue(Control.FontWeightProperty);
@@ -420,8 +420,8 @@ namespace TalmeRen.Handwriting.UserControls
             ob = this.txtCharacter.GetValue(Inline.TextDecorationsProperty);
             if (ob != DependencyProperty.UnsetValue)
             {
-                // A null decoration collection makes "as" return null, and Any would then throw.
-                format.IsUnderLine = (ob as TextDecorationCollection).Any(p => p.Location == TextDecorationLocation.Underline);
+                // SetSelectionUnderLine(false) stores null, which reads as no underline.
+                format.IsUnderLine = (ob as TextDecorationCollection)?.Any(p => p.Location == TextDecorationLocation.Underline) == true;
             }
 
             ob = this.txtCharacter.GetValue(Block.TextAlignmentProperty);
