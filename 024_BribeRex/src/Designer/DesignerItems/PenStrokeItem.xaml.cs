@@ -228,11 +228,11 @@ namespace BribeRex.Designer.DesignerItems
         protected void TransformOutsideStroke()
         {
             OutsideStroke = InnerStroke.Clone();
-            // Translate is applied first and the RotateAt is appended after it. This gives
-            // OutsideStroke in page coordinates, where the eraser works.
+            // Translate is applied first, so the RotateAt after it turns about the item's centre on
+            // the page. This gives OutsideStroke in page coordinates, where the eraser works.
             Matrix matrix = Matrix.Identity;
             matrix.Translate(SwElement.DblX, SwElement.DblY);
-            matrix.RotateAt(SwElement.DblRotate, SwElement.DblWidth / 2, SwElement.DblHeight / 2);
+            matrix.RotateAt(SwElement.DblRotate, SwElement.DblX + SwElement.DblWidth / 2, SwElement.DblY + SwElement.DblHeight / 2);
 
             OutsideStroke.Transform(matrix, false);
         }
