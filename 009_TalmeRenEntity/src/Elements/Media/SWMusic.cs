@@ -1,4 +1,6 @@
 using TalmeRen.Enumerates;
+using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace TalmeRen.Entity.Elements.Media
 {
@@ -28,12 +30,13 @@ namespace TalmeRen.Entity.Elements.Media
         }
 
         /// <summary>
-        /// MemberwiseClone is a shallow copy, so reference fields stay shared with the source; only
-        /// the ID is renewed.
+        /// MemberwiseClone is a shallow copy; the location list is copied as in SWMedia, so the
+        /// clone moves on its own.
         /// </summary>
         public override SWElement Clone(bool newID = true)
         {
             var clone = MemberwiseClone() as SWMusic;
+            clone.LstLocation = new ObservableCollection<double>(LstLocation.ToList());
             clone.SetANewID(newID);
             return clone;
         }

@@ -1,5 +1,7 @@
 using Newtonsoft.Json;
 using TalmeRen.Enumerates;
+using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace TalmeRen.Entity.Elements.Media
 {
@@ -126,9 +128,10 @@ namespace TalmeRen.Entity.Elements.Media
         /// <returns></returns>
         public override SWElement Clone(bool newID = true)
         {
-            // The clone keeps the playback position but always starts not playing. It shares
-            // LstLocation with the original.
+            // The clone keeps the playback position but always starts not playing. It gets its
+            // own copy of LstLocation, as in SWMedia.
             var swElement = this.MemberwiseClone() as SWMusicPart;
+            swElement.LstLocation = new ObservableCollection<double>(LstLocation.ToList());
             swElement.SetANewID(newID);
             swElement.IsPlaying = false;
             return swElement;

@@ -78,6 +78,11 @@ namespace TalmeRen.Extension.Controls.Models3D
         private double zoom = 0.2;
 
         /// <summary>
+        /// This viewer's pending handler on the shared AnimationExtensions.ChangedCompleted.
+        /// </summary>
+        private Action changedCompleted;
+
+        /// <summary>
         /// The viewport is not built here; Init must run before Loaded, otherwise hv stays null and
         /// the loaded reset returns early.
         /// </summary>
@@ -250,8 +255,14 @@ namespace TalmeRen.Extension.Controls.Models3D
 
             hv.Camera.ChangedAnimation(position, lookDirection, upDirection, 2000);
 
-            // 重置发起也要调用重置成功的回调
-            AnimationExtensions.ChangedCompleted = callback;
+            // 重置发起也要调用重置成功的回调；回调挂在共用的完成事件上，只执行一次，
+            // 不会被其他视图或不带回调的重置替换掉
+            if (callback != null)
+            {
+                AnimationExtensions.ChangedCompleted -= changedCompleted;
+                changedCompleted = () => { AnimationExtensions.ChangedCompleted -= changedCompleted; callback(); };
+                AnimationExtensions.ChangedCompleted += changedCompleted;
+            }
 
             // 这里要组合一个变更视角的记录
             if (isRecordHistory)
@@ -431,6 +442,7 @@ namespace TalmeRen.Extension.Controls.Models3D
 
         public void Release()
         {
+            AnimationExtensions.ChangedCompleted -= changedCompleted;
             VM = null;
         }
 

@@ -1,4 +1,5 @@
 using TalmeRen.Entity.Extension;
+using System;
 using System.Data;
 
 namespace TalmeRen.Extension.Entity.Chart
@@ -38,9 +39,11 @@ namespace TalmeRen.Extension.Entity.Chart
 
         public override SWExtensionBase Clone()
         {
-            // MemberwiseClone shares the same DataTable between source and copy, so editing one
-            // chart's table changes the other, and the copy keeps the same ID.
+            // The copy gets its own DataTable and a new ID, like the other entities, so editing it
+            // leaves the source chart alone.
             SWExtensionChart swChart = this.MemberwiseClone() as SWExtensionChart;
+            swChart.data = data?.Copy();
+            swChart.ID = Guid.NewGuid();
 
 
             return swChart;

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace TalmeRen.Entity.Elements.NodeTree.MindMap
 {
@@ -139,6 +141,29 @@ namespace TalmeRen.Entity.Elements.NodeTree.MindMap
                     {
                         swElement.LstSwRelation.Add(item.Clone(newID) as SWRelationNode);
                     }
+                }
+                if (newID)
+                {
+                    // Nodes and summaries got new IDs above; point the copied summaries and
+                    // relations at the new IDs. The clones keep the source's order.
+                    var dictNewID = new Dictionary<Guid, Guid>();
+                    if (RootNode != null)
+                    {
+                        dictNewID[RootNode.ID] = swElement.RootNode.ID;
+                    }
+                    var lstOldID = LstLeftSubNode.Concat(LstRightSubNode).SelectMany(item => item.GetAllID()).Concat(LstSwSummary.Select(item => item.ID)).ToList();
+                    var lstNewID = swElement.LstLeftSubNode.Concat(swElement.LstRightSubNode).SelectMany(item => item.GetAllID()).Concat(swElement.LstSwSummary.Select(item => item.ID)).ToList();
+                    for (int i = 0; i < lstOldID.Count; i++)
+                    {
+                        dictNewID[lstOldID[i]] = lstNewID[i];
+                    }
+                    Func<Guid, Guid> newIDOf = id => dictNewID.ContainsKey(id) ? dictNewID[id] : id;
+                    swElement.LstSwSummary.ForEach(item => item.LstChildID = item.LstChildID.Select(newIDOf).ToList());
+                    swElement.LstSwRelation.ForEach(item =>
+                    {
+                        item.StartNodeID = newIDOf(item.StartNodeID);
+                        item.EndNodeID = newIDOf(item.EndNodeID);
+                    });
                 }
                 swElement.SetANewID(newID);
             }
