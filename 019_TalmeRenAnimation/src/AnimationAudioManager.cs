@@ -124,9 +124,11 @@ namespace TalmeRen.Animation
         /// </summary>
         public bool CheckSamePath(string path)
         {
-            // Only custom entries are compared, by file name without folder against the stored
-            // Path.
-            return LstAnimationAudio.Any(audio => audio.IsCustom && IOHelper.Instance.GetFileName(path) == audio.Path);
+            // Only custom entries are compared, by file name without folder: against the stored
+            // Path (the generated copy's name) or against the added file's name, Name plus
+            // the copy's extension.
+            return LstAnimationAudio.Any(audio => audio.IsCustom && (IOHelper.Instance.GetFileName(path) == audio.Path
+                || IOHelper.Instance.GetFileName(path) == audio.Name + IOHelper.Instance.GetExtension(audio.Path)));
         }
         public void AddCustomAudio(string path)
         {

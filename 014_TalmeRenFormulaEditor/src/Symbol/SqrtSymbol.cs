@@ -40,7 +40,7 @@ namespace TalmeRen.FormulaEditor.Symbol
         /// </summary>
         public static double SqrtWidth => 36;
 
-        public SqrtSymbol() : this(new List<BaseSymbol>())
+        public SqrtSymbol() : this(new InsertSymbol())
         {
         }
 
@@ -59,9 +59,9 @@ namespace TalmeRen.FormulaEditor.Symbol
 
 
         /// <summary>
-        /// Needs at least one child, because Contents[0] throws on an empty list, which is what the
-        /// parameterless constructor builds. Children after the first are never measured or
-        /// arranged.
+        /// Needs at least one child, because Contents[0] throws on an empty list; the
+        /// parameterless constructor gives an empty InsertSymbol. Children after the first are
+        /// never measured or arranged.
         /// </summary>
         protected override Size MeasureOverride(Size availableSize)
         {

@@ -58,6 +58,8 @@ namespace TalmeRen.Tests.Animation
             Assert.True(added.IsCustom);
             Assert.Equal("bell", added.Name);
             Assert.True(manager.CheckSamePath(added.Path));
+            // Adding the same file again is caught, though the copy was stored under another name.
+            Assert.True(manager.CheckSamePath(source));
 
             // The next start reads the shipped list again and the user's sound from its own file.
             manager.LstAnimationAudio = null;
