@@ -1,6 +1,4 @@
 using TalmeRen.Enumerates;
-using System.Collections.ObjectModel;
-using System.Linq;
 
 namespace TalmeRen.Entity.Elements.Media
 {
@@ -30,14 +28,11 @@ namespace TalmeRen.Entity.Elements.Media
         }
 
         /// <summary>
-        /// MemberwiseClone is a shallow copy; the location list is copied as in SWMedia, so the
-        /// clone moves on its own.
+        /// SWMedia's clone gives the copy its own location list and, when asked, a new ID.
         /// </summary>
         public override SWElement Clone(bool newID = true)
         {
-            var clone = MemberwiseClone() as SWMusic;
-            clone.LstLocation = new ObservableCollection<double>(LstLocation.ToList());
-            clone.SetANewID(newID);
+            var clone = base.Clone(newID) as SWMusic;
             return clone;
         }
     }

@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
 using TalmeRen.Enumerates;
-using System.Collections.ObjectModel;
-using System.Linq;
 
 namespace TalmeRen.Entity.Elements.Media
 {
@@ -128,11 +126,9 @@ namespace TalmeRen.Entity.Elements.Media
         /// <returns></returns>
         public override SWElement Clone(bool newID = true)
         {
-            // The clone keeps the playback position but always starts not playing. It gets its
-            // own copy of LstLocation, as in SWMedia.
-            var swElement = this.MemberwiseClone() as SWMusicPart;
-            swElement.LstLocation = new ObservableCollection<double>(LstLocation.ToList());
-            swElement.SetANewID(newID);
+            // The clone keeps the playback position but always starts not playing. SWMedia's
+            // clone gives it its own copy of LstLocation and the new ID.
+            var swElement = base.Clone(newID) as SWMusicPart;
             swElement.IsPlaying = false;
             return swElement;
         }
