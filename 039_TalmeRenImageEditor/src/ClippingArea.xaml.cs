@@ -35,8 +35,8 @@ namespace TalmeRen.ImageEditor
         }
 
         /// <summary>
-        /// The clip is taken again from the margins whenever the frame's size changes, as on the
-        /// first layout; the move and resize thumbs also update it themselves on each drag step.
+        /// A resize changes the frame's size, which is when the clip is taken from the new margins;
+        /// a move keeps the size and updates the clip itself.
         /// </summary>
         private void ClippingArea_SizeChanged(object sender, SizeChangedEventArgs e)
         {

@@ -192,9 +192,6 @@ namespace TalmeRen.ImageEditor.Thumbs
                         }
                     }
                     this.clippingArea.Margin = new Thickness(l, t, r, b);
-                    // Lets the editor recompute the clip now, not at the next layout, so the
-                    // bounds reported when the drag completes are the new ones.
-                    this.clippingArea.Editor.UpdateClippingArea();
                     // The delta is marked handled so it is not also processed as a move of the
                     // frame.
                     e.Handled = true;
