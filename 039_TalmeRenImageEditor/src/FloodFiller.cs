@@ -197,10 +197,8 @@ namespace TalmeRen.ImageEditor
                 if (left < this.FloodFillRegion.Left || this.fillArea[fillAreaIdx] || !this.CheckPixel(ref pxIdx)) break;
             }
 
-            // left ends one past the last filled pixel and is stepped back, except when it ends at
-            // 0.
-            if (left != 0)
-                left++;
+            // left always ends one column past the last filled pixel, so it is stepped back.
+            left++;
 
             var right = x;
             pxIdx = this.PointToByteIndex(ref x, ref y);

@@ -106,8 +106,8 @@ namespace TalmeRen.Handwriting.UserControls
 
         public void LoadInfo()
         {
-            // When the lookup finds nothing, the cell keeps its previous details, apart from any
-            // change the caller has already made to StrCharacter.
+            // When the lookup finds nothing, the previous character's details are cleared, and
+            // StrCharacter keeps the caller's change.
             SWChsCharacter currentChar = Handwriting.DAL.ChsCharacterHelper.Instance.QueryByCharacter(this.txtCharacter.Text.Trim());
             if (currentChar != null)
             {
@@ -120,6 +120,10 @@ namespace TalmeRen.Handwriting.UserControls
                 currentChsCharacter.StrRadical = currentChar.StrRadical;
                 currentChsCharacter.StrSimple = currentChar.StrSimple;
                 currentChsCharacter.StrStrokeCount = currentChar.StrStrokeCount;
+            }
+            else
+            {
+                ClearCharacterInfo();
             }
         }
 

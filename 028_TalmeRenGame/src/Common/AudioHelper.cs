@@ -57,8 +57,17 @@ namespace TalmeRen.Game.Common
                     {
                         // StopAudio may have cleared the player since the check above: the stop wins.
                         if (soundPlayer == null) return;
-                        soundPlayer.InitialPlay(path, 0);
-                        soundPlayer.PlayMedia(repeat);
+                        // A missing or unreadable file throws here, on the dispatcher, where the
+                        // outer catch can't see it.
+                        try
+                        {
+                            soundPlayer.InitialPlay(path, 0);
+                            soundPlayer.PlayMedia(repeat);
+                        }
+                        catch (Exception ex)
+                        {
+                            ExMessageBox.ShowMessageBox.ShowError("播放音频错误", ex);
+                        }
                     });
                 });
                 soundThread.IsBackground = true;

@@ -311,8 +311,8 @@ namespace TalmeRen.Utilities.Cloud.Uploader{
 			HttpWebResponse hwr = null;
 			try
 			{
-                // If the server already holds the whole file, the method returns before the loop
-                // without raising any event.
+                // If the server already holds the whole file, the method raises UploadFinish and
+                // returns before the loop.
                 IsUploading = true;
 				string fileName = System.IO.Path.GetFileName(fileFullPath);
                 HttpWebRequest getCurrentPositionRequst = MakeUploadRequest(url, fileFullPath, 60000);
@@ -323,6 +323,7 @@ namespace TalmeRen.Utilities.Cloud.Uploader{
                     if (checkInfo.LongPosition == checkInfo.LongFileSize)
 					{
 						//上传成功
+						OnUploadFinish(new UploadFileEventArgs());
 						return;
 					}					
 				}

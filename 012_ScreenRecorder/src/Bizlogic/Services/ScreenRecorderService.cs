@@ -188,8 +188,8 @@ namespace ScreenRecorder.Bizlogic.Services
         /// <returns></returns>
         public bool StopRecord(Action intermediaAction = null)
         {
-            // The return value is true whenever the close succeeded, even if the join failed. A
-            // failed close returns false and leaves pieces and state as they were.
+            // The return value is true only when both the close and the join succeeded. A failed
+            // close leaves pieces and state as they were; a failed join keeps the pieces on disk.
             var totalResult = 0;
             var result = ServiceManager.FFmpegControlerService.CloseFFmpeg() ? 1 : 0;
             totalResult += result;
@@ -206,9 +206,9 @@ namespace ScreenRecorder.Bizlogic.Services
                 totalResult += result;
                 foreach (var filepath in this.filepathlst)
                 {
-                    // The first piece is the final file and is kept. Every other piece is deleted,
-                    // and a failed delete is only logged.
-                    if (filepath != this.recordParameter.RecordFileFullPathName)
+                    // The first piece is the final file and is kept. After a successful join every
+                    // other piece is deleted, and a failed delete is only logged.
+                    if (result != 0 && filepath != this.recordParameter.RecordFileFullPathName)
                     {
                         try
                         {
@@ -235,7 +235,7 @@ namespace ScreenRecorder.Bizlogic.Services
                 }
             }
 
-            return totalResult != 0;
+            return totalResult == 2;
         }
 
         /// <summary>
