@@ -44,12 +44,13 @@ namespace BribeRex.Designer.DesignerItems
                 return null;
             }
             var eraserGeometry = GeometryHelper.GetEraserGeometry(_lastErasePoint.Value, erasingPoint, eraserSize);
+            // The last point advances on every move, so a segment only spans where the eraser went.
+            _lastErasePoint = erasingPoint;
             if (eraserGeometry == null || clipGeometry.FillContainsWithDetail(eraserGeometry) == IntersectionDetail.Empty)
             {
                 return null;
             }
             HasErased = true;
-            _lastErasePoint = erasingPoint;
             return Geometry.Combine(clipGeometry, eraserGeometry, GeometryCombineMode.Exclude, null, 1, ToleranceType.Absolute);
         }
     }

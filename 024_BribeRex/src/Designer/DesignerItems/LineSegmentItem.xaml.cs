@@ -903,7 +903,7 @@ namespace BribeRex.Designer.DesignerItems
         {
             // A start record made earlier by PrepareStartManipulation or OnSizeChangeStart is
             // kept, so the Old values are the ones from before the whole gesture, not from before
-            // this step.
+            // this step. The record is handed out once, so the next rotation starts its own.
             if (_lineSegmentPointChangeOperatorParam == null)
             {
                 _lineSegmentPointChangeOperatorParam = new LineSegmentPointChangeOperatorParam
@@ -973,7 +973,9 @@ namespace BribeRex.Designer.DesignerItems
             _lineSegmentPointChangeOperatorParam.NewStartPointY = _swLineSegment.StartSwPoint.DblY;
             _lineSegmentPointChangeOperatorParam.NewEndPointX = _swLineSegment.EndSwPoint.DblX;
             _lineSegmentPointChangeOperatorParam.NewEndPointY = _swLineSegment.EndSwPoint.DblY;
-            return _lineSegmentPointChangeOperatorParam;
+            var param = _lineSegmentPointChangeOperatorParam;
+            _lineSegmentPointChangeOperatorParam = null;
+            return param;
         }
 
         #endregion
@@ -1655,6 +1657,7 @@ namespace BribeRex.Designer.DesignerItems
         private OperaterParamBase EndZoomSingleLineSegment()
         {
             // Null here means no start record was taken, so no point-change history is produced.
+            // The record is handed out once, so a later rotation does not reuse it.
             if (_lineSegmentPointChangeOperatorParam == null)
             {
                 return null;
@@ -1667,7 +1670,9 @@ namespace BribeRex.Designer.DesignerItems
             _lineSegmentPointChangeOperatorParam.NewStartPointY = _swLineSegment.StartSwPoint.DblY;
             _lineSegmentPointChangeOperatorParam.NewEndPointX = _swLineSegment.EndSwPoint.DblX;
             _lineSegmentPointChangeOperatorParam.NewEndPointY = _swLineSegment.EndSwPoint.DblY;
-            return _lineSegmentPointChangeOperatorParam;
+            var param = _lineSegmentPointChangeOperatorParam;
+            _lineSegmentPointChangeOperatorParam = null;
+            return param;
         }
 
         private OperaterParamBase EndChangeSingleLineStyle()

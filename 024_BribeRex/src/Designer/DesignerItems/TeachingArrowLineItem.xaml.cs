@@ -513,8 +513,8 @@ namespace BribeRex.Designer.DesignerItems
             {
                 var eraserGeometry = GeometryHelper.GetEraserGeometry(_lastErasePoint.Value, erasingPoint, e.EraseingSize);
                 // Nothing is cut unless the eraser segment overlaps what is still visible. The
-                // last point only advances on a real cut, so a miss extends the next segment from
-                // the previous hit.
+                // last point advances on every move, so a segment only spans where the eraser went.
+                _lastErasePoint = erasingPoint;
                 if (eraserGeometry != null &&
                     ClipGeometry.FillContainsWithDetail(eraserGeometry) != IntersectionDetail.Empty)
                 {
@@ -527,7 +527,6 @@ namespace BribeRex.Designer.DesignerItems
                         1,
                         ToleranceType.Absolute);
                     ClipGeometry = combinedGeometry;
-                    _lastErasePoint = erasingPoint;
                 }
             }
         }
