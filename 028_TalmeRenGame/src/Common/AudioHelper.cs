@@ -57,8 +57,8 @@ namespace TalmeRen.Game.Common
                     {
                         // StopAudio may have cleared the player since the check above: the stop wins.
                         if (soundPlayer == null) return;
-                        // A missing or unreadable file throws here, on the dispatcher, where the
-                        // outer catch can't see it.
+                        // A missing or unreadable file throws here; the outer catch only covers
+                        // starting the thread.
                         try
                         {
                             soundPlayer.InitialPlay(path, 0);
